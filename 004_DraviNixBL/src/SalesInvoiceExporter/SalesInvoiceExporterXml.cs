@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using DraviNix.MasterData;
+
+namespace DraviNix.BL.SalesInvoiceExporter
+{
+    /// <summary>
+    /// Serializes the whole invoice list into a single XML file.
+    /// </summary>
+    public class SalesInvoiceExporterXml : SalesInvoiceExporterAbstract
+    {
+
+        public bool DoXsltTransform { get; set; }
+
+        public override void ExportSalesInvoices(List<SalesInvoice> SalesInvoices)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(List<SalesInvoice>));
+
+            // The output file is always named with the fixed number 123, so each run replaces the
+            // previous XML file.
+            using (FileStream sw = new FileStream(GetFileName(123), FileMode.Create))
+            {
+                serializer.Serialize(sw, SalesInvoices.ToList());
+            }
+        }
+
+    }
+}

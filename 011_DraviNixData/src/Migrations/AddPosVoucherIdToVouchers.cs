@@ -1,0 +1,37 @@
+namespace DraviNix.Data.Migrations
+{
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed class AddPosVoucherIdToVouchers : DbMigration, IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddPosVoucherIdToVouchers));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201909301333453_20190930-1"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+        
+        public override void Up()
+        {
+            AddColumn("dbo.Vouchers", "PosVoucherId", c => c.Int());
+        }
+        
+        public override void Down()
+        {
+            DropColumn("dbo.Vouchers", "PosVoucherId");
+        }
+    }
+}

@@ -1,0 +1,37 @@
+namespace DraviNix.Data.Migrations
+{
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed class AddRowVersionToVouchers : DbMigration, IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddRowVersionToVouchers));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201909291715513_20190929-2"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+        
+        public override void Up()
+        {
+            AddColumn("dbo.Vouchers", "RowVersion", c => c.Binary(maxLength: 8));
+        }
+        
+        public override void Down()
+        {
+            DropColumn("dbo.Vouchers", "RowVersion");
+        }
+    }
+}

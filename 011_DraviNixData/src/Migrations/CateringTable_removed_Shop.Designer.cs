@@ -1,0 +1,28 @@
+namespace DraviNix.Data.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class CateringTable_removed_Shop : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(CateringTable_removed_Shop));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201905081249314_CateringTable_removed_Shop"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

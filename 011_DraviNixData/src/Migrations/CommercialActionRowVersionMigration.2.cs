@@ -1,0 +1,22 @@
+namespace DraviNix.Data.Migrations
+{
+    using System.Data.Entity.Migrations;
+    
+    public partial class CommercialActionRowVersionMigration : DbMigration
+    {
+        public override void Up()
+        {
+            // SQL Server cannot alter a rowversion column into plain binary, so it is dropped and
+            // re-added. Existing values are lost.
+            DropColumn("dbo.CommercialActions", "RowVersion");
+            AddColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(maxLength: 8));
+            AlterColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(maxLength: 8));
+        }
+        
+        public override void Down()
+        {
+            // This restores the column type only, as non-nullable and server-generated.
+            AlterColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"));
+        }
+    }
+}

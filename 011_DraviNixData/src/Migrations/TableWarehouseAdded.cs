@@ -1,0 +1,78 @@
+namespace DraviNix.Data.Migrations
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed class TableWarehouseAdded : DbMigration, IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(TableWarehouseAdded));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "202001281019091_TableWarehouseAdded"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+        
+        public override void Up()
+        {
+            CreateTable(
+                "dbo.Warehouses",
+                c => new
+                    {
+                        WarehouseId = c.Int(nullable: false),
+                        WarehouseCode = c.String(nullable: false, maxLength: 10),
+                        WarehouseName = c.String(maxLength: 50),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        ContactName = c.String(maxLength: 50),
+                        Address = c.String(maxLength: 50),
+                        Email = c.String(maxLength: 50),
+                        Phone = c.String(maxLength: 15),
+                        Fax = c.String(maxLength: 50),
+                        EmpId = c.Int(),
+                        EmpName = c.String(maxLength: 50),
+                        DepName = c.String(maxLength: 50),
+                        EditedByName = c.String(maxLength: 50),
+                        CreatedByName = c.String(maxLength: 50),
+                        EditedById = c.Int(),
+                        CreatedById = c.Int(),
+                        IsActive = c.Boolean(nullable: false),
+                        EditCounter = c.Int(),
+                        Note = c.String(),
+                        TimestampData = c.Binary(maxLength: 8),
+                        LocalCode = c.String(maxLength: 20),
+                        Language2Id = c.Int(nullable: false),
+                        Language_LanguageId = c.Int(),
+                    })
+                .PrimaryKey(t => t.WarehouseId)
+                .ForeignKey("dbo.Languages", t => t.Language_LanguageId)
+                .ForeignKey("dbo.Languages", t => t.Language2Id)
+                .Index(t => t.WarehouseCode, unique: true)
+                .Index(t => t.Language2Id)
+                .Index(t => t.Language_LanguageId);
+            
+        }
+        
+        public override void Down()
+        {
+            DropForeignKey("dbo.Warehouses", "Language2Id", "dbo.Languages");
+            DropForeignKey("dbo.Warehouses", "Language_LanguageId", "dbo.Languages");
+            DropIndex("dbo.Warehouses", new[] { "Language_LanguageId" });
+            DropIndex("dbo.Warehouses", new[] { "Language2Id" });
+            DropIndex("dbo.Warehouses", new[] { "WarehouseCode" });
+            DropTable("dbo.Warehouses");
+        }
+    }
+}

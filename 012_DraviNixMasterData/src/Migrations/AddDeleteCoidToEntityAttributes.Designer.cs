@@ -1,0 +1,27 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class AddDeleteCoidToEntityAttributes : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddDeleteCoidToEntityAttributes));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201905061139146_20190506-1"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

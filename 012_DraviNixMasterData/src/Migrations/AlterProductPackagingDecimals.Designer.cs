@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+namespace DraviNix.MasterData.Migrations
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class AlterProductPackagingDecimals : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AlterProductPackagingDecimals));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201905271216450_20190527-1"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

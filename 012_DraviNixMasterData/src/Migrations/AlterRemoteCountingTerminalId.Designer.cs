@@ -1,0 +1,22 @@
+namespace DraviNix.MasterData.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class AlterRemoteCountingTerminalId : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AlterRemoteCountingTerminalId));
+        
+        string IMigrationMetadata.Id {
+            get { return "202010151153320_20201015-2"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

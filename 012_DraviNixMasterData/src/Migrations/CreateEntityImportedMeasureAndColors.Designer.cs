@@ -1,0 +1,26 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    public sealed partial class CreateEntityImportedMeasureAndColors : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateEntityImportedMeasureAndColors));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201911141531108_20191114-1"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Data.Entity.Infrastructure.Annotations;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class CreateProductViews : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateProductViews));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "202004211436585_20200421-1"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace DraviNix.MasterData.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class CreateRemoteCountingsTable : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateRemoteCountingsTable));
+        
+        string IMigrationMetadata.Id {
+            get { return "202010150815016_20201015-1"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

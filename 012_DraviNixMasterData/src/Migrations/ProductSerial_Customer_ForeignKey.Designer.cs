@@ -1,0 +1,27 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class ProductSerial_Customer_ForeignKey : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(ProductSerial_Customer_ForeignKey));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201905081452040_ProductSerial_Customer_ForeignKey"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+namespace DraviNix.MasterData.Migrations
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class PurchaseOrder201905231 : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(PurchaseOrder201905231));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201905230729243_PurchaseOrder20190523-1"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class SalesInvoicePriceListIdNullable : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(SalesInvoicePriceListIdNullable));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201904301543581_SalesInvoicePriceListIdNullable"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

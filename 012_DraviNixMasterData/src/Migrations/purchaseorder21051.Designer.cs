@@ -1,0 +1,27 @@
+namespace DraviNix.MasterData.Migrations
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class purchaseorder21051 : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(purchaseorder21051));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201905211540504_purchaseorder2105-1"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}
