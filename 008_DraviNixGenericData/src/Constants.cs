@@ -35,13 +35,6 @@ namespace DraviNix.GenericData
         RoleBased = 1903
     }
 
-    public enum LoginModes
-    {
-        LoginForEachSale = 6311,
-        LoginOnce = 6312,
-        NoLoginRequired = 6313
-    }
-
     public enum ButtonEnabledStates
     {
         [LocalizedDescription("Actief", "Actif", "Active")]

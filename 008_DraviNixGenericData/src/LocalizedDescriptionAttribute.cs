@@ -9,11 +9,11 @@ namespace DraviNix.GenericData
     /// </summary>
     public class LocalizedDescriptionAttribute : DescriptionAttribute
     {
-        public LocalizedDescriptionAttribute(string DescriptionNL, string DescriptionFR = null, string DescriptionEN = null)
+        public LocalizedDescriptionAttribute(string nl, string fr = null, string en = null)
         {
-            this.DescriptionNL = DescriptionNL;
-            this.DescriptionFR = DescriptionFR;
-            this.DescriptionEN = DescriptionEN;
+            DescriptionNL = nl;
+            DescriptionFR = fr;
+            DescriptionEN = en;
         }
 
         public string DescriptionNL { get; set; }

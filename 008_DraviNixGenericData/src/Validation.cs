@@ -6,8 +6,8 @@ namespace DraviNix.GenericData
     public class Validation
     {
         /// <summary>
-        /// Treats the last two digits as the check value: "1234567890" gives 12345678 mod 97 = 32
-        /// and 97 - 32 = 65, so it fails, while a trailing 65 would pass.
+        /// Treats the last two digits as the check value: "1234567890" gives 12345678 mod 97 = 3
+        /// and 97 - 3 = 94, so it fails, while a trailing 94 would pass.
         /// </summary>
         public static bool  Mod97(string NumberToValidate)
         {
