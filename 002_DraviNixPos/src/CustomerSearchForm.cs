@@ -149,22 +149,22 @@ namespace DraviNix.Pos
             entryFormController.Cancel += new ActionEvent(EntryFormController_Cancel);
             entryFormController.Refresh += new ActionEvent(EntryFormController_Refresh);
             entryFormController.Modify += EntryFormController_Modify;
-            entryFormController.AddControl(nameTextEdit, "Name", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(name2TextEdit, "Name2", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(addressTextEdit, "Address", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(address2TextEdit, "Address2", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(zipTextEdit, "Zip", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(cityTextEdit, "City", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(contactNameTextEdit, "ContactName", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(vatNumberTextEdit, "Vatnumber", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(phoneTextEdit, "Phone", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(emailTextEdit, "Email", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(emailInvoicingTextEdit, "EmailInvoicing", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(debtLimitSpinEdit, "DebtLimit", EntryFormController.EditStates.Always);
-            entryFormController.AddControl(makeCollectSalesInvoiceCheckEdit, "MakeCollectSalesInvoice", EntryFormController.EditStates.Always);
+            entryFormController.AddControl(nameTextEdit, "Name", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(name2TextEdit, "Name2", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(addressTextEdit, "Address", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(address2TextEdit, "Address2", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(zipTextEdit, "Zip", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(cityTextEdit, "City", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(contactNameTextEdit, "ContactName", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(vatNumberTextEdit, "Vatnumber", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(phoneTextEdit, "Phone", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(emailTextEdit, "Email", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(emailInvoicingTextEdit, "EmailInvoicing", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(debtLimitSpinEdit, "DebtLimit", EntryFormController.EditStates.CreateAndModify);
+            entryFormController.AddControl(makeCollectSalesInvoiceCheckEdit, "MakeCollectSalesInvoice", EntryFormController.EditStates.CreateAndModify);
             // Outstanding debt can only be edited on an existing customer, not when creating one.
-            entryFormController.AddControl(outstandingDebtAmountSpinEdit, "OutstandingDebtAmount", EntryFormController.EditStates.WhenModify);
-            entryFormController.AddControl(allowDebtSalesCheckEdit, "AllowDebtSales", EntryFormController.EditStates.Always);
+            entryFormController.AddControl(outstandingDebtAmountSpinEdit, "OutstandingDebtAmount", EntryFormController.EditStates.ModifyOnly);
+            entryFormController.AddControl(allowDebtSalesCheckEdit, "AllowDebtSales", EntryFormController.EditStates.CreateAndModify);
             entryFormController.Initialise();
             LoadData();
             baseRibbon1.AddGroup("Klant", new List<Winforms.User_Controls.BarItemDefinition>
@@ -245,7 +245,7 @@ namespace DraviNix.Pos
         {
             // A new customer was only added to the binding list, so cancelling removes it. An
             // existing one is rebound so the editors and grid show its values again.
-            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Create)
+            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Creating)
             {
                 bindingSource1.RemoveCurrent();
             }
@@ -280,7 +280,7 @@ namespace DraviNix.Pos
                 // The entity comes from the cache or an earlier context, so it is detached.
                 // Setting its state picks the statement: Added gives an insert and Modified gives
                 // an update of all columns.
-                if (entryFormController.CurrentFormState == EntryFormController.FormStates.Create)
+                if (entryFormController.CurrentFormState == EntryFormController.FormStates.Creating)
                     dbContext.Entry(SelectedCustomer).State = EntityState.Added;
                 else
                     dbContext.Entry(SelectedCustomer).State = EntityState.Modified;
@@ -332,12 +332,12 @@ namespace DraviNix.Pos
         {
             // CompanyId 0 marks an unsaved new customer, which cannot be reloaded from the
             // database. A reload only happens while browsing with the detail tab visible.
-            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Open && tabControl1.SelectedTabPage == xtraTabPageCustomer && SelectedCustomer.CompanyId != 0)
+            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Viewing && tabControl1.SelectedTabPage == xtraTabPageCustomer && SelectedCustomer.CompanyId != 0)
             {
                 refreshSelectedCustomer();
             }
 
-            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Create)
+            if (entryFormController.CurrentFormState == EntryFormController.FormStates.Creating)
             {
                 baseGridControlHistory.DataSource = null;
                 xtraTabPageCustomer.Text = DraviNix.BL.TextBL.GetText("NewCustomer", "Nieuwe klant");
@@ -566,7 +566,7 @@ namespace DraviNix.Pos
             baseRibbon1.AllowIncrementalSearch = false;
             baseRibbon1.CancelButtonVisible = DevExpress.XtraBars.BarItemVisibility.Always;
             baseRibbon1.CRUDGroupVisible = true;
-            baseRibbon1.CurrentFormState = EntryFormController.FormStates.Open;
+            baseRibbon1.CurrentFormState = EntryFormController.FormStates.Viewing;
             baseRibbon1.DeleteButtonVisible = DevExpress.XtraBars.BarItemVisibility.Always;
             baseRibbon1.Dock = System.Windows.Forms.DockStyle.Top;
             baseRibbon1.EditButtonVisible = DevExpress.XtraBars.BarItemVisibility.Always;

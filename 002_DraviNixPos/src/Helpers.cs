@@ -34,7 +34,7 @@ namespace DraviNix.Pos
             logger.Debug("Profile loaded");
 
             // Validate all settings
-            var result = Settings.Validate();
+            var result = Settings.Validate(WorkingEnvironments.Local);
 
             if (result.HasErrors)
             {
@@ -48,7 +48,7 @@ namespace DraviNix.Pos
             Migrate.UpDate();
 
             // Check environment
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Pos;
+            ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
 
             // A CurrentPosId of 0 means this till was never registered. It is looked up in the
             // master database by the profile's PosGuid and created there when absent.

@@ -172,7 +172,7 @@ namespace DraviNix.Pos
             {
                 switch ((SalesActions)containerButton.ButtonType)
                 {
-                    case SalesActions.Add: // SalesActions.Add
+                    case SalesActions.Product: // SalesActions.Product
                         var product = this.LocalContext.Products.FirstOrDefault(i => i.ProductCode == containerButton.EntityID);
 
                         if (product != null)
@@ -191,7 +191,7 @@ namespace DraviNix.Pos
                         }
 
                         break;
-                    case SalesActions.SelectCustomer:
+                    case SalesActions.Customer:
                         var customerId = Convert.ToInt32(containerButton.EntityID);
                         // The master database may be unreachable, and any failure shows "?"
                         // instead of stopping the layout.
@@ -206,7 +206,7 @@ namespace DraviNix.Pos
                         }
 
                         break;
-                    case SalesActions.ChangeTableOfTransaction:
+                    case SalesActions.SelectTable:
                         var cateringTableNumber = Convert.ToInt32(containerButton.EntityID);
 
                         var cateringTable = this.LocalContext.CateringTables.FirstOrDefault(ct => ct.CateringTableNumber == cateringTableNumber);

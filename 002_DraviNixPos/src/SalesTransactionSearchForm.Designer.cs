@@ -86,7 +86,7 @@ namespace DraviNix.Pos
       this.baseRibbon1.AllowIncrementalSearch = false;
       this.baseRibbon1.CancelButtonVisible = DevExpress.XtraBars.BarItemVisibility.Always;
       this.baseRibbon1.CRUDGroupVisible = false;
-      this.baseRibbon1.CurrentFormState = DraviNix.Winforms.EntryFormController.FormStates.FormState_Normal;
+      this.baseRibbon1.CurrentFormState = DraviNix.Winforms.EntryFormController.FormStates.Viewing;
       this.baseRibbon1.Dock = System.Windows.Forms.DockStyle.Top;
       this.baseRibbon1.EditButtonVisible = DevExpress.XtraBars.BarItemVisibility.Always;
       this.baseRibbon1.ImportExportVisible = false;

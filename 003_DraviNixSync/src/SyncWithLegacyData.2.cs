@@ -274,7 +274,7 @@ namespace DraviNix.Sync
                         TransactionDateTime = transactionDateTime,
                         TransactionStartedDateTime = transactionDateTime,
                         PosNumber = getValue<int>(reader, "v1_DocCol"),
-                        LoyaltyCardState = GenericData.LoyaltyCardStates.Requested
+                        LoyaltyCardState = GenericData.LoyaltyCardStates.Open
                     };
                     int customerExternalId = getValue<int>(reader, "headerCustSuppl");
                     if (customerExternalId != -1)

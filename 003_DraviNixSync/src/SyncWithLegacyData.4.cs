@@ -106,7 +106,7 @@ namespace DraviNix.Sync
                     switch (sLine.SalesTransactionDetailType)
                     {
 
-                        case SalesTransactionDetailTypes.SaleProductLine:
+                        case SalesTransactionDetailTypes.Product:
 
                             // First throws if the local product is missing, and that rolls back
                             // the whole sale.
@@ -231,7 +231,7 @@ namespace DraviNix.Sync
                             documentNumber++;
                             break;
 
-                        case SalesTransactionDetailTypes.SalePayment:
+                        case SalesTransactionDetailTypes.Payment:
                             // First throws if the local payment method is missing.
                             // PaymentMethodIdExternal is written as the back-office payment
                             // number.
@@ -260,10 +260,10 @@ namespace DraviNix.Sync
 
                             payNumber++;
                             break;
-                        case SalesTransactionDetailTypes.loyaltyPointsCollected:
+                        case SalesTransactionDetailTypes.LoyaltyPointsCollected:
                             // no need to send this information to BackOffice
                             break;
-                        case SalesTransactionDetailTypes.loyaltyPointsUsed:
+                        case SalesTransactionDetailTypes.LoyaltyPointsUsed:
                             // no need to send this information to BackOffice
                             break;
                         case SalesTransactionDetailTypes.CorrectionLine:

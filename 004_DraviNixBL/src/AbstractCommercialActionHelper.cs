@@ -73,7 +73,7 @@ namespace DraviNix.BL
 
                 // Fixed price actions compete rather than stack: the lowest fixed price found so
                 // far wins.
-                if (commercialAction.CommercialActionTypeCOID == (int)CommercialActionTypes.FixedPrice)
+                if (commercialAction.CommercialActionTypeCOID == (int)CommercialActionTypes.Promotion)
                 {
                     if (!checkCustomer(commercialAction, Customer)) continue;
 
@@ -127,15 +127,15 @@ namespace DraviNix.BL
                     decimal originalPrice = PriceManuallyEntered ?? Product.Price;
                     switch (thisCommercialActionType) 
                     {
-                        case CommercialActionTypes.FactoryOutlet:
-                            commercialActionPrice.SalesDetailType = SalesDetailTypes.FactoryOutlet;
+                        case CommercialActionTypes.NoInvoicing:
+                            commercialActionPrice.SalesDetailType = SalesDetailTypes.NoInvoicing;
                             break;
-                        case CommercialActionTypes.PercentageDiscount:
+                        case CommercialActionTypes.GlobalDiscountRate:
                             // Example: base 50 with DiscountRate1 20 gives 50 * (1 - 20/100) = 40;
                             // a missing rate leaves the price unchanged.
                             commercialActionPrice.Price = (commercialActionPrice.Price ?? originalPrice) * (1 - (commercialAction.DiscountRate1 ?? 0) / 100);
                             break;
-                        case CommercialActionTypes.UpsellVolumePercentageDiscount:
+                        case CommercialActionTypes.VolumeDiscountRate:
                             // The higher tier Qty2 is tested first so a quantity that reaches both
                             // tiers gets the Qty2 rate; a null Quantity counts as 0 and matches no
                             // tier unless the threshold is 0 or below.
@@ -148,12 +148,12 @@ namespace DraviNix.BL
                                 commercialActionPrice.Price = (commercialActionPrice.Price ?? originalPrice) * (1 - (commercialAction.DiscountRate1 ?? 0) / 100);
                             }
                             break;
-                        case CommercialActionTypes.AmountDiscount:
+                        case CommercialActionTypes.GlobalDiscountAmount:
                             // A null DiscountAmount1 makes the whole difference null, so the price
                             // becomes 0 rather than staying unchanged.
                             commercialActionPrice.Price = ((commercialActionPrice.Price ?? originalPrice) - commercialAction.DiscountAmount1) ?? 0;
                             break;
-                        case CommercialActionTypes.UpsellVolumeAmountDiscount:
+                        case CommercialActionTypes.VolumeDiscountAmount:
                             if (commercialAction.Qty2 != null && (Quantity ?? 0) >= commercialAction.Qty2)
                             {
                                 // Unlike AmountDiscount, a null DiscountAmount2 here leaves Price
@@ -165,7 +165,7 @@ namespace DraviNix.BL
                                 commercialActionPrice.Price = (commercialActionPrice.Price ?? originalPrice) - commercialAction.DiscountAmount1;
                             }
                             break;
-                        case CommercialActionTypes.Volume:
+                        case CommercialActionTypes.Bundle:
                             throw new Exception(String.Format("Commercial action of type {0} not yet implemented", thisCommercialActionType));
                     }
                     #endregion
@@ -269,7 +269,7 @@ namespace DraviNix.BL
 
             foreach (ICommercialAction commercialAction in ActiveCommercialActions)
             {
-                if (commercialAction.TriggerModeCOID == (int)CommercialActionTriggerModes.BarcodeVoucher)
+                if (commercialAction.TriggerModeCOID == (int)CommercialActionTriggerModes.Barcode)
                 {
 
                     if (Regex.IsMatch(Barcode, commercialAction.TriggerBarcode))

@@ -29,7 +29,7 @@ namespace DraviNix.BL
                 logoForSalesTicket = System.Drawing.Image.FromStream(new MemoryStream(picture.PictureData));
         }
         
-        public abstract ActionResult PrintTicket(SalesTransaction SelectedSalesTransaction, bool OpenDrawerFirst = false, bool SaveToDiskWhenErro = true, PosEventSignResult PosEventSignResult = null, bool IsTrainingMode = false, bool IsProForma = false, Company SelectedCustomer = null);
+        public abstract ActionResult PrintTicket(DraviNix.Data.SalesTransaction SelectedSalesTransaction, bool OpenDrawerFirst = false, bool SaveToDiskWhenErro = true, PosEventSignResult PosEventSignResult = null, bool IsTrainingMode = false, bool IsProForma = false, Company SelectedCustomer = null);
         public abstract void OpenDrawer();
         LocalPrintServer server = new LocalPrintServer();
         public virtual ActionResult GetPrinterState(bool QueueMustBeEmpty = false)

@@ -31,7 +31,7 @@ namespace DraviNix.BL
         public static SalesOrder New(SalesOrderTypes SalesOrderType)
         {
             SalesOrder salesOrder = new SalesOrder();
-            salesOrder.DeleteCOID = (int)DeleteCOIDS.IsActive;
+            salesOrder.DeleteCOID = (int)DeleteStates.Active;
             salesOrder.OrderDate = DateTime.Now;
             // Expiry is counted from the moment of creation, so with a 30-day default an order
             // made on day 1 expires on day 31.
@@ -55,8 +55,8 @@ namespace DraviNix.BL
         public static SalesOrderDetail NewDetail()
         {
             SalesOrderDetail newDetail = new SalesOrderDetail();
-            newDetail.DeleteCOID = (int)DeleteCOIDS.IsActive;
-            newDetail.SalesDetailTypeCOID = (int)SalesDetailTypes.Stock;
+            newDetail.DeleteCOID = (int)DeleteStates.Active;
+            newDetail.SalesDetailTypeCOID = (int)SalesDetailTypes.Normal;
             newDetail.DeliveryDetails = new List<DeliveryDetail>();
             return newDetail;
         }
@@ -66,7 +66,7 @@ namespace DraviNix.BL
         /// </summary>
         public static void Delete(SalesOrder currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = (int)DeleteCOIDS.ToBeDeleted;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -127,7 +127,7 @@ namespace DraviNix.BL
             if (State == EntityState.Detached)
             {
                 // Quotes and orders draw from separate number series.
-                if (SalesOrder.SalesOrderTypeCOID == (int)SalesOrderTypes.SalesOrder)
+                if (SalesOrder.SalesOrderTypeCOID == (int)SalesOrderTypes.Order)
                     SalesOrder.SalesOrderNumber = NextNumberBL.GetNextNumber(masterContext, "SalesOrder", ParameterBL.NextNumberReferenceSalesOrder, 1);
                 else
                     SalesOrder.SalesOrderNumber = NextNumberBL.GetNextNumber(masterContext, "SalesQuote", ParameterBL.NextNumberReferenceSalesQuote, 1);
@@ -147,7 +147,7 @@ namespace DraviNix.BL
 
                 if (State == EntityState.Detached) // nieuw order
                 {
-                    documentHistory.DocumentActionCOID = (int)DocumentActions.New; 
+                    documentHistory.DocumentActionCOID = (int)DocumentActions.Create; 
                     // A PDF is stored for new documents and for plain modifications. State changes
                     // record only the action, with no PDF.
                     documentHistory.PDF = ToPdf(SalesOrder).ToArray();
@@ -163,17 +163,17 @@ namespace DraviNix.BL
                         switch ((SalesOrderStates)SalesOrder.SalesOrderStateCOID)
                         {
                             case SalesOrderStates.Open:
-                                documentHistory.DocumentActionCOID = (int)DocumentActions.Open;
+                                documentHistory.DocumentActionCOID = (int)DocumentActions.ReOpen;
                                 break;
-                            case SalesOrderStates.Order:
+                            case SalesOrderStates.Ordered:
                                 documentHistory.DocumentActionCOID = (int)DocumentActions.Order;
                                 break;
                             case SalesOrderStates.Cancelled:
                                 documentHistory.DocumentActionCOID = (int)DocumentActions.Cancel;
                                 break;
-                            case SalesOrderStates.Deliverd:
-                            case SalesOrderStates.PartiallyDelivered:
-                                documentHistory.DocumentActionCOID = (int)DocumentActions.Deliver;
+                            case SalesOrderStates.Delivered:
+                            case SalesOrderStates.PartialDelivery:
+                                documentHistory.DocumentActionCOID = (int)DocumentActions.DeliveryCreate;
                                 break;
                             case SalesOrderStates.Closed:
                                 documentHistory.DocumentActionCOID = (int)DocumentActions.Close;
@@ -182,7 +182,7 @@ namespace DraviNix.BL
                     }
                     else
                     {
-                        documentHistory.DocumentActionCOID = (int)DocumentActions.Modified;
+                        documentHistory.DocumentActionCOID = (int)DocumentActions.Update;
                         // The version number is raised before rendering, so the stored PDF shows
                         // the new number.
                         SalesOrder.VersionNumber = SalesOrder.VersionNumber + 1;
@@ -221,7 +221,7 @@ namespace DraviNix.BL
         {
             ActionResult result = new ActionResult();
 
-            if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.Open && SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartiallyDelivered)
+            if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.Open && SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartialDelivery)
                 result.SetError("", "Wijzigen is niet meer toegestaan");
 
             
@@ -276,7 +276,7 @@ namespace DraviNix.BL
             }
             // New gives the order the current user, today's date and version 1 instead of taking
             // them from the quote.
-            SalesOrder newOrder = New(SalesOrderTypes.SalesOrder);
+            SalesOrder newOrder = New(SalesOrderTypes.Order);
 
             newOrder.AllowPartialDelivery = Quote.AllowPartialDelivery;
             newOrder.Customer = Quote.Customer;
@@ -315,7 +315,7 @@ namespace DraviNix.BL
             // saved here. Its change stays pending in masterContext until a later SaveChanges.
             if (newOrder.SalesOrderDetail.Count > 0)
             {
-                Quote.SalesOrderStateCOID = (int)SalesOrderStates.Order;
+                Quote.SalesOrderStateCOID = (int)SalesOrderStates.Ordered;
 
                 // The result of Save is ignored, so IsSucces is set even when saving the new order
                 // fails.
@@ -346,10 +346,10 @@ namespace DraviNix.BL
 
             // A Delivered order that still has deliverable quantity may be delivered again. Every
             // other state apart from Open and PartiallyDelivered is refused.
-            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Deliverd && SalesOrder.SalesOrderDetail.Any(x => x.IsDeleted == false && x.QuantityDeliverable > 0))
+            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Delivered && SalesOrder.SalesOrderDetail.Any(x => x.IsDeleted == false && x.QuantityDeliverable > 0))
             {
             }
-            else if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.Open && SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartiallyDelivered)
+            else if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.Open && SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartialDelivery)
             {
                 result.SetError("", "Enkel van open of gedeeltelijk geleverde bestellingen kan een zendnota getrokken worden.");
                 return result;
@@ -412,9 +412,9 @@ namespace DraviNix.BL
                     // This also checks deleted lines, so a deleted line that was never fully
                     // delivered keeps the order PartiallyDelivered.
                     if (reloadedSalesOrder.SalesOrderDetail.All(sod => sod.IsFullDelivered))
-                        reloadedSalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.Deliverd;
+                        reloadedSalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.Delivered;
                     else
-                        reloadedSalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.PartiallyDelivered;
+                        reloadedSalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.PartialDelivery;
 
                     // The state change on the reloaded order is saved only through deliveryBL.Save
                     // on the same context. The caller's SalesOrder instance is not updated.
@@ -445,12 +445,12 @@ namespace DraviNix.BL
                 return result;
             }
 
-            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.PartiallyDelivered || SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Deliverd)
+            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.PartialDelivery || SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Delivered)
             {
                 result.SetError("", "Een (gedeeltelijk) geleverd order kan niet geannuleerd worden.");
                 return result;
             }
-            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Order)
+            if (SalesOrder.SalesOrderStateCOID == (int)SalesOrderStates.Ordered)
             {
                 result.SetError("", "Deze offerte werd omgezet in een bestelling en kan daarom niet meer geannuleerd worden. Annuleer de bestelling in de plaats.");
                 return result;
@@ -495,7 +495,7 @@ namespace DraviNix.BL
         public ActionResult Close(SalesOrder SalesOrder, DraviNixMasterContext masterContext)
         {
             ActionResult result = new ActionResult();
-            if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartiallyDelivered)
+            if (SalesOrder.SalesOrderStateCOID != (int)SalesOrderStates.PartialDelivery)
             {
                 result.SetError("", "Enkel gedeeltelijk geleverde orders kunnen afgesloten worden. Annuleer het order in de plaats.");
                 return result;
@@ -527,7 +527,7 @@ namespace DraviNix.BL
             {
                 // Only active lines are loaded, and only when the collection is null. An already
                 // loaded collection is kept as it is.
-                SelectedSalesOrder.SalesOrderDetail = MasterContext.SalesOrderDetails.Where(sod => sod.SalesOrderId == SelectedSalesOrder.SalesOrderId && sod.DeleteCOID == (int)DeleteCOIDS.IsActive).ToList();
+                SelectedSalesOrder.SalesOrderDetail = MasterContext.SalesOrderDetails.Where(sod => sod.SalesOrderId == SelectedSalesOrder.SalesOrderId && sod.DeleteCOID == (int)DeleteStates.Active).ToList();
             }
             LoadSalesOrderDetail(SelectedSalesOrder.SalesOrderDetail, MasterContext);
         }

@@ -201,7 +201,7 @@ namespace DraviNix.BL
                     // of creating a duplicate.
                     if (salesOrder == null)
                     {
-                        salesOrder = AbstractSalesOrderBL.New(SalesOrderTypes.Bestelling);
+                        salesOrder = AbstractSalesOrderBL.New(SalesOrderTypes.Order);
                         salesOrder.Customer = customer;
                         salesOrder.OrderDate = singleOrder.orderPlacedDateTime;
                         salesOrder.CustomersReference = singleOrder.OurReference;

@@ -12,7 +12,7 @@ namespace DraviNix.BL
         {
             using (DraviNixMasterContext context = new DraviNixMasterContext()) // all changes in current context would be saved
             {
-                currentEntity.DeleteCOID = (int)DeleteCodes.Deleted;
+                currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
                 context.SaveChanges();
             }
         }
@@ -30,7 +30,7 @@ namespace DraviNix.BL
         /// </summary>
         public static BookYear Create()
         {
-            BookYear newBookYear = new BookYear { Description = DateTime.Now.Year.ToString(), DeleteCOID = (int)DeleteCodes.NotDeleted };
+            BookYear newBookYear = new BookYear { Description = DateTime.Now.Year.ToString(), DeleteCOID = (int)DeleteStates.Active };
             newBookYear.FromDate = new DateTime(DateTime.Now.Year, 1, 1);
             newBookYear.ToDate = new DateTime(DateTime.Now.Year, 12, 31);
             return newBookYear;
@@ -39,7 +39,7 @@ namespace DraviNix.BL
         public static List<BookYear> Get(DraviNixMasterContext masterContext)
         {
             return masterContext.BookYears
-                .Where(by => by.DeleteCOID == (int)DeleteCodes.NotDeleted)
+                .Where(by => by.DeleteCOID == (int)DeleteStates.Active)
                 .ToList<BookYear>();
         }
 
@@ -55,7 +55,7 @@ namespace DraviNix.BL
                return context.BookYears
                .Where(by =>
                         by.BookYearId != currentEntity.BookYearId &&
-                        by.DeleteCOID == (int)DeleteCodes.NotDeleted  &&
+                        by.DeleteCOID == (int)DeleteStates.Active  &&
                         ((currentEntity.FromDate < by.FromDate && currentEntity.ToDate >= by.FromDate) ||
                         ( currentEntity.FromDate <= by.ToDate && currentEntity.ToDate >= by.ToDate) ||
                         ( currentEntity.FromDate >= by.FromDate && currentEntity.ToDate <= by.ToDate)

@@ -44,7 +44,7 @@ namespace DraviNix.BL
                 ValidFrom = DateTime.Today,
                 ValidTo = DateTime.Today,
                 ApplyOnNetPrices = false,
-                CommercialActionStateCOID = (int)CommercialActionStates.Concept,
+                CommercialActionStateCOID = (int)CommercialActionStates.Proposal,
                 StopProcessing = true,//Standaard 'stop met andere acties'
                 TriggerModeCOID = (int)CommercialActionTriggerModes.Automatic
             };
@@ -65,7 +65,7 @@ namespace DraviNix.BL
     {
         public CommercialActionPrice()
         {
-            this.SalesDetailType = SalesDetailTypes.SalesDetail;
+            this.SalesDetailType = SalesDetailTypes.Normal;
         }
         public decimal? Price { get; set; }
         public SalesDetailTypes SalesDetailType { get; set; }

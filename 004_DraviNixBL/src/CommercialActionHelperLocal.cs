@@ -39,7 +39,7 @@ namespace DraviNix.BL
             DateTime validTo = DateTime.Today.AddMonths(-6);
             var result = DraviNixContext.CommercialActions.Include("CommercialActionProducts")
                  .Where(ca => ca.ValidFrom <= validFrom && ca.ValidTo >= validTo)
-                 .ToList<CommercialAction>().ToList<ICommercialAction>();
+                 .ToList<DraviNix.Data.CommercialAction>().ToList<ICommercialAction>();
             return result;
         }
 

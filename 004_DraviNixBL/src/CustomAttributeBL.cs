@@ -35,8 +35,8 @@ namespace DraviNix.BL
 			CustomAttribute.VariableTypeCOID = 4002;
 			CustomAttribute.CustomAttributeValues = new List<CustomAttributeValue>();
 
-            CustomAttribute.AttributeType = AttributeTypes.General;
-            CustomAttribute.SystemAttribute = SystemAttributes.None;
+            CustomAttribute.AttributeType = AttributeTypes.Normal;
+            CustomAttribute.SystemAttribute = SystemAttributes.NA;
 			return CustomAttribute;
 		}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VicTerminal.CreditCardCommunication;
 using System;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
@@ -153,13 +152,13 @@ namespace DraviNix.BL
             {
                 case DeliveryStates.Open: return false;
 
-                case DeliveryStates.ReadyToPrepare: return fromDeliveryStatus == DeliveryStates.Open;
+                case DeliveryStates.ReadyToSend: return fromDeliveryStatus == DeliveryStates.Open;
 
-                case DeliveryStates.ReadyToDelivery: return fromDeliveryStatus == DeliveryStates.ReadyToPrepare;
+                case DeliveryStates.Sent: return fromDeliveryStatus == DeliveryStates.ReadyToSend;
 
-                case DeliveryStates.Delivered: return fromDeliveryStatus == DeliveryStates.ReadyToDelivery;
+                case DeliveryStates.Invoiced: return fromDeliveryStatus == DeliveryStates.Sent;
 
-                case DeliveryStates.Cancelled: return fromDeliveryStatus == DeliveryStates.Open || fromDeliveryStatus == DeliveryStates.ReadyToPrepare || fromDeliveryStatus == DeliveryStates.ReadyToDelivery;
+                case DeliveryStates.Cancelled: return fromDeliveryStatus == DeliveryStates.Open || fromDeliveryStatus == DeliveryStates.ReadyToSend || fromDeliveryStatus == DeliveryStates.Sent;
 
                 default: return false;
             }
@@ -172,7 +171,7 @@ namespace DraviNix.BL
         public ActionResult SetReadyToSend()
         {
             ActionResult actionResult = new ActionResult();
-            if (!AllowStatusChange(DeliveryStates.ReadyToPrepare))
+            if (!AllowStatusChange(DeliveryStates.ReadyToSend))
             {
                 actionResult.SetError("", "Dit kan enkel als de status van de levering 'Open' is.");
                 return actionResult;
@@ -185,7 +184,7 @@ namespace DraviNix.BL
                 return actionResult;
             }
 
-            Delivery.DeliveryStateCOID = (int)DeliveryStates.ReadyToPrepare; ;
+            Delivery.DeliveryStateCOID = (int)DeliveryStates.ReadyToSend; ;
             // The result of Save is not passed on; the returned result only holds the state
             // checks.
             Save();
@@ -199,14 +198,14 @@ namespace DraviNix.BL
         {
             ActionResult actionResult = new ActionResult();
 
-            if (!AllowStatusChange(DeliveryStates.ReadyToDelivery))
+            if (!AllowStatusChange(DeliveryStates.Sent))
             {
                 actionResult.SetError("", "Dit kan enkel als de status van de levering 'Klaar om te verzenden' is.");
                 return actionResult;
             }
 
             Delivery.DeliveryDate = DateTime.Today;
-            Delivery.DeliveryStateCOID = (int)DeliveryStates.ReadyToDelivery;
+            Delivery.DeliveryStateCOID = (int)DeliveryStates.Sent;
 
             Save();
 
@@ -227,13 +226,13 @@ namespace DraviNix.BL
 
             // Checked before AllowStatusChange so an invoiced delivery gets a clear message
             // instead of the generic state error.
-            if (Delivery.DeliveryStateCOID == (int)DeliveryStates.Delivered)
+            if (Delivery.DeliveryStateCOID == (int)DeliveryStates.Invoiced)
             {
                 actionResult.SetError("", "Reeds gefactureerd.");
                 return actionResult;
             }
 
-            if (!AllowStatusChange(DeliveryStates.Delivered))
+            if (!AllowStatusChange(DeliveryStates.Invoiced))
             {
                 actionResult.SetError("", "Dit kan enkel als de status van de levering 'Verzonden' is.");
                 return actionResult;
@@ -352,7 +351,7 @@ namespace DraviNix.BL
                 if (groupedSalesDetailTypes.Count() == 1) dd.SalesDetailTypeCOID = groupedSalesDetailTypes.First().COID;
             }
             else dd.SalesDetailTypeCOID = (int)SalesDetailTypes.Normal;
-            dd.BackOrderState = BackOrderStates.Start;
+            dd.BackOrderState = BackOrderStates.Open;
             return dd;
         }
 

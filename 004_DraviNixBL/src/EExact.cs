@@ -229,5 +229,25 @@ namespace DraviNix.BL
     {
 
     }
+    public class ExactParty
+    {
+        [XmlAttribute("ID")]
+        public string Id { get; set; }
+        [XmlAttribute("code")]
+        public string Code { get; set; }
+        [XmlElement("Name")]
+        public string Name { get; set; }
+    }
+    public class ExactSalesPerson
+    {
+
+    }
+    public class ExactItem
+    {
+        [XmlAttribute("code")]
+        public string Code { get; set; }
+        [XmlElement("Description")]
+        public string Description { get; set; }
+    }
    
 }

@@ -57,24 +57,24 @@ namespace DraviNix.BL
             // here pass without errors.
             switch ((VariableTypes)entityAttribute.CustomAttribute.VariableTypeCOID)
             {
-                case VariableTypes.Value_decimal:
+                case VariableTypes.Numeric:
                     // Uses the current culture, so whether "1,5" or "1.5" parses depends on the
                     // machine settings.
                     if (!decimal.TryParse(entityAttribute.CustomAttributeValue2, out var _)) actionResult.SetError(nameof(entityAttribute.CustomAttributeValue2), "Waarde is geen getal");
                     break;
-                case VariableTypes.Value_text:
+                case VariableTypes.String:
                     // The text is checked only for null or empty, so whitespace passes.
                     if (string.IsNullOrEmpty(entityAttribute.CustomAttributeValue2)) actionResult.SetError(nameof(entityAttribute.CustomAttributeValue2), "Vul een waarde in");
                     break;
-                case VariableTypes.Value_datetime:
+                case VariableTypes.Date:
                     if (!DateTime.TryParse(entityAttribute.CustomAttributeValue2, out var _)) actionResult.SetError(nameof(entityAttribute.CustomAttributeValue2), "Waarde is geen geldige datum");
                     break;
-                case VariableTypes.Value_list:
+                case VariableTypes.Lookup:
                     // A list attribute stores the chosen value's id in CustomAttributeValueId, not
                     // text in CustomAttributeValue2.
                     if (!entityAttribute.CustomAttributeValueId.HasValue) actionResult.SetError(nameof(entityAttribute.CustomAttributeValueId), "Kies een lijstwaarde");
                     break;
-                case VariableTypes.Value_yesno:
+                case VariableTypes.YesNo:
                     // A null value is treated as empty and rejected. ToUpper makes the check
                     // case-insensitive, so "ja" and "Waar" are accepted.
                     if (!new string[] { "YES", "NO", "JA", "NEE", "X", "-", "TRUE", "FALSE", "WAAR", "ONWAAR", "1", "0" }.Contains((entityAttribute.CustomAttributeValue2 ?? "").ToUpper())) actionResult.SetError(nameof(entityAttribute.CustomAttributeValue2), "Gelieve een Ja of Nee in te vullen");

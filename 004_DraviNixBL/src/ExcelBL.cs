@@ -1,5 +1,4 @@
 using log4net;
-using DraviNix.API.DraviNixWCF;
 using DraviNix.GenericData;
 using DraviNix.GUI;
 using DraviNix.MasterData;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using DraviNix.API.Models;
 using System.Net.Http;
 using DevExpress.Spreadsheet;
 using System.Text.RegularExpressions;
@@ -16,7 +14,6 @@ using System.Data.Entity.Validation;
 using System.Data.Entity;
 
 using DevExpress.Data.Helpers;
-using DraviNix.MasterData.Helpers;
 
 
 namespace DraviNix.BL

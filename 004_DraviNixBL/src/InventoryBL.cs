@@ -3,13 +3,8 @@ using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraSpreadsheet;
-using DraviNix.Data.DraviNix.Report;
-using DraviNix.Data.DraviNix.Report.Spreadsheet;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
-using DraviNix.MasterData.MailModels;
-using DraviNix.MasterData.WebApiModel;
-using DraviNix.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -82,7 +77,7 @@ namespace DraviNix.BL
         /// A detail gets a zone only when the warehouse has none or exactly one. With several zones
         /// the zone stays null for the caller to choose.
         /// </summary>
-        public InventoryProduct CreateDetail(Warehouse warehouse, InventoryProductTypes InventoryProductType = InventoryProductTypes.Counted)
+        public InventoryProduct CreateDetail(Warehouse warehouse, InventoryProductTypes InventoryProductType = InventoryProductTypes.NormalCounting)
         {
 
             InventoryProduct detail = new InventoryProduct();
@@ -130,7 +125,7 @@ namespace DraviNix.BL
         {
             Inventory inventory = context.Inventories.Include("InventoryProducts.Product").FirstOrDefault(x => x.DateFrom <= DateTime.Today
             && x.DateTo >= DateTime.Today
-            && x.InventoryStateCOID == (int)InventoryStates.Concept
+            && x.InventoryStateCOID == (int)InventoryStates.New
             && x.WarehouseId == SelectedWarehouseId);
 
             if (inventory == null)
@@ -140,7 +135,7 @@ namespace DraviNix.BL
                 // A new inventory stays active for one month from today.
                 inventory.DateTo = DateTime.Today.AddMonths(1);
                 inventory.Description = string.Format("Inventaris gestart op {0}", DateTime.Today);
-                inventory.InventoryStateCOID = (int)InventoryStates.Concept;
+                inventory.InventoryStateCOID = (int)InventoryStates.New;
                 inventory.InventoryTypeCOID =(int) InventoryTypes.ByWarehouse;
                 inventory.WarehouseId = SelectedWarehouseId;
                 context.Inventories.Add(inventory);
@@ -155,18 +150,18 @@ namespace DraviNix.BL
         public ActionResult TryCloseInventory(Inventory SelectedInventory)
         {
             var result = new ActionResult();
-            if (SelectedInventory.InventoryState == InventoryStates.Cancelled)
+            if (SelectedInventory.InventoryState == InventoryStates.Canceled)
             {
                 result.SetError("Inventaris werd reeds geannuleerd");
             }
-            else if (SelectedInventory.InventoryState == InventoryStates.Finished)
+            else if (SelectedInventory.InventoryState == InventoryStates.Ended)
             {
                 result.SetError("Inventaris werd reeds afgesloten");
             }
 
             if (!result.HasErrors)
             {
-                SelectedInventory.InventoryStateCOID = (int)InventoryStates.Finished;
+                SelectedInventory.InventoryStateCOID = (int)InventoryStates.Ended;
                 // The code entity is reloaded so the navigation property matches the new COID
                 // before saving.
                 SelectedInventory.InventoryStateCode = context.Codes.Find(SelectedInventory.InventoryStateCOID);
@@ -216,15 +211,15 @@ namespace DraviNix.BL
                 {
                     switch (detail.InventoryProductType)
                     {
-                        case InventoryProductTypes.Counted:
+                        case InventoryProductTypes.NormalCounting:
                             product.QuantityTotalCounted = (product.QuantityTotalCounted ?? 0m) + detail.Quantity;
                             break;
 
-                        case InventoryProductTypes.Correction:
+                        case InventoryProductTypes.RestartCounting:
                             product.QuantityTotalCounted = detail.Quantity;
                             break;
                         
-                        case InventoryProductTypes.Extra:
+                        case InventoryProductTypes.ResetToZero:
                             product.QuantityTotalCounted = 0m;
                             break;
                     }
@@ -334,7 +329,7 @@ namespace DraviNix.BL
                             continue;
                         }
 
-                        InventoryProduct newDetail = this.CreateDetail(inventory.Warehouse,InventoryProductTypes.Counted);
+                        InventoryProduct newDetail = this.CreateDetail(inventory.Warehouse,InventoryProductTypes.NormalCounting);
                         newDetail.ProductId = product.ProductId;
                         newDetail.Product = product;
 

@@ -12,10 +12,10 @@ namespace DraviNix.BL
             ActionResult res = new ActionResult();
 
             if (string.IsNullOrEmpty(SelectedItem.ItemCode))
-                res.SetError(nameof(Item.ItemCode), "Mag niet leeg zijn");
+                res.SetError(nameof(IItem.ItemCode), "Mag niet leeg zijn");
 
             if (string.IsNullOrEmpty(SelectedItem.Description1))
-                res.SetError(nameof(Item.Description1), "Mag niet leeg zijn");
+                res.SetError(nameof(IItem.Description1), "Mag niet leeg zijn");
 
             return res;
         }

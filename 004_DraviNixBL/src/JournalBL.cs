@@ -9,7 +9,7 @@ namespace DraviNix.BL
         public static void Delete(Journal currentEntity, DraviNixMasterContext masterContext)
         {
             // Only marks the journal for deletion; the row stays in the database.
-            currentEntity.DeleteCOID = (int)DeleteCodes.GemarkeerdVoorVerwijderingNogNietDoorgevoerd;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 

@@ -17,7 +17,7 @@ namespace DraviNix.BL
         /// </summary>
         public static void Delete(Language currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = (int)DeleteCommands.Delete;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
         public static ActionResult Validate(Language currentEntity)
@@ -31,7 +31,7 @@ namespace DraviNix.BL
         public static Language Create()
         {
             Language currentEntity = new Language() { Name = "Nieuwe taal" };
-            currentEntity.DeleteCOID = (int)DeleteCommands.None;
+            currentEntity.DeleteCOID = (int)DeleteStates.Active;
             return currentEntity;
         }
 
@@ -45,13 +45,13 @@ namespace DraviNix.BL
 
             // A live language with the same code is a conflict; a soft-deleted one is revived with
             // the new name instead of adding a second row.
-            if (existentLang.DeleteCOID == (int)DeleteCommands.None)
+            if (existentLang.DeleteCOID == (int)DeleteStates.Active)
             {
                 ar.SetError("Language", $"Taal met deze code bestaat reeds: {existentLang}");
             }
             else
             {
-                existentLang.DeleteCOID = (int)DeleteCommands.None;
+                existentLang.DeleteCOID = (int)DeleteStates.Active;
                 existentLang.Name = CurrentEntity.Name;
                 masterContext.SaveChanges();
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DraviNix.GenericData;
-using DraviNix.GenericData.Extensions;
 using DraviNix.MasterData;
 using System.Data.Entity;
 

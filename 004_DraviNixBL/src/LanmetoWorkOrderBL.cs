@@ -45,23 +45,23 @@ namespace DraviNix.BL
         /// </summary>
         private static LanmetoWorkOrderStates GetNewState(LanmetoWorkOrder lanmetoWorkOrder)
         {
-            LanmetoWorkOrderStates newState = LanmetoWorkOrderStates.Nieuw;
+            LanmetoWorkOrderStates newState = LanmetoWorkOrderStates.Open;
             var lastExecution = lanmetoWorkOrder.LanmetoWorkExecutions.OrderByDescending(ewe => ewe.DatetTimeFrom).FirstOrDefault();
             // A latest visit that solved the problem moves the order to SignaalNaarKlant while any
             // execution is still not Gefactureerd, and to OplossingVoltooid once all are.
-            if (lastExecution != null && lastExecution.LanmetoWorkExecutionResultCOID == (int)LanmetoWorkExecutionResults.OpgelostDoorGarvivex)
+            if (lastExecution != null && lastExecution.LanmetoWorkExecutionResultCOID == (int)LanmetoWorkExecutionResults.Solved)
             {
-                if (lanmetoWorkOrder.LanmetoWorkExecutions.Any(ewe => ewe.InvoicingState != InvoicingStates.Gefactureerd))
-                    newState = LanmetoWorkOrderStates.SignaalNaarKlant;
+                if (lanmetoWorkOrder.LanmetoWorkExecutions.Any(ewe => ewe.InvoicingState != InvoicingStates.Invoiced))
+                    newState = LanmetoWorkOrderStates.Finished;
                 else
-                    newState = LanmetoWorkOrderStates.OplossingVoltooid;
+                    newState = LanmetoWorkOrderStates.Closed;
             }
             else
             {
                 if (lanmetoWorkOrder.AssignedToUserId.HasValue)
-                    newState = LanmetoWorkOrderStates.WerkEnToegewezen;
+                    newState = LanmetoWorkOrderStates.Assigned;
                 else
-                    newState = LanmetoWorkOrderStates.Nieuw;
+                    newState = LanmetoWorkOrderStates.Open;
             }
 
             return newState;
@@ -92,7 +92,7 @@ namespace DraviNix.BL
                 PriorityCOID = 2302,
                 AttachedDocuments = new List<AttachedDocument>()
             };
-            SetState(newLanmetoWorkOrder, LanmetoWorkOrderStates.Nieuw);
+            SetState(newLanmetoWorkOrder, LanmetoWorkOrderStates.Open);
             return newLanmetoWorkOrder;
         }
 
@@ -157,10 +157,10 @@ namespace DraviNix.BL
             LanmetoWorkExecution we = CreateWorkExecution();
             we.DatetTimeFrom = DateTime.Now;
             we.DatetTimeTo = DateTime.Now;
-            we.LanmetoWorkExecutionResultCOID = (int)LanmetoWorkExecutionResults.OpgelostDoorGarvivex;
+            we.LanmetoWorkExecutionResultCOID = (int)LanmetoWorkExecutionResults.Solved;
             we.UserId = TechnicianId;
-            we.LanmetoWorkExecutionTypeCOID = (int)LanmetoWorkExecutionTypes.Montage;
-            we.TravelSalesDetailTypeCOID = (int)SalesDetailTypes.NormaalTarief;
+            we.LanmetoWorkExecutionTypeCOID = (int)LanmetoWorkExecutionTypes.Installation;
+            we.TravelSalesDetailTypeCOID = (int)SalesDetailTypes.Normal;
             lanmetoWorkOrder.LanmetoWorkExecutions.Add(we);
 
             Save(lanmetoWorkOrder);
@@ -269,7 +269,7 @@ namespace DraviNix.BL
             // up; each one is marked Gefactureerd below, so running this again does not bill it
             // twice.
             foreach (LanmetoWorkExecution workExecution in SelectedLanmetoWorkOrder.LanmetoWorkExecutions
-                .Where(ewe => ewe.InvoicingState == InvoicingStates.TeFactureren && ewe.WorkSalesDetailType == SalesDetailTypes.NormaalTarief))
+                .Where(ewe => ewe.InvoicingState == InvoicingStates.WaitingForInvoicing && ewe.WorkSalesDetailType == SalesDetailTypes.Normal))
             {
                 // The total before this execution's lines is kept so the execution is linked to
                 // the invoice only if it added an amount.
@@ -277,22 +277,22 @@ namespace DraviNix.BL
                 salesInvoiceBL.AddDetail(salesInvoice, $"Prestatie #{workExecution.LanmetoWorkExecutionId} van {workExecution.DatetTimeFrom:d}");
 
                 TimeSpan workDuur = workExecution.DatetTimeTo.Subtract(workExecution.DatetTimeFrom);
-                if (workExecution.WorkSalesDetailTypeCOID == (int)SalesDetailTypes.NormaalTarief && workDuur.TotalMinutes > 0 && ParameterBL.LanmetoPricePerHourWork != 0)
+                if (workExecution.WorkSalesDetailTypeCOID == (int)SalesDetailTypes.Normal && workDuur.TotalMinutes > 0 && ParameterBL.LanmetoPricePerHourWork != 0)
                 {
                     int minutes = Convert.ToInt32(workDuur.TotalMinutes);
                     if (ParameterBL.LanmetoMinuteCountSlice != 0)
                         minutes = (((Convert.ToInt32(minutes + ParameterBL.LanmetoMinuteCountSlice - 1) / ParameterBL.LanmetoMinuteCountSlice)) * ParameterBL.LanmetoMinuteCountSlice);
                     // Hours to two decimals, e.g. 45 minutes gives 0.75.
-                    salesInvoiceBL.AddDetail(salesInvoice, "Werkuren", quantity: Convert.ToDecimal(Math.Round(minutes * (1 / 60d), 2)), priceExVat: ParameterBL.LanmetoPricePerHourWork, vatId: ParameterBL.LanmetoVatIdForWorkExecutions, articleId: (int)LanmetoArticleIds.Werkuren);
+                    salesInvoiceBL.AddDetail(salesInvoice, "Werkuren", Quantity: Convert.ToDecimal(Math.Round(minutes * (1 / 60d), 2)), PriceExVat: ParameterBL.LanmetoPricePerHourWork, VatId: ParameterBL.LanmetoVatIdForWorkExecutions);
                 }
-                if (workExecution.TravelSalesDetailTypeCOID == (int)SalesDetailTypes.NormaalTarief)
+                if (workExecution.TravelSalesDetailTypeCOID == (int)SalesDetailTypes.Normal)
                 {
                     if (workExecution.TravelTime > 0 && ParameterBL.LanmetoPricePerHourTravelTime != 0)
-                        salesInvoiceBL.AddDetail(salesInvoice, "Reistijd", quantity: workExecution.TravelTime / 60m, priceExVat: ParameterBL.LanmetoPricePerHourTravelTime, vatId: ParameterBL.LanmetoVatIdForWorkExecutions, articleId: (int)LanmetoArticleIds.Reistijd);
+                        salesInvoiceBL.AddDetail(salesInvoice, "Reistijd", Quantity: workExecution.TravelTime / 60m, PriceExVat: ParameterBL.LanmetoPricePerHourTravelTime, VatId: ParameterBL.LanmetoVatIdForWorkExecutions);
                     if (workExecution.TravelDistance > 0)
                     {
                         if (ParameterBL.LanmetoPriceKmTravelDistance != 0) 
-                            salesInvoiceBL.AddDetail(salesInvoice, "Kilometervergoeding", quantity: workExecution.TravelDistance, priceExVat: ParameterBL.LanmetoPriceKmTravelDistance, vatId: ParameterBL.LanmetoVatIdForWorkExecutions, articleId: (int)LanmetoArticleIds.Kilometer); //ingegeven tarief
+                            salesInvoiceBL.AddDetail(salesInvoice, "Kilometervergoeding", Quantity: workExecution.TravelDistance, PriceExVat: ParameterBL.LanmetoPriceKmTravelDistance, VatId: ParameterBL.LanmetoVatIdForWorkExecutions); //ingegeven tarief
                         else 
                         {
                             //tariefschaal 
@@ -309,13 +309,13 @@ namespace DraviNix.BL
                                     break;
                                 }
                             }
-                            salesInvoiceBL.AddDetail(salesInvoice, "Verplaatsingsvergoeding", quantity: km, priceExVat: selected.Item2, vatId: ParameterBL.LanmetoVatIdForWorkExecutions, articleId: (int)LanmetoArticleIds.Kilometer);
+                            salesInvoiceBL.AddDetail(salesInvoice, "Verplaatsingsvergoeding", Quantity: km, PriceExVat: selected.Item2, VatId: ParameterBL.LanmetoVatIdForWorkExecutions);
                         }
                     }
                 }
                 string descriptionOnHeaderLine = "Onderdelen en vervangstukken";
                 foreach (LanmetoWorkExecutionDetail det in workExecution.LanmetoWorkExecutionDetails
-                    .Where(ewed => ewed.SalesDetailType == SalesDetailTypes.NormaalTarief))
+                    .Where(ewed => ewed.SalesDetailType == SalesDetailTypes.Normal))
                 {
                     // Parts with no quantity or no price are left off the invoice, and the header
                     // line is added only before the first part that is billed.
@@ -325,9 +325,9 @@ namespace DraviNix.BL
                         salesInvoiceBL.AddDetail(salesInvoice, descriptionOnHeaderLine);
                         descriptionOnHeaderLine = "";
                     }
-                    salesInvoiceBL.AddDetail(salesInvoice, det.Description, quantity: det.Quantity, priceExVat: det.PriceExVat, vatId: ParameterBL.LanmetoVatIdForWorkExecutions, articleId: (int)LanmetoArticleIds.Gamma);
+                    salesInvoiceBL.AddDetail(salesInvoice, det.Description, Quantity: det.Quantity, PriceExVat: det.PriceExVat, VatId: ParameterBL.LanmetoVatIdForWorkExecutions);
                 }
-                workExecution.InvoicingState = InvoicingStates.Gefactureerd;
+                workExecution.InvoicingState = InvoicingStates.Invoiced;
                 // Change detection has to run after the state change so the totals and the invoice
                 // link are saved together with it.
                 masterContext.ChangeTracker.DetectChanges();
@@ -363,9 +363,9 @@ namespace DraviNix.BL
         public void ApproveForInvoicing(LanmetoWorkOrder SelectedLanmetoWorkOrder)
         {
             foreach (LanmetoWorkExecution lanmetoWorkExecution in SelectedLanmetoWorkOrder.LanmetoWorkExecutions
-                .Where(ewe => ewe.InvoicingState == InvoicingStates.NietGefactureerd))
+                .Where(ewe => ewe.InvoicingState == InvoicingStates.WaitingForApproval))
             {
-                lanmetoWorkExecution.InvoicingState = InvoicingStates.TeFactureren;
+                lanmetoWorkExecution.InvoicingState = InvoicingStates.WaitingForInvoicing;
                 // DetectChanges runs after each assignment so the context sees every execution
                 // change before the single SaveChanges.
                 masterContext.ChangeTracker.DetectChanges();
@@ -392,10 +392,10 @@ namespace DraviNix.BL
         {
             return new LanmetoWorkExecution()
             {
-                LanmetoWorkExecutionLocationCOID = (int)LanmetoWorkExecutionLocations.Werkplaats,
-                WorkSalesDetailTypeCOID = (int)SalesDetailTypes.NormaalTarief,
+                LanmetoWorkExecutionLocationCOID = (int)LanmetoWorkExecutionLocations.Home,
+                WorkSalesDetailTypeCOID = (int)SalesDetailTypes.Normal,
                 LanmetoWorkExecutionDetails = new List<LanmetoWorkExecutionDetail>(),
-                InvoicingState = InvoicingStates.NietGefactureerd
+                InvoicingState = InvoicingStates.WaitingForApproval
             };
         }
 
@@ -423,7 +423,7 @@ namespace DraviNix.BL
             return result;
         }
 
-        public static LanmetoWorkExecutionDetail CreateWorkExecutionDetail(SalesDetailTypes SalesDetailType = SalesDetailTypes.NormaalTarief)
+        public static LanmetoWorkExecutionDetail CreateWorkExecutionDetail(SalesDetailTypes SalesDetailType = SalesDetailTypes.Normal)
         {
             return new LanmetoWorkExecutionDetail() { SalesDetailTypeCOID = (int)SalesDetailType };
         }

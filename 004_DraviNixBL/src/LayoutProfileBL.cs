@@ -12,7 +12,7 @@ namespace DraviNix.BL
     {
         public static ActionResult Validate(LayoutProfile LayoutProfileToValidate)
         {
-            ActionResult result = new ActionResult() { ActionState = ActionStates.OK };
+            ActionResult result = new ActionResult() { ActionState = ActionStates.Ok };
 
             if (string.IsNullOrEmpty(LayoutProfileToValidate.Description))
             {
@@ -51,7 +51,7 @@ namespace DraviNix.BL
 
             // Only buttons whose source is Button need a ButtonType; other sources may leave it
             // empty.
-            if (LayoutProfileContainerButtonToValidate.LayoutProfileContainerButtonSource == (int)DraviNix.GenericData.LayoutProfileContainerButtonSources.Button
+            if (LayoutProfileContainerButtonToValidate.LayoutProfileContainerButtonSource == (int)DraviNix.GenericData.LayoutProfileContainerButtonSources.SingleButton
                                     && !LayoutProfileContainerButtonToValidate.ButtonType.HasValue)
                 result.SetError("ButtonType", "Type is niet ingevuld");
 
@@ -65,16 +65,16 @@ namespace DraviNix.BL
 
 
         /// <summary>
-        /// New buttons start at 2 by 2, live, with a text type and a library image, so they pass
+        /// New buttons start at 2 by 2, live, with no action yet and a library image, so they pass
         /// Validate straight away.
         /// </summary>
         public static LayoutProfileContainerButton CreateButton()
         {
-            var button = new LayoutProfileContainerButton { HorizontalScale = 2, VerticalScale = 2, LayoutProfileContainerButtonSource = (int)DraviNix.GenericData.LayoutProfileContainerButtonSources.Button, ImageSource = (int)ButtonImageSource.Library, ButtonType = (int)ButtonTypes.Text };
+            var button = new LayoutProfileContainerButton { HorizontalScale = 2, VerticalScale = 2, LayoutProfileContainerButtonSource = (int)DraviNix.GenericData.LayoutProfileContainerButtonSources.SingleButton, ImageSource = (int)ImageSources.ButtonDefinition, ButtonType = (int)SalesActions.Undefined };
 
-            button.DeleteCOID = (int)DeleteCommands.None;
+            button.DeleteCOID = (int)DeleteStates.Active;
 
-            button.ImageSource = (int)DraviNix.GenericData.ButtonImageSource.Library; ;
+            button.ImageSource = (int)DraviNix.GenericData.ImageSources.ButtonDefinition; ;
 
             return button;
         }
@@ -91,7 +91,7 @@ namespace DraviNix.BL
                 {
                     // The Any also passes over the button itself, so whether a live button is
                     // marked depends on what OverlapsWith returns for itself.
-                    button.OverlapsWithOtherButton = button.DeleteCOID == (int)DeleteCommands.None && container.LayoutProfileContainerButtons.Any(x => x.DeleteCOID == (int)DeleteCommands.None && x.OverlapsWith(button));
+                    button.OverlapsWithOtherButton = button.DeleteCOID == (int)DeleteStates.Active && container.LayoutProfileContainerButtons.Any(x => x.DeleteCOID == (int)DeleteStates.Active && x.OverlapsWith(button));
                 }
             }
         }

@@ -11,7 +11,7 @@ namespace DraviNix.BL
     {
         public static ActionResult Validate(LayoutProfileContainer LayoutProfileContainerToValidate)
         {
-            ActionResult ar = new ActionResult() { ActionState = ActionStates.OK };
+            ActionResult ar = new ActionResult() { ActionState = ActionStates.Ok };
             if (string.IsNullOrEmpty(LayoutProfileContainerToValidate.DescriptionContainer))
             {
                 ar.SetError("DescriptionContainer", "Mag niet leeg zijn");

@@ -1,7 +1,6 @@
 using System.Linq;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
-using DraviNix.MasterData.QuerryHelpers;
 
 namespace DraviNix.BL
 {
@@ -29,7 +28,7 @@ namespace DraviNix.BL
                 {
                     Description = "Stockcorrectie bij overzet van de voorraad van V6 naar V7",
                     LookupGroup = "MiscStockDetailType",
-                    DeleteCOID = (int)DeleteCommands.None,
+                    DeleteCOID = (int)DeleteStates.Active,
                     Comment = idInComment,
                 };
 
@@ -44,7 +43,7 @@ namespace DraviNix.BL
 
         public static void Delete(Lookup currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = (int)DeleteCommands.Delete;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -52,7 +51,7 @@ namespace DraviNix.BL
         {
             // New lookups use the first group, because it is the only group allowed right now.
             Lookup result = new Lookup() { Description = "Nieuw", LookupGroup = LookupGroups[0] };
-            result.DeleteCOID = (int)DeleteCommands.None;
+            result.DeleteCOID = (int)DeleteStates.Active;
             return result;
         }
 

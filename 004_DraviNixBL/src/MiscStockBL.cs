@@ -30,9 +30,9 @@ namespace DraviNix.BL
 
             if (currentEntity.WarehouseId == 0) ar.SetError(nameof(currentEntity.WarehouseId), $"Gelieve het magazijn te specifiëren.");
             // Only live detail lines are checked, so deleted lines with empty fields are ignored.
-            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteCommands.None && msd.ProductId == 0)) ar.SetError("", "Er zijn detail lijnen zonder artikel");
-            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteCommands.None && msd.MiscStockTypeId == 0)) ar.SetError("", "Er zijn detail lijnen zonder type correctie");
-            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteCommands.None && msd.Quantity == 0)) ar.SetError("", "Er zijn detail lijnen zonder aantal");
+            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteStates.Active && msd.ProductId == 0)) ar.SetError("", "Er zijn detail lijnen zonder artikel");
+            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteStates.Active && msd.MiscStockTypeId == 0)) ar.SetError("", "Er zijn detail lijnen zonder type correctie");
+            if (currentEntity.MiscStockDetails.Any(msd => msd.DeleteCOID == (int)DeleteStates.Active && msd.Quantity == 0)) ar.SetError("", "Er zijn detail lijnen zonder aantal");
 
             return ar;
         }
@@ -43,7 +43,7 @@ namespace DraviNix.BL
             {
                 CreationDate = DateTime.Now,
                 CreationUserId = ParameterBL.CurrentUserId,
-                DeleteCOID = (int)DeleteCommands.None,
+                DeleteCOID = (int)DeleteStates.Active,
                 MiscStockStateCOID = (int)MiscStockStates.Open,
                 MiscStockDetails = new List<MiscStockDetail>(),
                 ProductStockHistories = new List<ProductStockHistory>(),
@@ -114,7 +114,7 @@ namespace DraviNix.BL
         public static MiscStockDetail CreateDetail(Product product = null, decimal? Quantity = default)
         {
             MiscStockDetail result = new MiscStockDetail();
-            result.DeleteCOID = (int)DeleteCommands.None;
+            result.DeleteCOID = (int)DeleteStates.Active;
             // ProductId 0 and Quantity 0 are placeholders that Validate rejects until they are
             // filled in.
             result.ProductId = product?.ProductId ?? 0;

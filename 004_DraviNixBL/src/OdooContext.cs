@@ -119,8 +119,8 @@ namespace DraviNix.BL
         public T[] GetEntities<T>(string[] Fields = null, object[] Filter = null, int? Offset = null, int? Limit = null, string Order = null, Expression<Func<T, bool>> FilterExpression = null)
         {
             // Throws a NullReferenceException when T has no OdooModelAttribute.
-            var OdooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
-            var Model = OdooModelAttribute.Name;
+            var odooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
+            var Model = odooModelAttribute.Name;
 
             var odooRoot = new OdooRoot
             {
@@ -335,8 +335,8 @@ namespace DraviNix.BL
                 beforeSave.BeforeSave();
             }
             
-            var OdooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
-            var Model = OdooModelAttribute.Name;
+            var odooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
+            var Model = odooModelAttribute.Name;
             var odooRoot = new OdooRoot
             {
                 id = idCounter++,
@@ -372,8 +372,8 @@ namespace DraviNix.BL
             {
                 beforeSave.BeforeSave();
             }
-            var OdooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
-            var Model = OdooModelAttribute.Name;
+            var odooModelAttribute = typeof(T).GetCustomAttributes(false).FirstOrDefault(x => x is OdooModelAttribute) as OdooModelAttribute;
+            var Model = odooModelAttribute.Name;
             object[] args = null;
             // With the workaround, a leading null is placed before the values. getResponse leaves
             // that null out when serializing, so the positional args reach the server unchanged.

@@ -1,10 +1,8 @@
-using Log4NetWrapper;
 using Newtonsoft.Json.Linq;
 using Odoo.Data;
 using DraviNix.BL.Helper;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
-using DraviNix.MasterData.Enums;
 using DraviNixFDM;
 using System;
 using System.Collections.Generic;
@@ -162,7 +160,7 @@ namespace DraviNix.BL
                     var isAmazon = odooOrderDetails.Any(x => Odoo.Data.Helper.GetId(x.product_id).Value == amazonProductId);
                     if (newOrder == null)
                     {
-                        newOrder = AbstractSalesOrderBL.New(SalesOrderTypes.ExportOrder);
+                        newOrder = AbstractSalesOrderBL.New(SalesOrderTypes.Order);
                         newOrder.Customer = customer;
                         newOrder.OrderDate = odooSalesOrder.date_order;
                         // The prefix set here must start with "Odoo:" or "Amazon:" and be followed

@@ -1,5 +1,4 @@
 using DraviNix.MasterData;
-using DraviNix.MasterData.Enums;
 using DraviNix.GenericData;
 
 namespace DraviNix.BL
@@ -12,7 +11,7 @@ namespace DraviNix.BL
         public static void Delete(PaymentCondition currentEntity, DraviNixMasterContext masterContext)
         {
             // Delete deactivates the entity
-            currentEntity.DeleteCOID = (int)Availability.NoLongerAvailable;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -36,7 +35,7 @@ namespace DraviNix.BL
         {
             var newEntity = new PaymentCondition { Description = "Nieuwe betalingsconditie" };
             // New entity is AVAILABLE...
-            newEntity.DeleteCOID = (int)Availability.Available;
+            newEntity.DeleteCOID = (int)DeleteStates.Active;
             newEntity.IsDomiciliation = false;
             newEntity.ForceEndOfMonth = false;
             return newEntity;

@@ -1,5 +1,4 @@
 using DraviNix.MasterData;
-using DraviNix.MasterData.Enums;
 using DraviNix.GenericData;
 
 namespace DraviNix.BL
@@ -12,7 +11,7 @@ namespace DraviNix.BL
 		public static void Delete(PaymentMethod currentEntity, DraviNixMasterContext masterContext)
 		{
 			// Delete deactivates the entity
-			currentEntity.DeleteCOID = (int)Availability.NoLongerAvailable;
+			currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
 			masterContext.SaveChanges();
 
 		}
@@ -34,8 +33,8 @@ namespace DraviNix.BL
 		{
 			var newEntity = new PaymentMethod { Description = "Nieuwe betaalwijze" };
 			// New entity is AVAILABLE...
-			newEntity.DeleteCOID = (int)Availability.Available;
-			newEntity.RoundingMode = RoundingModes.Rounding;
+			newEntity.DeleteCOID = (int)DeleteStates.Active;
+			newEntity.RoundingMode = RoundingModes.Round;
 			return newEntity;
 		}
 	}

@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 
 using System.IO;
 using DraviNix.MasterData;
-using DraviNix.MasterData.Enums;
+using DraviNix.GenericData;
 
 namespace DraviNix.BL
 {
@@ -18,7 +18,7 @@ namespace DraviNix.BL
             var newEntity = new Picture
             {
                 // New entity is Available...
-                DeleteCOID = (int)Availability.Available,
+                DeleteCOID = (int)DeleteStates.Active,
                 IsSytemPicture = false
 
             };

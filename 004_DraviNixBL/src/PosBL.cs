@@ -1,6 +1,5 @@
 using DraviNix.GenericData;
 using DraviNix.MasterData;
-using DraviNix.MasterData.Enums;
 using System;
 using System.Linq;
 
@@ -14,7 +13,7 @@ namespace DraviNix.BL
         public static void Delete(Pos currentEntity, DraviNixMasterContext masterContext)
         {
             // Delete deactivates the entity
-            currentEntity.DeleteCOID = (int)Availability.NoLongerAvailable;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
 
         }
@@ -33,7 +32,7 @@ namespace DraviNix.BL
         {
             var newEntity = new Pos { CreationDate = DateTime.Now };
             // New entity is AVAILABLE...
-            newEntity.DeleteCOID = (int)Availability.Available;
+            newEntity.DeleteCOID = (int)DeleteStates.Active;
             return newEntity;
         }
         /// <summary>

@@ -56,11 +56,11 @@ namespace DraviNix.BL
         public PosClosure Create()
         {
             // First throws if no code row exists for the INIT state.
-            var defaultClosureState = Context.Codes.First(c => c.CodeId == (int)ClosureStates.INIT);
-            PosClosure model = new PosClosure { ClosedByUserId = ParameterBL.CurrentUserId, ClosureState = ClosureStates.INIT, ClosureStateCode = defaultClosureState };
+            var defaultClosureState = Context.Codes.First(c => c.CodeId == (int)ClosureStates.Open);
+            PosClosure model = new PosClosure { ClosedByUserId = ParameterBL.CurrentUserId, ClosureState = ClosureStates.Open, ClosureStateCode = defaultClosureState };
             switch (ParameterBL.PosSalesClosingDefaultDate)
             {
-                case PosSalesClosingDefaultDates.Automatic:
+                case PosSalesClosingDefaultDates.Auto:
                     // Before 18:00 the closing is taken to be for the previous day, e.g. at 09:30
                     // on the 5th it defaults to the 4th; from 18:00 on it is today.
                     if (DateTime.Now.Hour < 18) model.DateTime = DateTime.Today.AddDays(-1); else model.DateTime = DateTime.Today;
@@ -84,7 +84,7 @@ namespace DraviNix.BL
 
             // Only a repeat accept is refused; every other transition, including going back from
             // accepted, is saved.
-            if (newClosureState == ClosureStates.ACCEP && currentEntity.ClosureState == newClosureState)
+            if (newClosureState == ClosureStates.Accepted && currentEntity.ClosureState == newClosureState)
             {
                 maxModel.SetError("", "De afsluiting is al geaccepteerd");
             }

@@ -1,14 +1,11 @@
 using FDM.Client;
-using FDM.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DraviNix.Data;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using static DraviNix.GenericData.Enums;
 
 namespace DraviNix.BL
 {
@@ -20,7 +17,7 @@ namespace DraviNix.BL
         /// </summary>
         public static void Delete(PriceList currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = (int)COIDs.DeleteMe;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -40,14 +37,14 @@ namespace DraviNix.BL
         }
 
         /// <summary>
-        /// New lists start active, undeletable-marked, with the configured currency and an empty
+        /// New lists start active and not deleted, with the configured currency and an empty
         /// product list.
         /// </summary>
         public static PriceList New()
         {
             var model = new PriceList { Description = "Nieuwe prijslijst" };
-            model.DeleteCOID = (int)COIDs.NoDelete;
-            model.PriceListStateCOID = (int)COIDs.BasicAndActive;
+            model.DeleteCOID = (int)DeleteStates.Active;
+            model.PriceListStateCOID = (int)PriceListStates.Active;
             model.CurrencyId = ParameterBL.CurrencyId;
             model.PriceListProducts = new List<PriceListProduct>();
             return model;

@@ -423,7 +423,7 @@ namespace DraviNix.BL
 
             return new ProductLabelRequest
             {
-                LabelRequestSource = LabelRequestSources.GENERATED,
+                LabelRequestSource = LabelRequestSources.Generated,
                 LabelLayout = LabelLayout,
                 Quantity = Quantity,
                 ProductId = product?.ProductId
@@ -440,7 +440,7 @@ namespace DraviNix.BL
             {
                     // First throws if a selected product no longer exists.
                     Product product = MasterContext.Products.Include(p => p.ProductStocks).First(p => p.ProductId == productDto.ProductId);
-                    if (product.LabelTypeCOID == (int)LabelTypes.FURNITURE_AND_LIST_PRICE_LABEL || product.LabelTypeCOID == (int)LabelTypes.LIST_PRICE_LABEL) //If product is a listprice label product, generate request for list price label
+                    if (product.LabelTypeCOID == (int)LabelTypes.Both || product.LabelTypeCOID == (int)LabelTypes.IndividualLabel) //If product is a listprice label product, generate request for list price label
                     {
                         // List price labels are made one per unit of physical stock, and only when
                         // stock is positive. Furniture labels are always made as a single label.
@@ -448,14 +448,14 @@ namespace DraviNix.BL
                         {
                             // Convert.ToInt32 rounds a fractional stock to the nearest even
                             // integer, so 2.5 gives 2.
-                            var request = CreateLabelRequest(LabelLayouts.LIST_INTERNAL_MODEL_1x1, product, Convert.ToInt32(product.QuantityPhysicalStock));
+                            var request = CreateLabelRequest(LabelLayouts.IndividualStandard, product, Convert.ToInt32(product.QuantityPhysicalStock));
                             GeneratedProductLabelRequests.Add(request);
                             LabelCount += request.Quantity ?? 0;
                         }
                     }
-                    if (product.LabelTypeCOID == (int)LabelTypes.FURNITURE_AND_LIST_PRICE_LABEL || product.LabelTypeCOID == (int)LabelTypes.FURNITURE_LABEL) //If product has also a furniture label layout, generate request for furniture label
+                    if (product.LabelTypeCOID == (int)LabelTypes.Both || product.LabelTypeCOID == (int)LabelTypes.RayonLabel) //If product has also a furniture label layout, generate request for furniture label
                     {
-                        var request = CreateLabelRequest(LabelLayouts.FURNITURE_INTERNAL_MODEL_1x1, product, 1);
+                        var request = CreateLabelRequest(LabelLayouts.RayonStandard, product, 1);
                         GeneratedProductLabelRequests.Add(request);
                         LabelCount++;
                     }
@@ -484,7 +484,7 @@ namespace DraviNix.BL
             if (MasterContext == null) MasterContext = new DraviNixMasterContext();
             var productLabelRequest = new ProductLabelRequest
             {
-                LabelRequestSource = LabelRequestSources.MANUAL,
+                LabelRequestSource = LabelRequestSources.Manual,
                 LabelLayoutCOID = LabelLayoutCOID??SelectedProduct.LabelTypeCOID,
                 ProductId = SelectedProduct.ProductId,
                 Quantity = Quantity,
@@ -517,7 +517,7 @@ namespace DraviNix.BL
             // type, or when its quantity is 0.
             if (string.IsNullOrEmpty(productPackaging.Barcode) && (productPackaging.Depth ?? 0) == 0 && (productPackaging.Height ?? 0) == 0
                 && (productPackaging.Volume ?? 0) == 0 && (productPackaging.Weight ?? 0) == 0 && (productPackaging.Width ?? 0) == 0)
-                if (productPackaging.PackagingTypeCOID == (int)PackagingTypes.PRODUCT || productPackaging.Quantity==0) 
+                if (productPackaging.PackagingTypeCOID == (int)PackagingTypes.Unit || productPackaging.Quantity==0) 
                     ar.SetError("",TextBL.GetText("All data is empty","Alle gegevens zijn leeg"));
             return ar;
         }
@@ -651,22 +651,22 @@ namespace DraviNix.BL
             return ar;
         }
 
-        public static decimal GetVolume(Product SelectedProduct, PackagingTypes SelectedPackagingType = PackagingTypes.PRODUCT)
+        public static decimal GetVolume(Product SelectedProduct, PackagingTypes SelectedPackagingType = PackagingTypes.Unit)
         {
             // Packagings are tried in order: the requested type, then the PRODUCT packaging, then
             // any active one. Only packagings with DeleteCOID 2001 and a non-zero calculated
             // volume are used. If none qualifies, the result is 0.
             var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)SelectedPackagingType && pp.VolumeCalculated!=0);
-            if (selectedProductPackaging==null && SelectedPackagingType != PackagingTypes.PRODUCT) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)PackagingTypes.PRODUCT && pp.VolumeCalculated != 0);
+            if (selectedProductPackaging==null && SelectedPackagingType != PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)PackagingTypes.Unit && pp.VolumeCalculated != 0);
             if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.VolumeCalculated != 0);
             return selectedProductPackaging != null ? selectedProductPackaging.VolumeCalculated : 0;
         }
-        public static decimal GetWeigth(Product SelectedProduct, PackagingTypes SelectedPackagingType = PackagingTypes.PRODUCT)
+        public static decimal GetWeigth(Product SelectedProduct, PackagingTypes SelectedPackagingType = PackagingTypes.Unit)
         {
             // This uses the same fallback order as GetVolume, but selects on the entered Weight
             // and returns WeightCalculated.
             var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)SelectedPackagingType && (pp.Weight ?? 0) != 0);
-            if (selectedProductPackaging == null && SelectedPackagingType!= PackagingTypes.PRODUCT) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID ==  (int)PackagingTypes.PRODUCT && (pp.Weight ?? 0) != 0);
+            if (selectedProductPackaging == null && SelectedPackagingType!= PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID ==  (int)PackagingTypes.Unit && (pp.Weight ?? 0) != 0);
             if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && (pp.Weight ?? 0) != 0);
             return selectedProductPackaging != null ? selectedProductPackaging.WeightCalculated : 0;
         }
@@ -700,8 +700,8 @@ namespace DraviNix.BL
                 ProductPackagings = new List<ProductPackaging>(),
                 ProductSuppliers = new List<ProductSupplier>(),
                 ProductAttributes = new List<ProductAttribute>(),
-                ProductStateCOID = (int)ProductStates.DEVELOPMENT,
-                SalesStateCOID = (int)ProductSalesStates.SALEABLE,
+                ProductStateCOID = (int)ProductStates.Development,
+                SalesStateCOID = (int)SalesStates.AllowSales,
                 IsStockManaged = true,
                 BuyerId = ParameterBL.CurrentUserId,
                 LabelTypeCOID = ParameterBL.DefaultProductLabelTypeCOID
@@ -825,7 +825,7 @@ namespace DraviNix.BL
             {
                 // The first packaging of a product is forced to type PRODUCT, overriding the
                 // requested type. This way every product gets a PRODUCT packaging.
-                if (!SelectedProduct.ProductPackagings.Any(pp => pp.PackagingTypeCOID == (int)PackagingTypes.PRODUCT)) newProductPackaging.PackagingTypeCOID = (int)PackagingTypes.PRODUCT;
+                if (!SelectedProduct.ProductPackagings.Any(pp => pp.PackagingTypeCOID == (int)PackagingTypes.Unit)) newProductPackaging.PackagingTypeCOID = (int)PackagingTypes.Unit;
                 SelectedProduct.ProductPackagings.Add(newProductPackaging);
             }
             return newProductPackaging;
@@ -906,13 +906,13 @@ namespace DraviNix.BL
                         // Volume and weight costs use the master packaging first, then fall back
                         // as described in GetVolume and GetWeigth. A product without a usable
                         // packaging adds 0.
-                        var volume = GetVolume(Product, PackagingTypes.MASTER);
+                        var volume = GetVolume(Product, PackagingTypes.OuterCarton);
                         var costFactorForVolume = costElements[costElementIndex]??0;
                         returnValue += volume * costFactorForVolume;
                         clipboardText.AppendLine($"    Volume: {costFactorForVolume} op {volume} = {volume * costFactorForVolume}");
                         break;
                     case CostTypes.PerWeight:
-                        var weigth = GetWeigth(Product, PackagingTypes.MASTER);
+                        var weigth = GetWeigth(Product, PackagingTypes.OuterCarton);
                         var costFactorForWeight = costElements[costElementIndex]??0;
                         returnValue += weigth * costFactorForWeight;
                         clipboardText.AppendLine($"    Weigth: {costFactorForWeight} op {weigth} = {weigth * costFactorForWeight}");
@@ -970,24 +970,24 @@ namespace DraviNix.BL
             }
             switch (ParameterBL.SalesPriceCalculationMethod)
             {
-                case SalesPriceCalculationMethods.CostDividedByComplementMargin:
+                case SalesPriceCalculationMethods.MarginOnSalesPrice:
                     // CostDividedByComplementMargin treats Margin as a percentage of the sales
                     // price. A cost of 80 with a margin of 20 gives 80 / 0.8 = 100.00. A margin of
                     // 100 divides by zero and throws.
                     priceListProduct.PriceSuggested = Math.Round(salesPostVatCalculationVatInclusive / (1 - (priceListProduct.Margin ?? 0) / 100), 2, MidpointRounding.AwayFromZero);
                     break;
-                case SalesPriceCalculationMethods.CostMultipliedByOnePlusMargin:
+                case SalesPriceCalculationMethods.MarginOnPurchasePrice:
                     // CostMultipliedByOnePlusMargin treats Margin as a percentage markup on cost.
                     // A cost of 80 with a margin of 25 gives 80 * 1.25 = 100.00.
                     priceListProduct.PriceSuggested = Math.Round(salesPostVatCalculationVatInclusive * (1 + (priceListProduct.Margin ?? 0) / 100), 2, MidpointRounding.AwayFromZero);
                     break;
-                case SalesPriceCalculationMethods.CostMultipliedByMargin:
+                case SalesPriceCalculationMethods.MarkUpBeforeVat:
                     // CostMultipliedByMargin uses Margin as a plain factor on the cost without
                     // VAT. A cost of 50 with a margin of 2 gives 100.00. A missing margin yields a
                     // price of 0.
                     priceListProduct.PriceSuggested = Math.Round(salesPostVatCalculation * (priceListProduct.Margin ?? 0), 2, MidpointRounding.AwayFromZero);
                     break;
-                case SalesPriceCalculationMethods.LandedCostMultipliedByMargin:
+                case SalesPriceCalculationMethods.MarkUpAfterVat:
                     // LandedCostMultipliedByMargin also uses Margin as a factor, but applies it to
                     // the VAT-inclusive cost when the pricelist includes VAT.
                     priceListProduct.PriceSuggested = Math.Round(salesPostVatCalculationVatInclusive * (priceListProduct.Margin ?? 0), 2, MidpointRounding.AwayFromZero);
@@ -1003,23 +1003,23 @@ namespace DraviNix.BL
             //calculate real margin
             switch (ParameterBL.SalesPriceCalculationMethod)
             {
-                case SalesPriceCalculationMethods.CostDividedByComplementMargin:
+                case SalesPriceCalculationMethods.MarginOnSalesPrice:
                     // This is the margin as a share of the net price: a price of 100 against a
                     // cost of 80 gives 20.00. It is compared with the landed cost itself, not with
                     // the pricelist-converted cost.
                     priceListProduct.RealMargin = priceListProduct.Price != 0 ? Math.Round((price - landedCostTheoretical) / price * 100, 2, MidpointRounding.AwayFromZero) : 0;
                     break;
-                case SalesPriceCalculationMethods.CostMultipliedByOnePlusMargin:
+                case SalesPriceCalculationMethods.MarginOnPurchasePrice:
                     // This is the markup over landed cost: a price of 125 against a cost of 100
                     // gives 25.00. A cost of 0 reports 0 instead of dividing by zero.
                     priceListProduct.RealMargin = landedCostTheoretical != 0 ? Math.Round((price / landedCostTheoretical) * 100 - 100, 2, MidpointRounding.AwayFromZero) : 0;
                     break;
-                case SalesPriceCalculationMethods.CostMultipliedByMargin:
+                case SalesPriceCalculationMethods.MarkUpBeforeVat:
                     // For the factor methods the real margin is also a factor. This one uses the
                     // stored Price as entered, without removing VAT.
                     priceListProduct.RealMargin = salesPostVatCalculation != 0 ? Math.Round((priceListProduct.Price / salesPostVatCalculation), 2, MidpointRounding.AwayFromZero) : 0;
                     break;
-                case SalesPriceCalculationMethods.LandedCostMultipliedByMargin:
+                case SalesPriceCalculationMethods.MarkUpAfterVat:
                     priceListProduct.RealMargin = salesPostVatCalculationVatInclusive != 0 ? Math.Round((priceListProduct.Price / salesPostVatCalculationVatInclusive), 2, MidpointRounding.AwayFromZero) : 0;
                     break;
             }
@@ -1100,7 +1100,7 @@ namespace DraviNix.BL
             // The header is written only before the first spare part. An empty list therefore
             // returns an empty string without table tags.
             string str = $"<strong>Wisselstukken voor deze machine</strong><br/><table><tr><td>Code</td>Omschrijving<td></td><td>Locatie</td></tr>";
-            foreach (var productRelated in SelectedProduct.ProductRelateds.Where(pr => !pr.IsDeleted && pr.RelationTypeCOID == (int)Relations.SPARE_PART))
+            foreach (var productRelated in SelectedProduct.ProductRelateds.Where(pr => !pr.IsDeleted && pr.RelationTypeCOID == (int)ProductRelationTypes.SparePart))
             {
                 if (!string.IsNullOrEmpty(str))
                 {
@@ -1331,19 +1331,19 @@ update Products set
                         new ImportField(){WorkSheetIndex=0,ColumnIndex=18,TableName="ProductAttribute", FieldName="CustomAttributeValueId", Description="Merk",ForeignKeyValue="MERK"},
                         new ImportField(){WorkSheetIndex=0,ColumnIndex=19,TableName="Product" ,FieldName="StockLocation",Description="Stock locatie"},
                         new ImportField(){WorkSheetIndex=0,ColumnIndex=20,TableName="Product" ,FieldName="UnitCOID",Description="Unit"},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=21, TableName="ProductPackaging",FieldName="Width", ForeignKeyValue = PackagingTypes.PRODUCT},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=22, TableName="ProductPackaging",FieldName="Depth", ForeignKeyValue = PackagingTypes.PRODUCT},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=23, TableName="ProductPackaging",FieldName="Height", ForeignKeyValue = PackagingTypes.PRODUCT},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=24, TableName="ProductPackaging",FieldName="Weight", ForeignKeyValue = PackagingTypes.PRODUCT},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=25, TableName="ProductPackaging",FieldName="Volume", ForeignKeyValue = PackagingTypes.PRODUCT},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=21, TableName="ProductPackaging",FieldName="Width", ForeignKeyValue = PackagingTypes.Unit},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=22, TableName="ProductPackaging",FieldName="Depth", ForeignKeyValue = PackagingTypes.Unit},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=23, TableName="ProductPackaging",FieldName="Height", ForeignKeyValue = PackagingTypes.Unit},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=24, TableName="ProductPackaging",FieldName="Weight", ForeignKeyValue = PackagingTypes.Unit},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=25, TableName="ProductPackaging",FieldName="Volume", ForeignKeyValue = PackagingTypes.Unit},
                         new ImportField(){WorkSheetIndex=0,ColumnIndex=26,TableName="ProductBarcode" ,FieldName="Barcode",Description="Barcode - unit"},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=27, TableName="ProductPackaging",FieldName="Quantity", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=28, TableName="ProductPackaging",FieldName="Width", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=29, TableName="ProductPackaging",FieldName="Depth", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=30, TableName="ProductPackaging",FieldName="Height", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=31, TableName="ProductPackaging",FieldName="Weight", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=32, TableName="ProductPackaging",FieldName="Volume", ForeignKeyValue = PackagingTypes.MASTER},
-                        new ImportField(){WorkSheetIndex=0,ColumnIndex=33,TableName="ProductPackaging" ,FieldName="Barcode", Description="Barcode - inner",ForeignKeyValue=PackagingTypes.MASTER}
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=27, TableName="ProductPackaging",FieldName="Quantity", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=28, TableName="ProductPackaging",FieldName="Width", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=29, TableName="ProductPackaging",FieldName="Depth", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=30, TableName="ProductPackaging",FieldName="Height", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=31, TableName="ProductPackaging",FieldName="Weight", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=32, TableName="ProductPackaging",FieldName="Volume", ForeignKeyValue = PackagingTypes.OuterCarton},
+                        new ImportField(){WorkSheetIndex=0,ColumnIndex=33,TableName="ProductPackaging" ,FieldName="Barcode", Description="Barcode - inner",ForeignKeyValue=PackagingTypes.OuterCarton}
        }
                 };
                 return importDefinition;
@@ -1377,10 +1377,10 @@ update Products set
                         new ImportField(){TableName="Product",FieldName="BuyerId",DefaultValue=4},
                         new ImportField(){TableName="Product",FieldName="CommentInternal",WorkSheetIndex=0,ColumnIndex=8},
                         new ImportField(){Description="Aankoop prijs",TableName="ProductSupplier" ,FieldName="Price1",WorkSheetIndex=0,ColumnIndex=3},
-                        new ImportField(){TableName="ProductPackaging",FieldName="Width", WorkSheetIndex=0, ColumnIndex=5, ForeignKeyValue = PackagingTypes.PALLET, Multiplier=0.001},
-                        new ImportField(){TableName="ProductPackaging",FieldName="Depth", WorkSheetIndex=0, ColumnIndex=6, ForeignKeyValue = PackagingTypes.PALLET, Multiplier=0.001},
-                        new ImportField(){TableName="ProductPackaging",FieldName="Height", WorkSheetIndex=0, ColumnIndex=7, ForeignKeyValue = PackagingTypes.PALLET, Multiplier=0.001},
-                        new ImportField(){TableName="ProductPackaging", FieldName="Quantity", ForeignKeyValue = PackagingTypes.PALLET, DefaultValue=1M},
+                        new ImportField(){TableName="ProductPackaging",FieldName="Width", WorkSheetIndex=0, ColumnIndex=5, ForeignKeyValue = PackagingTypes.Palet, Multiplier=0.001},
+                        new ImportField(){TableName="ProductPackaging",FieldName="Depth", WorkSheetIndex=0, ColumnIndex=6, ForeignKeyValue = PackagingTypes.Palet, Multiplier=0.001},
+                        new ImportField(){TableName="ProductPackaging",FieldName="Height", WorkSheetIndex=0, ColumnIndex=7, ForeignKeyValue = PackagingTypes.Palet, Multiplier=0.001},
+                        new ImportField(){TableName="ProductPackaging", FieldName="Quantity", ForeignKeyValue = PackagingTypes.Palet, DefaultValue=1M},
                     }
                 };
                 return importDefinition;

@@ -36,7 +36,7 @@ namespace DraviNix.BL
         public ActionResult Modifying(PurchaseOrder purchaseOrder)
         {
             ActionResult result = new ActionResult();
-            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Bewerken)
+            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Open)
             {
                 result.SetError("", TextBL.GetText(TextBL.TextNames.OnlyOpenPurchaseOrderCanBeModified));
             }
@@ -75,7 +75,7 @@ namespace DraviNix.BL
                 dh.PurchaseOrderId = PurchaseOrder.PurchaseOrderId;
                 if (state == EntityState.Added)
                 {
-                    dh.DocumentActionCOID = (Int32)DocumentActions.Created;
+                    dh.DocumentActionCOID = (Int32)DocumentActions.Create;
                     dh.PDF = ToPdf(PurchaseOrder).ToArray();
                 }
                 else
@@ -85,7 +85,7 @@ namespace DraviNix.BL
                     // PDF snapshot.
                     if (PurchaseOrder.PurchaseOrderStateCOID == MasterContext.Entry(PurchaseOrder).OriginalValues.GetValue<int>("PurchaseOrderStateCOID"))
                     {
-                        dh.DocumentActionCOID = (int)DocumentActions.Modified;
+                        dh.DocumentActionCOID = (int)DocumentActions.Update;
                         // The version is raised before the PDF is rendered so the snapshot shows
                         // the new version number.
                         PurchaseOrder.VersionNumber++;
@@ -94,21 +94,21 @@ namespace DraviNix.BL
                     else
                         switch ((PurchaseOrderStates)PurchaseOrder.PurchaseOrderStateCOID)
                         {
-                            case PurchaseOrderStates.Geannuleerd:
-                                dh.DocumentActionCOID = (int)DocumentActions.Cancelled;
+                            case PurchaseOrderStates.Cancelled:
+                                dh.DocumentActionCOID = (int)DocumentActions.Cancel;
                                 break;
-                            case PurchaseOrderStates.Afgesloten:
-                                dh.DocumentActionCOID = (int)DocumentActions.Closed;
+                            case PurchaseOrderStates.Closed:
+                                dh.DocumentActionCOID = (int)DocumentActions.Close;
                                 break;
-                            case PurchaseOrderStates.Bewerken:
-                                dh.DocumentActionCOID = (int)DocumentActions.Reopened;
+                            case PurchaseOrderStates.Open:
+                                dh.DocumentActionCOID = (int)DocumentActions.ReOpen;
                                 break;
-                            case PurchaseOrderStates.Geopend:
-                                dh.DocumentActionCOID = (int)DocumentActions.Ordered;
+                            case PurchaseOrderStates.Ordered:
+                                dh.DocumentActionCOID = (int)DocumentActions.Order;
                                 break;
-                            case PurchaseOrderStates.GeopendBes:
-                            case PurchaseOrderStates.Gewijzigd:
-                                dh.DocumentActionCOID = (int)DocumentActions.ChangedState;
+                            case PurchaseOrderStates.PartialReception:
+                            case PurchaseOrderStates.Received:
+                                dh.DocumentActionCOID = (int)DocumentActions.ReceptionCreate;
                                 break;
                         }
                 }
@@ -164,8 +164,8 @@ namespace DraviNix.BL
         {
             RaiseBusyEvent(true);
             ActionResult result = new ActionResult();
-            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Bewerken 
-                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Geannuleerd)
+            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Open 
+                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Cancelled)
             {
                 result.SetError("", TextBL.GetText(TextBL.TextNames.CanOnlyOrderOpenOrCancelledPurchaseOrders));
                 return result;
@@ -173,10 +173,10 @@ namespace DraviNix.BL
 
 
             // The state is set before StockBL.Process so stock is computed for the ordered state.
-            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Geopend;
+            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Ordered;
             StockBL.Process(purchaseOrder, MasterContext);  
             DocumentHistory dh = DocumentHistoryBL.New();
-            dh.DocumentActionCOID = (int)DocumentActions.Ordered;
+            dh.DocumentActionCOID = (int)DocumentActions.Order;
 
             purchaseOrder.DocumentHistories.Add(dh);
 
@@ -208,9 +208,9 @@ namespace DraviNix.BL
         {
             RaiseBusyEvent(true);
             ActionResult result = new ActionResult();
-            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Bewerken
-                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Geopend
-                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.GeopendBes)
+            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Open
+                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Ordered
+                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.PartialReception)
             {
                 result.SetError("", TextBL.GetText(TextBL.TextNames.CannotReceivePurchaseOrder));
                 return result;
@@ -229,8 +229,8 @@ namespace DraviNix.BL
                 // Open quantity is ordered minus what draft receptions plan to receive minus what
                 // opened receptions actually received. Example: 10 ordered, 3 in a draft, 4
                 // received gives 3 to receive.
-                Quantity = Quantity - pod.ReceptionDetails.Where(x=> x.Reception.ReceptionStateCOID == (int) ReceptionStates.Bewerken).Sum(x => x.QuantityToReceive ?? 0);
-                Quantity = Quantity - pod.ReceptionDetails.Where(x=> x.Reception.ReceptionStateCOID == (int) ReceptionStates.Geopend).Sum(x => x.QuantityReceived ?? 0);
+                Quantity = Quantity - pod.ReceptionDetails.Where(x=> x.Reception.ReceptionStateCOID == (int) ReceptionStates.Open).Sum(x => x.QuantityToReceive ?? 0);
+                Quantity = Quantity - pod.ReceptionDetails.Where(x=> x.Reception.ReceptionStateCOID == (int) ReceptionStates.Accepted).Sum(x => x.QuantityReceived ?? 0);
                 // Fully or over-received lines get no reception detail, so a reception can be
                 // saved with no lines when the order has details but nothing is left.
                 if (Quantity > 0)
@@ -257,7 +257,7 @@ namespace DraviNix.BL
                     result = rbl.Save(reception, false);
                     result.AdditionalInfo = reception;
                     DocumentHistory dh = DocumentHistoryBL.New();
-                    dh.DocumentActionCOID = (int)DocumentActions.ChangedState;
+                    dh.DocumentActionCOID = (int)DocumentActions.ReceptionCreate;
                     dh.Comment = string.Format("Ontvangst #{0}", reception.ReceptionNumber);
                     purchaseOrder.DocumentHistories.Add(dh);
                     MasterContext.SaveChanges();
@@ -289,12 +289,12 @@ namespace DraviNix.BL
             ActionResult result = new ActionResult();
             // Cancelled orders can never be closed; draft orders only once partly received. Opened
             // orders can always be closed.
-            if (purchaseOrder.PurchaseOrderStateCOID == (int)PurchaseOrderStates.Geannuleerd || (purchaseOrder.PurchaseOrderStateCOID == (int)PurchaseOrderStates.Bewerken && !purchaseOrder.IsPartiallyReceived))
+            if (purchaseOrder.PurchaseOrderStateCOID == (int)PurchaseOrderStates.Cancelled || (purchaseOrder.PurchaseOrderStateCOID == (int)PurchaseOrderStates.Open && !purchaseOrder.IsPartiallyReceived))
             {
                 result.SetError("", TextBL.GetText(TextBL.TextNames.CanOnlyClosePartiallyReceivedPurchaseOrder));
                 return result;
             }
-            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Afgesloten;
+            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Closed;
             StockBL.Process(purchaseOrder, MasterContext);
             result = MasterContext.SaveChangesExtended(purchaseOrder);
 
@@ -313,16 +313,16 @@ namespace DraviNix.BL
                 result.SetError("", TextBL.GetText(TextBL.TextNames.CannotCancelPartiallyReceivedPurchaseOrder));
                 return result;
             }
-            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Bewerken 
-                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Geopend)
+            if (purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Open 
+                && purchaseOrder.PurchaseOrderStateCOID != (int)PurchaseOrderStates.Ordered)
             {
                 result.SetError("", TextBL.GetText(TextBL.TextNames.CannotCancelReceivedPurchaseOrderThatAreNotOpen));
                 return result;
             }
-            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Geannuleerd;
+            purchaseOrder.PurchaseOrderStateCOID = (int)PurchaseOrderStates.Cancelled;
             StockBL.Process(purchaseOrder, MasterContext);
             DocumentHistory dh = DocumentHistoryBL.New();
-            dh.DocumentActionCOID = (int)DocumentActions.Cancelled;
+            dh.DocumentActionCOID = (int)DocumentActions.Cancel;
 
             purchaseOrder.DocumentHistories.Add(dh);
             result = MasterContext.SaveChangesExtended(purchaseOrder);
@@ -416,7 +416,7 @@ namespace DraviNix.BL
             {
                 BuyerId = ParameterBL.CurrentUserId,
                 OrderDate = DateTime.Today,
-                PurchaseOrderStateCOID = (int)PurchaseOrderStates.Bewerken
+                PurchaseOrderStateCOID = (int)PurchaseOrderStates.Open
             };
             result.DeleteCOID = 2001;
             result.VersionNumber = 1;

@@ -32,13 +32,13 @@ namespace DraviNix.BL
         /// <param name="SelectedWarehouse">The selected warehouse (optional)</param>
         /// <param name="InvoiceType">The invoice type.</param>
         /// <returns></returns>
-        public ActionResult Create(Warehouse SelectedWarehouse = null, InvoiceTypes InvoiceType = InvoiceTypes.SalesInvoice)
+        public ActionResult Create(Warehouse SelectedWarehouse = null, InvoiceTypes InvoiceType = InvoiceTypes.Invoice)
         {
             ActionResult ar = new ActionResult();
 
             SalesInvoice newSalesInvoice = new SalesInvoice()
             {
-                DeleteCOID = (int)BaseEntity.RecordStates.Active,
+                DeleteCOID = (int)DeleteStates.Active,
                 InvoiceDate = DateTime.Now.Date,
                 InvoiceEntryDate = DateTime.Now,
                 CurrencyId = ParameterBL.CurrencyId,
@@ -64,7 +64,7 @@ namespace DraviNix.BL
         {
             // Only normal and service lines become invoice lines. Payment lines and other detail
             // types are left out.
-            SalesTransactionDetailTypes[] AllowedTransactionDetailTypes = { SalesTransactionDetailTypes.Normal, SalesTransactionDetailTypes.Service };
+            SalesTransactionDetailTypes[] AllowedTransactionDetailTypes = { SalesTransactionDetailTypes.Product, SalesTransactionDetailTypes.Service };
 
             foreach (var stDetail in SelectSalesTransaction.SalesTransactionDetails)
             {
@@ -80,7 +80,7 @@ namespace DraviNix.BL
                 siDetail.ProductId = stDetail.ProductId;
                 // The sign of a line comes from the invoice type. Any type other than
                 // SalesInvoice, such as a creditination, stores the till quantity negated.
-                siDetail.Quantity = SelectedSalesInvoice.SalesInvoiceTypeCOID != (int)InvoiceTypes.SalesInvoice ? -stDetail.Quantity : stDetail.Quantity;
+                siDetail.Quantity = SelectedSalesInvoice.SalesInvoiceTypeCOID != (int)InvoiceTypes.Invoice ? -stDetail.Quantity : stDetail.Quantity;
                 siDetail.DiscountRate = stDetail.DiscountRate ?? SelectSalesTransaction.GlobalDiscountRate;
                 siDetail.DiscountAmountIncVat = stDetail.DiscountAmount;
                 // An assigned discount is spread per unit and added to the line discount. For
@@ -126,7 +126,7 @@ namespace DraviNix.BL
             SalesTransactionBL.CalculateTotals(SalesTransaction);
 
             //trigger the correct creditination for a negative amounts
-            InvoiceTypes InvoiceType = SalesTransaction.TotalAmountNet > 0 ? InvoiceTypes.SalesInvoice : InvoiceTypes.SalesCreditination;
+            InvoiceTypes InvoiceType = SalesTransaction.TotalAmountNet > 0 ? InvoiceTypes.Invoice : InvoiceTypes.CreditNote;
 
             ActionResult ar = Create(WarehouseOverride, InvoiceType);
             if (ar.HasErrors)
@@ -219,7 +219,7 @@ namespace DraviNix.BL
             message = "?";
             // Only sales in the sale state can be invoiced. Other states return false with a
             // reason. A state not listed below keeps the message "?".
-            if (SelectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.StateSale)
+            if (SelectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.Normal)
             {
                 if (ParameterBL.SalesInvoiceFromSalesTransactionLimitedInTime)
                 {
@@ -241,13 +241,13 @@ namespace DraviNix.BL
             }
             switch ((SalesTransactionStates)SelectedSalesTransaction.SalesTransactionStateCOID)
             {
-                case SalesTransactionStates.StateParked:
+                case SalesTransactionStates.Parked:
                     message = "Dit is een geparkeerde verkoop";
                     break;
-                case SalesTransactionStates.StateDeleted:
+                case SalesTransactionStates.Deleted:
                     message = "Deze verkoop werd geschrapt";
                     break;
-                case SalesTransactionStates.StateCounter:
+                case SalesTransactionStates.CounterBookingForInvoicing:
                     message = "Deze verkoop is de tegenboeking van een gefactureerde verkoop";
                     break;
             }
@@ -259,8 +259,8 @@ namespace DraviNix.BL
         {
             SalesInvoiceDetail NewSalesInvoiceDetail = new SalesInvoiceDetail()
             {
-                DeleteCOID = (int)BaseEntity.RecordStates.Active,
-                UnitCOID = (int)SalesInvoiceDetail.Units.Unit
+                DeleteCOID = (int)DeleteStates.Active,
+                UnitCOID = (int)Units.Piece
             };
 
             return NewSalesInvoiceDetail;
@@ -299,7 +299,7 @@ namespace DraviNix.BL
                     continue;
                 }
                 SalesInvoice si = (SalesInvoice)arc.AdditionalInfo;
-                si.SalesInvoiceTypeCOID = (int)InvoiceTypes.SalesInvoice;
+                si.SalesInvoiceTypeCOID = (int)InvoiceTypes.Invoice;
                 si.CustomerId = customerId;
                 si.InvoiceDate = InvoiceDate;
                 si.InvoiceEntryDate = DateTime.Today;
@@ -331,7 +331,7 @@ namespace DraviNix.BL
                         // Each transaction is reloaded through this context, so the counterbooking
                         // and the link are saved by this context.
                         SalesTransaction st2 = SalesTransactionBL.GetSalesTransactionQuery(true, draviNixMasterContext).First(x => x.SalesTransactionId == salesTransaction.SalesTransactionId);
-                        SalesTransactionBL.CounterBookSalesTransaction(st2, draviNixMasterContext, SalesTransactionStates.StateSaleInvoiceCreated, ParameterBL.CurrentUser);
+                        SalesTransactionBL.CounterBookSalesTransaction(st2, draviNixMasterContext, SalesTransactionStates.CounterBookedForInvoicing, ParameterBL.CurrentUser);
                         st2.SalesInvoiceId = si.SalesInvoiceId;
                     }
                     draviNixMasterContext.SaveChanges();
@@ -379,13 +379,13 @@ namespace DraviNix.BL
                 }
             }
             //convert prices of 0 to null
-            SelectedInvoice.SalesInvoiceDetails.Where(x => x.DeleteCOID == (int)BaseEntity.RecordStates.Active && x.PriceExVat != null && x.PriceIncVat != null && x.PriceIncVat == 0)
+            SelectedInvoice.SalesInvoiceDetails.Where(x => x.DeleteCOID == (int)DeleteStates.Active && x.PriceExVat != null && x.PriceIncVat != null && x.PriceIncVat == 0)
                  .ToList().ForEach(x => x.PriceIncVat = null);
-            SelectedInvoice.SalesInvoiceDetails.Where(x => x.DeleteCOID == (int)BaseEntity.RecordStates.Active && x.PriceExVat != null && x.PriceIncVat != null && x.PriceExVat == 0)
+            SelectedInvoice.SalesInvoiceDetails.Where(x => x.DeleteCOID == (int)DeleteStates.Active && x.PriceExVat != null && x.PriceIncVat != null && x.PriceExVat == 0)
                  .ToList().ForEach(x => x.PriceExVat = null);
 
             // Every active line may carry only one of its two prices, either ex or inc VAT.
-            if (SelectedInvoice.SalesInvoiceDetails.Any(x => x.DeleteCOID == (int)BaseEntity.RecordStates.Active && (x.PriceExVat != null && x.PriceIncVat != null)))
+            if (SelectedInvoice.SalesInvoiceDetails.Any(x => x.DeleteCOID == (int)DeleteStates.Active && (x.PriceExVat != null && x.PriceIncVat != null)))
                 ar.SetError(TextBL.GetText("BothPricesFilledIn", "Lijnen met beide prijzen ingevuld"));
 
             return ar;
@@ -474,7 +474,7 @@ namespace DraviNix.BL
             {
                 // Only normal product lines with a delivered quantity other than zero are
                 // invoiced.
-                if ((dd.QuantityDelivered ?? 0) != 0 && dd.SalesDetailTypeCOID == (int)SalesInvoiceDetail.SalesTransactionDetailTypes.NormalProduct)
+                if ((dd.QuantityDelivered ?? 0) != 0 && dd.SalesDetailTypeCOID == (int)SalesDetailTypes.Normal)
                 {
                     SalesInvoiceDetail invoiceDetail = CreateDetail();
                     invoiceDetail.Comment = dd.Comment;
@@ -535,7 +535,7 @@ namespace DraviNix.BL
         public void Delete(SalesInvoice currentEntity)
         {
             // A soft delete: the row stays and only the record state changes.
-            currentEntity.DeleteCOID = (int)BaseEntity.RecordStates.Deleted;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             draviNixMasterContext.SaveChanges();
         }
 
@@ -600,8 +600,8 @@ namespace DraviNix.BL
             {
                 new Tuple<string, object>("PreprintedPaper", PreprintedPaper)
             };
-            // Fails if the report has no PreprintedPaper parameter.
-            ReportHelper.SetParameters(SelectedInvoiceReport, Params.ToArray(), throwExceptionOnParameterNotFound: true);
+            // A report without a PreprintedPaper parameter leaves it out.
+            ReportHelper.SetParameters(SelectedInvoiceReport, Params.ToArray());
 
             return SelectedInvoiceReport;
         }

@@ -12,8 +12,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using DraviNixFDM;
 using FDM.Client;
-using DraviNix.GenericData.Printing;
-using DraviNix.Base;
 using log4net;
 using DraviNixMasterContext = DraviNix.MasterData.DraviNixMasterContext;
 
@@ -31,7 +29,7 @@ namespace DraviNix.BL
         private DraviNixContext localContext;
         private DraviNixMasterContext masterContext;
         private int pendingProductIdToAdd;
-        private Helper fdmHelper;
+        private DraviNixFDM.Helper fdmHelper;
         private string posVersionNumber;
         private CommercialActionHelperLocal commercialActionHelperLocal;
         private CompanyBL companyBL;
@@ -45,7 +43,7 @@ namespace DraviNix.BL
             {
                 if (this.SalesTransaction.TotalAmountNet > 0) return salesTransactionTypes.NormalSale;
                 else if (this.SalesTransaction.TotalAmountNet < 0) return salesTransactionTypes.Return;
-                else return this.SalesTransaction.RefundMode == RefundModes.RefundByVoucher ? salesTransactionTypes.VoucherSale : salesTransactionTypes.Deposit;
+                else return this.SalesTransaction.RefundMode == RefundModes.Voucher ? salesTransactionTypes.VoucherSale : salesTransactionTypes.Deposit;
             }
         }
 
@@ -57,7 +55,7 @@ namespace DraviNix.BL
                 this.LogDetail = (LogDetails)Enum.Parse(typeof(LogDetails), ParameterBL.LogDetail.ToString());
             }
 
-            Log($"Salestransaction instanciated - version {PosVersionNumber} - Printer {ParameterBL.PrinterName}", LogDetails.Light);
+            Log($"Salestransaction instanciated - version {PosVersionNumber} - Printer {ParameterBL.PrinterName}", LogDetails.Standard);
 
             this.localContext = context;
 
@@ -147,9 +145,9 @@ namespace DraviNix.BL
         {
             ActionResult result = new ActionResult();
 
-            if (CurrentsalesTransactionProcessState == SalesTransactionProcessStates.LoggedIn && !this.IsTicketEmpty())
+            if (CurrentsalesTransactionProcessState == SalesTransactionProcessStates.Active && !this.IsTicketEmpty())
             {
-                if (IsTableModeActive && ParameterBL.CateringTableType == CateringTableTypes.TableDependant)
+                if (IsTableModeActive && ParameterBL.CateringTableType == CateringTableTypes.Table)
                 {
                     SaveCateringTable();
                     localContext.SaveChanges();
@@ -211,7 +209,7 @@ namespace DraviNix.BL
         {
             get
             {
-                return ParameterBL.CateringTableMode != CateringTableModes.Hide;
+                return ParameterBL.CateringTableMode != CateringTableModes.Off;
             }
         }
 
@@ -257,7 +255,7 @@ namespace DraviNix.BL
             }
         }
 
-        public string CateringTableText { get => (ParameterBL.CateringTableType == CateringTableTypes.TableDependant ? "Tafel" : "Memo ticket"); }
+        public string CateringTableText { get => (ParameterBL.CateringTableType == CateringTableTypes.Table ? "Tafel" : "Memo ticket"); }
 
         /// <summary>
         /// Logger instance. Needs te be set from outside, but will default to null, if omitted (meaning nothing is being logged)
@@ -294,7 +292,7 @@ namespace DraviNix.BL
             SalesTransaction salesTransaction = new SalesTransaction();
             salesTransaction.SalesTransactionDetails = new List<SalesTransactionDetail>();
             salesTransaction.TransactionStartedDateTime = DateTime.Now;
-            salesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.TransactionIsActive;
+            salesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.Normal;
             salesTransaction.GlobalDiscountAmount = 0;
             salesTransaction.GlobalDiscountRate = 0;
             salesTransaction.LineDiscountMode = ParameterBL.LineDiscountMode;
@@ -305,14 +303,14 @@ namespace DraviNix.BL
             if (ParameterBL.FdmIsActive)
             {
                 //temporay restriction: linediscount and globaldiscount can not have different udage in fdm mode
-                salesTransaction.LineDiscountMode = DiscountModes.AllowDiscountRateAndAmount;
-                salesTransaction.GlobalDiscountMode = DiscountModes.AllowDiscountRateAndAmount;
+                salesTransaction.LineDiscountMode = DiscountModes.ShowGrossAmountWithDiscountLine;
+                salesTransaction.GlobalDiscountMode = DiscountModes.ShowGrossAmountWithDiscountLine;
             }
 
             if (salesTransaction.LineDiscountMode != salesTransaction.GlobalDiscountMode)
                 throw new Exception("Mixed discountmodes (for line and global discount) does not work.");//this is a validation fot the users, dono't translate
 
-            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType == LoyaltyCardTriggerTypes.WithEachSale ? LoyaltyCardStates.DebitPending : LoyaltyCardStates.NotApplicable;
+            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType == LoyaltyCardTriggerTypes.NA ? LoyaltyCardStates.Open : LoyaltyCardStates.NA;
             salesTransaction.LoyaltyCardGlobalDiscountAmount = null;
             salesTransaction.LoyaltyCardGlobalDiscountRate = null;
 
@@ -323,7 +321,7 @@ namespace DraviNix.BL
         {
             if (MasterContext == null) MasterContext = new DraviNixMasterContext();
 
-            int lastId = MasterContext.SalesTransactions.Where(x => x.PosGuid == SelectedPosGuid && (x.SalesTransactionStateCOID == (int)SalesTransactionStates.TransactionIsActive || x.SalesTransactionStateCOID == (int)SalesTransactionStates.Invoiced)).Max(st => st.SalesTransactionId);
+            int lastId = MasterContext.SalesTransactions.Where(x => x.PosGuid == SelectedPosGuid && (x.SalesTransactionStateCOID == (int)SalesTransactionStates.Normal || x.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBookedForInvoicing)).Max(st => st.SalesTransactionId);
 
             return MasterContext.SalesTransactions.Include("SalesTransactionDetails.Product").Include("SalesTransactionDetails.Vat").Include("SalesTransactionDetails.PaymentMethod").Include("Warehouse").FirstOrDefault(st => st.SalesTransactionId == lastId);
         }
@@ -340,7 +338,7 @@ namespace DraviNix.BL
         /// <param name="SelectedSalesTransaction"></param>
         public static void CalculateTotals(MasterData.SalesTransaction SelectedSalesTransaction)
         {
-            SelectedSalesTransaction.GlobalDiscountAmount = SelectedSalesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.GlobalDiscount)?.DiscountAmount ?? 0;
+            SelectedSalesTransaction.GlobalDiscountAmount = SelectedSalesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.GlobalDiscountAmount)?.DiscountAmount ?? 0;
 
             SelectedSalesTransaction.TotalAmountNet = SelectedSalesTransaction.SalesTransactionDetails.Sum(std => std.LineTotalNet);
             SelectedSalesTransaction.TotalAmountNetNet = SelectedSalesTransaction.SalesTransactionDetails.Sum(std => std.LineTotalNetNet);
@@ -351,11 +349,11 @@ namespace DraviNix.BL
             SelectedSalesTransaction.TotalAmountToPay = SelectedSalesTransaction.TotalAmountNetNet;
             SelectedSalesTransaction.TotalRoundingDifference = SelectedSalesTransaction.SalesTransactionDetails.Sum(s => s.PaymentRoundingDifference ?? 0);
             SelectedSalesTransaction.TotalAmountVouchersOut = SelectedSalesTransaction.SalesTransactionDetails
-                .Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.VoucherTransaction
-                    && d.VoucherTransactionType == VoucherTransactionTypes.VoucherSoldOut).Sum(s => s.Price ?? 0);
+                .Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.Voucher
+                    && d.VoucherTransactionType == VoucherTransactionTypes.Out).Sum(s => s.Price ?? 0);
             SelectedSalesTransaction.TotalAmountVouchersIn = SelectedSalesTransaction.SalesTransactionDetails
-                .Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.VoucherTransaction
-                    && d.VoucherTransactionType == VoucherTransactionTypes.VoucherCollected).Sum(s => s.AmountPayed ?? 0);
+                .Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.Voucher
+                    && d.VoucherTransactionType == VoucherTransactionTypes.In).Sum(s => s.AmountPayed ?? 0);
 
             SelectedSalesTransaction.TotalLines = SelectedSalesTransaction.SalesTransactionDetails.Count(x => x.ProductId.HasValue);
         }
@@ -417,7 +415,7 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyDescription(string EntryText, int? LineNumber = null)
         {
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true);
             if (result.HasErrors) return result;
             
             if (ParameterBL.FdmIsActive)
@@ -430,7 +428,7 @@ namespace DraviNix.BL
             if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Selecteer eerst een artikel om de omschrijving aan te passen");
-                Log($"Error applying description: {result.Message}", LogDetails.Full);
+                Log($"Error applying description: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
@@ -444,14 +442,14 @@ namespace DraviNix.BL
             if (string.IsNullOrEmpty(EntryText))
             {
                 result.SetError("Ingave is niet geldig.");
-                Log($"Error applying description: {result.Message}", LogDetails.Full);
+                Log($"Error applying description: {result.Message}", LogDetails.Detailed);
                 return result;
             }
             
             SelectedSalesTransactionDetail.Description = EntryText;
             ReProcesSalesTransaction();
 
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -465,7 +463,7 @@ namespace DraviNix.BL
             {
                 Description = "Kas " + (directionIsIn ? "In" : "Out"),
                 MoneyInOutAmount = directionIsIn ? amount : -amount,
-                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment,
+                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                 Comment = comment
             };
             stMoneyIn.SalesTransactionDetails.Add(stdMoneyInOut);
@@ -486,9 +484,9 @@ namespace DraviNix.BL
             {
                 SelectedCustomer = null;
                 result.IsSucces = true;
-                if (SalesTransaction.RefundMode == RefundModes.RefundByDebt)
+                if (SalesTransaction.RefundMode == RefundModes.Debt)
                 {
-                    setRefundMode(RefundModes.NoRefund);
+                    setRefundMode(RefundModes.Undefined);
                 }
                 return result;
             }
@@ -503,15 +501,15 @@ namespace DraviNix.BL
                         result.SetError("Klant bestaat niet");
                         return result;
                     }
-                    if (!(selectedCustomer.IsCustomer || ParameterBL.AllowCompanyNotMarkedAsCustomer == AllowCompanyNotMarkedAsCustomerModes.Allow || ParameterBL.AllowCompanyNotMarkedAsCustomer == AllowCompanyNotMarkedAsCustomerModes.AskFeedbackToProceed))
+                    if (!(selectedCustomer.IsCustomer || ParameterBL.AllowCompanyNotMarkedAsCustomer == AllowModes.Allow || ParameterBL.AllowCompanyNotMarkedAsCustomer == AllowModes.Notify))
                     {
                         result.SetError(selectedCustomer.Name + " uit " + selectedCustomer.City + " is niet toegestaan als klant");
                         return result;
                     }
                     SelectedCustomer = selectedCustomer;
 
-                    if (SalesTransaction.RefundMode == RefundModes.RefundByDebt && !SelectedCustomer.AllowDebtSales)
-                        setRefundMode(RefundModes.NoRefund);
+                    if (SalesTransaction.RefundMode == RefundModes.Debt && !SelectedCustomer.AllowDebtSales)
+                        setRefundMode(RefundModes.Undefined);
 
                     result.IsSucces = true;
 
@@ -600,8 +598,8 @@ namespace DraviNix.BL
                             Voucher = SelectedVoucher,
                             AmountPayed = SelectedVoucher.Amount,
                             Description = "Bon IN " + EntryText,
-                            VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.VoucherCollected,
-                            SalesTransactionDetailStateCOID = (int)SalesTransactionStates.TransactionIsActive,
+                            VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.In,
+                            SalesTransactionDetailStateCOID = (int)SalesTransactionStates.Normal,
                         };
                         SalesTransaction.SalesTransactionDetails.Add(detail);
 
@@ -629,7 +627,7 @@ namespace DraviNix.BL
 
             //Processing for normal article entry
             result = this.TryAddProduct(EntryText);
-            if (result.ActionState == ActionStates.ActionFinnished || result.ActionState == ActionStates.ActionPending)
+            if (result.ActionState == ActionStates.Ok || result.ActionState == ActionStates.ActionPending)
                 return result;
             else //no producst found or no product code entered and no barcode scanned
             {
@@ -651,19 +649,19 @@ namespace DraviNix.BL
             switch (SelectedSaleAction)
             {
 
-                case SalesActions.DiscountLineByRate:
+                case SalesActions.LineDiscountRate:
                     return TryApplyLineDiscountRate(EntryText);
 
-                case SalesActions.DiscountLineByAmount:
+                case SalesActions.LineDiscountAmount:
                     return TryApplyLineDiscountAmount(EntryText);
 
-                case SalesActions.DiscountGlobalByRate:
+                case SalesActions.GlobalDiscountRate:
                     return TryApplyGlobalDiscountRate(EntryText);
 
-                case SalesActions.DiscountGlobalByAmount:
+                case SalesActions.GlobalDiscountAmount:
                     return TryApplyGlobalDiscountAmount(EntryText);
 
-                case SalesActions.ToggleTakeAway:
+                case SalesActions.ToggleDineInTakeAway:
                     return TryToggleDineInTakeAway();
 
                 case SalesActions.ToggleInvoice:
@@ -678,10 +676,10 @@ namespace DraviNix.BL
                 case SalesActions.LockPos:
                     return this.TryLockPos();
 
-                case SalesActions.ClockInOn:
+                case SalesActions.ClockOn:
                     return TryClockOnOff(EntryText, FDM.Client.ClockingTypes.Clockon);
 
-                case SalesActions.ClockOut:
+                case SalesActions.ClockOff:
                     return TryClockOnOff(EntryText, FDM.Client.ClockingTypes.Clockoff);
 
                 case SalesActions.SelectTable:
@@ -690,41 +688,41 @@ namespace DraviNix.BL
                 case SalesActions.ParkTable:
                     return this.TryParkTable(true);
 
-                case SalesActions.MakeProForma:
+                case SalesActions.PrintProForma:
                     return this.MakeProForma(true);
 
                 case SalesActions.Refund:
-                    setRefundMode(RefundModes.RefundInCash);
+                    setRefundMode(RefundModes.Refund);
                     break;
 
                 case SalesActions.Debt:
-                    if (ParameterBL.DebtSaleMode == DebtSaleModes.NotAllowed)
+                    if (ParameterBL.DebtSaleMode == DebtSaleModes.Refuse)
                         result.SetError("Verkopen op schuld zijn niet toegelaten.");
                     else if (SelectedCustomer == null)
                         result.SetError("Verkopen op schuld is enkel toegestaan als een klant is geselecteeerd.");
-                    else if (ParameterBL.DebtSaleMode == DebtSaleModes.AllowVerifiedCustomers && !SelectedCustomer.AllowDebtSales)
+                    else if (ParameterBL.DebtSaleMode == DebtSaleModes.AllowForSelectedCustomers && !SelectedCustomer.AllowDebtSales)
                         result.SetError("Deze klant is niet toegestaan voor verkopen op schuld");
 
-                    if (!result.HasErrors) setRefundMode(RefundModes.RefundByDebt);
+                    if (!result.HasErrors) setRefundMode(RefundModes.Debt);
                     break;
 
-                case SalesActions.Deposite:
-                    setRefundMode(RefundModes.RefundByVoucher);
+                case SalesActions.Voucher:
+                    setRefundMode(RefundModes.Voucher);
                     break;
 
-                case SalesActions.CommercialActionManualActivation:
+                case SalesActions.CommercialActionActivate:
                     return TryCommercialActionManualActivation(EntryText);
 
-                case SalesActions.CommercialActionManualDeactivation:
+                case SalesActions.CommercialActionDeactivate:
                     return this.TryCommercialActionManualDeactivation(EntryText);
 
-                case SalesActions.RefundSalesTransaction:
+                case SalesActions.DeleteSale:
                     return this.TryCounterBookSalesTransaction(EntryText);
 
-                case SalesActions.CreateSalesOrder:
+                case SalesActions.SalesOrderCreate:
                     return this.CreateSalesOrder();
 
-                case SalesActions.GetSalesOrder:
+                case SalesActions.SalesOrderGet:
                     return this.GetSalesOrder(EntryText);
 
                 case SalesActions.ToggleTicketLanguage:
@@ -738,12 +736,12 @@ namespace DraviNix.BL
 
         public ActionResult TryAddComment(string entryText)
         {
-            var result = isActionAllowed(SalesTransactionProcessStates.LoggedIn);
+            var result = isActionAllowed(SalesTransactionProcessStates.Active);
             if (result.HasErrors) return result;
             SalesTransactionDetail comment = new SalesTransactionDetail
             {
                 Comment = entryText,
-                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment
+                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal
             };
             SalesTransaction.SalesTransactionDetails.Add(comment);
             ReProcesSalesTransaction();
@@ -794,7 +792,7 @@ namespace DraviNix.BL
 
             using (var masterContext = new DraviNixMasterContext())
             { 
-                var salesOrder = AbstractSalesOrderBL.New(SalesOrderTypes.SalesOrder);
+                var salesOrder = AbstractSalesOrderBL.New(SalesOrderTypes.Order);
                 salesOrder.CustomerId = SelectedCustomer.CompanyId;
                 salesOrder.Customer = masterContext.Companies.FirstOrDefault(x => x.CompanyId == SelectedCustomer.CompanyId);
                 salesOrder.PriceListId = ParameterBL.PriceListIdForPos;
@@ -948,7 +946,7 @@ namespace DraviNix.BL
                         try
                         {
                             PrinterBL.PrintTicket(selectedSalesTransaction, false, true, selectedSalesTransaction.PosEventSignResult, false, true);
-                            result.ActionState = ActionStates.ActionFinnished;
+                            result.ActionState = ActionStates.Ok;
                         }
                         catch (Exception e)
                         {
@@ -985,7 +983,7 @@ namespace DraviNix.BL
         /// <returns></returns>
         private ActionResult TryClockOnOff(string EntryText, FDM.Client.ClockingTypes clockOnOff)
         {
-            Log($"Clock {clockOnOff}: {EntryText}", LogDetails.Full);
+            Log($"Clock {clockOnOff}: {EntryText}", LogDetails.Detailed);
             ActionResult result = new ActionResult();
 
             if (!int.TryParse(EntryText, out int userId))
@@ -1049,11 +1047,11 @@ namespace DraviNix.BL
         /// <returns></returns>       
         public ActionResult TryLoginUser(int UserId, string Password)
         {
-            Log($"Login user #{UserId}", LogDetails.Full);
+            Log($"Login user #{UserId}", LogDetails.Detailed);
 
             ActionResult result = new ActionResult();
 
-            if (this.CurrentsalesTransactionProcessState == SalesTransactionProcessStates.LoggedIn)
+            if (this.CurrentsalesTransactionProcessState == SalesTransactionProcessStates.Active)
             {
                 result.SetError("Login","Reeds aangemeld");
                 return result;
@@ -1077,7 +1075,7 @@ namespace DraviNix.BL
         /// <returns></returns>       
         public ActionResult TryLoginUser(User SelectedUser, string Password)
         {
-            Log($"Login user {SelectedUser}", LogDetails.Full);
+            Log($"Login user {SelectedUser}", LogDetails.Detailed);
             ActionResult result = new ActionResult();
 
             if (SelectedUser.DeleteCOID == (int)DeleteStates.Deleted)
@@ -1117,7 +1115,7 @@ namespace DraviNix.BL
                 this.SaleInitialisationResult = Initialise();
             }
             loginUser(SelectedUser);
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -1128,7 +1126,7 @@ namespace DraviNix.BL
         private void loginUser(User SelectedUser)
         {
             this.CurrentLoggedUser = SelectedUser;
-            this.CurrentsalesTransactionProcessState = SalesTransactionProcessStates.LoggedIn;
+            this.CurrentsalesTransactionProcessState = SalesTransactionProcessStates.Active;
         }
 
         /// <summary>
@@ -1139,14 +1137,14 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryLogin(string EntryText, string Password = null)
         {
-            Log("Login user - entered text= " + EntryText, LogDetails.Full);
+            Log("Login user - entered text= " + EntryText, LogDetails.Detailed);
 
             ActionResult result = new ActionResult();
 
             // logins can allways be attempted tobe made from the salestransaction context regardless of
             // the current processingstate
 
-            if (this.CurrentsalesTransactionProcessState == SalesTransactionProcessStates.LoggedIn)
+            if (this.CurrentsalesTransactionProcessState == SalesTransactionProcessStates.Active)
             {
                 result.SetError("Login","Reeds aangemeld");
                 return result;
@@ -1170,10 +1168,10 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryLogOut()
         {
-            Log($"Logout", LogDetails.Full);
+            Log($"Logout", LogDetails.Detailed);
             ActionResult result = new ActionResult();
 
-            result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, false);
+            result = isActionAllowed(SalesTransactionProcessStates.Active, false, false);
             if (result.HasErrors) return result;
 
             if (ParameterBL.LoginMode == LoginModes.NoLoginRequired)
@@ -1209,10 +1207,10 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TrySelectTable(string entryText)
         {
-            Log($"Select table {entryText}", LogDetails.Full);
+            Log($"Select table {entryText}", LogDetails.Detailed);
             var result = isTableActionAllowed();
             if (result.HasErrors) return result;
-            result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, false);
+            result = isActionAllowed(SalesTransactionProcessStates.Active, false, false);
             if (result.HasErrors) return result;
 
             if (!int.TryParse(entryText, out int cateringTableNumber))
@@ -1227,10 +1225,10 @@ namespace DraviNix.BL
 
         public ActionResult TrySelectTable(int tableNumber, bool ForceLoad = false)
         {
-            Log($"Select table #{tableNumber}", LogDetails.Full);
+            Log($"Select table #{tableNumber}", LogDetails.Detailed);
             var result = isTableActionAllowed();
             if (result.HasErrors) return result;
-            result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, false);
+            result = isActionAllowed(SalesTransactionProcessStates.Active, false, false);
             if (result.HasErrors) return result;
             if (SalesTransaction.CurrentCateringTable?.CateringTableNumber == tableNumber && !ForceLoad)
             {
@@ -1294,7 +1292,7 @@ namespace DraviNix.BL
                 correctionSalesTransaction.ClosingUser = CurrentLoggedUser;
                 correctionSalesTransaction.TotalAmountNet = -1;
 
-                var fdmResult = fdmHelper.HashAndSignTransaction(correctionSalesTransaction, DraviNixFDM.Helper.EventTypes.PrintProFormaBill);
+                var fdmResult = fdmHelper.HashAndSignTransaction(correctionSalesTransaction, DraviNixFDM.Helper.EventTypes.ProForma);
                 if (fdmResult.HasErrors)
                 {
                     fdmResult.Errors.ToList().ForEach(e => result.SetError("FDM", $"{e.ErrorMessage} #{e.ErrorCode}"));
@@ -1328,7 +1326,7 @@ namespace DraviNix.BL
                 correctionSalesTransaction.SalesTicketNumber = NextNumber.GetNextNumber(localContext, NextNumber.knownKeys.ProFormaTicketNumber);
                 correctionSalesTransaction.ClosingUser = CurrentLoggedUser;
 
-                var fdmResult = fdmHelper.HashAndSignTransaction(correctionSalesTransaction, DraviNixFDM.Helper.EventTypes.PrintProFormaBill);
+                var fdmResult = fdmHelper.HashAndSignTransaction(correctionSalesTransaction, DraviNixFDM.Helper.EventTypes.ProForma);
             }
 
             result.IsSucces = true;
@@ -1439,7 +1437,7 @@ namespace DraviNix.BL
             // Make the counterbooked sales transaction
             var counterbookingSalesTransaction = new MasterData.SalesTransaction();
             counterbookingSalesTransaction.SalesTransactionDetails = new List<MasterData.SalesTransactionDetail>();
-            counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.TransactionIsActive;
+            counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.Normal;
             counterbookingSalesTransaction.GlobalDiscountAmount = 0;
             counterbookingSalesTransaction.GlobalDiscountRate = 0;
             counterbookingSalesTransaction.SalesTicketNumber = 90000000 + selectedSalesTransaction.SalesTicketNumber;
@@ -1447,13 +1445,13 @@ namespace DraviNix.BL
             counterbookingSalesTransaction.TransactionDateTime = DateTime.Now;
             counterbookingSalesTransaction.TransactionStartedDateTime = counterbookingSalesTransaction.TransactionDateTime;
             counterbookingSalesTransaction.GlobalDiscountMode = counterbookingSalesTransaction.LineDiscountMode;
-            counterbookingSalesTransaction.LoyaltyCardState = LoyaltyCardStates.DebitPending;
+            counterbookingSalesTransaction.LoyaltyCardState = LoyaltyCardStates.Open;
             counterbookingSalesTransaction.WareHouseId = selectedSalesTransaction.WareHouseId;
             counterbookingSalesTransaction.PosGuid = selectedSalesTransaction.PosGuid;
-            if (NewSalesTransactionStateOfSelectedTransaction == SalesTransactionStates.Invoiced)
-                counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.ProForma;
+            if (NewSalesTransactionStateOfSelectedTransaction == SalesTransactionStates.CounterBookedForInvoicing)
+                counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.CounterBookingForInvoicing;
             else
-                counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.TransactionIsActive;
+                counterbookingSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.Normal;
 
             counterbookingSalesTransaction.TransactionDateTime = counterbookingSalesTransaction.TransactionStartedDateTime;
 
@@ -1475,12 +1473,12 @@ namespace DraviNix.BL
                         break;
 
                     case SalesTransactionDetailTypes.Payment:
-                    case SalesTransactionDetailTypes.VoucherTransaction:
-                    case SalesTransactionDetailTypes.TicketNote:
+                    case SalesTransactionDetailTypes.Voucher:
+                    case SalesTransactionDetailTypes.CommentLine:
                         continue;
 
-                    case SalesTransactionDetailTypes.Discount:
-                    case SalesTransactionDetailTypes.GlobalDiscount:
+                    case SalesTransactionDetailTypes.GlobalDiscountRate:
+                    case SalesTransactionDetailTypes.GlobalDiscountAmount:
                         break;
 
                     default:
@@ -1566,7 +1564,7 @@ namespace DraviNix.BL
 
             IsTrainingMode = !IsTrainingMode;
 
-            Log("TRAINING mode " + (IsTrainingMode ? "ON" : "OFF"), LogDetails.Light);
+            Log("TRAINING mode " + (IsTrainingMode ? "ON" : "OFF"), LogDetails.Standard);
 
             if (ParameterBL.LoginMode != LoginModes.NoLoginRequired)
             {
@@ -1584,8 +1582,8 @@ namespace DraviNix.BL
         /// <returns></returns>
         private ActionResult TryLockPos()
         {
-            Log("Lock pos", LogDetails.Full);
-            var result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, false);
+            Log("Lock pos", LogDetails.Detailed);
+            var result = isActionAllowed(SalesTransactionProcessStates.Active, false, false);
             if (result.HasErrors) return result;
 
             if (IsTicketEmpty()) Initialise();
@@ -1597,9 +1595,9 @@ namespace DraviNix.BL
 
         public ActionResult TryAddProduct(string EntryText)
         {
-            Log("Product added: " + EntryText, LogDetails.Full);
+            Log("Product added: " + EntryText, LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true);
             if (result.HasErrors) return result;
 
             //It could be a barcode
@@ -1609,35 +1607,35 @@ namespace DraviNix.BL
                 if (productByBarcode.Count() > 0)
                 {
                     AddProductToDetail(productByBarcode.First().Product);
-                    result.ActionState = ActionStates.ActionFinnished;
+                    result.ActionState = ActionStates.Ok;
                 }
             }
 
             //It could be a internal barcode
-            if (result.ActionState == ActionStates.ActionIndeterminate)
+            if (result.ActionState == ActionStates.Undefined)
             {
                 var product = ProductBL.GetByInternalBarcode(EntryText, localContext);
                 if (product != null)
                 {
                     AddProductToDetail(product);
-                    result.ActionState = ActionStates.ActionFinnished;
+                    result.ActionState = ActionStates.Ok;
                 }
             }
 
             //Try to get product from the product code
-            if (result.ActionState == ActionStates.ActionIndeterminate && Regex.Match(EntryText, ParameterBL.ProductEntryRegex).Success)
+            if (result.ActionState == ActionStates.Undefined && Regex.Match(EntryText, ParameterBL.ProductEntryRegex).Success)
             {
                 var product = GetProductByProductID(EntryText);
                 if (product != null)
                 {
                     AddProductToDetail(product);
-                    result.ActionState = ActionStates.ActionFinnished;
+                    result.ActionState = ActionStates.Ok;
                 }
             }
 
-            if (result.ActionState == ActionStates.ActionIndeterminate)
+            if (result.ActionState == ActionStates.Undefined)
             {
-                Log("Product does not exist", LogDetails.Full);
+                Log("Product does not exist", LogDetails.Detailed);
                 result.SetError("EntryText","Artikel bestaat niet.");
             }
 
@@ -1671,17 +1669,17 @@ namespace DraviNix.BL
 
         public ActionResult TryAddProduct(Product product, string EntryText)
         {
-            Log($"Add product {product.ProductCode} - {EntryText}", LogDetails.Full);
-            var result = isActionAllowed(SalesTransactionProcessStates.LoggedIn);
+            Log($"Add product {product.ProductCode} - {EntryText}", LogDetails.Detailed);
+            var result = isActionAllowed(SalesTransactionProcessStates.Active);
             if (result.HasErrors)
             {
-                Log("Error adding product: " + result.Message, LogDetails.Full);
+                Log("Error adding product: " + result.Message, LogDetails.Detailed);
                 this.pendingProductIdToAdd = product.ProductId;
                 return result;
             }
 
             bool isNegativePaymentOnTicket = SalesTransaction.SalesTransactionDetails.Any(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && d.AmountPayed < 0);
-            if (ParameterBL.AllowNegativePayments == AllowNegativePaymentsModes.AllowOnEmptyTicket && isNegativePaymentOnTicket)
+            if (ParameterBL.AllowNegativePayments == NegativePayments.OnlyWhenNoSales && isNegativePaymentOnTicket)
             {
                 result.SetError("Product","Het is niet toegestaan om verkopen te registreren op een ticket dat een negatieve betaling bevat.");
                 return result;
@@ -1708,27 +1706,27 @@ namespace DraviNix.BL
             decimal qty = 1;
             if (!string.IsNullOrEmpty(EntryText) && !TryParseDecimal(EntryText, out qty))
             {
-                if (ParameterBL.PosButtonEntryMode == ButtonEntryModes.EnterProductQuantity)
+                if (ParameterBL.PosButtonEntryMode == ButtonEntryModes.EntryValueIsQuantity)
                 {
                     result.SetError("Quantity","Aantal is geen geldig aantal.");
-                    Log($"Error adding product: quantity not valid", LogDetails.Full);
+                    Log($"Error adding product: quantity not valid", LogDetails.Detailed);
                 }
                 else
                 {
                     result.SetError("Price","Bedrag is geen geldig aantal.");
-                    Log($"Error adding product: amount not valid", LogDetails.Full);
+                    Log($"Error adding product: amount not valid", LogDetails.Detailed);
                 }
                 return result;
             }
 
             if (product != null)
             {
-                if (ParameterBL.PosButtonEntryMode == ButtonEntryModes.EnterProductQuantity)
+                if (ParameterBL.PosButtonEntryMode == ButtonEntryModes.EntryValueIsQuantity)
                 {
                     result.Combine(checkQuantity(qty));
                     if (result.HasErrors)
                     {
-                        Log("Error adding product: " + result.Message, LogDetails.Full);
+                        Log("Error adding product: " + result.Message, LogDetails.Detailed);
                         return result;
                     }
                     AddProductToDetail(product, qty);
@@ -1739,12 +1737,12 @@ namespace DraviNix.BL
                     result.Combine(validatePrice(hardPrice));
                     if (result.HasErrors)
                     {
-                        Log("Error adding product: " + result.Message, LogDetails.Full);
+                        Log("Error adding product: " + result.Message, LogDetails.Detailed);
                         return result;
                     }
                     AddProductToDetail(product, 1, hardPrice);
                 }
-                result.ActionState = ActionStates.ActionFinnished;
+                result.ActionState = ActionStates.Ok;
             }
 
             ReProcesSalesTransaction();
@@ -1760,9 +1758,9 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyQuantity(string EntryText, decimal? Quantity = null, int? LineNumber = null, bool AllowDeleteLineIfQuantityIsZero = true)
         {
-            Log($"Apply quantity: {EntryText} on line {LineNumber}", LogDetails.Full);
+            Log($"Apply quantity: {EntryText} on line {LineNumber}", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true);
             if (result.HasErrors) return result;
 
 
@@ -1770,12 +1768,12 @@ namespace DraviNix.BL
             if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Quantity","Selecteer eerst een artikel om het aantal aan te passen");
-                Log($"Error applying quantity: {result.Message}", LogDetails.Full);
+                Log($"Error applying quantity: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
             var isUdateAllowed = SelectedSalesTransactionDetail.IsUpdateAllowed();
-            if (isUdateAllowed.Item1 != ErrorCodes.NoError)
+            if (isUdateAllowed.Item1 != ErrorCodes.Succes)
             {
                 result.SetError("Quantity",isUdateAllowed.Item2);
                 return result;
@@ -1794,7 +1792,7 @@ namespace DraviNix.BL
                 if (!TryParseDecimal(EntryText, out quantity))
                 {
                     result.SetError("Quantity","Ingave is geen geldig aantal.");
-                    Log($"Error applying quantity: {result.Message}", LogDetails.Full);
+                    Log($"Error applying quantity: {result.Message}", LogDetails.Detailed);
                     return result;
                 }
 
@@ -1817,7 +1815,7 @@ namespace DraviNix.BL
 
             if (result.HasErrors)
             {
-                Log($"Error applying quantity: {result.Message}", LogDetails.Full);
+                Log($"Error applying quantity: {result.Message}", LogDetails.Detailed);
                 return result;
             }
             SelectedSalesTransactionDetail.Quantity = quantity;
@@ -1832,7 +1830,7 @@ namespace DraviNix.BL
             }
 
             ReProcesSalesTransaction();
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -1845,27 +1843,27 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyPrice(string EntryText, int? LineNumber = null, bool IsPriceVatIncl = true)
         {
-            Log($"Apply price: {EntryText} on line {LineNumber}", LogDetails.Full);
+            Log($"Apply price: {EntryText} on line {LineNumber}", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true, true, SalesActions.UpdatePrice , ParameterBL.AllowModifyPrice);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.ApplyPrice , ParameterBL.AllowModifyPrice);
             if (result.HasErrors) return result;
 
             var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
             if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Price","Selecteer eerst een artikel om de prijs van aan te passen");
-                Log($"Error applying price: {result.Message}", LogDetails.Full);
+                Log($"Error applying price: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
             var isUdateAllowed = SelectedSalesTransactionDetail.IsUpdateAllowed();
-            if (isUdateAllowed.Item1 != ErrorCodes.NoError)
+            if (isUdateAllowed.Item1 != ErrorCodes.Succes)
             {
                 result.SetError("Price",isUdateAllowed.Item2);
                 return result;
             }
 
-            if (SelectedSalesTransactionDetail.IsBomChild || (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID != (int)BomTypeForSales.UpgradeTo))
+            if (SelectedSalesTransactionDetail.IsBomChild || (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID != (int)BomTypes.ExplodeParentIsLeading))
             {
                 result.SetError("Price", "Prijs aanpassen van een samengesteld artikel of zijn onderdelen is niet toegestaan.");
                 return result;
@@ -1875,7 +1873,7 @@ namespace DraviNix.BL
             if (!TryParseDecimal(EntryText, out price))
             {
                 result.SetError("Price","Ingave is geen geldige prijs.");
-                Log($"Error applying price: {result.Message}", LogDetails.Full);
+                Log($"Error applying price: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
@@ -1883,14 +1881,14 @@ namespace DraviNix.BL
             if (price < 0)
             {
                 result.SetError("Price","De prijs mag niet negatief zijn.");
-                Log($"Error applying price: {result.Message}", LogDetails.Full);
+                Log($"Error applying price: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
-            if (price == 0 && !CheckAuthorisation(SalesActions.UpdatePrice, ParameterBL.OpenPLUAllowZeroPrice))
+            if (price == 0 && !CheckAuthorisation(SalesActions.ApplyPrice, ParameterBL.OpenPLUAllowZeroPrice))
             {
                 result.SetError("Price","De prijs mag niet 0 of negatief zijn.");
-                Log($"Error applying price: {result.Message}", LogDetails.Full);
+                Log($"Error applying price: {result.Message}", LogDetails.Detailed);
                 return result;
             }
             //when a Price is 0 and not entered as 0, we'll just set the enteredPrice property to null instead of  zero to avoid calculation erros
@@ -1900,15 +1898,15 @@ namespace DraviNix.BL
             SelectedSalesTransactionDetail.PriceEnteredManually = (priceIncVat == 0 && EntryText.Trim() != "0") ? null : (decimal?)priceIncVat;
             ReProcesSalesTransaction();
 
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
         public ActionResult TryAddPayment(string EntryText, int PaymentMethodId, bool NeedDrawerToOpen = true)
         {
-            Log($"Add payment: {PaymentMethodId} - {EntryText}", LogDetails.Full);
+            Log($"Add payment: {PaymentMethodId} - {EntryText}", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true);
             if (result.HasErrors) return result;
 
             decimal AmountPayed = 0;
@@ -1916,7 +1914,7 @@ namespace DraviNix.BL
             if (!string.IsNullOrEmpty(EntryText) && !TryParseDecimal(EntryText, out AmountPayed))
             {
                 result.SetError("AmountPayed","Ingave is geen geldig bedrag.");
-                Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
@@ -1925,28 +1923,28 @@ namespace DraviNix.BL
 
         public ActionResult TryAddPayment(decimal AmountPayed, int PaymentMethodId, bool NeedDrawerToOpen = true)
         {
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true);
             if (result.HasErrors) return result;
 
             PaymentMethod SelectedPaymentMethod = localContext.PaymentMethods.FirstOrDefault(pm => pm.PaymentMethodId == PaymentMethodId);
             if (SelectedPaymentMethod == null)
             {
-                Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                 result.SetError("AmountPayed","Ongeldige betaalwijze.");
                 return result;
             }
 
-            if (AmountPayed < 0 && (ParameterBL.AllowNegativePayments == AllowNegativePaymentsModes.DontAllow || ParameterBL.FdmIsActive))
+            if (AmountPayed < 0 && (ParameterBL.AllowNegativePayments == NegativePayments.Deny || ParameterBL.FdmIsActive))
             {
                 result.SetError("AmountPayed","Bedrag moet groter dan 0 zijn.");
-                Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
-            if (AmountPayed < 0 && ParameterBL.AllowNegativePayments == AllowNegativePaymentsModes.AllowOnEmptyTicket && SalesTransaction.TotalLines != 0)
+            if (AmountPayed < 0 && ParameterBL.AllowNegativePayments == NegativePayments.OnlyWhenNoSales && SalesTransaction.TotalLines != 0)
             {
                 result.SetError("AmountPayed","Een negatieve betaling is enkel toegestaan op een ticket zonder verkopen (dus enkel met betalingen).");
-                Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
@@ -1955,7 +1953,7 @@ namespace DraviNix.BL
                 if (ParameterBL.AllowNoAmountForPayments)
                 {
                     // Payment methods rounding the transaction amount pay the rounded total balance
-                    if (SelectedPaymentMethod.RoundingMode == RoundingModes.RoundTransactionAmount)
+                    if (SelectedPaymentMethod.RoundingMode == RoundingModes.Round)
                     {
                         RecalculatePreGlobalDiscounts();
                         RecalculatePostGlobalDiscounts(true);
@@ -1966,19 +1964,19 @@ namespace DraviNix.BL
                     {
                         if (IsTicketEmpty())
                         {
-                            Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                            Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                             result.SetError("AmountPayed","Ticket is leeg. Er is niets te betalen");
                             return result;
                         }
 
-                        Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                        Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                         result.SetError("AmountPayed","Volledig betaald.");
                         return result;
                     }
                 }
                 else
                 {
-                    Log($"Error adding payment: {result.Message}", LogDetails.Full);
+                    Log($"Error adding payment: {result.Message}", LogDetails.Detailed);
                     result.SetError("AmountPayed","Gelieve een bedrag in te geven en dan de betaalwijze te kiezen.");
                     return result;
                 }
@@ -1988,12 +1986,12 @@ namespace DraviNix.BL
 
         public ActionResult TryAddPayment(decimal AmountPayed, PaymentMethod SelectedPaymentMethod, bool NeedDrawerToOpen = true, bool AllowToDelete = true, string TicketData = null)
         {
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true);
             if (result.HasErrors) return result;
 
             if (result.ActionState == ActionStates.ActionPending) return result;
 
-            addPaymentLine(AmountPayed, SelectedPaymentMethod, SelectedPaymentMethod.Description, AllowToDelete ? (int)SalesTransactionDetailStates.Moment : (int)SalesTransactionDetailStates.HoldForPayment, TicketData);
+            addPaymentLine(AmountPayed, SelectedPaymentMethod, SelectedPaymentMethod.Description, AllowToDelete ? (int)SalesTransactionDetailStates.Normal : (int)SalesTransactionDetailStates.NormalUndeleteable, TicketData);
             SelectedLineNumber = SalesTransaction.SalesTransactionDetails.Count - 1; //Select the last line
             ReProcesSalesTransaction();
 
@@ -2001,7 +1999,7 @@ namespace DraviNix.BL
             {
                 result = TryCloseSale(NeedDrawerToOpen);
             }
-            else result.ActionState = ActionStates.ActionFinnished;
+            else result.ActionState = ActionStates.Ok;
 
 
             return result;
@@ -2030,20 +2028,20 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyLineDiscountRate(string EntryText, int? LineNumber = null)
         {
-            Log($"Apply linediscount: {EntryText} on line {LineNumber} ", LogDetails.Full);
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true, true, SalesActions.DiscountLineByRate, ParameterBL.AllowLineDiscountRate);
+            Log($"Apply linediscount: {EntryText} on line {LineNumber} ", LogDetails.Detailed);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.LineDiscountRate, ParameterBL.AllowLineDiscountRate);
             if (result.HasErrors) return result;
 
             var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
             if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("LineDiscountRate","Selecteer eerst een artikel om het aantal aan te passen");
-                Log($"Error applying linediscount: {result.Message}", LogDetails.Full);
+                Log($"Error applying linediscount: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
             var isUdateAllowed = SelectedSalesTransactionDetail.IsUpdateAllowed();
-            if (isUdateAllowed.Item1 != ErrorCodes.NoError)
+            if (isUdateAllowed.Item1 != ErrorCodes.Succes)
             {
                 result.SetError("LineDiscountRate",isUdateAllowed.Item2);
                 return result;
@@ -2064,12 +2062,12 @@ namespace DraviNix.BL
             if (!TryParseDecimal(EntryText, out discountRate) || discountRate < 0 || discountRate > 100)
             {
                 result.SetError("LineDiscountRate", "Ingave is geen geldig percentage.");
-                Log($"Error applying linediscount: {result.Message}", LogDetails.Full);
+                Log($"Error applying linediscount: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
             // if the line is a Bom parent, apply the discountRate to the childs aswell
-            if (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID!= (int)BomTypeForSales.UpgradeTo)
+            if (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID!= (int)BomTypes.ExplodeParentIsLeading)
             {
                 foreach (var std in SalesTransaction.SalesTransactionDetails.Where(e => e.BomIdentifier == SelectedSalesTransactionDetail.BomIdentifier && e.IsBomChild))
                 {
@@ -2084,7 +2082,7 @@ namespace DraviNix.BL
             }
 
             ReProcesSalesTransaction();
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -2097,9 +2095,9 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyLineDiscountAmount(string EntryText, int? LineNumber = null)
         {
-            Log($"Apply linediscount amount: {EntryText} on line {LineNumber} ", LogDetails.Full);
+            Log($"Apply linediscount amount: {EntryText} on line {LineNumber} ", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true, true, SalesActions.DiscountLineByAmount, ParameterBL.AllowLineDiscountAmount);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.LineDiscountAmount, ParameterBL.AllowLineDiscountAmount);
             if (result.HasErrors) return result;
 
             var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
@@ -2110,7 +2108,7 @@ namespace DraviNix.BL
             }
 
             var isUdateAllowed = SelectedSalesTransactionDetail.IsUpdateAllowed();
-            if (isUdateAllowed.Item1 != ErrorCodes.NoError)
+            if (isUdateAllowed.Item1 != ErrorCodes.Succes)
             {
                 result.SetError("LineDiscountAmount",isUdateAllowed.Item2);
                 return result;
@@ -2128,7 +2126,7 @@ namespace DraviNix.BL
                 return result;
             }
 
-            if (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID != (int)BomTypeForSales.UpgradeTo)
+            if (SelectedSalesTransactionDetail.IsBomParent && SelectedSalesTransactionDetail.Product.BomTypeForSalesCOID != (int)BomTypes.ExplodeParentIsLeading)
             {
                 result.SetError("LineDiscountAmount", "Lijnkorting op dit samengesteld artikel is niet toegestaan. Enkel een korting in percent is toegestaan.");
                 return result;
@@ -2147,7 +2145,7 @@ namespace DraviNix.BL
 
             ReProcesSalesTransaction();
 
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -2159,8 +2157,8 @@ namespace DraviNix.BL
 
         public ActionResult TryApplyGlobalDiscountRate(string EntryText)
         {
-            Log($"Apply  globaldiscount: {EntryText}", LogDetails.Full);
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true, SalesActions.DiscountGlobalByRate, ParameterBL.AllowGlobalDiscountRate);
+            Log($"Apply  globaldiscount: {EntryText}", LogDetails.Detailed);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true, SalesActions.GlobalDiscountRate, ParameterBL.AllowGlobalDiscountRate);
             if (result.HasErrors) return result;
 
             decimal discountRate;
@@ -2172,7 +2170,7 @@ namespace DraviNix.BL
 
             SalesTransaction.GlobalDiscountRate = discountRate;
             ReProcesSalesTransaction();
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -2183,9 +2181,9 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryApplyGlobalDiscountAmount(string EntryText)
         {
-            Log($"Apply global discount amount: {EntryText}", LogDetails.Full);
+            Log($"Apply global discount amount: {EntryText}", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true, SalesActions.DiscountGlobalByAmount, ParameterBL.AllowGlobalDiscountAmount);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true, SalesActions.GlobalDiscountAmount, ParameterBL.AllowGlobalDiscountAmount);
             if (result.HasErrors || result.ActionState == ActionStates.ActionPending) return result;
 
             decimal discountAmount;
@@ -2197,7 +2195,7 @@ namespace DraviNix.BL
 
             SalesTransaction.GlobalDiscountAmount = discountAmount;
             ReProcesSalesTransaction();
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -2209,12 +2207,12 @@ namespace DraviNix.BL
         {
             switch (authorisation)
             {
-                case AuthorisationStandard.NoAuthorisationNeeded:
+                case AuthorisationStandard.Allow:
                     return true;
-                case AuthorisationStandard.NotPossible:
+                case AuthorisationStandard.Deny:
                     return false;
 
-                case AuthorisationStandard.NeedSalesAction:
+                case AuthorisationStandard.RoleBased:
                     return CurrentLoggedUser == null || CurrentLoggedUser.UserRoles.Any(ur =>
                                              ur.Role.AssociatedSalesAction == (int)SelectedSalesAction);
                 default:
@@ -2226,14 +2224,14 @@ namespace DraviNix.BL
         {
             var result = new ActionResult();
 
-            if(ParameterBL.AllowCounterBookSalesTransactions == AllowCounterBookSalesTransactionsModes.DontAllow || ParameterBL.FdmIsActive)
+            if(ParameterBL.AllowCounterBookSalesTransactions == CounterBookSalesTransactions.Deny || ParameterBL.FdmIsActive)
             {
                 result.SetError("", "Schrappen van een afgewerkte verkoop is niet toegestaan");
                 return result;
             }
             if (CheckIfTransactionIsActive)
             {
-                result = isActionAllowed(SalesTransactionProcessStates.LoggedIn);
+                result = isActionAllowed(SalesTransactionProcessStates.Active);
                 if (result.HasErrors) return result;
 
                 if (!IsTicketEmpty())
@@ -2258,19 +2256,19 @@ namespace DraviNix.BL
                     return result;
                 }
 
-                if (selectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBooked)
+                if (selectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.Deleted)
                 {
                     result.SetError("", "Deze verkoop werd reeds geschrapt");
                     return result;
                 }
 
-                if (selectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.Invoiced)
+                if (selectedSalesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBookedForInvoicing)
                 {
                     result.SetError("", "Deze verkoop werd reeds gefactureerd");
                     return result;
                 }
 
-                if (selectedSalesTransaction.SalesTransactionDetails.Any(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.VoucherTransaction))
+                if (selectedSalesTransaction.SalesTransactionDetails.Any(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.Voucher))
                 {
                     result.SetError("", "Deze verkoop bevat bonnen IN of UIT");
                     return result;
@@ -2283,7 +2281,7 @@ namespace DraviNix.BL
                     if (CurrentLoggedUser != null) CurrentUser = draviNixMasterContext.Users.First(x => x.UserId == CurrentLoggedUser.UserId);
                     draviNixMasterContext.Database.BeginTransaction();
 
-                    CounterBookSalesTransaction(selectedSalesTransaction, draviNixMasterContext, SalesTransactionStates.CounterBooked, CurrentUser);
+                    CounterBookSalesTransaction(selectedSalesTransaction, draviNixMasterContext, SalesTransactionStates.Deleted, CurrentUser);
 
 
                     draviNixMasterContext.SaveChanges();
@@ -2304,8 +2302,8 @@ namespace DraviNix.BL
 
         public ActionResult TryDeleteLine(int LineNumber)
         {
-            Log($"Delete line {LineNumber} ", LogDetails.Full);
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, true, true, SalesActions.DeleteProductLine,ParameterBL.AllowDeleteLine);
+            Log($"Delete line {LineNumber} ", LogDetails.Detailed);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.DeleteLine,ParameterBL.AllowDeleteLine);
             if (result.HasErrors) return result;
 
             var detailToDelete = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber];
@@ -2316,7 +2314,7 @@ namespace DraviNix.BL
                 return result;
             }
             var isUdateAllowed = detailToDelete.IsUpdateAllowed();
-            if (isUdateAllowed.Item1 != ErrorCodes.NoError)
+            if (isUdateAllowed.Item1 != ErrorCodes.Succes)
             {
                 result.SetError("Delete line",isUdateAllowed.Item2);
                 return result;
@@ -2338,7 +2336,7 @@ namespace DraviNix.BL
                         i++;
                 }
             }
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             ReProcesSalesTransaction();
             return result;
         }
@@ -2353,10 +2351,10 @@ namespace DraviNix.BL
                     // then mark the original line as partially deleted
                     var auditTrailSTD = detailToDelete.Clone();
                     auditTrailSTD.Quantity = -auditTrailSTD.Quantity;
-                    auditTrailSTD.SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.AuditTrail;
+                    auditTrailSTD.SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Correction;
                     SalesTransaction.SalesTransactionDetails.Add(auditTrailSTD);
 
-                    detailToDelete.SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.PartialDelete;// mark deleted;
+                    detailToDelete.SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Corrected;// mark deleted;
                 }
                 else
                     SalesTransaction.SalesTransactionDetails.Remove(detailToDelete);
@@ -2374,17 +2372,17 @@ namespace DraviNix.BL
 
         public ActionResult TryCancelSale()
         {
-            Log("Cancel sale", LogDetails.Full);
+            Log("Cancel sale", LogDetails.Detailed);
 
             ActionResult result = this.AllowCancelSale();
-            if (result.ActionState == ActionStates.ActionFinnished)
+            if (result.ActionState == ActionStates.Ok)
             {
                 if (ParameterBL.FdmIsActive)
                 {
                     for (int i = 0; i < SalesTransaction.SalesTransactionDetails.Count; i++)
                     {
                         var detail = SalesTransaction.SalesTransactionDetails[i];
-                        if (detail.IsUpdateAllowed().Item1 == ErrorCodes.NoError)
+                        if (detail.IsUpdateAllowed().Item1 == ErrorCodes.Succes)
                         {
                             deleteLine(detail);
                         }
@@ -2397,7 +2395,7 @@ namespace DraviNix.BL
                     int i = 0;
                     while (i < SalesTransaction.SalesTransactionDetails.Count)
                     {
-                        if (SalesTransaction.SalesTransactionDetails[i].SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.HoldForPayment)
+                        if (SalesTransaction.SalesTransactionDetails[i].SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.NormalUndeleteable)
                             SalesTransaction.SalesTransactionDetails.RemoveAt(i);
                         else
                             i++;
@@ -2414,7 +2412,7 @@ namespace DraviNix.BL
         {
             ActionResult result = new ActionResult();
 
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
             return result;
         }
 
@@ -2429,22 +2427,22 @@ namespace DraviNix.BL
             IsTakeAway = ParameterBL.DefaultIsTakeAway;
             InvoiceRequired = ParameterBL.DefaultInvoiceRequired;
             SelectedCustomer = null;
-            SalesTransaction.RefundMode = RefundModes.NoRefund;
+            SalesTransaction.RefundMode = RefundModes.Undefined;
             commercialActionHelperLocal.Reset();
 
             switch (ParameterBL.LoginMode)
             {
                 case LoginModes.NoLoginRequired:
-                    CurrentsalesTransactionProcessState = SalesTransactionProcessStates.LoggedIn;
+                    CurrentsalesTransactionProcessState = SalesTransactionProcessStates.Active;
                     break;
 
-                case LoginModes.ManualLoginRequired:
-                    CurrentsalesTransactionProcessState = this.CurrentLoggedUser != null ? SalesTransactionProcessStates.LoggedIn : SalesTransactionProcessStates.NotLoggedIn;
+                case LoginModes.LoginOnce:
+                    CurrentsalesTransactionProcessState = this.CurrentLoggedUser != null ? SalesTransactionProcessStates.Active : SalesTransactionProcessStates.LoggedOut;
                     break;
 
-                case LoginModes.LoginForEachSales:
+                case LoginModes.LoginForEachSale:
                     CurrentLoggedUser = null;
-                    CurrentsalesTransactionProcessState = SalesTransactionProcessStates.NotLoggedIn;
+                    CurrentsalesTransactionProcessState = SalesTransactionProcessStates.LoggedOut;
                     break;
             }
 
@@ -2468,10 +2466,10 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryCloseSale(bool NeedDrawerToOpen = true)
         {
-            Log("Close sale", LogDetails.Full);
+            Log("Close sale", LogDetails.Detailed);
             ReProcesSalesTransaction();
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, true);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, true);
             if (result.HasErrors) return result;
 
             if (SalesTransaction.SalesTransactionDetails.Count == 0)
@@ -2486,7 +2484,7 @@ namespace DraviNix.BL
             {
                 var payment = SalesTransaction.SalesTransactionDetails.FirstOrDefault(e => e.PaymentMethodId == ParameterBL.CashPaymentMethodId);
                 if(payment == null)
-                    payment = SalesTransaction.SalesTransactionDetails.FirstOrDefault(e => e.PaymentMethod?.RoundingMode == RoundingModes.RoundTransactionAmount);
+                    payment = SalesTransaction.SalesTransactionDetails.FirstOrDefault(e => e.PaymentMethod?.RoundingMode == RoundingModes.Round);
                 payment.PaymentRoundingDifference = SalesTransaction.TotalAmountNet - SalesTransaction.TotalAmountNetRounded;
             }
 
@@ -2494,7 +2492,7 @@ namespace DraviNix.BL
 
             if (ctValueTotalBalance > 0)
             {
-                bool CustomerIsCredited = SelectedCustomer != null && (ParameterBL.DebtSaleMode == DebtSaleModes.AllowForEachCustomer || (ParameterBL.DebtSaleMode == DebtSaleModes.AllowVerifiedCustomers && SelectedCustomer.AllowDebtSales));
+                bool CustomerIsCredited = SelectedCustomer != null && (ParameterBL.DebtSaleMode == DebtSaleModes.Allow || (ParameterBL.DebtSaleMode == DebtSaleModes.AllowForSelectedCustomers && SelectedCustomer.AllowDebtSales));
                 //if the customer is allowed to buy on debt, ask for confirmation to book the sale with an outstanding balance
                 if (CustomerIsCredited)
                 {
@@ -2511,7 +2509,7 @@ namespace DraviNix.BL
                 }
                 else
                 {
-                    if (ParameterBL.DebtSaleMode == DebtSaleModes.AllowVerifiedCustomers)
+                    if (ParameterBL.DebtSaleMode == DebtSaleModes.AllowForSelectedCustomers)
                         result.SetError("Deze klant moet contant betalen");
                     result.SetError("Sale", "Er is nog een openstaand saldo van " + (SalesTransaction.TotalAmountNet - SalesTransaction.TotalPayed).ToString(ParameterBL.MaskAmount));
                 }
@@ -2546,7 +2544,7 @@ namespace DraviNix.BL
 
             SalesTransaction.CustomerId = SelectedCustomer?.CompanyId;
             RefundModes tempRefundModes = GetRefundMode();
-            if (SalesTransaction.TotalBalance != 0 && tempRefundModes == RefundModes.RefundByVoucher)
+            if (SalesTransaction.TotalBalance != 0 && tempRefundModes == RefundModes.Voucher)
             {
                 var msgresult = GetFeedback?.Invoke($"Bedrag: {-SalesTransaction.TotalBalance}€\r\n\r\nAkkoord?", "Er zal een tegoedbon worden afgedrukt");
 
@@ -2559,7 +2557,7 @@ namespace DraviNix.BL
             loyaltyCardUpdateCollectorSalesTransaction();
 
             var date = DateTime.Now;
-            foreach (var detail in SalesTransaction.SalesTransactionDetails.Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.VoucherTransaction && d.VoucherTransactionType == VoucherTransactionTypes.VoucherCollected))
+            foreach (var detail in SalesTransaction.SalesTransactionDetails.Where(d => d.SalesTransactionDetailType == SalesTransactionDetailTypes.Voucher && d.VoucherTransactionType == VoucherTransactionTypes.In))
             {
                 detail.Voucher.DateCollected = date;
                 detail.Voucher.PosIdCollected = ParameterBL.CurrentPosId;
@@ -2582,14 +2580,14 @@ namespace DraviNix.BL
             {
                 switch (tempRefundModes)
                 {
-                    case RefundModes.RefundInCash:
+                    case RefundModes.Refund:
                         doRefund();
                         break;
 
-                    case RefundModes.RefundByDebt:
+                    case RefundModes.Debt:
                         break;
 
-                    case RefundModes.RefundByVoucher:
+                    case RefundModes.Voucher:
                         doVoucher();
                         break;
                 }
@@ -2600,7 +2598,7 @@ namespace DraviNix.BL
             PosEventSignResult fdmResult = null;
             if (ParameterBL.FdmIsActive)
             {
-                var eventType = IsTrainingMode ? DraviNixFDM.Helper.EventTypes.TicketTransaction_T : DraviNixFDM.Helper.EventTypes.TicketTransaction;
+                var eventType = IsTrainingMode ? DraviNixFDM.Helper.EventTypes.Training : DraviNixFDM.Helper.EventTypes.Sale;
                 fdmResult = fdmHelper.HashAndSignTransaction(SalesTransaction, eventType);
                 if (fdmResult.HasErrors)
                 {
@@ -2681,7 +2679,7 @@ namespace DraviNix.BL
                 Amount = -SalesTransaction.TotalBalance,
                 DateCreated = DateTime.Now,
                 DateExpiry = DateTime.Today.AddYears(ParameterBL.ExpiryForGiftVoucher.Year - 2000).AddMonths(ParameterBL.ExpiryForGiftVoucher.Month - 1).AddDays(ParameterBL.ExpiryForGiftVoucher.Day - 1),
-                VoucherTypeCOID = (int)VoucherTypes.Sold,
+                VoucherTypeCOID = (int)VoucherTypes.GiftVoucher,
                 PosId = ParameterBL.CurrentPosId
             };
 
@@ -2689,14 +2687,14 @@ namespace DraviNix.BL
             {
                 Voucher = voucher,
                 Description = "Tegoedbon",
-                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment,
+                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                 Price = voucher.Amount,
-                VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.VoucherSoldOut
+                VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.Out
             };
 
             SalesTransaction.SalesTransactionDetails.Add(stdVoucher);
 
-            SalesTransaction.RefundMode = RefundModes.RefundByVoucher;
+            SalesTransaction.RefundMode = RefundModes.Voucher;
         }
 
         /// <summary>
@@ -2723,7 +2721,7 @@ namespace DraviNix.BL
                         PaymentMethodId = ParameterBL.CashPaymentMethodId,
                         Description = TextBL.GetText("TICKETREFUND", "Terug"),
                         AmountPayed = 0.0m,
-                        SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment,
+                        SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                         LineNumber = this.SalesTransaction.SalesTransactionDetails.Count + 1
                     };
                 SalesTransaction.SalesTransactionDetails.Add(paymentRestitution);
@@ -2753,10 +2751,10 @@ namespace DraviNix.BL
         var cashPaymentMethod =  localContext.PaymentMethods.First(pm => pm.PaymentMethodId == ParameterBL.CashPaymentMethodId);
 
         var salesBl = splitted[0];
-        salesBl.addPaymentLine(salesBl.SalesTransaction.TotalBalance, cashPaymentMethod, cashPaymentMethod.Description, (int)SalesTransactionDetailStates.Moment);
+        salesBl.addPaymentLine(salesBl.SalesTransaction.TotalBalance, cashPaymentMethod, cashPaymentMethod.Description, (int)SalesTransactionDetailStates.Normal);
 
         var returnBl = splitted[1];
-        returnBl.addPaymentLine(returnBl.SalesTransaction.TotalBalance, cashPaymentMethod, cashPaymentMethod.Description, (int)SalesTransactionDetailStates.Moment);
+        returnBl.addPaymentLine(returnBl.SalesTransaction.TotalBalance, cashPaymentMethod, cashPaymentMethod.Description, (int)SalesTransactionDetailStates.Normal);
 
         salesBl.TryCloseSale(true);
         returnBl.TryCloseSale(true);
@@ -2821,11 +2819,11 @@ namespace DraviNix.BL
             {
                 switch (this.CurrentsalesTransactionProcessState)
                 {
-                    case SalesTransactionProcessStates.LoggedIn:
+                    case SalesTransactionProcessStates.Active:
                         result.SetError("???", "U mag niet aangemeld zijn voor deze aktie");
                         break;
 
-                    case SalesTransactionProcessStates.NotLoggedIn:
+                    case SalesTransactionProcessStates.LoggedOut:
                         result.SetError("???", "U moet aangemeld zijn voor deze aktie");
                         break;
 
@@ -2834,14 +2832,14 @@ namespace DraviNix.BL
                         break;
                 }
 
-                Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Full);
+                Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
 
             if (CheckIfTableIsSelected && this.IsTableModeActive && this.SalesTransaction.CurrentCateringTable == null)
             {
-                if (ParameterBL.CateringTableType == CateringTableTypes.CustomerNotDependant)
+                if (ParameterBL.CateringTableType == CateringTableTypes.MemoTicket)
                 {
                     SelectFirstFreeCateringTable();
                 }
@@ -2849,14 +2847,14 @@ namespace DraviNix.BL
                 if (SalesTransaction.CurrentCateringTable == null)
                 {
                     result.SetError("???", "Eerst een " + CateringTableText + " kiezen.");
-                    Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Full);
+                    Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Detailed);
                 }
             }
 
             if (CheckIfTicketIsEmpty && this.IsTicketEmpty())
             {
                 result.SetError("???", "Ticket is nog leeg.");
-                Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Full);
+                Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Detailed);
                 return result;
             }
 
@@ -2865,7 +2863,7 @@ namespace DraviNix.BL
                 if (!CheckAuthorisation(SalesActionToCheckForAuthorisation.Value, AuthorisationMode.Value))
                 {
                     result.SetError("???", "U bent niet gemachtigd voor deze actie");
-                    Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Full);
+                    Log($"Action {SalesActionToCheckForAuthorisation} not allowed: {result.Message}", LogDetails.Detailed);
                     return result;
 
                 }
@@ -2885,9 +2883,9 @@ namespace DraviNix.BL
         /// <returns></returns>
         public ActionResult TryOpenDrawer()
         {
-            Log("Open drawer", LogDetails.Full);
+            Log("Open drawer", LogDetails.Detailed);
 
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn, false, false, SalesActions.OpenCashDrawer, ParameterBL.AllowOpenDrawer );
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, false, SalesActions.OpenDrawer, ParameterBL.AllowOpenDrawer );
             if (result.HasErrors) return result;
 
             if (ParameterBL.FdmIsActive)
@@ -2908,7 +2906,7 @@ namespace DraviNix.BL
 
         public IEnumerable<PaymentMethod> GetPaymentMethods()
         {
-            return localContext.PaymentMethods.Where(pm => pm.DeleteCOID == (int)DeleteStates.Enabled);
+            return localContext.PaymentMethods.Where(pm => pm.DeleteCOID == (int)DeleteStates.Active);
         }
 
         public bool TryParseDecimal(string StringValue, out decimal decimalValue)
@@ -2923,7 +2921,7 @@ namespace DraviNix.BL
             try
             {
                 PrinterBL.PrintTicket(this.SalesTransaction, false, true, null);
-                result.ActionState = ActionStates.ActionFinnished;
+                result.ActionState = ActionStates.Ok;
             }
             catch (Exception e)
             {
@@ -2945,7 +2943,7 @@ namespace DraviNix.BL
         public static void PreprocessSalesTransactionForPrint(SalesTransaction salesTransaction)
         {
             //prevents exceptions when printing an old ticket
-            salesTransaction.SalesTransactionDetails.Where(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.TicketNote).ToList().ForEach(y => y.Comment = y.DisplayDescription);
+            salesTransaction.SalesTransactionDetails.Where(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.CommentLine).ToList().ForEach(y => y.Comment = y.DisplayDescription);
             salesTransaction.SalesTransactionDetails.Where(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment).ToList().ForEach(y => y.ActualAmountPayed = y.AmountPayed);
             salesTransaction.TicketLanguageId = ParameterBL.DefaultLanguageId;
             salesTransaction.LineDiscountMode = ParameterBL.LineDiscountMode;
@@ -2963,7 +2961,7 @@ namespace DraviNix.BL
             }
         }
 
-        public static DbQuery<SalesTransaction> SalesTransactionQuery(DraviNixContext draviNixContext = null)
+        public static System.Data.Entity.Infrastructure.DbQuery<SalesTransaction> SalesTransactionQuery(DraviNixContext draviNixContext = null)
         {
             if (draviNixContext == null) draviNixContext = new DraviNixContext();
             return draviNixContext.SalesTransactions.Include(nameof(SalesTransaction.SalesTransactionDetails) + "." + nameof(SalesTransactionDetail.Product) + "." + nameof(Vat))
@@ -2988,19 +2986,19 @@ namespace DraviNix.BL
         private IEnumerable<ProductBarcode> GetProductByBarcode(string entryText)
         {
             return this.localContext.ProductBarcodes.Where(ibc => ibc.Barcode == entryText
-            && ibc.DeleteCOID == (int)DeleteStates.Enabled).Include(nameof(ProductBarcode.Product) + "." + nameof(Vat))
+            && ibc.DeleteCOID == (int)DeleteStates.Active).Include(nameof(ProductBarcode.Product) + "." + nameof(Vat))
             .Include(nameof(ProductBarcode.Product) + ".ProductCategory.ProductFamily.ProductDepartment");
         }
 
         private void AddProductToDetail(Product product, decimal Quantity = 1, decimal? RequestedPrice = null)
         {
-            Log("Product added - " + product.ProductCode, LogDetails.Full);
+            Log("Product added - " + product.ProductCode, LogDetails.Detailed);
 
             Guid? bomIdentifier = new Guid?(Guid.NewGuid());
 
             decimal productPrice = product.Price;
             decimal price = RequestedPrice ?? productPrice;
-            if (product.BomTypeForSalesCOID == (int)BomTypeForSales.ListParts || product.BomTypeForSalesCOID == (int)BomTypeForSales.ListParts2)
+            if (product.BomTypeForSalesCOID == (int)BomTypes.ExplodeChildrenAreLeading || product.BomTypeForSalesCOID == (int)BomTypes.ExplodeChildrenOnly)
             {
                 //default Bom products are not multiplicable when productencoding for selling is 0, and  don't have a price by themselves
                 productPrice = 0;
@@ -3015,17 +3013,17 @@ namespace DraviNix.BL
                 Description = product.Description,
                 Price = price,
                 PriceDefault = productPrice,
-                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment,
+                SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                 Vat = product.Vat,
                 VatId = product.VatId,
                 PriceEnteredManually = RequestedPrice
             };
 
-            if (product.BomTypeForSalesCOID != null && product.BomTypeForSalesCOID != (int)BomTypeForSales.Normal)
+            if (product.BomTypeForSalesCOID != null && product.BomTypeForSalesCOID != (int)BomTypes.NA)
             {
                 saleTransactionDetail.IsBomParent = true;
                 saleTransactionDetail.BomIdentifier = bomIdentifier;
-                saleTransactionDetail.BomPrintThisLineOnReceipt = product.BomTypeForSalesCOID == (int)BomTypeForSales.ShowParts || product.BomTypeForSalesCOID == (int)BomTypeForSales.NoParts || product.BomTypeForSalesCOID == (int)BomTypeForSales.UpgradeTo;
+                saleTransactionDetail.BomPrintThisLineOnReceipt = product.BomTypeForSalesCOID == (int)BomTypes.ExplodeAll || product.BomTypeForSalesCOID == (int)BomTypes.ParentOnly || product.BomTypeForSalesCOID == (int)BomTypes.ExplodeParentIsLeading;
             }
 
             SalesTransaction.SalesTransactionDetails.Add(saleTransactionDetail);
@@ -3033,16 +3031,16 @@ namespace DraviNix.BL
 
 
             //add parent-childs if exist
-            if (product.BomTypeForSalesCOID == (int)BomTypeForSales.ListParts ||
-                product.BomTypeForSalesCOID == (int)BomTypeForSales.ListParts2 ||
-                product.BomTypeForSalesCOID == (int)BomTypeForSales.UpgradeTo ||
-                product.BomTypeForSalesCOID == (int)BomTypeForSales.ShowParts)
+            if (product.BomTypeForSalesCOID == (int)BomTypes.ExplodeChildrenAreLeading ||
+                product.BomTypeForSalesCOID == (int)BomTypes.ExplodeChildrenOnly ||
+                product.BomTypeForSalesCOID == (int)BomTypes.ExplodeParentIsLeading ||
+                product.BomTypeForSalesCOID == (int)BomTypes.ExplodeAll)
             {
-                product.ProductBoms = localContext.ProductBoms.Include(nameof(ProductBom.ChildProduct) + "." + nameof(Vat)).Where(e => e.ParentProductId == product.ProductId && e.DeleteCOID == (int)DeleteStates.Enabled).ToList();
+                product.ProductBoms = localContext.ProductBoms.Include(nameof(ProductBom.ChildProduct) + "." + nameof(Vat)).Where(e => e.ParentProductId == product.ProductId && e.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                 foreach (var detail in product.ProductBoms)
                 {
-                    var childPrice = product.BomTypeForSalesCOID == (int)BomTypeForSales.UpgradeTo ? 0 : detail.ChildProduct.Price;
+                    var childPrice = product.BomTypeForSalesCOID == (int)BomTypes.ExplodeParentIsLeading ? 0 : detail.ChildProduct.Price;
                     var stdChild = new SalesTransactionDetail()
                     {
                         ProductId = detail.ChildProduct.ProductId,
@@ -3051,12 +3049,12 @@ namespace DraviNix.BL
                         Description = detail.ChildProduct.Description,
                         Price = childPrice,
                         PriceDefault = childPrice,
-                        SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment,
+                        SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                         Vat = detail.ChildProduct.Vat,
                         VatId = detail.ChildProduct.VatId,
                         BomIdentifier = bomIdentifier,
                         BomChildQuantity = detail.Quantity,
-                        BomPrintThisLineOnReceipt = product.BomTypeForSalesCOID != (int)BomTypeForSales.NoParts
+                        BomPrintThisLineOnReceipt = product.BomTypeForSalesCOID != (int)BomTypes.ParentOnly
                     };
 
                     SalesTransaction.SalesTransactionDetails.Add(stdChild);
@@ -3105,8 +3103,8 @@ namespace DraviNix.BL
                         if (item.PaymentMethod.AllowRefund)
                             SalesTransaction.TotalPayedRefundable += item.AmountPayed ?? 0;
                         break;
-                    case SalesTransactionDetailTypes.VoucherTransaction:
-                        if (item.VoucherTransactionType == VoucherTransactionTypes.VoucherCollected)
+                    case SalesTransactionDetailTypes.Voucher:
+                        if (item.VoucherTransactionType == VoucherTransactionTypes.In)
                         {
                             SalesTransaction.TotalPayed += item.AmountPayed ?? 0;
                         }
@@ -3124,7 +3122,7 @@ namespace DraviNix.BL
         {
             #region Rounding amounts to payment method
             //If there is are payments that need rounding due to their rounding mode in the payment methods (Basiswijzer > beheertaken > kassa >  betaalwijzen), adapt the TotalAmountNet
-            bool roundingIsNeeded = forceRoundingOfTotalAmount || SalesTransaction.SalesTransactionDetails.Any(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && x.PaymentMethod.RoundingModeCOID == (int)RoundingModes.RoundTransactionAmount);
+            bool roundingIsNeeded = forceRoundingOfTotalAmount || SalesTransaction.SalesTransactionDetails.Any(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && x.PaymentMethod.RoundingModeCOID == (int)RoundingModes.Round);
 
             SalesTransaction.TotalAmountNet -= SalesTransaction.SalesTransactionDetails.Sum(x => x.DiscountAmountAssigned ?? 0);
             SalesTransaction.TotalAmountNetRounded = SalesTransaction.TotalAmountNet;
@@ -3145,18 +3143,18 @@ namespace DraviNix.BL
 
             switch (refundMode)
             {
-                case RefundModes.RefundInCash:
-                case RefundModes.NoRefund:
+                case RefundModes.Refund:
+                case RefundModes.Undefined:
                     SalesTransaction.RefundText = "Terug";
                     SalesTransaction.TotalRefund = Math.Max(SalesTransaction.TotalPayed - SalesTransaction.TotalAmountNetRounded, 0);
                     break;
 
-                case RefundModes.RefundByDebt:
+                case RefundModes.Debt:
                     SalesTransaction.RefundText = "Schuld";
                     SalesTransaction.TotalRefund = 0;
                     break;
 
-                case RefundModes.RefundByVoucher:
+                case RefundModes.Voucher:
                     SalesTransaction.RefundText = "Bon";
                     SalesTransaction.TotalRefund = Math.Max(SalesTransaction.TotalPayed - SalesTransaction.TotalAmountNetRounded, 0);
                     break;
@@ -3197,7 +3195,7 @@ namespace DraviNix.BL
         public void ReProcesSalesTransaction(bool GetPriceInfo = true)
         {
             //REMOVE ALL AUTOMATIC SALES TRANSACTION DETAIL LINES FIRST
-            SalesTransactionDetailTypes[] detailTypesToRemove = {SalesTransactionDetailTypes.Discount, SalesTransactionDetailTypes.GlobalDiscount};
+            SalesTransactionDetailTypes[] detailTypesToRemove = {SalesTransactionDetailTypes.GlobalDiscountRate, SalesTransactionDetailTypes.GlobalDiscountAmount};
 
             var count = SalesTransaction.SalesTransactionDetails.RemoveAll(std => detailTypesToRemove.Contains(std.SalesTransactionDetailType));
 
@@ -3217,7 +3215,7 @@ namespace DraviNix.BL
                     case SalesTransactionDetailTypes.Payment:
                         break;
 
-                    case SalesTransactionDetailTypes.Description:
+                    case SalesTransactionDetailTypes.CommentLine:
                         break;
                 }
 
@@ -3237,7 +3235,7 @@ namespace DraviNix.BL
                     Description = globalDiscountText,
                     DiscountAmount = globalDiscountAmount,
                     GlobalDiscountAmount = -globalDiscountAmount,
-                    SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment
+                    SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal
                 });
 
                 //Divide cart discount amount over the vatrate lines based on proportion regarding product price as proportion of total amount
@@ -3281,7 +3279,7 @@ namespace DraviNix.BL
                     Description = globalDiscountText + $" {globalDiscountRate}%",
                     DiscountRate = globalDiscountRate,
                     GlobalDiscountAmount = -totalAmountNetVatRateBasis,
-                    SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Moment
+                    SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal
                 });
             }
 
@@ -3302,17 +3300,17 @@ namespace DraviNix.BL
 
                 case salesTransactionTypes.Return:
                 case salesTransactionTypes.Deposit:
-                    return SalesTransaction.RefundMode == RefundModes.NoRefund ? RefundModes.RefundByVoucher : SalesTransaction.RefundMode;
+                    return SalesTransaction.RefundMode == RefundModes.Undefined ? RefundModes.Voucher : SalesTransaction.RefundMode;
 
                 case salesTransactionTypes.VoucherSale:
-                    return RefundModes.RefundByVoucher;
+                    return RefundModes.Voucher;
             }
 
             var refundMode = SalesTransaction.RefundMode;
-            if (SalesTransaction.RefundMode == RefundModes.NoRefund)
+            if (SalesTransaction.RefundMode == RefundModes.Undefined)
             {
-                if (-SalesTransaction.TotalBalance < SalesTransaction.TotalPayedRefundable) refundMode = RefundModes.RefundInCash;
-                else refundMode = RefundModes.RefundByVoucher;
+                if (-SalesTransaction.TotalBalance < SalesTransaction.TotalPayedRefundable) refundMode = RefundModes.Refund;
+                else refundMode = RefundModes.Voucher;
             }
 
             return refundMode;
@@ -3330,7 +3328,7 @@ namespace DraviNix.BL
 
         public ActionResult TryToggleInvoice()
         {
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active);
             if (result.HasErrors) return result;
             InvoiceRequired = !InvoiceRequired;
             result.IsSucces = true;
@@ -3339,7 +3337,7 @@ namespace DraviNix.BL
 
         public ActionResult TryToggleDineInTakeAway()
         {
-            ActionResult result = isActionAllowed(SalesTransactionProcessStates.LoggedIn);
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active);
             if (result.HasErrors) return result;
             IsTakeAway = !IsTakeAway;
             result.IsSucces = true;
@@ -3370,7 +3368,7 @@ namespace DraviNix.BL
 
             if (quantity < 0)
             {
-                if (!CheckAuthorisation(SalesActions.NegativeQuantity, ParameterBL.AllowNegativeQuantity))
+                if (!CheckAuthorisation(SalesActions.Minus, ParameterBL.AllowNegativeQuantity))
                 {
                     result.SetError("Quantity",  "U bent niet gemachtigd om een negatief aantal in te geven.");
                 }
@@ -3405,7 +3403,7 @@ namespace DraviNix.BL
                         if (feedback != Constants.YesFunctionNumber) result.SetError("Price", "Prijs is te groot");
                     }
                 }
-                if (price == 0 && !CheckAuthorisation(SalesActions.UpdatePrice, ParameterBL.OpenPLUAllowZeroPrice))
+                if (price == 0 && !CheckAuthorisation(SalesActions.ApplyPrice, ParameterBL.OpenPLUAllowZeroPrice))
                 {
                     result.SetError("Price", "Prijs op nul is niet toegestaan.");
                 }
@@ -3415,7 +3413,7 @@ namespace DraviNix.BL
         private ActionResult IntialiseFDM()
         {
             ActionResult result = new ActionResult();
-            result.ActionState = ActionStates.ActionFinnished;
+            result.ActionState = ActionStates.Ok;
 
             // Init Fiscal Data Module
             if (ParameterBL.FdmIsActive)
@@ -3446,7 +3444,7 @@ namespace DraviNix.BL
                 else
                     result.SetError("FDM","FDM Server pass phrase is niet ingesteld. Zie instellingen.");
 
-                if (ParameterBL.FdmLanguage != LanguageCodes.None)
+                if (ParameterBL.FdmLanguage != Languages.None)
                     fdmHelper.Language = ParameterBL.FdmLanguage;
                 else
                     result.SetError("FDM","FDM Server taal is niet ingesteld. Zie instellingen.");
@@ -3537,7 +3535,7 @@ namespace DraviNix.BL
                 selectedSalesTransaction.TransactionDateTime = DateTime.Now;
                 selectedSalesTransaction.SalesTicketNumber = NextNumber.GetNextNumber(localContext, NextNumber.knownKeys.ProFormaTicketNumber);
 
-                var fdmResult = fdmHelper.HashAndSignTransaction(selectedSalesTransaction, DraviNixFDM.Helper.EventTypes.PrintProFormaBill);
+                var fdmResult = fdmHelper.HashAndSignTransaction(selectedSalesTransaction, DraviNixFDM.Helper.EventTypes.ProForma);
                 if (fdmResult.HasErrors)
                 {
                     fdmResult.Errors.ToList().ForEach(e => result.SetError("FDM", $"{e.ErrorMessage} #{e.ErrorCode}"));
@@ -3609,7 +3607,7 @@ namespace DraviNix.BL
             masterContext.SalesTransactions.Add(masterSalesTransaction);
 
             //The stock is processed on the same master context instance as the sales transaction
-            if(masterSalesTransaction.SalesTransactionStateCOID != (int)SalesTransactionStates.ProForma)
+            if(masterSalesTransaction.SalesTransactionStateCOID != (int)SalesTransactionStates.CounterBookingForInvoicing)
                 StockBL.Process(masterSalesTransaction, masterContext, ForceTransactionDateToSalesDate);
 
             if (localSalesTransaction.CustomerId != null)
@@ -3681,10 +3679,10 @@ namespace DraviNix.BL
 
             switch(ParameterBL.LoyaltyCardTriggerType)
             {
-                case LoyaltyCardTriggerTypes.WithEachSale:
+                case LoyaltyCardTriggerTypes.NA:
                     break;
 
-                case LoyaltyCardTriggerTypes.WhenNumberOfTransactionsIsMet:
+                case LoyaltyCardTriggerTypes.SalesCountTriggered:
                     if (SelectedCustomer.OpenTranscationCountForLoyaltyCard >= ParameterBL.LoyaltyCardSalesCount)
                     {
                         string message1 = $"Deze klant heeft {SelectedCustomer.OpenTranscationCountForLoyaltyCard} aankopen voor een totaal bedrag van {SelectedCustomer.TotalAmountOpenForLoyaltyCard}€ op de klantenkaart. Korting klantenkaart opnemen?";
@@ -3692,14 +3690,14 @@ namespace DraviNix.BL
                     }
                     break;
 
-                case LoyaltyCardTriggerTypes.WhenSalesAmountIsMet:
+                case LoyaltyCardTriggerTypes.TotalAmountTriggered:
                     if (SelectedCustomer.TotalAmountOpenForLoyaltyCard >= ParameterBL.LoyaltyCardSalesAmount)
                     {
                         loyaltyCardCollect($"Deze klant heeft in totaal voor {SelectedCustomer.TotalAmountOpenForLoyaltyCard} gekocht. Korting klantenkaart opnemen?", "Klantenkaart spaarpot is vol");
                     }
                     break;
 
-                case LoyaltyCardTriggerTypes.WhenPointsAmountIsMet:
+                case LoyaltyCardTriggerTypes.TotalPointsTriggered:
                     if (SelectedCustomer.TotalPointsOpenForLoyaltyCard >= ParameterBL.LoyaltyCardPointsCount)
                     {
                         loyaltyCardCollect($"Deze klant heeft in totaal {SelectedCustomer.TotalPointsOpenForLoyaltyCard} punten gespaard. Korting klantenkaart opnemen?", "Klantenkaart spaarsaldo is bereikt", SelectedCustomer.TotalPointsOpenForLoyaltyCard);
@@ -3719,16 +3717,16 @@ namespace DraviNix.BL
 
             switch (ParameterBL.LoyaltyCardResultType)
             {
-                case LoyaltyCardResultTypes.FixedAmount:
+                case LoyaltyCardResultTypes.DiscountAmount:
                     SalesTransaction.LoyaltyCardGlobalDiscountAmount = (decimal)ParameterBL.LoyaltyCardDiscountAmount;
                     break;
-                case LoyaltyCardResultTypes.AmountPerPoint:
+                case LoyaltyCardResultTypes.DiscountAmountPerPoint:
                     SalesTransaction.LoyaltyCardGlobalDiscountAmount = (decimal)(ParameterBL.LoyaltyCardDiscountAmountPerPoint * TotalPointsSaved);
                     break;
-                case LoyaltyCardResultTypes.FixedRate:
+                case LoyaltyCardResultTypes.DiscountRateOnCollectorSale:
                     SalesTransaction.LoyaltyCardGlobalDiscountRate = (decimal)ParameterBL.LoyaltyCardDiscountRate;
                     break;
-                case LoyaltyCardResultTypes.RatePerPoint:
+                case LoyaltyCardResultTypes.DiscountRateOnCollectedSales:
                     SalesTransaction.LoyaltyCardGlobalDiscountAmount = Math.Round(TotalAmountNetNet * (decimal)ParameterBL.LoyaltyCardDiscountRate / 100, 2, MidpointRounding.AwayFromZero);
                     break;
             }
@@ -3740,7 +3738,7 @@ namespace DraviNix.BL
         {
             if (SalesTransaction.LoyaltyCardGlobalDiscountRate != null || SalesTransaction.LoyaltyCardGlobalDiscountAmount != null)
             {
-                SalesTransaction.LoyaltyCardState = LoyaltyCardStates.Debited;
+                SalesTransaction.LoyaltyCardState = LoyaltyCardStates.Collector;
             }
         }
 
@@ -3755,7 +3753,7 @@ namespace DraviNix.BL
                         draviNixMasterContext.Entry(st).State = EntityState.Modified;
                         st.LoyaltyCardCollectDate = st.TransactionDateTime;
                         st.LoyaltyCardCollectSalesTransactionId = SalesTransaction.SalesTransactionId;
-                        st.LoyaltyCardState = LoyaltyCardStates.Credited;
+                        st.LoyaltyCardState = LoyaltyCardStates.Collected;
                     }
                     draviNixMasterContext.SaveChanges();
                 }

@@ -44,16 +44,16 @@ namespace DraviNix.BL
             {
                 switch (SalesTransactionDetailType)
                 {
-                    case SalesTransactionDetailTypes.SalesProduct:
+                    case SalesTransactionDetailTypes.Product:
                         return LineTotal;
 
-                    case SalesTransactionDetailTypes.PaymentProposal:
+                    case SalesTransactionDetailTypes.Payment:
                         return AmountPayed;
 
-                    case SalesTransactionDetailTypes.CreditCalculation:
+                    case SalesTransactionDetailTypes.GlobalDiscountAmount:
                         return GlobalDiscountAmount;
 
-                    case SalesTransactionDetailTypes.EarlyPaymentDiscountCalculation:
+                    case SalesTransactionDetailTypes.GlobalDiscountRate:
                         return GlobalDiscountAmount;
 
                     case SalesTransactionDetailTypes.RoundingUnbalance:

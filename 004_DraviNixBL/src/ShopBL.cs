@@ -10,7 +10,7 @@ namespace DraviNix.BL
     {
         public static List<Warehouse> Get(DraviNixMasterContext masterContext)
         {
-            return masterContext.Warehouses.Where(wh => wh.IsShop && wh.DeleteCOID == (int)CustomOptions.NotDeletedTriState).ToList();
+            return masterContext.Warehouses.Where(wh => wh.IsShop && wh.DeleteCOID == (int)DeleteStates.Active).ToList();
         }
     }
 }

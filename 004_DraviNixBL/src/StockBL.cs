@@ -24,7 +24,7 @@ namespace DraviNix.BL
         /// </summary>
         public static void Process(SalesOrder SalesOrder, DraviNixMasterContext MasterContext)
         {
-            if (SalesOrder.SalesOrderTypeCOID == (int)SalesOrderTypes.Sale)
+            if (SalesOrder.SalesOrderTypeCOID == (int)SalesOrderTypes.Order)
             {
 
                 SalesOrderStates OriginalSalesOrderState = SalesOrderStates.Open;
@@ -63,7 +63,7 @@ namespace DraviNix.BL
                     {
                         if (OriginalProductId != null)
                         {
-                            ProductStockHistory NegativeCurrentProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.SalesOrders);
+                            ProductStockHistory NegativeCurrentProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.SalesOrder);
                             // The reversal uses the current QuantityDelivered, because the
                             // original delivered quantity is not read here.
                             NegativeCurrentProductStockHistory.Quantity = -GetSalesOrderStockQuantity(OriginalSalesOrderState, OriginalSalesOrderQuantity, SalesOrderDetail.QuantityDelivered);
@@ -72,7 +72,7 @@ namespace DraviNix.BL
                         }
                         if (SalesOrderDetail.ProductId != null)
                         {
-                            ProductStockHistory CurrentProductStockHistory = New(SalesOrder.WarehouseId, SalesOrderDetail.ProductId.Value, StockTransactionTypes.SalesOrders);
+                            ProductStockHistory CurrentProductStockHistory = New(SalesOrder.WarehouseId, SalesOrderDetail.ProductId.Value, StockTransactionTypes.SalesOrder);
                             CurrentProductStockHistory.Quantity = GetSalesOrderStockQuantity(CurrentSalesOrderStates, SalesOrderDetail.QuantityOrdered, SalesOrderDetail.QuantityDelivered);
                             AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                             SalesOrder.ProductStockHistories.Add(CurrentProductStockHistory);
@@ -91,7 +91,7 @@ namespace DraviNix.BL
                             // This path only runs when the product is unchanged, and products are
                             // checked for null at the top of the loop, so ProductId has a value
                             // here.
-                            ProductStockHistory CurrentProductStockHistory = New(SalesOrder.WarehouseId, SalesOrderDetail.ProductId.Value, StockTransactionTypes.SalesOrders);
+                            ProductStockHistory CurrentProductStockHistory = New(SalesOrder.WarehouseId, SalesOrderDetail.ProductId.Value, StockTransactionTypes.SalesOrder);
                             CurrentProductStockHistory.Quantity = QuantityDelta;
                             AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                             SalesOrder.ProductStockHistories.Add(CurrentProductStockHistory);
@@ -114,13 +114,13 @@ namespace DraviNix.BL
             {
 
                 case SalesOrderStates.Open:
-                case SalesOrderStates.Planned:
+                case SalesOrderStates.Ordered:
                 case SalesOrderStates.Prepared:
                 case SalesOrderStates.Removed:
                     return Quantity.GetValueOrDefault();
 
 
-                case SalesOrderStates.PartiallyDelivered:
+                case SalesOrderStates.PartialDelivery:
                     return 0;
 
                 case SalesOrderStates.Delivered:
@@ -151,9 +151,9 @@ namespace DraviNix.BL
                 case DeliveryStates.Open:
                     return QuantityToDeliver.GetValueOrDefault();
 
-                case DeliveryStates.Delivered:
+                case DeliveryStates.ReadyToSend:
                 case DeliveryStates.PartiallyDelivered:
-                case DeliveryStates.FullyDelivered:
+                case DeliveryStates.Sent:
                     return QuantityDelivered.GetValueOrDefault();
 
                 case DeliveryStates.Invoiced:
@@ -186,7 +186,7 @@ namespace DraviNix.BL
 
             // Sending stock only counts when the delivery is PartiallyDelivered or FullyDelivered;
             // the plain Delivered state leaves the sent quantity at zero.
-            bool CurrentIsFullyOfPartiallyDelivered = CurrentDeliveryState == DeliveryStates.FullyDelivered || CurrentDeliveryState == DeliveryStates.PartiallyDelivered;
+            bool CurrentIsFullyOfPartiallyDelivered = CurrentDeliveryState == DeliveryStates.Sent || CurrentDeliveryState == DeliveryStates.PartiallyDelivered;
 
             DeliveryStates OriginalDeliveryState = CurrentDeliveryState;
             int OriginalWarehouseId = CurrentWarehouseId;
@@ -196,7 +196,7 @@ namespace DraviNix.BL
             {
                 OriginalDeliveryState = (DeliveryStates)MasterContext.Entry(Delivery).OriginalValues[nameof(Delivery.DeliveryStateCOID)];
                 OriginalWarehouseId = (int)MasterContext.Entry(Delivery).OriginalValues[nameof(Delivery.WarehouseId)];
-                OriginalIsFullyOfPartiallyDelivered = OriginalDeliveryState == DeliveryStates.FullyDelivered || OriginalDeliveryState == DeliveryStates.PartiallyDelivered;
+                OriginalIsFullyOfPartiallyDelivered = OriginalDeliveryState == DeliveryStates.Sent || OriginalDeliveryState == DeliveryStates.PartiallyDelivered;
             }
 
 
@@ -245,7 +245,7 @@ namespace DraviNix.BL
 
                     if (DeliveryDetail.ProductId != null && DeliveryDetail.QuantityDelivered != null)
                     {
-                        ProductStockHistory CurrentProductStockHistory = New(Delivery.WarehouseId, DeliveryDetail.ProductId.Value, StockTransactionTypes.Sent);
+                        ProductStockHistory CurrentProductStockHistory = New(Delivery.WarehouseId, DeliveryDetail.ProductId.Value, StockTransactionTypes.Delivery);
                         CurrentProductStockHistory.Quantity = DeliveryDetail.QuantityDelivered.Value;
                         AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                         Delivery.ProductStockHistories.Add(CurrentProductStockHistory);
@@ -262,21 +262,21 @@ namespace DraviNix.BL
                         {
                             if (OriginalSalesOrderQuantity != decimal.Zero)
                             {
-                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.SalesOrders);
+                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.SalesOrder);
                                 NegativeProductStockHistory.Quantity = -OriginalSalesOrderQuantity;
                                 AddProductStockHistory(NegativeProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(NegativeProductStockHistory);
                             }
                             if (OriginalDeliveryQuantityOnDeliveryNote != decimal.Zero)
                             {
-                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.OnDeliveryNote);
+                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.PutOnDeliveryNote);
                                 NegativeProductStockHistory.Quantity = -OriginalDeliveryQuantityOnDeliveryNote;
                                 AddProductStockHistory(NegativeProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(NegativeProductStockHistory);
                             }
                             if (OriginalDeliveryQuantityDelivered != decimal.Zero)
                             {
-                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.Sent);
+                                ProductStockHistory NegativeProductStockHistory = New(OriginalWarehouseId, OriginalProductId.Value, StockTransactionTypes.Delivery);
                                 NegativeProductStockHistory.Quantity = -OriginalDeliveryQuantityDelivered;
                                 AddProductStockHistory(NegativeProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(NegativeProductStockHistory);
@@ -286,21 +286,21 @@ namespace DraviNix.BL
                         {
                             if (CurrentSalesOrderStockQuantity != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(Delivery.WarehouseId, DeliveryDetail.ProductId.Value, StockTransactionTypes.SalesOrders);
+                                ProductStockHistory ProductStockHistory = New(Delivery.WarehouseId, DeliveryDetail.ProductId.Value, StockTransactionTypes.SalesOrder);
                                 ProductStockHistory.Quantity = CurrentSalesOrderStockQuantity;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
                             }
                             if (CurrentDeliveryQuantityOnDeliveryNote != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.OnDeliveryNote);
+                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.PutOnDeliveryNote);
                                 ProductStockHistory.Quantity = CurrentDeliveryQuantityOnDeliveryNote;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
                             }
                             if (CurrentDeliveryQuantityDelivered != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.Sent);
+                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.Delivery);
                                 ProductStockHistory.Quantity = CurrentDeliveryQuantityDelivered;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
@@ -316,7 +316,7 @@ namespace DraviNix.BL
                             decimal Delta = CurrentSalesOrderStockQuantity - OriginalSalesOrderQuantity;
                             if (Delta != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(Delivery.WarehouseId, CurrentProductId.Value, StockTransactionTypes.SalesOrders);
+                                ProductStockHistory ProductStockHistory = New(Delivery.WarehouseId, CurrentProductId.Value, StockTransactionTypes.SalesOrder);
                                 ProductStockHistory.Quantity = Delta;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
@@ -324,7 +324,7 @@ namespace DraviNix.BL
                             Delta = CurrentDeliveryQuantityOnDeliveryNote - OriginalDeliveryQuantityOnDeliveryNote;
                             if (Delta != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.OnDeliveryNote);
+                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.PutOnDeliveryNote);
                                 ProductStockHistory.Quantity = Delta;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
@@ -332,7 +332,7 @@ namespace DraviNix.BL
                             Delta = CurrentDeliveryQuantityDelivered - OriginalDeliveryQuantityDelivered;
                             if (Delta != decimal.Zero)
                             {
-                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.Sent);
+                                ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductId.Value, StockTransactionTypes.Delivery);
                                 ProductStockHistory.Quantity = Delta;
                                 AddProductStockHistory(ProductStockHistory, MasterContext);
                                 Delivery.ProductStockHistories.Add(ProductStockHistory);
@@ -358,9 +358,9 @@ namespace DraviNix.BL
                 case DeliveryStates.Open:
                     return QuantityToBeDelivered.GetValueOrDefault();
 
-                case DeliveryStates.Delivered:
+                case DeliveryStates.ReadyToSend:
                 case DeliveryStates.PartiallyDelivered:
-                case DeliveryStates.FullyDelivered:
+                case DeliveryStates.Sent:
                     return QuantityDelivered.GetValueOrDefault();
 
                 case DeliveryStates.Invoiced:
@@ -391,12 +391,12 @@ namespace DraviNix.BL
             {
 
                 case DeliveryStates.PartiallyDelivered:
-                case DeliveryStates.FullyDelivered:
+                case DeliveryStates.Sent:
                     return QuantityDelivered.GetValueOrDefault();
 
                 case DeliveryStates.Open:
                     break;
-                case DeliveryStates.Delivered:
+                case DeliveryStates.ReadyToSend:
                     break;
                 case DeliveryStates.Invoiced:
                     break;
@@ -471,7 +471,7 @@ namespace DraviNix.BL
                     OriginalPurchasedQuantity = GetPurchasedQuantity(OriginalPurchaseOrderState, OriginalQuantityOrdered, OriginalQuantityReceived);
 
                     OriginalProductID = (int?)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["ProductId"];
-                    OriginalIsDeleted = (int)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["DeleteCOID"] == (int)GenericBL.DeleteCOTypes.Deleted;
+                    OriginalIsDeleted = (int)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted;
 
                 }
                 // Nothing changed in product, warehouse or deletion flag, so only the difference
@@ -483,7 +483,7 @@ namespace DraviNix.BL
                         decimal QuantityDelta = PurchasedQuantity - OriginalPurchasedQuantity;
                         if (QuantityDelta != decimal.Zero && !OriginalIsDeleted)
                         {
-                            ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrders);
+                            ProductStockHistory ProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrder);
                             ProductStockHistory.Quantity = QuantityDelta;
                             AddProductStockHistory(ProductStockHistory, MasterContext);
                             PurchaseOrder.ProductStockHistories.Add(ProductStockHistory);
@@ -499,7 +499,7 @@ namespace DraviNix.BL
                     {
                         if (!OriginalIsDeleted)
                         {
-                            ProductStockHistory PreviousProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.PurchaseOrders);
+                            ProductStockHistory PreviousProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.PurchaseOrder);
                             PreviousProductStockHistory.Quantity = -OriginalPurchasedQuantity;
 
                             AddProductStockHistory(PreviousProductStockHistory, MasterContext);
@@ -511,7 +511,7 @@ namespace DraviNix.BL
                     {
                         if (!CurrentIsDeleted)
                         {
-                            ProductStockHistory NewProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrders);
+                            ProductStockHistory NewProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrder);
                             NewProductStockHistory.Quantity = PurchasedQuantity;
                             AddProductStockHistory(NewProductStockHistory, MasterContext);
                             PurchaseOrder.ProductStockHistories.Add(NewProductStockHistory);
@@ -531,11 +531,11 @@ namespace DraviNix.BL
             {
 
                 case PurchaseOrderStates.Open:
-                case PurchaseOrderStates.Confirmed:
+                case PurchaseOrderStates.Ordered:
                     return quantityOrdered.GetValueOrDefault();
 
-                case PurchaseOrderStates.FullyReceived:
-                case PurchaseOrderStates.PartiallyReceived:
+                case PurchaseOrderStates.Received:
+                case PurchaseOrderStates.PartialReception:
                     return quantityReceived.GetValueOrDefault();
 
                 case PurchaseOrderStates.Cancelled:
@@ -618,7 +618,7 @@ namespace DraviNix.BL
                 {
                     if (OriginalProductID != null && OriginalPurchasedQuantity != decimal.Zero)
                     {
-                        ProductStockHistory OriginalProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.PurchaseOrders, OriginalReceptionDate);
+                        ProductStockHistory OriginalProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.PurchaseOrder, OriginalReceptionDate);
                         OriginalProductStockHistory.Quantity = -OriginalPurchasedQuantity;
                         AddProductStockHistory(OriginalProductStockHistory, MasterContext);
                         Reception.ProductStockHistories.Add(OriginalProductStockHistory);
@@ -626,7 +626,7 @@ namespace DraviNix.BL
 
                     if (OriginalProductID != null && OriginalReceptionQuantity != decimal.Zero)
                     {
-                        ProductStockHistory OriginalProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.Received, OriginalReceptionDate);
+                        ProductStockHistory OriginalProductStockHistory = New(OriginalWarehouseId, OriginalProductID.Value, StockTransactionTypes.Reception, OriginalReceptionDate);
                         OriginalProductStockHistory.Quantity = -OriginalReceptionQuantity;
                         AddProductStockHistory(OriginalProductStockHistory, MasterContext);
                         Reception.ProductStockHistories.Add(OriginalProductStockHistory);
@@ -634,14 +634,14 @@ namespace DraviNix.BL
 
                     if (CurrentProductID != null && CurrentPurchasedQuantity != decimal.Zero)
                     {
-                        ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrders, OriginalReceptionDate);
+                        ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrder, OriginalReceptionDate);
                         CurrentProductStockHistory.Quantity = CurrentPurchasedQuantity;
                         AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                         Reception.ProductStockHistories.Add(CurrentProductStockHistory);
                     }
                     if (CurrentProductID != null && CurrentReceptionQuantity != decimal.Zero)
                     {
-                        ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.Received, OriginalReceptionDate);
+                        ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.Reception, OriginalReceptionDate);
                         CurrentProductStockHistory.Quantity = CurrentReceptionQuantity;
                         AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                         Reception.ProductStockHistories.Add(CurrentProductStockHistory);
@@ -653,14 +653,14 @@ namespace DraviNix.BL
                     {
                         if (CurrentPurchasedQuantity != OriginalPurchasedQuantity)
                         {
-                            ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrders, OriginalReceptionDate);
+                            ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.PurchaseOrder, OriginalReceptionDate);
                             CurrentProductStockHistory.Quantity = CurrentPurchasedQuantity - OriginalPurchasedQuantity;
                             AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                             Reception.ProductStockHistories.Add(CurrentProductStockHistory);
                         }
                         if (CurrentProductID != null && CurrentReceptionQuantity != OriginalReceptionQuantity)
                         {
-                            ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.Received, OriginalReceptionDate);
+                            ProductStockHistory CurrentProductStockHistory = New(CurrentWarehouseId, CurrentProductID.Value, StockTransactionTypes.Reception, OriginalReceptionDate);
                             CurrentProductStockHistory.Quantity = CurrentReceptionQuantity - OriginalReceptionQuantity;
                             AddProductStockHistory(CurrentProductStockHistory, MasterContext);
                             Reception.ProductStockHistories.Add(CurrentProductStockHistory);
@@ -685,7 +685,7 @@ namespace DraviNix.BL
                 case ReceptionStates.Open:
                     return quantityToReceive.GetValueOrDefault();
 
-                case ReceptionStates.Received:
+                case ReceptionStates.Accepted:
                     return quantityReceived.GetValueOrDefault();
 
                 case ReceptionStates.Cancelled:
@@ -727,7 +727,7 @@ namespace DraviNix.BL
                 int? CurrentProductID = MiscStockDetail.ProductId;
                 // The sign picks the type: below zero is MiscOut, zero or above is Misc. A sign
                 // change is handled as a change of type.
-                StockTransactionTypes CurrentStockTransactionType = CurrentMiscStockQuantity < decimal.Zero ? StockTransactionTypes.MiscOut : StockTransactionTypes.Misc;
+                StockTransactionTypes CurrentStockTransactionType = CurrentMiscStockQuantity < decimal.Zero ? StockTransactionTypes.MiscStockOut : StockTransactionTypes.MiscStockIn;
 
 
 
@@ -742,7 +742,7 @@ namespace DraviNix.BL
 
                     OriginalProductID = (int?)MasterContext.Entry(MiscStockDetail).OriginalValues["ProductId"];
 
-                    OriginalStockTransactionType = OriginalMiscStockQuantity < decimal.Zero ? StockTransactionTypes.MiscOut : StockTransactionTypes.Misc;
+                    OriginalStockTransactionType = OriginalMiscStockQuantity < decimal.Zero ? StockTransactionTypes.MiscStockOut : StockTransactionTypes.MiscStockIn;
 
                 }
 
@@ -787,10 +787,10 @@ namespace DraviNix.BL
         {
             switch (MiscStockState)
             {
-                case MiscStockStates.Validated:
+                case MiscStockStates.Accepted:
                     return Quantity;
 
-                case MiscStockStates.Busy:
+                case MiscStockStates.Open:
                     break;
                 case MiscStockStates.Cancelled:
                     break;
@@ -845,7 +845,7 @@ namespace DraviNix.BL
 
                 if (MasterContext.Entry(TransferDetail).State != System.Data.Entity.EntityState.Added)
                 {
-                    bool OriginalIsDeleted = (int)MasterContext.Entry(TransferDetail).OriginalValues["DeleteCOID"] == (int)GenericBL.DeleteCOTypes.Deleted;
+                    bool OriginalIsDeleted = (int)MasterContext.Entry(TransferDetail).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted;
 
                     CurrentFromTransferQuantity = OriginalIsDeleted ? 0 : GetTransferOutQuantity(OriginalTransferState, (decimal)MasterContext.Entry(TransferDetail).OriginalValues["Quantity"], (decimal?)MasterContext.Entry(TransferDetail).OriginalValues["QuantitySent"]);
                     CurrentToTransferQuantity = OriginalIsDeleted ? 0 : GetTransferInQuantity(OriginalTransferState, (decimal?)MasterContext.Entry(TransferDetail).OriginalValues["QuantitySent"] ?? (decimal)MasterContext.Entry(TransferDetail).OriginalValues["Quantity"],
@@ -953,7 +953,7 @@ namespace DraviNix.BL
                     break;
                 case TransferStates.Sent:
                     break;
-                case TransferStates.Cancelled:
+                case TransferStates.Deleted:
                     break;
             }
             return decimal.Zero;
@@ -977,7 +977,7 @@ namespace DraviNix.BL
                 case TransferStates.Processed:
                     return QuantitySent ?? Quantity;
 
-                case TransferStates.Cancelled:
+                case TransferStates.Deleted:
                     break;
                 default:
                     break;
@@ -1029,7 +1029,7 @@ namespace DraviNix.BL
                 // time instead of the moment of processing.
                 DateTime? transactionDateTime = ForceTransactionDateToSalesDate ? (DateTime?)salesTransaction.TransactionDateTime : null;
 
-                ProductStockHistory ProductStockHistory = New(WarehouseId, SalesTransactionDetail.ProductId.Value, StockTransactionTypes.Sales, transactionDateTime);
+                ProductStockHistory ProductStockHistory = New(WarehouseId, SalesTransactionDetail.ProductId.Value, StockTransactionTypes.PosSale, transactionDateTime);
                 ProductStockHistory.Quantity = SalesTransactionDetail.Quantity.GetValueOrDefault();
                 AddProductStockHistory(ProductStockHistory, MasterContext);
                 salesTransaction.ProductStockHistories.Add(ProductStockHistory);
@@ -1060,7 +1060,7 @@ namespace DraviNix.BL
                 // Grouping and summing per product and type runs in the database; after ToList the
                 // sign per type is applied in memory, because GetStockDelta is a compiled delegate
                 // that cannot be translated to SQL.
-                var query = MContext.ProductStockHistories.Where(x => x.Product.DeleteCOID == (int)GenericBL.DeleteCOTypes.NotDeleted && x.DateTime >= fromDate && x.DateTime <= toDate && x.WarehouseId == WarehouseId)
+                var query = MContext.ProductStockHistories.Where(x => x.Product.DeleteCOID == (int)DeleteStates.Active && x.DateTime >= fromDate && x.DateTime <= toDate && x.WarehouseId == WarehouseId)
                     .Where(IsPhysicalStockTransaction)
                     .GroupBy(grp => new { grp.ProductId, grp.StockTransactionTypeCOID })
                     .Select(grp => new
@@ -1082,12 +1082,12 @@ namespace DraviNix.BL
         /// MiscOut counts as positive because its stored quantities are already negative; adding
         /// them lowers the physical stock.
         /// </summary>
-        private static int[] physicalStockPositiveTransactions = new int[] { (int)StockTransactionTypes.Misc, (int)StockTransactionTypes.Received, (int)StockTransactionTypes.TransferIn, (int)StockTransactionTypes.MiscOut };
+        private static int[] physicalStockPositiveTransactions = new int[] { (int)StockTransactionTypes.MiscStockIn, (int)StockTransactionTypes.Reception, (int)StockTransactionTypes.TransferIn, (int)StockTransactionTypes.MiscStockOut };
         /// <summary>
         /// PurchaseOrders, SalesOrders and OnDeliveryNote are in neither list, so they are never
         /// part of the physical stock.
         /// </summary>
-        private static int[] physicalStockNegativeTransactions = new int[] { (int)StockTransactionTypes.Sent, (int)StockTransactionTypes.Sales, (int)StockTransactionTypes.TransferOut };
+        private static int[] physicalStockNegativeTransactions = new int[] { (int)StockTransactionTypes.Delivery, (int)StockTransactionTypes.PosSale, (int)StockTransactionTypes.TransferOut };
 
         /// <summary>
         /// Expression to check the physical path
@@ -1100,7 +1100,7 @@ namespace DraviNix.BL
         /// Expression to check whether the transaction is not from inventory
         /// </summary>
         private static Expression<Func<ProductStockHistory, bool>> IsNotTransactionFromInventory =
-            p => (p.StockTransactionTypeCOID != (int)StockTransactionTypes.Misc && p.StockTransactionTypeCOID != (int)StockTransactionTypes.MiscOut || p.MiscStockId != null);
+            p => (p.StockTransactionTypeCOID != (int)StockTransactionTypes.MiscStockIn && p.StockTransactionTypeCOID != (int)StockTransactionTypes.MiscStockOut || p.MiscStockId != null);
 
         /// <summary>
         /// Return Quantity delta based on the stock transaction type and quantity
@@ -1118,7 +1118,7 @@ namespace DraviNix.BL
             {
                 // Only non-deleted products with their ProductStocks loaded are considered; each
                 // nonzero physical stock is cancelled by a correction line of the opposite sign.
-                List<Product> Products = MasterContext.Products.Include("ProductStocks").Where(x => x.DeleteCOID == (int)GenericBL.DeleteCOTypes.NotDeleted).ToList();
+                List<Product> Products = MasterContext.Products.Include("ProductStocks").Where(x => x.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                 List<MiscStock> MiscStocks = new List<MiscStock>();
 
@@ -1174,14 +1174,14 @@ namespace DraviNix.BL
                 // count. A first count sets the stock to the counted quantity, e.g. counted 7
                 // against stock 10 books -3.
                 bool isAlreadyCounted = (int)inventoryProduct.InventoryProductType ==  
-                    (int)InventoryProductTypes.Count && ProcessedProducts.Contains(inventoryProduct.ProductId);
+                    (int)InventoryProductTypes.NormalCounting && ProcessedProducts.Contains(inventoryProduct.ProductId);
 
                 // The stock figure comes from the database, so adjustments made earlier in this
                 // same run and not yet saved are not included in it.
                 ProductStock DBProductStock = context.ProductStocks.FirstOrDefault(
                     ps => ps.WarehouseId == inventory.WarehouseId && 
                           ps.ProductId == inventoryProduct.ProductId && 
-                          ps.DeleteCOID == (int)GenericBL.DeleteCOTypes.NotDeleted);
+                          ps.DeleteCOID == (int)DeleteStates.Active);
 
                 decimal AdjustmentQuantity = 0;
 
@@ -1193,7 +1193,7 @@ namespace DraviNix.BL
 
                 if (AdjustmentQuantity != decimal.Zero)
                 {
-                    StockTransactionTypes stockTransactionType = AdjustmentQuantity > 0 ? StockTransactionTypes.Misc : StockTransactionTypes.MiscOut;
+                    StockTransactionTypes stockTransactionType = AdjustmentQuantity > 0 ? StockTransactionTypes.MiscStockIn : StockTransactionTypes.MiscStockOut;
 
                     ProductStockHistory productStockHistory = New(inventory.WarehouseId, inventoryProduct.ProductId, stockTransactionType);
                     productStockHistory.Quantity = AdjustmentQuantity;
@@ -1232,22 +1232,22 @@ namespace DraviNix.BL
 
             if (ProductStock == null)
             {
-                ProductStock = new ProductStock() { DeleteCOID = (int)GenericBL.DeleteCOTypes.NotDeleted, WarehouseId = productStockHistory.WarehouseId, ProductId = productStockHistory.ProductId };
+                ProductStock = new ProductStock() { DeleteCOID = (int)DeleteStates.Active, WarehouseId = productStockHistory.WarehouseId, ProductId = productStockHistory.ProductId };
                 MasterContext.ProductStocks.Add(ProductStock);
             }
 
             switch ((StockTransactionTypes)productStockHistory.StockTransactionTypeCOID)
             {
-                case StockTransactionTypes.PurchaseOrders:
+                case StockTransactionTypes.PurchaseOrder:
                     ProductStock.PurchaseOrderQuantity = (ProductStock.PurchaseOrderQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.Received:
+                case StockTransactionTypes.Reception:
                     ProductStock.ReceivedQuantity = (ProductStock.ReceivedQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.Misc:
+                case StockTransactionTypes.MiscStockIn:
                     ProductStock.MiscInQuantity = (ProductStock.MiscInQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.MiscOut:
+                case StockTransactionTypes.MiscStockOut:
                     // MiscOut history quantities are negative (their type is chosen because the
                     // quantity is below zero), so subtracting them keeps MiscOutQuantity positive;
                     // for example a line of -3 raises MiscOutQuantity from 2 to 5.
@@ -1259,18 +1259,18 @@ namespace DraviNix.BL
                 case StockTransactionTypes.TransferOut:
                     ProductStock.TransferOutQuantity = (ProductStock.TransferOutQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.SalesOrders:
+                case StockTransactionTypes.SalesOrder:
                     ProductStock.SalesOrderQuantity = (ProductStock.SalesOrderQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.Sent:
+                case StockTransactionTypes.Delivery:
                     ProductStock.SentQuantity = (ProductStock.SentQuantity ?? 0) + productStockHistory.Quantity;
                     break;
-                case StockTransactionTypes.OnDeliveryNote:
+                case StockTransactionTypes.PutOnDeliveryNote:
                     ProductStock.QuantityOnDeliveryNote = (ProductStock.QuantityOnDeliveryNote ?? 0) + productStockHistory.Quantity;
                     break;
                 // A till sale skips the order, delivery note and send steps, so one Sales line
                 // raises all three totals at once.
-                case StockTransactionTypes.Sales:
+                case StockTransactionTypes.PosSale:
                     ProductStock.SalesOrderQuantity = (ProductStock.SalesOrderQuantity ?? 0) + productStockHistory.Quantity;
                     ProductStock.SentQuantity = (ProductStock.SentQuantity ?? 0) + productStockHistory.Quantity;
                     ProductStock.QuantityOnDeliveryNote = (ProductStock.QuantityOnDeliveryNote ?? 0) + productStockHistory.Quantity;

@@ -117,12 +117,13 @@ namespace DraviNix.Winforms
     public class FormManager
     {
         /// <summary>
-        /// Set this before creating windows so that new forms are hosted as MDI children; the
-        /// constructor does not assign it.
+        /// Set this (or construct a FormManager with it) before creating windows so that new forms
+        /// are hosted as MDI children.
         /// </summary>
         public static DraviNix.Winforms.Forms.BaseForm ParentForm { get; set; }
         public FormManager(DraviNix.Winforms.Forms.BaseForm ParentForm)
         {
+            FormManager.ParentForm = ParentForm;
         }        
         public static T Create<T>() where T : Form, new()
         {

@@ -92,7 +92,7 @@ namespace DraviNixFDM
 			fdmevent.DrawerOpen = true;
 			fdmevent.SetVatRate((float)VatRateA, (float)VatRateB, (float)VatRateC, (float)VatRateD);
 
-			foreach (SalesTransactionDetail std in salesTransaction.SalesTransactionDetails.Where(std => std.SalesTransactionDetailType == (int)SalesTransactionDetailTypes.Product && std.SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.IsVoided))
+			foreach (SalesTransactionDetail std in salesTransaction.SalesTransactionDetails.Where(std => std.SalesTransactionDetailType == SalesTransactionDetailTypes.Product && std.SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.Deleted))
 			{
 				VatRates vatRate = GetVatRate(std.VatRate);
 
@@ -149,7 +149,7 @@ namespace DraviNixFDM
 
 			}
 
-			foreach (SalesTransactionDetail std in salesTransaction.SalesTransactionDetails.Where(std => std.SalesTransactionDetailType == (int)SalesTransactionDetailTypes.Payment && std.SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.IsVoided))
+			foreach (SalesTransactionDetail std in salesTransaction.SalesTransactionDetails.Where(std => std.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && std.SalesTransactionDetailStateCOID != (int)SalesTransactionDetailStates.Deleted))
 			{
 				var pl = new PaymentLine(std.PaymentMethodId.ToString(),
 					std.Description,

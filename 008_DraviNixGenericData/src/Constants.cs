@@ -136,7 +136,8 @@ namespace DraviNix.GenericData
         Ok,
         Warning,
         Error,
-        Undefined
+        Undefined,
+        ActionPending
     };
 
     public enum DeliveryStates
@@ -150,6 +151,14 @@ namespace DraviNix.GenericData
         /// <summary>
         /// Cancelled keeps 3069 at the end of the range, away from the other delivery states.
         /// </summary>
+        [LocalizedDescription("Gedeeltelijk geleverd", "Livré partiellement", "Partially delivered")]
+        PartiallyDelivered = 3065,
+        [LocalizedDescription("Geannuleerd met reden", "Annulé avec motif", "Cancelled with reason")]
+        CancelledWithReason = 3066,
+        [LocalizedDescription("Retour onderweg", "Retour en cours", "Returning stock")]
+        ReturningStock = 3067,
+        [LocalizedDescription("Retour ontvangen", "Retour reçu", "Stock returned")]
+        StockReturned = 3068,
         [LocalizedDescription("Geannuleerd", "Annulé", "Cancelled")]
         Cancelled = 3069
     }
@@ -224,7 +233,11 @@ namespace DraviNix.GenericData
     {
         Normal = 3701,
         Measure = 3702,
-        Color = 3703
+        Color = 3703,
+        Brand = 3704,
+        MultiChoiceVariable = 3705,
+        SingleChoiceVariable = 3706,
+        Undefined = 3709
     }
 
     public enum ApplicationMenuTypes

@@ -23,6 +23,7 @@ namespace DraviNix.GenericData
     {
         WarehouseSpecificInvoiceReportDefintionId = 9801,
         VatRegimeId = 9802,
+        SourceEpcisDataSender = 9803,
         NA = 9819
     }
 
@@ -69,7 +70,9 @@ namespace DraviNix.GenericData
         [LocalizedDescription(nl: "Actief", fr: "Actif", en: "Active")]
         Active = 2011, 
         [LocalizedDescription(nl: "Einde collectie", fr: "Fin de collection", en: "End of life")]
-        EndOfLife = 2012
+        EndOfLife = 2012,
+        [LocalizedDescription(nl: "In ontwikkeling", fr: "En développement", en: "In development")]
+        Development = 2013
     }
 
     public enum SalesDetailTypes
@@ -91,7 +94,11 @@ namespace DraviNix.GenericData
         [LocalizedDescription(nl: "Geleverd", fr: "Livré", en: "Delivered")]
         Delivered = 3035,
         [LocalizedDescription(nl: "Gesloten", fr: "Cloturé", en: "Closed")]
-        Closed = 3036
+        Closed = 3036,
+        [LocalizedDescription(nl: "Klaargezet", fr: "Préparé", en: "Prepared")]
+        Prepared = 3037,
+        [LocalizedDescription(nl: "Verwijderd", fr: "Supprimé", en: "Removed")]
+        Removed = 3038
     }
 
     public enum SalesOrderTypes
@@ -161,7 +168,8 @@ namespace DraviNix.GenericData
     public enum InventoryTypes
     {
         Partial = 3401,
-        Complete = 3402
+        Complete = 3402,
+        ByWarehouse = 3403
     }
 
     public enum InventoryProductTypes
@@ -246,7 +254,9 @@ namespace DraviNix.GenericData
         [LocalizedDescription(nl: "Ontvangen", fr: "Reçu", en: "Received")]
         Received = 3085,
         [LocalizedDescription(nl: "Geaccepteerd", fr: "Accepté", en: "Accepted")]
-        Accepted = 3086
+        Accepted = 3086,
+        [LocalizedDescription(nl: "Verwerkt", fr: "Traité", en: "Processed")]
+        Processed = 3087
     }
     #endregion COIDS
 
@@ -257,7 +267,8 @@ namespace DraviNix.GenericData
         Manual = 3501,
         Reception = 3502,
         FromMobile = 3503,
-        FromImport = 3504
+        FromImport = 3504,
+        Generated = 3505
     }
 
     public enum PackagingTypes
@@ -372,7 +383,14 @@ namespace DraviNix.GenericData
         BankTransfer = 6207,
         Voucher = 6208,
         Undefined = 6209,
-        CommentLine = 6210
+        CommentLine = 6210,
+        PaidOut = 6211,
+        SalesTransactionShutdown = 6212,
+        RoundingUnbalance = 6213,
+        Service = 6214,
+        LoyaltyPointsCollected = 6215,
+        LoyaltyPointsUsed = 6216,
+        CorrectionLine = 6217
     }
 
     /// <summary>

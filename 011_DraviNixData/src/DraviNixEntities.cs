@@ -310,6 +310,21 @@ namespace DraviNix.Data
             nn.Value++; 
             return ret;
         }
+
+        /// <summary>
+        /// The counters of the till; the name is the Group.
+        /// </summary>
+        public enum knownKeys
+        {
+            SalesTicketNumber,
+            ProFormaTicketNumber,
+            TrainingTicketNumber
+        }
+
+        static public int GetNextNumber(DraviNixContext context, knownKeys key)
+        {
+            return GetNextNumber(context, key.ToString());
+        }
     }
     public class Parameter : IParameter
     {

@@ -48,10 +48,18 @@ namespace DraviNix.Data {
         }
         
         /// <summary>
-        ///   Zoekt een lokalized string die lijkt op SELECT p.*, v.Percentage, c.ColorName, c.ColorCode FROM [Products] p
-        ///LEFT JOIN [Vat] v ON p.VatCode = v.VatCode
-        ///LEFT JOIN [Colors] c ON p.ColorCode = c.ColorCode
-        ///WHERE p.ProductCode=@productCode.
+        ///   Zoekt een lokalized string die lijkt op SELECT p.ProductId, p.ProductCode, p.Description, p.Price, v.VatCode,
+        ///       c.Description AS CategoryDescription, f.Description AS FamilyDescription, d.Description AS DepartmentDescription,
+        ///       p.Attribute1, p.Attribute2, p.Attribute3, p.Attribute4, p.Attribute5, p.AttributesJSON,
+        ///       s.CommercialStockQuantity, s.PhysicalStockQuantity
+        ///FROM Products p
+        ///LEFT JOIN Vats v ON v.VatId = p.VatId
+        ///LEFT JOIN ProductCategories c ON c.ProductCategoryId = p.ProductCategoryId
+        ///LEFT JOIN ProductFamilies f ON f.ProductFamilyId = p.ProductFamilyId
+        ///LEFT JOIN ProductDepartments d ON d.ProductDepartmentId = p.ProductDepartmentId
+        ///LEFT JOIN (SELECT ProductId, SUM(CommercialStockQuantity) AS CommercialStockQuantity, SUM(PhysicalStockQuantity) AS PhysicalStockQuantity
+        ///           FROM ProductStocks GROUP BY ProductId) s ON s.ProductId = p.ProductId
+        ///WHERE p.DeleteCOID = 2001.
         /// </summary>
         public static string productSearchQuery {
             get {

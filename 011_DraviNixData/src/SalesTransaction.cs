@@ -168,7 +168,7 @@ namespace DraviNix.Data
         /// refund 0, rounding 0.02 gives 5.02.
         /// </summary>
         [NotMapped]
-        public decimal TotalDebt => this.RefundMode == RefundModes.GiveDeficitCash ?
+        public decimal TotalDebt => this.RefundMode == RefundModes.Debt ?
                          this.TotalAmountNet - this.TotalPayed + this.TotalRefund
                          + this.TotalRoundingOnPayment
                                 : 0;

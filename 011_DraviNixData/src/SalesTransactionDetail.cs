@@ -136,15 +136,15 @@ namespace DraviNix.Data
         /// </summary>
         public Tuple<ErrorCodes, string> IsUpdateAllowed()
         {
-            if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.altered || this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.cancel)
-                return new Tuple<ErrorCodes, string>(ErrorCodes.RecordStateErrorOnSave, "Deze lijn werd geschrapt en kan niet gewijzigd worden");
+            if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Corrected || this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Deleted)
+                return new Tuple<ErrorCodes, string>(ErrorCodes.CannotUpdateDeletedLine, "Deze lijn werd geschrapt en kan niet gewijzigd worden");
 
-            else if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.correction)
-                return new Tuple<ErrorCodes, string>(ErrorCodes.RecordStateErrorOnSave, "Dit is een correctielijn en kan niet gewijzigd worden");
-            else if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.completed)
-                return new Tuple<ErrorCodes, string>(ErrorCodes.RecordStateErrorOnDelete, "Kan deze lijn niet wijzigen of verwijderen");
+            else if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Correction)
+                return new Tuple<ErrorCodes, string>(ErrorCodes.CannotUpdateCorrectionLine, "Dit is een correctielijn en kan niet gewijzigd worden");
+            else if (this.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.NormalUndeleteable)
+                return new Tuple<ErrorCodes, string>(ErrorCodes.CannotUpdateThisLine, "Kan deze lijn niet wijzigen of verwijderen");
             else
-                return new Tuple<ErrorCodes, string>(ErrorCodes.Successful, "");
+                return new Tuple<ErrorCodes, string>(ErrorCodes.Succes, "");
         }
 
         [NotMapped]
@@ -185,21 +185,21 @@ namespace DraviNix.Data
                 // The order decides the type, because the first filled field wins. A product line
                 // that also carries discount fields is still a product line.
                 if (this.ProductId != null)
-                    return SalesTransactionDetailTypes.product;
+                    return SalesTransactionDetailTypes.Product;
                 else if (this.PaymentMethodId != null)
-                    return SalesTransactionDetailTypes.payment;
+                    return SalesTransactionDetailTypes.Payment;
                 else if (this.DiscountRate != null)
-                    return SalesTransactionDetailTypes.discountrate;
+                    return SalesTransactionDetailTypes.GlobalDiscountRate;
                 else if (this.DiscountAmount != null)
-                    return SalesTransactionDetailTypes.discount;
+                    return SalesTransactionDetailTypes.GlobalDiscountAmount;
                 else if (this.VoucherId != null)
-                    return SalesTransactionDetailTypes.voucher;
+                    return SalesTransactionDetailTypes.Voucher;
                 else if (!string.IsNullOrEmpty(this.Comment))
-                    return SalesTransactionDetailTypes.comment;
+                    return SalesTransactionDetailTypes.CommentLine;
                 else if (this.MoneyInOutAmount != null)
-                    return this.MoneyInOutAmount > 0 ? SalesTransactionDetailTypes.moneyin : SalesTransactionDetailTypes.moneyout;
+                    return this.MoneyInOutAmount > 0 ? SalesTransactionDetailTypes.MoneyIN : SalesTransactionDetailTypes.MoneyOUT;
                 else
-                    return SalesTransactionDetailTypes.unknown;
+                    return SalesTransactionDetailTypes.Undefined;
             }
             set
             {
@@ -300,12 +300,12 @@ namespace DraviNix.Data
         {
             switch (this.SalesTransactionDetailType)
             {
-                case SalesTransactionDetailTypes.product:
+                case SalesTransactionDetailTypes.Product:
                     return $"{this.Description} x {this.Quantity} x {this.Price}";
-                case SalesTransactionDetailTypes.payment:
+                case SalesTransactionDetailTypes.Payment:
                     return $"{this.Description}: {this.AmountPayed}";
-                case SalesTransactionDetailTypes.voucher:
-                    if (this.VoucherTransactionType == VoucherTransactionTypes.recieved)
+                case SalesTransactionDetailTypes.Voucher:
+                    if (this.VoucherTransactionType == VoucherTransactionTypes.In)
                         return $"Bon In: {this.AmountPayed}";
                     else
                         return $"Bon uit: {this.Price}";
@@ -337,17 +337,17 @@ namespace DraviNix.Data
             {
                 switch (this.SalesTransactionDetailType)
                 {
-                    case SalesTransactionDetailTypes.product:
+                    case SalesTransactionDetailTypes.Product:
                         return this.LineTotalNet;
-                    case SalesTransactionDetailTypes.payment:
+                    case SalesTransactionDetailTypes.Payment:
                         // Payments are shown negative so they count against the product totals.
                         return -ActualAmountPayed;
-                    case SalesTransactionDetailTypes.discount:
+                    case SalesTransactionDetailTypes.GlobalDiscountAmount:
                         return this.GlobalDiscountAmount;
-                    case SalesTransactionDetailTypes.discountrate:
+                    case SalesTransactionDetailTypes.GlobalDiscountRate:
                         return this.GlobalDiscountAmount;
-                    case SalesTransactionDetailTypes.voucher:
-                        if (this.VoucherTransactionType == VoucherTransactionTypes.recieved)
+                    case SalesTransactionDetailTypes.Voucher:
+                        if (this.VoucherTransactionType == VoucherTransactionTypes.In)
                             return -this.AmountPayed;
                         else
                             return this.Price;

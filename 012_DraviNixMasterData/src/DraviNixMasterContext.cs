@@ -11,6 +11,7 @@ using System.Linq;
 using System.Reflection;
 using DraviNix.GenericData;
 using System.Data.SqlClient;
+using System.Data.Common;
 using System.Globalization;
 
 namespace DraviNix.MasterData
@@ -328,12 +329,13 @@ namespace DraviNix.MasterData
         public static decimal GetDatabaseServerVersion()
         {
             decimal databaseVersion = 0;
-            using (SqlConnection sqlConnection = new SqlConnection(ConnectionString))
+            using (DbConnection sqlConnection = Database.DefaultConnectionFactory.CreateConnection(ConnectionString))
             {
                 // Takes the first four characters of the product version. A version such as
                 // 13.0.5026.0 becomes "13.0", which is parsed as 13.0m. A version with a
                 // single-digit major number would yield something like "9.00".
-                SqlCommand sqlCommand = new SqlCommand("select left(cast(serverproperty('productversion') as varchar), 4)", sqlConnection);
+                DbCommand sqlCommand = sqlConnection.CreateCommand();
+                sqlCommand.CommandText = "select left(cast(serverproperty('productversion') as varchar), 4)";
                 sqlConnection.Open();
                 string result = (string)sqlCommand.ExecuteScalar();
                 // Uses the invariant culture so that "13.0" is parsed with a dot as the decimal

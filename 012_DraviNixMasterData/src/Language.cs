@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using GenericData;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Collections.Generic;
-using GenericData;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {

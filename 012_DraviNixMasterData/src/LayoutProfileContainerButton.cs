@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity;
 using System.Drawing;
 using DraviNix.GenericData;
-using Tools;
+using static DraviNix.MasterData.Tools;
 using Newtonsoft.Json;
 
 namespace DraviNix.MasterData

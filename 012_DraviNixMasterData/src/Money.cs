@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using DraviNix.GenericData;
-using Tools;
+using static DraviNix.MasterData.Tools;
 
 namespace DraviNix.MasterData
 {

@@ -1,7 +1,7 @@
 using DraviNix.GenericData;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Tools;
+using static DraviNix.MasterData.Tools;
 
 namespace DraviNix.MasterData
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Tools;
+using static DraviNix.MasterData.Tools;
 
 using DraviNix.GenericData;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using DraviNix.GenericData;
-using Tools;
+using static DraviNix.MasterData.Tools;
 
 namespace DraviNix.MasterData
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using GenericData;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {

@@ -34,8 +34,8 @@ namespace DraviNix.MasterData
         // receive; an open one prefers the entered received quantity; any other state counts zero.
         switch (Reception.ReceptionStateCOID)
         {
-          case (int)ReceptionStates.savedAndClosed: return QuantityToReceive ?? 0;
-          case (int)ReceptionStates.savedAndOpen: return QuantityReceived ?? QuantityToReceive ?? 0;
+          case (int)ReceptionStates.Accepted: return QuantityToReceive ?? 0;
+          case (int)ReceptionStates.Open: return QuantityReceived ?? QuantityToReceive ?? 0;
           default: return 0;
         }
       }

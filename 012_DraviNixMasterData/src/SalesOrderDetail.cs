@@ -57,23 +57,23 @@ namespace DraviNix.MasterData
                 foreach (var deliveryDetail in DeliveryDetails)
                     switch ((DeliveryStates)deliveryDetail.Delivery.DeliveryStateCOID)
                     {
-                        case DeliveryStates.DeliveryPlanned:
+                        case DeliveryStates.Open:
                             qty += deliveryDetail.QuantityToDeliver.GetValueOrDefault();
                             break;
-                        case DeliveryStates.Issued:
+                        case DeliveryStates.Sent:
                         case DeliveryStates.DeliveryConfirmed:
                         case DeliveryStates.Invoiced:
                             qty += deliveryDetail.QuantityDelivered.GetValueOrDefault();
                             break;
                         case DeliveryStates.ReadyForPicking:
                             break;
-                        case DeliveryStates.ReadyToShip:
+                        case DeliveryStates.ReadyToSend:
                             break;
                         case DeliveryStates.AwaitingPayment:
                             break;
                         case DeliveryStates.OrderPaid:
                             break;
-                        case DeliveryStates.Incomplete:
+                        case DeliveryStates.PartiallyDelivered:
                             break;
                     }
                 // Never null and zero when there are no deliveries, even though the type is

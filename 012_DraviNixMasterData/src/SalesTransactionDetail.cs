@@ -41,7 +41,7 @@ namespace DraviNix.MasterData
                     return $"{Description} x {Quantity} x {Price}";
                 case SalesTransactionDetailTypes.Payment:
                     return $"{Description}: {AmountPayed}";
-                case SalesTransactionDetailTypes.VoucherTransaction:
+                case SalesTransactionDetailTypes.Voucher:
                     break;
                 default:
                     break;

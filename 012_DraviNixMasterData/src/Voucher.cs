@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using GenericData;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {

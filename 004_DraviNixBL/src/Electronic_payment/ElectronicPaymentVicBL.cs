@@ -65,14 +65,14 @@ namespace DraviNix.BL.Electronic_payment
             // Any other ActionResults value leaves the state at Processing.
             switch (payResult)
             {
-                case Vic.VicTerminal.ActionResults.Aborted:
+                case Vic.VicTerminal.ActionResults.PaymentError:
                     this.TerminalState = TerminalStates.Aborted;
                     ReportProgress(Progresses.PaymentError, payResult.ToString());
                     break;
-                case Vic.VicTerminal.ActionResults.OK:
-                    // OK only means the exchange completed; the payment counts only when the
-                    // terminal reports Approved.
-                    if (vicTerminal.ReceivedData.VicErrorCode == Vic.VicTerminal.VicErrorCodes.Approved)
+                case Vic.VicTerminal.ActionResults.PaymentSuccesfull:
+                    // PaymentSuccesfull only means the exchange completed; the payment counts only when the
+                    // terminal reports no error code (None).
+                    if (vicTerminal.ReceivedData.VicErrorCode == Vic.VicTerminal.VicErrorCodes.None)
                     {
                         // AmountPayed comes from the terminal's reply and may differ from the
                         // requested amount.
@@ -89,7 +89,7 @@ namespace DraviNix.BL.Electronic_payment
                     }
                     break;
 
-                case Vic.VicTerminal.ActionResults.CommunicationErrors:
+                case Vic.VicTerminal.ActionResults.CommunicationError:
                     this.TerminalState = TerminalStates.Error;
                     ReportProgress(Progresses.CommunicationError, payResult.ToString());
                     break;

@@ -109,7 +109,7 @@ namespace DraviNix.BL.Printer
             try
             {
                 printDocument1.Print();
-                ar.ActionState = ActionStates.Success;
+                ar.ActionState = ActionStates.Ok;
 
                 // The file name uses the 12-hour "hh", so a sale at 09:15 and one at 21:15 on the
                 // same day give the same name.
@@ -154,7 +154,7 @@ namespace DraviNix.BL.Printer
 
             // Only the first electronic payment detail that carries slip text is printed, even if
             // the sale had several card payments.
-            ticketData = _salesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.ElectronicPaymentDetail && x.TicketData != null)?.TicketData;
+            ticketData = _salesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && x.TicketData != null)?.TicketData;
             if (ParameterBL.ElectronicPaymentPrintTicketData && ticketData != null)
             {
                 var printDocumentTicketData = new PrintDocument();
@@ -289,7 +289,7 @@ namespace DraviNix.BL.Printer
                 DrawString(e, 140, string.Format("Op: {0}", _salesTransaction.ClosingUser.UserId), 0, null, StringAlignment.Near, null);
             DrawString(e, 200, string.Format("Id: {0}", _salesTransaction.SalesTicketNumber), lineSpacing, 80, StringAlignment.Far, null);
 
-            if (ParameterBL.CateringTableMode != CateringTableModes.NotUsed && _salesTransaction.CurrentCateringTable != null)
+            if (ParameterBL.CateringTableMode != CateringTableModes.Off && _salesTransaction.CurrentCateringTable != null)
                 DrawString(e, 0, _salesTransaction.CurrentCateringTable.ToString() ?? "", lineSpacing, null, StringAlignment.Near, null);
             DrawLine(e);
 
@@ -313,13 +313,13 @@ namespace DraviNix.BL.Printer
 
             // The return value tells whether any product or comment row was printed, which decides
             // if a separator goes above the total.
-            PrintedTheFinalLine = PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.ProductSales, SalesTransactionDetailTypes.CommentOnProduct }, culture: culture);
+            PrintedTheFinalLine = PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.Product, SalesTransactionDetailTypes.CommentLine }, culture: culture);
 
             switch (_salesTransaction.GlobalDiscountMode)
             {
-                case DiscountModes.NoDiscount:
+                case DiscountModes.ShowOnlyNetAmount:
                     break;
-                case DiscountModes.GlobalAmount:
+                case DiscountModes.ShowNetAmountWithInfoLine:
                     if (_salesTransaction.GlobalDiscountAmount > 0)
                     {
                         DrawString(e, 45, string.Format(ParameterBL.ShowGlobalDiscountFormat, _salesTransaction.GlobalDiscountAmount.ToString(ParameterBL.MaskAmount + "€")), lineSpacing, 180, StringAlignment.Near, null);
@@ -329,7 +329,7 @@ namespace DraviNix.BL.Printer
                         DrawString(e, 45, string.Format(ParameterBL.ShowGlobalDiscountFormat, _salesTransaction.GlobalDiscountRate.ToString() + "%"), lineSpacing, 180, StringAlignment.Near, null);
                     }
                     break;
-                case DiscountModes.GlobalAmountPerVat:
+                case DiscountModes.ShowGrossAmountWithDiscountLine:
                     // Amount
                     if (_salesTransaction.GlobalDiscountAmount != 0)
                     {
@@ -380,22 +380,22 @@ namespace DraviNix.BL.Printer
                 DrawString(e, 0, TextBL.GetText("TICKET5CENTROUNDING", "5 cent afronding", culture: culture), 0, null, StringAlignment.Near, null);
                 DrawString(e, 208, _salesTransaction.TotalRoundingOnPayment.ToString(ParameterBL.MaskAmount) ?? "", lineSpacing, 60, StringAlignment.Far, null);
             }
-            PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.ElectronicPaymentDeposit }, Indentation: 0, voucherTransactionType: VoucherTransactionTypes.ProductGiven, culture: culture);
-            PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.ElectronicPaymentDetail }, Indentation: 0, culture: culture);
+            PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.Voucher }, Indentation: 0, voucherTransactionType: VoucherTransactionTypes.In, culture: culture);
+            PrintDetail(e, new SalesTransactionDetailTypes[] { SalesTransactionDetailTypes.Payment }, Indentation: 0, culture: culture);
             // A remaining balance is printed only when it is paid out to the customer account or
             // turned into a voucher.
-            if (_salesTransaction.TotalBalance != 0 && ( _salesTransaction.RefundMode == RefundModes.PayOut || _salesTransaction.RefundMode == RefundModes.GiveVoucher))
+            if (_salesTransaction.TotalBalance != 0 && ( _salesTransaction.RefundMode == RefundModes.Debt || _salesTransaction.RefundMode == RefundModes.Voucher))
             {
                 decimal balance = 0;
                 switch (_salesTransaction.RefundMode)
                 {
-                    case RefundModes.PayOut:
+                    case RefundModes.Debt:
                         DrawString(e, 0, TextBL.GetText("TICKETONACCOUNT", "Saldo op rekening #{0}", _salesTransaction.CustomerId, culture: culture), 0, null, StringAlignment.Near, null);
                         // For pay-out the shown balance is the negated outstanding debt; for a
                         // voucher it is the negated total balance.
                         balance = -_salesTransaction.TotalDebt;
                         break;
-                    case RefundModes.GiveVoucher:
+                    case RefundModes.Voucher:
                         DrawString(e, 0, TextBL.GetText("TICKETVOUCHER", "Tegoedbon", culture: culture), 0, null, StringAlignment.Near, null);
                         balance = -_salesTransaction.TotalBalance;
                         break;
@@ -500,34 +500,34 @@ namespace DraviNix.BL.Printer
                 }
 
 
-                if (_salesTransaction.LoyaltyCardState == LoyaltyCardStates.Active)
+                if (_salesTransaction.LoyaltyCardState == LoyaltyCardStates.Open)
                 {
                     DrawLine(e);
                     DrawString(e, 0, TextBL.GetText("TICKETYOURCUSTOMERCARD", "Uw klanten kaart", culture: culture), lineSpacing, null, StringAlignment.Near, null);
                     switch (ParameterBL.LoyaltyCardTriggerType)
                     {
-                        case LoyaltyCardTriggerTypes.NumberOfTickets:
+                        case LoyaltyCardTriggerTypes.SalesCountTriggered:
                             DrawString(e, 0, TextBL.GetText("TICKETNUMBEROFPURCHASES", "Aantal aankopen", culture: culture), 0, null, StringAlignment.Near, null);
                             // One is added because the current sale is not yet among the sales
                             // counted for the loyalty card.
                             DrawString(e, 100, (_selectedCustomer.SalesTransactionsOpenForLoyaltyCard.Count() + 1).ToString(),
                                 lineSpacing * 2, 80, StringAlignment.Far, null);
-                            if (ParameterBL.LoyaltyCardResultType == LoyaltyCardResultTypes.Point)
+                            if (ParameterBL.LoyaltyCardResultType == LoyaltyCardResultTypes.DiscountAmountPerPoint)
                             {
                                 DrawString(e, 0, TextBL.GetText("TICKETSAVEBALANCE", "Spaarsaldo", culture: culture), 0, null, StringAlignment.Near, null);
                                 DrawString(e, 100, (_selectedCustomer.TotalAmountOpenForLoyaltyCard + _salesTransaction.TotalAmountNetRounded).ToString(ParameterBL.MaskAmount),
                                     lineSpacing, 80, StringAlignment.Far, null);
                             }
                             break;
-                        case LoyaltyCardTriggerTypes.TotalAmount:
+                        case LoyaltyCardTriggerTypes.TotalAmountTriggered:
 
                             break;
-                        case LoyaltyCardTriggerTypes.TotalQuantity:
+                        case LoyaltyCardTriggerTypes.TotalPointsTriggered:
 
                             break;
                     }
                 }
-                else if (_salesTransaction.LoyaltyCardState == LoyaltyCardStates.Used)
+                else if (_salesTransaction.LoyaltyCardState == LoyaltyCardStates.Collector)
                 {
                     DrawString(e, 0, TextBL.GetText("TICKETYOURCUSTOMERCARD", "Uw klanten kaart", culture: culture), lineSpacing, null, StringAlignment.Near, null);
                     DrawLine(e);
@@ -537,7 +537,7 @@ namespace DraviNix.BL.Printer
             }
             // A voucher handed out by this sale is printed as a second coupon below the receipt,
             // with its own logo, header and footer.
-            var voucherTransactionDetail = _salesTransaction.SalesTransactionDetails.FirstOrDefault(std => std.VoucherId.HasValue && std.VoucherTransactionType == VoucherTransactionTypes.GivenByBonBon);
+            var voucherTransactionDetail = _salesTransaction.SalesTransactionDetails.FirstOrDefault(std => std.VoucherId.HasValue && std.VoucherTransactionType == VoucherTransactionTypes.Out);
             if (voucherTransactionDetail != null)
             {
                 DrawImage(e);
@@ -595,7 +595,7 @@ namespace DraviNix.BL.Printer
                 PrintedTheFinalLine = true;
                 if (std.DisplayQuantity != null)
                     y1 = DrawString(e, 0, ((decimal)std.DisplayQuantity).ToString(ParameterBL.MaskQuantity), 0, 43, StringAlignment.Far, null);
-                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.CommentOnProduct)
+                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.CommentLine)
                     y2 = DrawString(e, 0, std.Comment, 0, paperWidth, StringAlignment.Near, null);
                 else
                     y2 = DrawString(e, Indentation, std.DisplayDescription ?? "", 0, 180, StringAlignment.Near, null);
@@ -605,7 +605,7 @@ namespace DraviNix.BL.Printer
                     decimal amount = (decimal)std.DisplaySubTotal;
                     switch (std.SalesTransactionDetailType)
                     {
-                        case SalesTransactionDetailTypes.ProductSales:
+                        case SalesTransactionDetailTypes.Product:
                             {
                                 // The amount shown for a product line depends on the line discount
                                 // mode: net after discount in the first two modes, gross before
@@ -613,13 +613,13 @@ namespace DraviNix.BL.Printer
                                 // line.
                                 switch (_salesTransaction.LineDiscountMode)
                                 {
-                                    case DraviNix.GenericData.DiscountModes.NoDiscount:
+                                    case DraviNix.GenericData.DiscountModes.ShowOnlyNetAmount:
                                         amount = std.LineTotalNetNet;
                                         break;
-                                    case DraviNix.GenericData.DiscountModes.GlobalAmount:
+                                    case DraviNix.GenericData.DiscountModes.ShowNetAmountWithInfoLine:
                                         amount = std.LineTotalNetNet;
                                         break;
-                                    case DraviNix.GenericData.DiscountModes.GlobalAmountPerVat:
+                                    case DraviNix.GenericData.DiscountModes.ShowGrossAmountWithDiscountLine:
                                         amount = std.LineTotalGross;
                                         break;
                                     default:
@@ -627,17 +627,17 @@ namespace DraviNix.BL.Printer
                                 }
                                 break;
                             }
-                        case SalesTransactionDetailTypes.BuyMoney:
+                        case SalesTransactionDetailTypes.MoneyIN:
                             break;
-                        case SalesTransactionDetailTypes.SellMoney:
+                        case SalesTransactionDetailTypes.MoneyOUT:
                             break;
                         case SalesTransactionDetailTypes.PaidOut:
                             break;
-                        case SalesTransactionDetailTypes.ElectronicPaymentDeposit:
+                        case SalesTransactionDetailTypes.Voucher:
                             break;
-                        case SalesTransactionDetailTypes.ElectronicPaymentDetail:
+                        case SalesTransactionDetailTypes.Payment:
                             break;
-                        case SalesTransactionDetailTypes.CommentOnProduct:
+                        case SalesTransactionDetailTypes.CommentLine:
                             break;
                         case SalesTransactionDetailTypes.SalesTransactionShutdown:
                             break;
@@ -647,7 +647,7 @@ namespace DraviNix.BL.Printer
                     y3 = DrawString(e, 208, amount.ToString(ParameterBL.MaskAmount), 0, 60, StringAlignment.Far, null);
                 }
 
-                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.ProductSales)
+                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.Product)
                 {
                     DrawString(e, 268, std.Product.Vat.VatCodeFDM ?? "", 0, 12, StringAlignment.Near, null);
                 }
@@ -657,14 +657,14 @@ namespace DraviNix.BL.Printer
                 // by two lines, not one.
                 Y += Math.Max(Math.Max(y1, y2), y3);
 
-                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.ProductSales)
+                if (std.SalesTransactionDetailType == SalesTransactionDetailTypes.Product)
                 {
                     switch (_salesTransaction.LineDiscountMode)
                     {
-                        case DiscountModes.NoDiscount:
+                        case DiscountModes.ShowOnlyNetAmount:
                             // Nothing
                             break;
-                        case DiscountModes.GlobalAmount:
+                        case DiscountModes.ShowNetAmountWithInfoLine:
                             // Product discount
                             if (std.DiscountRate > 0)
                             {
@@ -677,7 +677,7 @@ namespace DraviNix.BL.Printer
                                 DrawString(e, Indentation, TextBL.GetText("TICKETLINEDISCOUNT", "Lijnkorting {0}", discount, culture: culture), lineSpacing, 180, StringAlignment.Near, null);
                             }
                             break;
-                        case DiscountModes.GlobalAmountPerVat:
+                        case DiscountModes.ShowGrossAmountWithDiscountLine:
                             // Product discount
                             if (std.DiscountRate > 0 || std.DiscountAmount > 0)
                             {

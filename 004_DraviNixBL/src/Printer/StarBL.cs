@@ -1,5 +1,4 @@
 using DraviNix.Data;
-using DraviNix.MasterData.Print;
 
 namespace DraviNix.BL.Printer
 {

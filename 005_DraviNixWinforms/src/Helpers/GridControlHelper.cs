@@ -1,4 +1,3 @@
-using DraviNix.Peripherals.Swecoin;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -175,7 +175,7 @@ namespace DraviNix.Winforms.User_Controls
             // long.
             var w = abstractScale.GetWeigth();
             toolStripStatusGrossValue.Visible = true;
-            if (w == ScaleStates.WeightOK)
+            if (w == ScaleStates.NoError)
             {
                 toolStripStatusLabelGross.Text = "B:";
                 // The weight is assigned only when it differs, so recalculate and WeightChanged do
@@ -218,20 +218,20 @@ namespace DraviNix.Winforms.User_Controls
             labelNet.Text = (NetWeight * DisplayFactor).ToString(weightMask);
 
             FactorWeightToQuantity = 1M;
-            // Example: net 0.250 at price 12.00 with Units.Hg gives 0.250 * 12.00 * 100 = 300.00.
+            // Example: net 0.250 at price 12.00 with Units.HectoGram gives 0.250 * 12.00 * 100 = 300.00.
             switch (_unit)
             {
                 case Units.Kg:
                     FactorWeightToQuantity = 1000;
                     break;
-                case Units.Hg:
+                case Units.HectoGram:
                     FactorWeightToQuantity = 100;
                     break;
-                case Units.Dg:
+                case Units.DeciGram:
                     FactorWeightToQuantity = 10;
                     break;
-                case Units.G:
-                case Units.KG:
+                case Units.Gram:
+                case Units.KiloGram:
                 default:
                     FactorWeightToQuantity = 1;
                     break;
@@ -250,6 +250,11 @@ namespace DraviNix.Winforms.User_Controls
         }
         private void ScaleDisplay_Resize(object sender, EventArgs e)
         {
+            // InitializeComponent already resizes before the constructor has stored the initial
+            // layout; nothing to scale from yet.
+            if (initialSize.IsEmpty)
+                return;
+
             foreach (Control c in this.Controls)
             {
                 Control csource = c.Tag as Control;
@@ -264,9 +269,7 @@ namespace DraviNix.Winforms.User_Controls
 
             foreach (ToolStripItem t in statusStrip1.Items)
             {
-                // Scales from the current item width rather than the stored one, so repeated
-                // resizes compound.
-                t.Width = t.Width * Width / initialSize.Width;
+                t.Width = ((Control)t.Tag).Width * Width / initialSize.Width;
             }
         }
 

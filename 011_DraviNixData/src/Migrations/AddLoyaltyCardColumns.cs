@@ -14,7 +14,7 @@ namespace DraviNix.Data.Migrations
             try
             {
                 Sql(
-                    $"Insert into Codes (CodeId, CoidGroup, Description) values ({ (int) LoyaltyCardStates.Active}, 'LoyaltyCardStates', '{ LoyaltyCardStates.Active }')");
+                    $"Insert into Codes (CodeId, CoidGroup, Description) values ({ (int) LoyaltyCardStates.Open}, 'LoyaltyCardStates', '{ LoyaltyCardStates.Open }')");
             }
             catch
             {
@@ -23,7 +23,7 @@ namespace DraviNix.Data.Migrations
             // The Active code must exist before this column, since every existing sale gets Active
             // as its default and the foreign key below points at Codes.
             AddColumn("dbo.SalesTransactions", "LoyaltyCardStateCOID",
-                c => c.Int(false, false, defaultValue: (int) LoyaltyCardStates.Active));
+                c => c.Int(false, false, defaultValue: (int) LoyaltyCardStates.Open));
 
             AddColumn("dbo.SalesTransactions", "LoyaltyCardCollectDate", c => c.DateTime());
             AddColumn("dbo.SalesTransactions", "LoyaltyCardPoints", c => c.Int());

@@ -8,7 +8,7 @@ namespace DraviNix.Data.Migrations
     [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class AddPosIdAndDateProcessedToVouchers : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddPosIdAndDateProcessedToVouchers));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

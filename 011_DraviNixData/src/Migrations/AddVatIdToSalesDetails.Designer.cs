@@ -5,7 +5,7 @@ namespace DraviNix.Data.Migrations
     
     public sealed partial class AddVatIdToSalesDetails : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddVatIdToSalesDetails));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -8,7 +8,7 @@ namespace DraviNix.Data.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class CateringTable_GlobalDiscounts : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CateringTable_GlobalDiscounts));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -29,10 +29,11 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         PosId = c.Int(nullable: false),
+                        PosGuid = c.Guid(nullable: false),
                         ShopId = c.Int(nullable: false),
-                        LastEntryDate = c.DateTime(nullable: false),
-                        EntrySnapShot = c.Binary(maxLength: 8, fixedLength: true, timestamp: true, storeType: "rowversion"),
-                        IsActive = c.Boolean(nullable: false),
+                        CreationDate = c.DateTime(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PosId);
             

@@ -9,7 +9,7 @@ namespace DraviNix.Data.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class CommercialActionsMigration : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CommercialActionsMigration));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {
@@ -32,13 +32,13 @@ namespace DraviNix.Data.Migrations
                 "dbo.CommercialActionProducts",
                 c => new
                     {
-                        CommercialActionProductId = c.Int(nullable: false, identity: true),
-                        ProductId = c.Int(nullable: false),
+                        CommercialActionProductId = c.Int(nullable: false),
                         CommercialActionId = c.Int(nullable: false),
-                        Precio = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        PrecioAnterior = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        MontoAhorro = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        State = c.Int(nullable: false),
+                        ProductId = c.Int(nullable: false),
+                        PriceExVat = c.Decimal(precision: 18, scale: 2),
+                        PriceIncVat = c.Decimal(precision: 18, scale: 2),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.CommercialActionProductId)
                 .ForeignKey("dbo.Products", t => t.ProductId, cascadeDelete: true)
@@ -50,30 +50,31 @@ namespace DraviNix.Data.Migrations
                 "dbo.CommercialActions",
                 c => new
                     {
-                        CommercialActionId = c.Int(nullable: false, identity: true),
-                        CommercialActionCode = c.Int(nullable: false),
+                        CommercialActionId = c.Int(nullable: false),
                         CommercialActionStateCOID = c.Int(nullable: false),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        DescriptionCustomer = c.String(maxLength: 50),
+                        ValidFrom = c.DateTime(nullable: false),
+                        ValidTo = c.DateTime(nullable: false),
                         CommercialActionTypeCOID = c.Int(nullable: false),
+                        StopProcessing = c.Boolean(nullable: false),
+                        Priority = c.Int(nullable: false),
+                        DiscountRate1 = c.Decimal(precision: 18, scale: 2),
+                        DiscountRate2 = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmount1 = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmount2 = c.Decimal(precision: 18, scale: 2),
+                        Qty1 = c.Decimal(precision: 18, scale: 2),
+                        Price1 = c.Decimal(precision: 18, scale: 2),
+                        Qty2 = c.Decimal(precision: 18, scale: 2),
+                        Price2 = c.Decimal(precision: 18, scale: 2),
                         TriggerModeCOID = c.Int(nullable: false),
-                        Nombre = c.String(nullable: false, maxLength: 50, storeType: "nvarchar"),
-                        Detalle = c.String(nullable: false, maxLength: 50, storeType: "nvarchar"),
-                        FechaInicio = c.DateTime(nullable: false, storeType: "datetime2"),
-                        FechaFin = c.DateTime(nullable: false, storeType: "datetime2"),
-                        DiasSemana = c.Int(nullable: false),
-                        CantidadMaxima = c.Int(nullable: false),
-                        ProductoGratis = c.Boolean(nullable: false),
-                        CodigoCampania = c.String(nullable: false, storeType: "nvarchar"),
-                        DatoLanding = c.String(nullable: false, storeType: "nvarchar"),
-                        TipoRestriccion = c.String(nullable: false, storeType: "nvarchar"),
-                        PrecioObjetivo = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        MontoAhorro = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        MontoMinimo = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        DescuentoPorcentaje = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        DescuentoMonto = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        CantidadTrigger = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        UserId = c.Int(nullable: false),
-                        Rowid = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
-                        State = c.Int(nullable: false),
+                        TriggerBarcode = c.String(),
+                        ApplyOnNetPrices = c.Boolean(nullable: false),
+                        CustomerFilter = c.String(),
+                        ProductFilter = c.String(),
+                        WarehouseFilter = c.String(),
+                        RowVersion = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.CommercialActionId)
                 .ForeignKey("dbo.Codes", t => t.CommercialActionStateCOID, cascadeDelete: false)

@@ -16,10 +16,10 @@ namespace DraviNix.Data.Migrations
                         ProductStockId = c.Int(nullable: false),
                         ProductId = c.Int(nullable: false),
                         WarehouseId = c.Int(nullable: false),
-                        StockQuantity = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        PurchaseCostPrice = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        CommercialStockQuantity = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        PhysicalStockQuantity = c.Decimal(nullable: false, precision: 18, scale: 2),
                         RowVersion = c.Binary(maxLength: 8),
-                        CreateUserId = c.Int(nullable: false),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductStockId);
             

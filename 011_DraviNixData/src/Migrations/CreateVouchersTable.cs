@@ -8,7 +8,7 @@ namespace DraviNix.Data.Migrations
     [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class CreateVouchersTable : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateVouchersTable));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {
@@ -32,12 +32,12 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         VoucherId = c.Int(nullable: false, identity: true),
-                        VoucherTypeCOID = c.Int(),
-                        VoucherDate = c.DateTime(nullable: false),
-                        UpdateDate = c.DateTime(),
-                        AmtToApplyVenVoc = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        VoucherStatus = c.Int(nullable: false),
-                        Modified = c.DateTime(),
+                        MasterVoucherId = c.Int(),
+                        DateCreated = c.DateTime(nullable: false),
+                        DateExpiry = c.DateTime(),
+                        Amount = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        VoucherTypeCOID = c.Int(nullable: false),
+                        DateCollected = c.DateTime(),
                     })
                 .PrimaryKey(t => t.VoucherId)
                 .ForeignKey("dbo.Codes", t => t.VoucherTypeCOID, cascadeDelete: true)

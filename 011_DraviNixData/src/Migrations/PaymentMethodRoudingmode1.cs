@@ -13,12 +13,12 @@ namespace DraviNix.Data.Migrations
             {
                 // The IF NOT EXISTS guard keeps a second run from inserting a duplicate code.
                 Sql(String.Format("IF NOT EXISTS (SELECT 1 FROM Codes WHERE CodeId = {0}) Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'RoundingModes', '{1}')", 
-                                  (int)GenericData.RoundingModes.RoundToNearestOrAwayFromZero, 
-                                  GenericData.RoundingModes.RoundToNearestOrAwayFromZero));
+                                  (int)GenericData.RoundingModes.Round, 
+                                  GenericData.RoundingModes.Round));
             }
             catch { } // no issue if it fails, will by default set to the existing omde anyway
             
-            AddColumn("dbo.PaymentMethods", "RoundingModeCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.RoundingModes.RoundToNearestOrAwayFromZero));
+            AddColumn("dbo.PaymentMethods", "RoundingModeCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.RoundingModes.Round));
             CreateIndex("dbo.PaymentMethods", "RoundingModeCOID");
             // With cascade delete, removing the rounding-mode code also deletes every payment
             // method that uses it.

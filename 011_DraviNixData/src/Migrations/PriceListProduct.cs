@@ -17,13 +17,13 @@ namespace DraviNix.Data.Migrations
                 "dbo.PriceListProducts",
                 c => new
                     {
-                        PriceListProductId = c.Int(nullable: false, identity: true),
+                        PriceListProductId = c.Int(nullable: false),
                         PriceListId = c.Int(nullable: false),
                         ProductId = c.Int(nullable: false),
                         VatId = c.Int(),
                         Price = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        RowVersion = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
-                        Version = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PriceListProductId)
                 .ForeignKey("dbo.PriceLists", t => t.PriceListId)

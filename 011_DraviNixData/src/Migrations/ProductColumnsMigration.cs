@@ -7,13 +7,12 @@ namespace DraviNix.Data.Migrations
     {
         public override void Up()
         {
-            // These five ids are non-nullable, so existing product rows are filled with the
-            // default value 0 rather than a real reference.
-            AddColumn("dbo.Products", "ProductFamilyId", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "ProductDepartmentId", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "SupplierId", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "ManufacturerId", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "BuyerId", c => c.Int(nullable: false));
+            // These five ids are nullable, so existing product rows start without a reference.
+            AddColumn("dbo.Products", "ProductFamilyId", c => c.Int());
+            AddColumn("dbo.Products", "ProductDepartmentId", c => c.Int());
+            AddColumn("dbo.Products", "SupplierId", c => c.Int());
+            AddColumn("dbo.Products", "ManufacturerId", c => c.Int());
+            AddColumn("dbo.Products", "BuyerId", c => c.Int());
             // The publish window dates are nullable, so existing rows start with no window set.
             AddColumn("dbo.Products", "WebPublishFrom", c => c.DateTime());
             AddColumn("dbo.Products", "WebPublishTo", c => c.DateTime());

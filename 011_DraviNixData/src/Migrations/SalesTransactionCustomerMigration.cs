@@ -7,9 +7,8 @@ namespace DraviNix.Data.Migrations
     {
         public override void Up()
         {
-            // Non-nullable columns get a default on existing rows: CustomerId becomes 0 and
-            // NeedsInvoicing becomes false.
-            AddColumn("dbo.SalesTransactions", "CustomerId", c => c.Int(nullable: false));
+            // Existing rows get no customer and NeedsInvoicing becomes false.
+            AddColumn("dbo.SalesTransactions", "CustomerId", c => c.Int());
             AddColumn("dbo.SalesTransactions", "NeedsInvoicing", c => c.Boolean(nullable: false));
         }
         

@@ -8,7 +8,7 @@ namespace DraviNix.Data.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class SalesTransactionDetailVoucherMigration : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(SalesTransactionDetailVoucherMigration));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -6,8 +6,8 @@ namespace DraviNix.Data.Migrations
     {
         public override void Up()
         {
-            // Existing detail rows receive VoucherId 0, since the column is non-nullable.
-            AddColumn("dbo.SalesTransactionDetails", "VoucherId", c => c.Int(nullable: false));
+            // Nullable, so existing detail rows carry no voucher.
+            AddColumn("dbo.SalesTransactionDetails", "VoucherId", c => c.Int());
         }
         
         public override void Down()

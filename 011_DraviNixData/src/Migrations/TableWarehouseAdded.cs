@@ -9,7 +9,7 @@ namespace DraviNix.Data.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class TableWarehouseAdded : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(TableWarehouseAdded));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {
@@ -34,26 +34,26 @@ namespace DraviNix.Data.Migrations
                     {
                         WarehouseId = c.Int(nullable: false),
                         WarehouseCode = c.String(nullable: false, maxLength: 10),
-                        WarehouseName = c.String(maxLength: 50),
-                        Description = c.String(nullable: false, maxLength: 50),
-                        ContactName = c.String(maxLength: 50),
+                        Description = c.String(maxLength: 50),
+                        Name = c.String(nullable: false, maxLength: 50),
+                        Name2 = c.String(maxLength: 50),
                         Address = c.String(maxLength: 50),
-                        Email = c.String(maxLength: 50),
-                        Phone = c.String(maxLength: 15),
+                        Address2 = c.String(maxLength: 50),
+                        Zip = c.String(maxLength: 15),
+                        City = c.String(maxLength: 50),
+                        CountryId = c.Int(),
+                        Phone = c.String(maxLength: 50),
                         Fax = c.String(maxLength: 50),
-                        EmpId = c.Int(),
-                        EmpName = c.String(maxLength: 50),
-                        DepName = c.String(maxLength: 50),
-                        EditedByName = c.String(maxLength: 50),
-                        CreatedByName = c.String(maxLength: 50),
-                        EditedById = c.Int(),
-                        CreatedById = c.Int(),
-                        IsActive = c.Boolean(nullable: false),
-                        EditCounter = c.Int(),
-                        Note = c.String(),
-                        TimestampData = c.Binary(maxLength: 8),
-                        LocalCode = c.String(maxLength: 20),
-                        Language2Id = c.Int(nullable: false),
+                        Email = c.String(maxLength: 50),
+                        ContactName = c.String(maxLength: 50),
+                        LanguageId = c.Int(),
+                        Language2Id = c.Int(),
+                        IsShop = c.Boolean(nullable: false),
+                        CompanyId = c.Int(),
+                        Comment = c.String(),
+                        RowVersion = c.Binary(maxLength: 8),
+                        WarehouseIdExternal = c.String(maxLength: 20),
+                        DeleteCOID = c.Int(nullable: false),
                         Language_LanguageId = c.Int(),
                     })
                 .PrimaryKey(t => t.WarehouseId)

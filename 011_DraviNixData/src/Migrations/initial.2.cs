@@ -7,10 +7,10 @@ namespace DraviNix.Data.Migrations
     public sealed partial class initial : DbMigration, IMigrationMetadata
     {
         /// <summary>
-        /// Reads the model snapshot stored in the resource file that shares this class's name.
-        /// Renaming the class without its resources breaks the lookup.
+        /// Reads the model snapshot stored in the resources of Configuration, which every
+        /// migration of this context shares.
         /// </summary>
-        private readonly ResourceManager Resources = new ResourceManager(typeof(initial));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         /// <summary>
         /// Migration history records this id, and the timestamp prefix sets the order migrations

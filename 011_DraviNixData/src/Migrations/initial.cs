@@ -14,10 +14,10 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         BrandId = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
-                        ImagePath = c.String(maxLength: 20),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(maxLength: 50),
+                        BrandIdExternal = c.String(maxLength: 20),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.BrandId);
             
@@ -26,17 +26,17 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         CateringTableId = c.Int(nullable: false),
-                        FloorCOID = c.Int(nullable: false),
+                        CateringTableNumber = c.Int(nullable: false),
                         ShopId = c.Int(nullable: false),
-                        Address = c.String(maxLength: 50),
                         Description = c.String(maxLength: 50),
-                        ServiceAmount = c.Int(),
-                        PriceListNo = c.Decimal(precision: 18, scale: 2),
-                        MinAmount = c.Decimal(precision: 18, scale: 2),
-                        MaxAmount = c.Decimal(precision: 18, scale: 2),
-                        OrdinalNo = c.Decimal(precision: 18, scale: 2),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Zone = c.String(maxLength: 50),
+                        TableShape = c.Int(),
+                        HorizontalScale = c.Decimal(precision: 18, scale: 2),
+                        VerticalScale = c.Decimal(precision: 18, scale: 2),
+                        XPosition = c.Decimal(precision: 18, scale: 2),
+                        YPosition = c.Decimal(precision: 18, scale: 2),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.CateringTableId)
                 .ForeignKey("dbo.Shops", t => t.ShopId, cascadeDelete: true)
@@ -47,22 +47,22 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         CateringTableSalesTransactionDetailId = c.Int(nullable: false, identity: true),
-                        PaymentMethodId = c.Int(nullable: false),
-                        ProductId = c.Int(nullable: false),
                         CateringTableId = c.Int(nullable: false),
+                        SalesTransactionDetailId = c.Int(nullable: false),
+                        SalesTransactionDetailStateCOID = c.Int(nullable: false),
                         SalesTransactionId = c.Int(nullable: false),
-                        IsService = c.Int(nullable: false),
+                        LineNumber = c.Int(nullable: false),
                         Description = c.String(maxLength: 50),
-                        Quantity = c.Int(),
-                        UnitPrice = c.Decimal(precision: 18, scale: 2),
-                        Amount = c.Decimal(precision: 18, scale: 2),
-                        UnitCost = c.Decimal(precision: 18, scale: 2),
-                        TotalCost = c.Decimal(precision: 18, scale: 2),
-                        TotalDiscount = c.Decimal(precision: 18, scale: 2),
-                        FPNo = c.Int(),
-                        Rate = c.Decimal(precision: 18, scale: 2),
-                        ReceiptNo = c.String(maxLength: 30),
-                        Note = c.String(maxLength: 50),
+                        ProductId = c.Int(),
+                        Quantity = c.Decimal(precision: 18, scale: 2),
+                        Price = c.Decimal(precision: 18, scale: 2),
+                        DiscountRate = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmount = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmountAssigned = c.Decimal(precision: 18, scale: 2),
+                        PaymentMethodId = c.Int(),
+                        AmountPayed = c.Decimal(precision: 18, scale: 2),
+                        PaymentTransactionId = c.String(maxLength: 30),
+                        PaymentBarcode = c.String(maxLength: 50),
                     })
                 .PrimaryKey(t => t.CateringTableSalesTransactionDetailId)
                 .ForeignKey("dbo.PaymentMethods", t => t.PaymentMethodId)
@@ -77,18 +77,18 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         PaymentMethodId = c.Int(nullable: false),
-                        Definition = c.String(nullable: false, maxLength: 50),
-                        IsDefault = c.Boolean(nullable: false),
-                        IsForeign = c.Boolean(nullable: false),
-                        IsFiche = c.Boolean(nullable: false),
-                        ExchangeRate = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        ValOrderKbFaturaCOID = c.String(),
-                        ValOrderBoFaturaCOID = c.String(),
-                        IkramFaturaCOID = c.String(),
-                        IsCashRegister = c.Boolean(nullable: false),
-                        GroupName = c.String(maxLength: 20),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        OpenDrawer = c.Boolean(nullable: false),
+                        AllowRefund = c.Boolean(nullable: false),
+                        AllowCumul = c.Boolean(nullable: false),
+                        DefaultAmount = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        TriggerBarcodeRegex = c.String(),
+                        AmountRegex = c.String(),
+                        PaymentTerminalIdentifier = c.String(),
+                        IsDiscount = c.Boolean(nullable: false),
+                        PaymentMethodIdExternal = c.String(maxLength: 20),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PaymentMethodId);
             
@@ -98,19 +98,19 @@ namespace DraviNix.Data.Migrations
                     {
                         ProductId = c.Int(nullable: false),
                         ProductCode = c.String(nullable: false, maxLength: 20),
-                        NetBarcode = c.String(),
+                        ProductCodeShort = c.String(),
                         ProductStateCOID = c.Int(nullable: false),
-                        Definition = c.String(nullable: false, maxLength: 50),
-                        SalesStateCOID = c.Int(),
-                        PriceType = c.Int(),
-                        ProductCategoryId = c.Int(nullable: false),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        BrandId = c.Int(),
+                        ProductCategoryId = c.Int(),
                         UnitCOID = c.Int(nullable: false),
-                        DefaultPrice = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        Discontinued = c.Boolean(nullable: false),
-                        CategoryBarcode = c.String(),
+                        SalesStateCOID = c.Int(nullable: false),
+                        Price = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        IsNetPrice = c.Boolean(nullable: false),
+                        CommentInternal = c.String(),
                         VatId = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductId)
                 .ForeignKey("dbo.ProductCategories", t => t.ProductCategoryId)
@@ -130,10 +130,10 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         ProductCategoryId = c.Int(nullable: false),
-                        State = c.String(nullable: false, maxLength: 50),
+                        Description = c.String(nullable: false, maxLength: 50),
                         ProductFamilyId = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductCategoryId)
                 .ForeignKey("dbo.ProductFamilies", t => t.ProductFamilyId, cascadeDelete: true)
@@ -144,10 +144,10 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         ProductFamilyId = c.Int(nullable: false),
-                        State = c.String(nullable: false, maxLength: 50),
+                        Description = c.String(nullable: false, maxLength: 50),
                         ProductDepartmentId = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductFamilyId)
                 .ForeignKey("dbo.ProductDepartments", t => t.ProductDepartmentId, cascadeDelete: true)
@@ -158,9 +158,9 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         ProductDepartmentId = c.Int(nullable: false),
-                        State = c.String(nullable: false, maxLength: 50),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductDepartmentId);
             
@@ -169,9 +169,9 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         CodeId = c.Int(nullable: false),
-                        ParentCode = c.String(nullable: false, maxLength: 40),
-                        Code = c.String(nullable: false, maxLength: 50),
-                        InstanceStateId = c.Binary(),
+                        CoidGroup = c.String(nullable: false, maxLength: 40),
+                        Description = c.String(nullable: false, maxLength: 50),
+                        RowVersion = c.Binary(),
                     })
                 .PrimaryKey(t => t.CodeId);
             
@@ -180,13 +180,13 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         VatId = c.Int(nullable: false),
-                        VatKod = c.String(maxLength: 10),
-                        Vat = c.String(maxLength: 50),
-                        Rate = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        RateDescription = c.String(),
-                        VatIncluded = c.Int(),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        VatCode = c.String(maxLength: 10),
+                        Description = c.String(maxLength: 50),
+                        VatRate = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        VatCodeFDM = c.String(),
+                        VatForTakeAwayId = c.Int(),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.VatId);
             
@@ -210,9 +210,9 @@ namespace DraviNix.Data.Migrations
                         PosId = c.Int(nullable: false),
                         PosGuid = c.Guid(nullable: false),
                         ShopId = c.Int(nullable: false),
-                        RecordDate = c.DateTime(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        CreationDate = c.DateTime(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PosId)
                 .ForeignKey("dbo.Shops", t => t.ShopId, cascadeDelete: true)
@@ -224,8 +224,8 @@ namespace DraviNix.Data.Migrations
                     {
                         LanguageId = c.Int(nullable: false),
                         LanguageCode = c.String(maxLength: 2),
-                        LanguageDefinition = c.String(nullable: false, maxLength: 50),
-                        InstanceStateId = c.Binary(maxLength: 8),
+                        Name = c.String(nullable: false, maxLength: 50),
+                        RowVersion = c.Binary(maxLength: 8),
                     })
                 .PrimaryKey(t => t.LanguageId);
             
@@ -235,22 +235,22 @@ namespace DraviNix.Data.Migrations
                     {
                         LayoutProfileContainerButtonID = c.Int(nullable: false),
                         LayoutProfileContainerID = c.Int(nullable: false),
-                        ButtonIndex = c.Int(nullable: false),
-                        TopPos = c.Int(nullable: false),
-                        LeftPos = c.Int(nullable: false),
-                        Width = c.Int(nullable: false),
-                        Height = c.Int(nullable: false),
-                        FontSize = c.String(maxLength: 15),
-                        FontStyle = c.String(maxLength: 15),
-                        IsText = c.Int(nullable: false),
-                        Picture = c.Binary(),
-                        Definition = c.String(maxLength: 100),
-                        FilterCODE = c.String(maxLength: 50),
-                        Family = c.Int(),
-                        Tag = c.String(),
-                        OrdinalNo = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        XPosition = c.Int(nullable: false),
+                        YPosition = c.Int(nullable: false),
+                        HorizontalScale = c.Int(nullable: false),
+                        VerticalScale = c.Int(nullable: false),
+                        LayoutProfileContainerButtonSource = c.Int(nullable: false),
+                        BackGroundColor = c.String(maxLength: 15),
+                        TextColor = c.String(maxLength: 15),
+                        ImageSource = c.Int(nullable: false),
+                        Image = c.Binary(),
+                        ImageUri = c.String(maxLength: 100),
+                        Description = c.String(maxLength: 50),
+                        ButtonType = c.Int(),
+                        EntityID = c.String(),
+                        EnabledStates = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.LayoutProfileContainerButtonID)
                 .ForeignKey("dbo.LayoutProfileContainers", t => t.LayoutProfileContainerID, cascadeDelete: true)
@@ -261,13 +261,13 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         LayoutProfileContainerID = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
+                        DescriptionContainer = c.String(maxLength: 50),
                         LayoutProfileID = c.Int(nullable: false),
-                        ButtonsRowCount = c.Int(nullable: false),
-                        ButtonsColumnCount = c.Int(nullable: false),
-                        Width = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        IsContextMenu = c.Int(nullable: false),
+                        GridSize = c.Int(nullable: false),
+                        GridMargin = c.Int(nullable: false),
+                        ContainerID = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.LayoutProfileContainerID)
                 .ForeignKey("dbo.LayoutProfiles", t => t.LayoutProfileID, cascadeDelete: true)
@@ -278,9 +278,9 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         LayoutProfileID = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        ContainerCount = c.Int(nullable: false),
+                        Description = c.String(maxLength: 50),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.LayoutProfileID);
             
@@ -289,14 +289,14 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         MoneyId = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
-                        Value = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        IsChecked = c.Boolean(nullable: false),
-                        OrdinalNo = c.Int(nullable: false),
-                        ImagePath = c.String(maxLength: 200),
-                        Picture = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(maxLength: 50),
+                        Amount = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        ShowInPayAndRefund = c.Boolean(nullable: false),
+                        MoneyTypeCoid = c.Int(nullable: false),
+                        ImageUri = c.String(maxLength: 200),
+                        QuantityInDrawer = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.MoneyId);
             
@@ -306,8 +306,8 @@ namespace DraviNix.Data.Migrations
                     {
                         MoneyStateId = c.Int(nullable: false, identity: true),
                         MoneyId = c.Int(nullable: false),
-                        Count = c.Int(nullable: false),
-                        Total = c.Int(nullable: false),
+                        Quantity = c.Int(nullable: false),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.MoneyStateId)
                 .ForeignKey("dbo.Moneys", t => t.MoneyId, cascadeDelete: true)
@@ -330,9 +330,9 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         ParameterID = c.Int(nullable: false),
-                        Code = c.String(maxLength: 150),
-                        Definition = c.String(maxLength: 250),
-                        Boolean = c.Boolean(nullable: false),
+                        Description = c.String(maxLength: 150),
+                        ParameterValue = c.String(maxLength: 250),
+                        IsGlobalParameter = c.Boolean(nullable: false),
                     })
                 .PrimaryKey(t => t.ParameterID);
             
@@ -341,11 +341,11 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         PictureId = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
-                        State = c.Boolean(nullable: false),
-                        Content = c.Binary(),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(maxLength: 50),
+                        IsSytemPicture = c.Boolean(nullable: false),
+                        PictureData = c.Binary(),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PictureId);
             
@@ -354,12 +354,12 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         PriceListId = c.Int(nullable: false),
-                        State = c.String(nullable: false),
-                        CreatedDate = c.DateTime(nullable: false),
-                        UpdatedDate = c.DateTime(nullable: false),
-                        LogUserId = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        Description = c.String(nullable: false),
+                        ValidFrom = c.DateTime(nullable: false),
+                        ValidTo = c.DateTime(nullable: false),
+                        PriceListStateCOID = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.PriceListId);
             
@@ -370,8 +370,8 @@ namespace DraviNix.Data.Migrations
                         ProductBarcodeId = c.Int(nullable: false),
                         ProductId = c.Int(nullable: false),
                         Barcode = c.String(maxLength: 30),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        IsMain = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductBarcodeId)
                 .ForeignKey("dbo.Products", t => t.ProductId, cascadeDelete: true)
@@ -382,9 +382,9 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         RoleId = c.Int(nullable: false),
-                        Definition = c.String(maxLength: 50),
-                        OrdinalNo = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
+                        Description = c.String(maxLength: 50),
+                        AssociatedSalesAction = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
                     })
                 .PrimaryKey(t => t.RoleId);
             
@@ -393,21 +393,21 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         SalesTransactionDetailId = c.Int(nullable: false, identity: true),
-                        PaymentMethodId = c.Int(nullable: false),
-                        ProductId = c.Int(nullable: false),
+                        SalesTransactionDetailStateCOID = c.Int(nullable: false),
                         SalesTransactionId = c.Int(nullable: false),
+                        LineNumber = c.Int(nullable: false),
                         Description = c.String(maxLength: 50),
+                        ProductId = c.Int(),
                         ProductCategoryId = c.Int(),
-                        Quantity = c.Int(),
-                        UnitPrice = c.Decimal(precision: 18, scale: 2),
-                        Amount = c.Decimal(precision: 18, scale: 2),
-                        UnitCost = c.Decimal(precision: 18, scale: 2),
-                        TotalCost = c.Decimal(precision: 18, scale: 2),
-                        TotalDiscount = c.Decimal(precision: 18, scale: 2),
-                        FPNo = c.Int(),
-                        Rate = c.Decimal(precision: 18, scale: 2),
-                        Note = c.String(maxLength: 50),
-                        ReceiptNo = c.String(maxLength: 30),
+                        Quantity = c.Decimal(precision: 18, scale: 2),
+                        Price = c.Decimal(precision: 18, scale: 2),
+                        DiscountRate = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmount = c.Decimal(precision: 18, scale: 2),
+                        DiscountAmountAssigned = c.Decimal(precision: 18, scale: 2),
+                        PaymentMethodId = c.Int(),
+                        AmountPayed = c.Decimal(precision: 18, scale: 2),
+                        PaymentTransactionId = c.String(maxLength: 50),
+                        PaymentBarcode = c.String(maxLength: 30),
                     })
                 .PrimaryKey(t => t.SalesTransactionDetailId)
                 .ForeignKey("dbo.PaymentMethods", t => t.PaymentMethodId)
@@ -424,14 +424,14 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         SalesTransactionId = c.Int(nullable: false, identity: true),
-                        TicketNumberDate = c.DateTime(nullable: false),
-                        TransactionDate = c.DateTime(nullable: false),
-                        State = c.Int(),
-                        TicketNumber = c.Int(nullable: false),
-                        TicketClosingDate = c.DateTime(),
-                        TicketClosingUserId = c.Int(nullable: false),
-                        Description = c.String(),
-                        CustomerId = c.Int(),
+                        TransactionDateTime = c.DateTime(nullable: false),
+                        TransactionStartedDateTime = c.DateTime(nullable: false),
+                        TicketClosingUserId = c.Int(),
+                        SalesTransactionStateCOID = c.Int(nullable: false),
+                        Processed = c.DateTime(),
+                        SalesTicketNumber = c.Int(nullable: false),
+                        PosVersionNumber = c.String(),
+                        SalesInvoiceId = c.Int(),
                     })
                 .PrimaryKey(t => t.SalesTransactionId)
                 .ForeignKey("dbo.Users", t => t.TicketClosingUserId)
@@ -442,14 +442,14 @@ namespace DraviNix.Data.Migrations
                 c => new
                     {
                         UserId = c.Int(nullable: false),
-                        UserName = c.String(nullable: false, maxLength: 25),
-                        Password = c.String(nullable: false, maxLength: 25),
-                        LanguageId = c.Int(nullable: false),
-                        FirstName = c.String(maxLength: 11),
-                        LastName = c.String(maxLength: 11),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        Question = c.String(maxLength: 32),
-                        Status = c.Int(nullable: false),
+                        Name = c.String(nullable: false, maxLength: 25),
+                        FirstName = c.String(nullable: false, maxLength: 25),
+                        UserProfileId = c.Int(nullable: false),
+                        InszNumber = c.String(maxLength: 11),
+                        BisNumber = c.String(maxLength: 11),
+                        RowVersion = c.Binary(maxLength: 8),
+                        PasswordHash = c.String(maxLength: 32),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.UserId);
             
@@ -460,8 +460,8 @@ namespace DraviNix.Data.Migrations
                         UserRoleId = c.Int(nullable: false),
                         Userid = c.Int(nullable: false),
                         RoleId = c.Int(nullable: false),
-                        InstanceStateId = c.Binary(maxLength: 8),
-                        LanguageId = c.Int(nullable: false),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.UserRoleId)
                 .ForeignKey("dbo.Roles", t => t.RoleId, cascadeDelete: true)

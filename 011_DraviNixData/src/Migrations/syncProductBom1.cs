@@ -19,9 +19,9 @@ namespace DraviNix.Data.Migrations
                         ProductBomId = c.Int(nullable: false),
                         ParentProductId = c.Int(nullable: false),
                         ChildProductId = c.Int(nullable: false),
-                        Qty = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        timestamp = c.Binary(maxLength: 8),
-                        EditUserId = c.Int(nullable: false),
+                        Quantity = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        RowVersion = c.Binary(maxLength: 8),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductBomId)
                 .ForeignKey("dbo.Products", t => t.ChildProductId)

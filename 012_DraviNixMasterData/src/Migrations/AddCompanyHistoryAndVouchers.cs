@@ -13,7 +13,7 @@ namespace DraviNix.MasterData.Migrations
                 // DeliveryDetails.BackOrderStateCOID column points to. The enum value goes in as
                 // CodeId and its name as Description. This runs first so the foreign key added
                 // later finds the row.
-                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'BackOrderStates', '{1}')", (int)GenericData.BackOrderStates.WaitingStore, GenericData.BackOrderStates.WaitingStore));
+                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'BackOrderStates', '{1}')", (int)GenericData.BackOrderStates.Open, GenericData.BackOrderStates.Open));
             }
             catch { }
             // Deleting a company cascades to its history rows. The transaction, invoice and
@@ -24,14 +24,14 @@ namespace DraviNix.MasterData.Migrations
                     {
                         CompanyHistoryId = c.Int(nullable: false, identity: true),
                         CompanyId = c.Int(nullable: false),
-                        Date = c.DateTime(nullable: false),
-                        Amount = c.Decimal(precision: 18, scale: 2),
-                        CreditBalanceAfter = c.Decimal(precision: 18, scale: 2),
                         SalesTransactionId = c.Int(),
                         SalesInvoiceId = c.Int(),
                         PaymentMethodId = c.Int(),
-                        CreatorComputerName = c.String(),
-                        CreatorComputerUser = c.String(),
+                        DateTime = c.DateTime(nullable: false),
+                        Debit = c.Decimal(precision: 18, scale: 2),
+                        Credit = c.Decimal(precision: 18, scale: 2),
+                        Comment = c.String(),
+                        CheckOff = c.String(),
                     })
                 .PrimaryKey(t => t.CompanyHistoryId)
                 .ForeignKey("dbo.Companies", t => t.CompanyId, cascadeDelete: true)
@@ -43,19 +43,18 @@ namespace DraviNix.MasterData.Migrations
                 .Index(t => t.SalesInvoiceId)
                 .Index(t => t.PaymentMethodId);
             
-            // RefCompanyId gets no foreign key or index here. Deleting a voucher type code
-            // cascades to its vouchers.
+            // Deleting a voucher type code cascades to its vouchers.
             CreateTable(
                 "dbo.Vouchers",
                 c => new
                     {
                         VoucherId = c.Int(nullable: false, identity: true),
-                        Date = c.DateTime(nullable: false),
-                        ValidityDate = c.DateTime(),
                         Amount = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        RefCompanyId = c.Int(nullable: false),
-                        UsedDate = c.DateTime(),
                         VoucherTypeCOID = c.Int(nullable: false),
+                        DateCreated = c.DateTime(nullable: false),
+                        DateExpiry = c.DateTime(),
+                        DateCollected = c.DateTime(),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.VoucherId)
                 .ForeignKey("dbo.Codes", t => t.VoucherTypeCOID, cascadeDelete: true)
@@ -67,7 +66,7 @@ namespace DraviNix.MasterData.Migrations
             // Existing delivery lines are filled with WaitingStore, because a non-null column
             // needs a value for rows that already exist. This only works with the foreign key
             // below because the matching Codes row was inserted above.
-            AddColumn("dbo.DeliveryDetails", "BackOrderStateCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.BackOrderStates.WaitingStore));
+            AddColumn("dbo.DeliveryDetails", "BackOrderStateCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.BackOrderStates.Open));
             AddColumn("dbo.SalesOrderDetails", "VatId", c => c.Int());
             AddColumn("dbo.SalesTransactions", "CustomerId", c => c.Int());
             // Existing transactions get false, since the column is non-null with no explicit

@@ -12,9 +12,10 @@ namespace DraviNix.MasterData.Migrations
 
             // The setting is read before any schema change, so a failure here leaves
             // RemoteCountings untouched.
-            using (var _dbCon = new System.Data.SqlClient.SqlConnection(DraviNixMasterContext.ConnectionString))
+            using (var _dbCon = System.Data.Entity.Database.DefaultConnectionFactory.CreateConnection(DraviNixMasterContext.ConnectionString))
             {
-                var _dbCmd_Wh = new System.Data.SqlClient.SqlCommand(@"select ParameterValue from Parameters where ParameterId=3008", _dbCon);
+                var _dbCmd_Wh = _dbCon.CreateCommand();
+                _dbCmd_Wh.CommandText = @"select ParameterValue from Parameters where ParameterId=3008";
                 _dbCon.Open();
                 // ExecuteScalar returns null when no row has ParameterId 3008; the Id then stays
                 // 0.
@@ -25,7 +26,8 @@ namespace DraviNix.MasterData.Migrations
                     System.Diagnostics.Debug.WriteLine(_iDefaultWareHouseId);
                 }
 
-                var _dbCmd = new System.Data.SqlClient.SqlCommand("select count(*) from SalesTransactions", _dbCon);
+                var _dbCmd = _dbCon.CreateCommand();
+                _dbCmd.CommandText = "select count(*) from SalesTransactions";
                 int _iCount = (int)_dbCmd.ExecuteScalar();
                 _dbCon.Close();
                 // An empty database may go ahead with 0. Once sales exist, counts need a real

@@ -27,7 +27,7 @@ namespace DraviNix.MasterData.Migrations
         
         public override void Up()
         {
-            AddColumn("dbo.SalesTransactionDetails", "VoucherTransactionTypeCOID", c => c.Int(nullable: false));
+            AddColumn("dbo.SalesTransactionDetails", "VoucherTransactionTypeCOID", c => c.Int());
         }
         
         public override void Down()

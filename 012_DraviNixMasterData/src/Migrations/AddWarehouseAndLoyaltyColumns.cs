@@ -1,7 +1,7 @@
 using System;
 using System.Data.Entity.Migrations;
 using DraviNix.GenericData;
-using System.Data.SqlClient;
+using System.Data.Common;
 using System.Diagnostics;
 
 namespace DraviNix.MasterData.Migrations
@@ -20,7 +20,7 @@ namespace DraviNix.MasterData.Migrations
             {
                 // The Empty code row has to exist before the foreign key on LoyaltyCardStateCOID
                 // is created, because existing sales get that code as their default.
-                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'LoyaltyCardStates', '{1}')", (Int32)LoyaltyCardStates.Empty, LoyaltyCardStates.Empty));
+                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'LoyaltyCardStates', '{1}')", (Int32)LoyaltyCardStates.NA, LoyaltyCardStates.NA));
             }
             catch
             {
@@ -29,9 +29,10 @@ namespace DraviNix.MasterData.Migrations
             // Checken of het mogelijk is om de database te updaten.
             // Als er al transacties bestaan moet de default warehouseid in parameters ingevuld zijn.
             // Is er geen warehouseid ingevuld, dan wordt het (nu niet ingevulde) Id, en dat is dus 0, gebruikt en in de transacties opgeslagen.
-            using (SqlConnection connection = new SqlConnection(DraviNixMasterContext.ConnectionString))
+            using (DbConnection connection = System.Data.Entity.Database.DefaultConnectionFactory.CreateConnection(DraviNixMasterContext.ConnectionString))
             {
-                SqlCommand command = new SqlCommand("select ParameterValue from Parameters where ParameterId=3008", connection);
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = "select ParameterValue from Parameters where ParameterId=3008";
                 connection.Open();
                 // ExecuteScalar returns null when parameter 3008 has no row, and the cast needs
                 // the stored value to be text.
@@ -43,7 +44,8 @@ namespace DraviNix.MasterData.Migrations
                     defaultWareHouseId = Convert.ToInt32(warehouseId);
                     Debug.WriteLine(defaultWareHouseId);
                 }
-                SqlCommand command2 = new SqlCommand("select count(*) from SalesTransactions", connection);
+                DbCommand command2 = connection.CreateCommand();
+                command2.CommandText = "select count(*) from SalesTransactions";
                 int nbrOfSalesTransactions = (Int32)command2.ExecuteScalar();
                 connection.Close();
                 // Only a table that already has sales needs a warehouse. With no sales, the
@@ -56,7 +58,7 @@ namespace DraviNix.MasterData.Migrations
             // The default is written into every existing sale, so the warehouse read above must
             // exist in Warehouses or the foreign key below fails.
             AddColumn("dbo.SalesTransactions", "WareHouseId", c => c.Int(nullable: false, defaultValue: defaultWareHouseId));
-            AddColumn("dbo.SalesTransactions", "LoyaltyCardStateCOID", c => c.Int(nullable: false, defaultValue: (int)LoyaltyCardStates.Empty));
+            AddColumn("dbo.SalesTransactions", "LoyaltyCardStateCOID", c => c.Int(nullable: false, defaultValue: (int)LoyaltyCardStates.NA));
             AddColumn("dbo.SalesTransactions", "LoyaltyCardCollectDate", c => c.DateTime());
             AddColumn("dbo.SalesTransactions", "LoyaltyCardPoints", c => c.Int());
             AddColumn("dbo.SalesTransactions", "LoyaltyCardCollectSalesTransactionId", c => c.Int());

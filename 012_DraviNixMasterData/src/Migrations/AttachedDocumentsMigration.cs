@@ -18,14 +18,14 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         AttachedDocumentId = c.Int(nullable: false, identity: true),
-                        Created = c.DateTime(nullable: false),
                         Description = c.String(maxLength: 100),
-                        Path = c.String(maxLength: 200),
-                        Content = c.Binary(),
                         CompanyId = c.Int(),
                         LanmetoWorkOrderId = c.Int(),
                         ProductId = c.Int(),
                         SalesOrderId = c.Int(),
+                        CreatedDate = c.DateTime(nullable: false),
+                        FileName = c.String(maxLength: 200),
+                        DocumentData = c.Binary(),
                     })
                 .PrimaryKey(t => t.AttachedDocumentId)
                 .ForeignKey("dbo.Companies", t => t.CompanyId)

@@ -7,7 +7,7 @@ namespace DraviNix.MasterData.Migrations
     {
         public override void Up()
         {
-            AddColumn("dbo.Products", "CostTypeId", c => c.Int(nullable: false));
+            AddColumn("dbo.Products", "CostTypeId", c => c.Int());
             // The transport cost amounts are decimal(18,2) and non-nullable, so existing delivery
             // conditions start at zero.
             AddColumn("dbo.DeliveryConditions", "TransportCostAmount", c => c.Decimal(nullable: false, precision: 18, scale: 2));
@@ -15,10 +15,10 @@ namespace DraviNix.MasterData.Migrations
             AddColumn("dbo.DeliveryConditions", "TransportCostMaximumAmount", c => c.Decimal(nullable: false, precision: 18, scale: 2));
             AddColumn("dbo.SalesInvoiceDetails", "CostTypeId", c => c.Int(nullable: false));
             // Only this column, not CostTypeId, carries the invoice line foreign key and index.
-            AddColumn("dbo.SalesInvoiceDetails", "CostType_CostTypeId", c => c.Int(nullable: false));
+            AddColumn("dbo.SalesInvoiceDetails", "CostType_CostTypeId", c => c.Int());
             AddColumn("dbo.CostTypes", "AccountNoPurchase", c => c.String(maxLength: 10));
             AddColumn("dbo.CostTypes", "AccountNoSales", c => c.String(maxLength: 10));
-            AddColumn("dbo.ProductCategories", "CostTypeId", c => c.Int(nullable: false));
+            AddColumn("dbo.ProductCategories", "CostTypeId", c => c.Int());
             CreateIndex("dbo.Products", "CostTypeId");
             CreateIndex("dbo.SalesInvoiceDetails", "CostType_CostTypeId");
             CreateIndex("dbo.ProductCategories", "CostTypeId");

@@ -13,12 +13,12 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         EntityImportedMeasureAndColorId = c.Int(nullable: false, identity: true),
-                        MeasurementTypeNo = c.String(maxLength: 30),
-                        ProductEntityId = c.String(maxLength: 30),
-                        ColorEntityID = c.String(maxLength: 30),
-                        ItemsInPack = c.String(maxLength: 30),
-                        PackItemValue = c.Decimal(precision: 18, scale: 2),
-                        UnAssignedItemsInPack = c.Decimal(precision: 18, scale: 2),
+                        ParentProductCode = c.String(maxLength: 30),
+                        ColorCode = c.String(maxLength: 30),
+                        MeasureCode = c.String(maxLength: 30),
+                        BarCode = c.String(maxLength: 30),
+                        PurchasePrice = c.Decimal(precision: 18, scale: 2),
+                        SalesPrice = c.Decimal(precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.EntityImportedMeasureAndColorId, clustered: true);
             

@@ -33,13 +33,13 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         CounterId = c.Int(nullable: false, identity: true),
-                        MessageId = c.Int(nullable: false),
-                        GeneratedDate = c.DateTime(nullable: false),
-                        UserId = c.Int(nullable: false),
-                        SystemTypeId = c.Int(nullable: false),
+                        MessageId = c.Int(),
                         ProductSerialNumberId = c.Int(nullable: false),
-                        CounterValue = c.Int(nullable: false),
-                        LanmetoCounterId = c.Int(),
+                        DateTime = c.DateTime(nullable: false),
+                        ColorCounter = c.Int(nullable: false),
+                        BlackCounter = c.Int(nullable: false),
+                        ScanCounter = c.Int(nullable: false),
+                        FaxCounter = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.CounterId)
                 .ForeignKey("dbo.Messages", t => t.MessageId)
@@ -52,8 +52,8 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         MessageId = c.Int(nullable: false, identity: true),
-                        MessageDate = c.DateTime(nullable: false),
                         MessageText = c.String(),
+                        DateTime = c.DateTime(nullable: false),
                     })
                 .PrimaryKey(t => t.MessageId);
             

@@ -33,14 +33,14 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         PosClosureId = c.Int(nullable: false, identity: true),
-                        ClosureDateTime = c.DateTime(nullable: false),
                         ClosureState = c.Int(nullable: false),
                         AcceptedByUserId = c.Int(),
                         ClosedByUserId = c.Int(nullable: false),
                         ClosureStateCOID = c.Int(nullable: false),
-                        AmountCashToTake = c.Decimal(precision: 18, scale: 2),
-                        AmountChequeToTake = c.Decimal(precision: 18, scale: 2),
-                        AmountCash = c.Decimal(precision: 18, scale: 2),
+                        DateTime = c.DateTime(nullable: false),
+                        AmountStart = c.Decimal(precision: 18, scale: 2),
+                        AmountEnd = c.Decimal(precision: 18, scale: 2),
+                        AmountCashDeposit = c.Decimal(precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.PosClosureId)
                 .ForeignKey("dbo.Users", t => t.AcceptedByUserId)

@@ -4,20 +4,20 @@ namespace DraviNix.MasterData.Migrations {
     
     public partial class CreateRemoteCountingsTable : DbMigration {
         public override void Up() {
-            // TerminalId is the only nullable column here; a later migration changes it to text,
-            // so this shape holds only until that step runs.
+            // A later migration changes TerminalId to text, so this shape holds only until that
+            // step runs.
             CreateTable(
                 "dbo.RemoteCountings",
                 c => new {
                     RemoteCountingId = c.Int(nullable: false, identity: true),
-                    RemoteCountingCode = c.String(),
-                    Date = c.DateTime(nullable: false),
-                    TerminalId = c.Int(),
-                    WareHouseCode = c.String(),
-                    UserInId = c.Int(nullable: false),
-                    UserOutId = c.Int(nullable: false),
-                    ModificationDate = c.DateTime(nullable: false),
-                    RemoteCountingStatus = c.Boolean(nullable: false),
+                    TerminalId = c.Int(nullable: false),
+                    ExternalCountingId = c.String(),
+                    CountingDateTime = c.DateTime(nullable: false),
+                    ProductId = c.Int(),
+                    ProductCode = c.String(),
+                    Quantity = c.Int(nullable: false),
+                    DateTimeReceived = c.DateTime(nullable: false),
+                    IsArchived = c.Boolean(nullable: false),
                 })
                 .PrimaryKey(t => t.RemoteCountingId);
             

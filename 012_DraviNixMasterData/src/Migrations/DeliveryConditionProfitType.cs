@@ -10,7 +10,7 @@ namespace DraviNix.MasterData.Migrations
         {
             // Existing rows get 0 here. The foreign key below fails on a table with rows unless
             // CostTypes has a row with id 0.
-            AddColumn("dbo.DeliveryConditions", "ProfitTypeId", c => c.Int(nullable: false));
+            AddColumn("dbo.DeliveryConditions", "ProfitTypeId", c => c.Int());
             CreateIndex("dbo.DeliveryConditions", "ProfitTypeId");
             AddForeignKey("dbo.DeliveryConditions", "ProfitTypeId", "dbo.CostTypes", "CostTypeId");
         }

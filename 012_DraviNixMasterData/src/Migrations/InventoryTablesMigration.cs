@@ -18,12 +18,12 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         InventoryId = c.Int(nullable: false, identity: true),
-                        InventoryTitle = c.String(nullable: false, maxLength: 100, unicode: false),
-                        InventoryStartDate = c.DateTime(nullable: false),
-                        InventoryEndDate = c.DateTime(nullable: false),
                         InventoryStateCOID = c.Int(nullable: false),
                         InventoryTypeCOID = c.Int(nullable: false),
                         WarehouseId = c.Int(nullable: false),
+                        DateFrom = c.DateTime(nullable: false),
+                        DateTo = c.DateTime(nullable: false),
+                        Description = c.String(maxLength: 100),
                     })
                 .PrimaryKey(t => t.InventoryId)
                 .ForeignKey("dbo.Codes", t => t.InventoryStateCOID)
@@ -44,10 +44,7 @@ namespace DraviNix.MasterData.Migrations
                         InventoryId = c.Int(nullable: false),
                         ProductId = c.Int(nullable: false),
                         WarehouseZoneId = c.Int(nullable: false),
-                        InventoryProductQuantity = c.Int(nullable: false),
-                        InventoryProductSystemQuantity = c.Int(nullable: false),
-                        InventoryProductDifference = c.Int(nullable: false),
-                        InventoryProductUnitPriceAtSystem = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        Quantity = c.Decimal(nullable: false, precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.InventoryProductId)
                 .ForeignKey("dbo.Inventories", t => t.InventoryId)
@@ -66,14 +63,12 @@ namespace DraviNix.MasterData.Migrations
                     {
                         WarehouseZoneId = c.Int(nullable: false, identity: true),
                         WarehouseId = c.Int(nullable: false),
-                        WarehouseZoneName = c.String(nullable: false, maxLength: 100, unicode: false),
+                        Description = c.String(maxLength: 100),
                     })
                 .PrimaryKey(t => t.WarehouseZoneId)
                 .ForeignKey("dbo.Warehouses", t => t.WarehouseId)
                 .Index(t => t.WarehouseId);
             
-            // PrintCounter is a non-nullable int with no default, so every insert must supply a
-            // value for it.
             CreateTable(
                 "dbo.ProductLabelRequests",
                 c => new
@@ -82,8 +77,7 @@ namespace DraviNix.MasterData.Migrations
                         ProductId = c.Int(nullable: false),
                         LabelRequestSourceCOID = c.Int(nullable: false),
                         LabelLayoutCOID = c.Int(nullable: false),
-                        LabelRequestQuantity = c.Int(nullable: false),
-                        PrintCounter = c.Int(nullable: false),
+                        Quantity = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductLabelRequestId)
                 .ForeignKey("dbo.Codes", t => t.LabelLayoutCOID)

@@ -12,9 +12,9 @@ namespace DraviNix.MasterData.Migrations
         public override void Up()
         {
             AddColumn("dbo.ApplicationMenus", "MenuAction", c => c.String());
-            AddColumn("dbo.Products", "MeasAndColParentProductId", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "MeasAndColCustomerAttributeIdHorizontal", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "MeasAndColCustomerAttributeIdVertical", c => c.Int(nullable: false));
+            AddColumn("dbo.Products", "MeasAndColParentProductId", c => c.Int());
+            AddColumn("dbo.Products", "MeasAndColCustomerAttributeIdHorizontal", c => c.Int());
+            AddColumn("dbo.Products", "MeasAndColCustomerAttributeIdVertical", c => c.Int());
         }
         
         /// <summary>

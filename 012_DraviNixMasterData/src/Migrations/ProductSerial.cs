@@ -7,7 +7,7 @@ namespace DraviNix.MasterData.Migrations
     {
         public override void Up()
         {
-            // CustomerId is required but has no key, while Customer_CompanyId is nullable and
+            // CustomerId has no key, while Customer_CompanyId is nullable and
             // points at Companies. The next migration swaps these two columns.
             CreateTable(
                 "dbo.ProductSerialNumbers",
@@ -15,11 +15,11 @@ namespace DraviNix.MasterData.Migrations
                     {
                         ProductSerialNumberId = c.Int(nullable: false, identity: true),
                         ProductId = c.Int(nullable: false),
-                        SaleOrderDetailId = c.Int(),
                         SerialNumber = c.String(maxLength: 50),
-                        Related_ProductSerialNumberId = c.String(),
-                        CustomerId = c.Int(nullable: false),
+                        CustomerId = c.Int(),
                         Customer_CompanyId = c.Int(),
+                        Comment = c.String(),
+                        DeleteCOID = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.ProductSerialNumberId)
                 .ForeignKey("dbo.Companies", t => t.Customer_CompanyId)

@@ -12,7 +12,7 @@ namespace DraviNix.MasterData.Migrations
             // migration still runs.
             try
             {
-                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'RoundingModes', '{1}')", (int)GenericData.RoundingModes.NoRounding, GenericData.RoundingModes.NoRounding));
+                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'RoundingModes', '{1}')", (int)GenericData.RoundingModes.DoNotRound, GenericData.RoundingModes.DoNotRound));
             }
             catch (Exception)
             {
@@ -20,7 +20,7 @@ namespace DraviNix.MasterData.Migrations
 
             // Existing rows get the NoRounding default, which must exist in Codes before the
             // foreign key below is added.
-            AddColumn("dbo.PaymentMethods", "RoundingModeCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.RoundingModes.NoRounding));
+            AddColumn("dbo.PaymentMethods", "RoundingModeCOID", c => c.Int(nullable: false, defaultValue: (int)GenericData.RoundingModes.DoNotRound));
             CreateIndex("dbo.PaymentMethods", "RoundingModeCOID");
             AddForeignKey("dbo.PaymentMethods", "RoundingModeCOID", "dbo.Codes", "CodeId");
         }

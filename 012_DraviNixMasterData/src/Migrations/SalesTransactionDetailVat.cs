@@ -10,7 +10,7 @@ namespace DraviNix.MasterData.Migrations
         {
             // Existing lines get 0. The key below fails if any line exists and Vats has no row
             // with id 0.
-            AddColumn("dbo.SalesTransactionDetails", "VatId", c => c.Int(nullable: false));
+            AddColumn("dbo.SalesTransactionDetails", "VatId", c => c.Int());
             CreateIndex("dbo.SalesTransactionDetails", "VatId");
             AddForeignKey("dbo.SalesTransactionDetails", "VatId", "dbo.Vats", "VatId");
         }

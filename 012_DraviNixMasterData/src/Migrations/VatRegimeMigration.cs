@@ -41,9 +41,9 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         VatRegimeId = c.Int(nullable: false, identity: true),
-                        VatRegimeName = c.String(maxLength: 100),
-                        VatRegimeCode = c.String(),
                         DefaultMappedVatId = c.Int(),
+                        Description = c.String(maxLength: 100),
+                        LegalNoteOnInvoice = c.String(),
                     })
                 .PrimaryKey(t => t.VatRegimeId)
                 .ForeignKey("dbo.Vats", t => t.DefaultMappedVatId)

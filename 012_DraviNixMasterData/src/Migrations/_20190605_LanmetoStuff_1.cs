@@ -20,16 +20,15 @@ namespace DraviNix.MasterData.Migrations
                         ProductSerialNumberId = c.Int(nullable: false),
                         CustomerId = c.Int(nullable: false),
                         ContractDate = c.DateTime(nullable: false),
-                        ContractCanceledDate = c.DateTime(nullable: false),
-                        WarrantyPeriod = c.DateTime(nullable: false),
-                        WarrantyFee = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        ContractFee = c.Decimal(nullable: false, precision: 18, scale: 4),
-                        ContractMonthlyFee = c.Decimal(nullable: false, precision: 18, scale: 4),
-                        MaxNumberOfConnection = c.Int(nullable: false),
-                        InstallationFee = c.Decimal(nullable: false, precision: 18, scale: 4),
-                        MonthlyMaintenanceFee = c.Decimal(nullable: false, precision: 18, scale: 4),
-                        YearlyIncreaseRate = c.Int(nullable: false),
-                        OnlineAddress = c.String(),
+                        ValidFrom = c.DateTime(nullable: false),
+                        ValidTo = c.DateTime(nullable: false),
+                        FeeMachine = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        CopyCountBW = c.Int(nullable: false),
+                        CopyCountColor = c.Int(nullable: false),
+                        FeeColorExtra = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        FeeColorContract = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        FeeBWExtra = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        FeeBWContract = c.Decimal(nullable: false, precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.LanmetoContractId)
                 .ForeignKey("dbo.Companies", t => t.CustomerId, cascadeDelete: true)
@@ -49,16 +48,13 @@ namespace DraviNix.MasterData.Migrations
                         LanmetoWorkExecutionLocationCOID = c.Int(nullable: false),
                         LanmetoWorkExecutionTypeCOID = c.Int(),
                         LanmetoWorkExecutionResultCOID = c.Int(),
-                        WorkCommencedDateTime = c.DateTime(nullable: false),
-                        WorkCompletedDateTime = c.DateTime(nullable: false),
-                        WorkSuspendedMinute = c.Int(),
-                        DistanceTraveledByKilometer = c.Int(),
                         WorkSalesDetailTypeCOID = c.Int(nullable: false),
                         TravelSalesDetailTypeCOID = c.Int(nullable: false),
-                        Memo = c.String(),
                         UserId = c.Int(nullable: false),
-                        WorkFullDayCount = c.Int(nullable: false),
                         TravelTime = c.Int(nullable: false),
+                        DatetTimeFrom = c.DateTime(nullable: false),
+                        DatetTimeTo = c.DateTime(nullable: false),
+                        TravelDistance = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.LanmetoWorkExecutionId)
                 .ForeignKey("dbo.Codes", t => t.LanmetoWorkExecutionLocationCOID)
@@ -81,14 +77,14 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         LanmetoWorkOrderId = c.Int(nullable: false, identity: true),
-                        EntryDate = c.DateTime(nullable: false),
                         ProductSerialNumberId = c.Int(),
                         CustomerId = c.Int(nullable: false),
                         CompanyAddressId = c.Int(),
-                        Title = c.String(maxLength: 250),
-                        Memo = c.String(),
                         LanmetoWorkOrderStateCOID = c.Int(nullable: false),
                         AssignedToUserId = c.Int(),
+                        DateTime = c.DateTime(nullable: false),
+                        Description = c.String(maxLength: 250),
+                        Comment = c.String(),
                     })
                 .PrimaryKey(t => t.LanmetoWorkOrderId)
                 .ForeignKey("dbo.Companies", t => t.CustomerId)
@@ -102,6 +98,19 @@ namespace DraviNix.MasterData.Migrations
                 .Index(t => t.LanmetoWorkOrderStateCOID)
                 .Index(t => t.AssignedToUserId);
             
+            CreateTable(
+                "dbo.Histories",
+                c => new
+                    {
+                        HistoryId = c.Int(nullable: false, identity: true),
+                        DateTime = c.DateTime(nullable: false),
+                        Description = c.String(),
+                        LanmetoWorkOrderId = c.Int(),
+                    })
+                .PrimaryKey(t => t.HistoryId)
+                .ForeignKey("dbo.LanmetoWorkOrders", t => t.LanmetoWorkOrderId)
+                .Index(t => t.LanmetoWorkOrderId);
+            
             // LanmetoWorkExecutionId is a plain int column with no foreign key or index in this
             // migration. The database does not enforce that a detail line points to an existing
             // execution.
@@ -112,10 +121,10 @@ namespace DraviNix.MasterData.Migrations
                         LanmetoWorkExecutionDetailId = c.Int(nullable: false, identity: true),
                         ProductId = c.Int(nullable: false),
                         SalesDetailTypeCOID = c.Int(),
-                        Memo = c.String(),
-                        UnitPrice = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        TotalAmount = c.Decimal(nullable: false, precision: 18, scale: 2),
                         LanmetoWorkExecutionId = c.Int(nullable: false),
+                        Description = c.String(),
+                        Quantity = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        PriceExVat = c.Decimal(nullable: false, precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.LanmetoWorkExecutionDetailId)
                 .ForeignKey("dbo.Products", t => t.ProductId)
@@ -123,15 +132,15 @@ namespace DraviNix.MasterData.Migrations
                 .Index(t => t.ProductId)
                 .Index(t => t.SalesDetailTypeCOID);
             
-            // PriceIndexes has no unique index on MonthDate, so the database accepts two values
+            // PriceIndexes has no unique index on Date, so the database accepts two values
             // for the same month.
             CreateTable(
                 "dbo.PriceIndexes",
                 c => new
                     {
                         PriceIndexId = c.Int(nullable: false, identity: true),
-                        MonthDate = c.DateTime(nullable: false),
-                        Value = c.Decimal(nullable: false, precision: 18, scale: 2),
+                        Date = c.DateTime(nullable: false),
+                        Rate = c.Decimal(nullable: false, precision: 18, scale: 2),
                     })
                 .PrimaryKey(t => t.PriceIndexId);
             
@@ -143,9 +152,9 @@ namespace DraviNix.MasterData.Migrations
                     {
                         ProductSerialCustomerId = c.Int(nullable: false, identity: true),
                         CustomerId = c.Int(nullable: false),
-                        EDate = c.DateTime(nullable: false),
-                        SDate = c.DateTime(),
-                        Memo = c.String(maxLength: 250),
+                        DateFrom = c.DateTime(nullable: false),
+                        DateTo = c.DateTime(),
+                        Comment = c.String(maxLength: 250),
                     })
                 .PrimaryKey(t => t.ProductSerialCustomerId)
                 .ForeignKey("dbo.Companies", t => t.CustomerId)
@@ -158,7 +167,7 @@ namespace DraviNix.MasterData.Migrations
                         ProductSerialNumberDetailId = c.Int(nullable: false, identity: true),
                         ProductSerialNumberId = c.Int(nullable: false),
                         ProductId = c.Int(nullable: false),
-                        Memo = c.String(maxLength: 50),
+                        SerialNumber = c.String(maxLength: 50),
                     })
                 .PrimaryKey(t => t.ProductSerialNumberDetailId)
                 .ForeignKey("dbo.Products", t => t.ProductId, cascadeDelete: true)
@@ -206,6 +215,7 @@ namespace DraviNix.MasterData.Migrations
             DropForeignKey("dbo.LanmetoWorkExecutions", "UserId", "dbo.Users");
             DropForeignKey("dbo.LanmetoWorkExecutions", "TravelSalesDetailTypeCOID", "dbo.Codes");
             DropForeignKey("dbo.LanmetoWorkExecutions", "LanmetoWorkOrderId", "dbo.LanmetoWorkOrders");
+            DropForeignKey("dbo.Histories", "LanmetoWorkOrderId", "dbo.LanmetoWorkOrders");
             DropForeignKey("dbo.LanmetoWorkOrders", "AssignedToUserId", "dbo.Users");
             DropForeignKey("dbo.LanmetoWorkOrders", "ProductSerialNumberId", "dbo.ProductSerialNumbers");
             DropForeignKey("dbo.LanmetoWorkOrders", "LanmetoWorkOrderStateCOID", "dbo.Codes");
@@ -221,6 +231,7 @@ namespace DraviNix.MasterData.Migrations
             DropIndex("dbo.ProductSerialCustomers", new[] { "CustomerId" });
             DropIndex("dbo.LanmetoWorkExecutionDetails", new[] { "SalesDetailTypeCOID" });
             DropIndex("dbo.LanmetoWorkExecutionDetails", new[] { "ProductId" });
+            DropIndex("dbo.Histories", new[] { "LanmetoWorkOrderId" });
             DropIndex("dbo.LanmetoWorkOrders", new[] { "AssignedToUserId" });
             DropIndex("dbo.LanmetoWorkOrders", new[] { "LanmetoWorkOrderStateCOID" });
             DropIndex("dbo.LanmetoWorkOrders", new[] { "CompanyAddressId" });
@@ -250,6 +261,7 @@ namespace DraviNix.MasterData.Migrations
             DropTable("dbo.ProductSerialNumberDetails");
             DropTable("dbo.ProductSerialCustomers");
             DropTable("dbo.PriceIndexes");
+            DropTable("dbo.Histories");
             DropTable("dbo.LanmetoWorkExecutionDetails");
             DropTable("dbo.LanmetoWorkOrders");
             DropTable("dbo.LanmetoWorkExecutions");

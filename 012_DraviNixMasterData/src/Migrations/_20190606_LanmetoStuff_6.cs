@@ -16,8 +16,8 @@ namespace DraviNix.MasterData.Migrations
                         LanmetoContractInvoiceId = c.Int(nullable: false, identity: true),
                         LanmetoContractId = c.Int(nullable: false),
                         SalesInvoiceId = c.Int(nullable: false),
-                        CreatedDateTime = c.DateTime(nullable: false),
-                        ModifiedDateTime = c.DateTime(nullable: false),
+                        InvoicedPeriodeFrom = c.DateTime(nullable: false),
+                        InvoicedPeriodeTo = c.DateTime(nullable: false),
                     })
                 .PrimaryKey(t => t.LanmetoContractInvoiceId)
                 .ForeignKey("dbo.LanmetoContracts", t => t.LanmetoContractId)

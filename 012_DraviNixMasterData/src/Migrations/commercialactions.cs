@@ -35,8 +35,8 @@ namespace DraviNix.MasterData.Migrations
                           WarehouseId = c.Int(),
                           CustomAttributeId = c.Int(nullable: false),
                           CustomAttributeValueId = c.Int(),
-                          Value = c.String(),
                           RowVersion = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
+                          CustomAttributeValue2 = c.String(),
                       })
                   .PrimaryKey(t => t.EntityAttributeId)
                   .ForeignKey("dbo.Companies", t => t.CompanyId)
@@ -56,11 +56,11 @@ namespace DraviNix.MasterData.Migrations
                       {
                           CommercialActionProductId = c.Int(nullable: false, identity: true),
                           ProductId = c.Int(nullable: false),
-                          Quantity = c.Int(nullable: false),
-                          Value = c.Decimal(precision: 18, scale: 2),
-                          Bonus = c.Decimal(precision: 18, scale: 2),
                           RowVersion = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
                           CommercialActionId = c.Int(nullable: false),
+                          PriceExVat = c.Decimal(precision: 18, scale: 2),
+                          PriceIncVat = c.Decimal(precision: 18, scale: 2),
+                          DeleteCOID = c.Int(nullable: false),
                       })
                   .PrimaryKey(t => t.CommercialActionProductId)
                   .ForeignKey("dbo.Products", t => t.ProductId, cascadeDelete: true)
@@ -71,28 +71,28 @@ namespace DraviNix.MasterData.Migrations
                   c => new
                       {
                           CommercialActionId = c.Int(nullable: false, identity: true),
-                          Number = c.Int(nullable: false),
-                          Code = c.String(nullable: false, maxLength: 50),
-                          Name = c.String(maxLength: 50),
-                          StartDate = c.DateTime(nullable: false),
-                          EndDate = c.DateTime(nullable: false),
                           CommercialActionStateCOID = c.Int(nullable: false),
-                          IsRecurring = c.Boolean(nullable: false),
                           CommercialActionTypeCOID = c.Int(nullable: false),
-                          ProductQuantityBuy = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          ProductQuantityBuy2 = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          ProductQuantityLess = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          RechargeBalanceAccount = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          DiscountAmount = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          DiscountPercent = c.Decimal(nullable: false, precision: 18, scale: 2),
-                          IntervalReference = c.Int(nullable: false),
-                          WeekDays = c.String(),
-                          SuchThat = c.Boolean(nullable: false),
-                          Hours = c.String(),
-                          Message = c.String(),
-                          Notes = c.String(),
                           RowVersion = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
                           TriggerModeCOID = c.Int(nullable: false),
+                          Description = c.String(nullable: false, maxLength: 50),
+                          DescriptionCustomer = c.String(maxLength: 50),
+                          ValidFrom = c.DateTime(nullable: false),
+                          ValidTo = c.DateTime(nullable: false),
+                          StopProcessing = c.Boolean(nullable: false),
+                          Priority = c.Int(nullable: false),
+                          DiscountRate1 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          DiscountAmount1 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          Qty1 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          Price1 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          Qty2 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          Price2 = c.Decimal(nullable: false, precision: 18, scale: 2),
+                          TriggerBarcode = c.String(),
+                          ApplyOnNetPrices = c.Boolean(nullable: false),
+                          CustomerFilter = c.String(),
+                          ProductFilter = c.String(),
+                          WarehouseFilter = c.String(),
+                          DeleteCOID = c.Int(nullable: false),
                       })
                   .PrimaryKey(t => t.CommercialActionId)
                   .ForeignKey("dbo.Codes", t => t.CommercialActionStateCOID)

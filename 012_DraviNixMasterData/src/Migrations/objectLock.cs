@@ -33,10 +33,10 @@ namespace DraviNix.MasterData.Migrations
                 c => new
                     {
                         ObjectLockId = c.Int(nullable: false, identity: true),
-                        ObjectId = c.String(maxLength: 100),
-                        ObjectName = c.String(maxLength: 50),
-                        SessionId = c.String(maxLength: 100),
-                        LockTime = c.DateTime(nullable: false),
+                        ObjectId = c.String(maxLength: 50),
+                        ObjectName = c.String(maxLength: 100),
+                        LockedBy = c.String(maxLength: 100),
+                        LockedUntil = c.DateTime(nullable: false),
                     })
                 .PrimaryKey(t => t.ObjectLockId)
                 .Index(t => new { t.ObjectName, t.ObjectId }, unique: true, name: "IX_ObjectLockUnique");

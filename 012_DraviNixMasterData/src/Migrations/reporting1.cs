@@ -34,13 +34,13 @@ namespace DraviNix.MasterData.Migrations
                     {
                         ReportDefinitionId = c.Int(nullable: false, identity: true),
                         Description = c.String(),
-                        ReportLayout = c.String(),
-                        ReportLayoutBIN = c.Binary(),
-                        CustomReportLayoutBIN = c.Binary(),
                         BaseEntityType = c.Int(nullable: false),
                         ReportType = c.Int(nullable: false),
                         BaseEntityTypeCOID = c.Int(nullable: false),
                         ReportTypeCOID = c.Int(nullable: false),
+                        Comment = c.String(),
+                        ReportData = c.Binary(),
+                        SamplePdf = c.Binary(),
                     })
                 .PrimaryKey(t => t.ReportDefinitionId)
                 .ForeignKey("dbo.Codes", t => t.BaseEntityTypeCOID)

@@ -20,7 +20,7 @@ namespace DraviNix.Ubl
         public string ToUbl(SalesInvoice SourceInvoice)
         {
             SalesInvoice salesInvoice = null;
-            Country ourCountry = null;
+            MasterData.Country ourCountry = null;
             // Every Amount in the document carries this single currency code.
             string currency = "EUR";
 

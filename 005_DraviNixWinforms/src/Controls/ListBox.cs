@@ -1,0 +1,6 @@
+namespace DraviNix.Winforms.Controls
+{
+    public class ListBox : DevExpress.XtraEditors.ListBoxControl
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DraviNix.Winforms.Controls
+{
+    public class TabControl : DevExpress.XtraTab.XtraTabControl
+    {
+    }
+}

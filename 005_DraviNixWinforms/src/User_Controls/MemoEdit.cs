@@ -1,0 +1,6 @@
+namespace DraviNix.Winforms.User_Controls
+{
+    public class MemoEdit : DevExpress.XtraEditors.MemoEdit
+    {
+    }
+}

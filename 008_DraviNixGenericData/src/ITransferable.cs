@@ -1,0 +1,6 @@
+namespace DraviNix.GenericData
+{
+    public interface ITransferable
+    {
+    }
+}

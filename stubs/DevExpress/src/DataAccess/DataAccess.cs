@@ -1,0 +1,105 @@
+// Stand-in for DevExpress DataAccess (not served by any registry): the data sources a report is
+// given. They hold what the designer and the business layer set; a report lists the rows of an
+// object data source, and a SQL data source keeps its connection and queries for the layout.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace DevExpress.DataAccess
+{
+    public class Expression
+    {
+        public Expression(string expressionString, Type resultType)
+        {
+            ExpressionString = expressionString;
+            ResultType = resultType;
+        }
+
+        internal string ExpressionString { get; }
+        internal Type ResultType { get; }
+    }
+}
+
+namespace DevExpress.DataAccess.ConnectionParameters
+{
+    public abstract class DataConnectionParametersBase
+    {
+    }
+
+    public enum MsSqlAuthorizationType { Windows = 1, SqlServer }
+
+    public class MsSqlConnectionParameters : DataConnectionParametersBase
+    {
+        public string ServerName { get; set; }
+        public string DatabaseName { get; set; }
+        public MsSqlAuthorizationType AuthorizationType { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+    }
+}
+
+namespace DevExpress.DataAccess.ObjectBinding
+{
+    /// <summary>
+    /// DataSource is the bound object or, in a saved layout, its type.
+    /// </summary>
+    public class ObjectDataSource : Component
+    {
+        public object DataSource { get; set; }
+    }
+}
+
+namespace DevExpress.DataAccess.Sql
+{
+    public class SqlDataSource : Component
+    {
+        public SqlDataSource(IContainer container)
+        {
+            container?.Add(this);
+        }
+
+        internal SqlDataSource() { }
+
+        public string Name { get; set; }
+        public string ConnectionName { get; set; }
+        public ConnectionParameters.DataConnectionParametersBase ConnectionParameters { get; set; }
+        public SqlQueryCollection Queries { get; } = new SqlQueryCollection();
+        public List<MasterDetailInfo> Relations { get; } = new List<MasterDetailInfo>();
+        public string ResultSchemaSerializable { get; set; }
+    }
+
+    public class SqlQueryCollection : List<SqlQuery>
+    {
+    }
+
+    public abstract class SqlQuery
+    {
+        public string Name { get; set; }
+        public List<QueryParameter> Parameters { get; } = new List<QueryParameter>();
+    }
+
+    public class CustomSqlQuery : SqlQuery
+    {
+        public string Sql { get; set; }
+    }
+
+    public class QueryParameter
+    {
+        public string Name { get; set; }
+        public Type Type { get; set; }
+        public object Value { get; set; }
+    }
+
+    public class MasterDetailInfo
+    {
+        public string MasterQueryName { get; set; }
+        public string DetailQueryName { get; set; }
+        public List<RelationColumnInfo> KeyColumns { get; } = new List<RelationColumnInfo>();
+    }
+
+    public class RelationColumnInfo
+    {
+        public string ParentKeyColumn { get; set; }
+        public string NestedKeyColumn { get; set; }
+    }
+}
