@@ -140,7 +140,7 @@ namespace DraviNix.BL
             // Each payment line is booked on the opposite side from the sale, so a 25.00 card
             // payment becomes Debit 25.
             foreach (ISalesTransactionDetail paymentSalesTransactionDetail in salesTransactionDetails.Where
-                (std => (int)std.SalesTransactionDetailType == (int)SalesTransactionDetailTypeEnum.Payment))
+                (std => (int)std.SalesTransactionDetailType == (int)SalesTransactionDetailTypes.Payment))
             {
                 // Refund transactions use the actual amount paid instead of the tendered amount.
                 decimal? amount = salesTransaction.TotalAmountNet >= 0 ? paymentSalesTransactionDetail.AmountPayed : paymentSalesTransactionDetail.ActualAmountPayed;
@@ -175,8 +175,8 @@ namespace DraviNix.BL
                 lDbCompanyHistory.Add(dbCompanyHistoryVoucher);
             }
             // Sum over no matching lines gives zero, so no voucher usage entry is added.
-            decimal? usedVouchers = salesTransactionDetails.Where(d => (int)d.SalesTransactionDetailType == (int)SalesTransactionDetailTypeEnum.RightReturn &&
-            (int)d.VoucherTransactionType == (int)VoucherTransactieTypeEnum.UsageVoucher).Sum(x => x.AmountPayed);
+            decimal? usedVouchers = salesTransactionDetails.Where(d => (int)d.SalesTransactionDetailType == (int)SalesTransactionDetailTypes.Voucher &&
+            (int)d.VoucherTransactionType == (int)VoucherTransactionTypes.In).Sum(x => x.AmountPayed);
             if (usedVouchers > 0)
             {
                 lDbCompanyHistory.Add(new CompanyHistory

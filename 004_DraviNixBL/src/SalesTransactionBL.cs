@@ -1427,7 +1427,7 @@ namespace DraviNix.BL
         /// <param name="draviNixMasterContext"></param>
         /// <param name="CurrentUser"></param>
         /// <returns></returns>
-        public static ActionResult CounterBookSalesTransaction(MasterData.SalesTransaction selectedSalesTransaction, DraviNixMasterContext draviNixMasterContext, SalesTransactionStates NewSalesTransactionStateOfSelectedTransaction, MasterData.User CurrentUser)
+        public static ActionResult CounterBookSalesTransaction(MasterData.SalesTransaction selectedSalesTransaction, DraviNixMasterContext draviNixMasterContext, SalesTransactionStates NewSalesTransactionStateOfSelectedTransaction, IUser CurrentUser)
         {
             var result = new ActionResult();
             var companyBL = new CompanyBL();

@@ -400,7 +400,7 @@ namespace DraviNix.BL
 			}
 			else
 			{
-				lastProcessedRowVersion = BitConverter.GetBytes(Convert.ToInt64(nn.Value)).Reverse().ToArray();
+				lastProcessedRowVersion = BitConverter.GetBytes(Convert.ToInt64(nn.Value)).AsEnumerable().Reverse().ToArray();
 			}
 
 			List<MasterData.ProductCountry> productCountries = MasterContext.ProductCountries.Where(pc => pc.CountryId == shop.CountryId.Value && EntityFrameworkHelper.Compare(pc.RowVersion, lastProcessedRowVersion) > 0)
@@ -418,7 +418,7 @@ namespace DraviNix.BL
 			}
 
 			// Store the rowversion into the local database so we dont need to retrieve them from the masterdatabase
-			nn.Value = BitConverter.ToInt32(lastProcessedRowVersion.Reverse().ToArray(), 0); //bitconverter wants them reversed
+			nn.Value = BitConverter.ToInt32(lastProcessedRowVersion.AsEnumerable().Reverse().ToArray(), 0); //bitconverter wants them reversed
 			LocalContext.SaveChanges();
 		}
 

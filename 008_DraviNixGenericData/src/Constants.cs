@@ -142,6 +142,8 @@ namespace DraviNix.GenericData
 
     public enum DeliveryStates
     {
+        [LocalizedDescription("Levering bevestigd", "Livraison confirmée", "Delivery confirmed")]
+        DeliveryConfirmed = 3060,
         [LocalizedDescription("Open", "Ouvert", "Open")]
         Open = 3061,
         ReadyToSend = 3062,

@@ -47,7 +47,7 @@ namespace DraviNix.MasterData
         /// While the delivery is still deliverable the planned quantity counts, afterwards the
         /// delivered one; Delivery must be loaded.
         /// </summary>
-        public decimal? QuantityActual => Delivery.DeliveryStateCOID == (int)SalesDeliveryStates.Deliverable ? QuantityToDeliver : QuantityDelivered;
+        public decimal? QuantityActual => Delivery.DeliveryStateCOID == (int)DeliveryStates.Open ? QuantityToDeliver : QuantityDelivered;
 
 
         public decimal? PriceExVat

@@ -123,9 +123,9 @@ namespace DraviNix.MasterData
 
         public void CalculateTotals(CostType DefaultCostType = null)
         {
-            // Credit invoices keep the sign of their lines and every other type is negated, so the
+            // Credit notes are negated and every other type keeps the sign of its lines, so the
             // two types come out with opposite signs.
-            var factor = (SalesInvoiceTypeCOID == (int)SalesInvoiceTypes.credit ? 1 : -1);
+            var factor = (SalesInvoiceTypeCOID == (int)InvoiceTypes.CreditNote ? -1 : 1);
             TotalAmountExVat = ActiveSalesInvoiceDetails.Sum(sid => sid.AmountExVat * factor);
 
             // Lines without a quantity or a VAT id are left out of the VAT summary but still count
@@ -183,7 +183,7 @@ namespace DraviNix.MasterData
         /// </summary>
         public void CalculateTotalsForPeppol(CostType DefaultCostType = null)
         {
-            var factor = (SalesInvoiceTypeCOID == (int)SalesInvoiceTypes.credit ? 1 : -1);
+            var factor = (SalesInvoiceTypeCOID == (int)InvoiceTypes.CreditNote ? -1 : 1);
             TotalAmountExVat = ActiveSalesInvoiceDetails.Sum(sid => sid.AmountExVatRounded6 * factor);
 
             var tpvs = ActiveSalesInvoiceDetails

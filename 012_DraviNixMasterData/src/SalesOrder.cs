@@ -74,7 +74,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// Only the sales quote type maps to "Offerte". Every other type maps to "Bestelling".
         /// </summary>
-        public string SalesOrderTypeText => SalesOrderTypeCOID == (int)EnumSalesOrderType.SalesQuote
+        public string SalesOrderTypeText => SalesOrderTypeCOID == (int)SalesOrderTypes.Quote
             ? "Offerte"
             : "Bestelling";
         /// <summary>

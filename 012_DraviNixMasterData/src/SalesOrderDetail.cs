@@ -65,13 +65,7 @@ namespace DraviNix.MasterData
                         case DeliveryStates.Invoiced:
                             qty += deliveryDetail.QuantityDelivered.GetValueOrDefault();
                             break;
-                        case DeliveryStates.ReadyForPicking:
-                            break;
                         case DeliveryStates.ReadyToSend:
-                            break;
-                        case DeliveryStates.AwaitingPayment:
-                            break;
-                        case DeliveryStates.OrderPaid:
                             break;
                         case DeliveryStates.PartiallyDelivered:
                             break;

@@ -1,9 +1,9 @@
 namespace DraviNix.BL.SalesInvoiceExporter
 {
     /// <summary>
-    /// Adds nothing to the abstract base and keeps its behaviour.
+    /// Adds nothing to the XML exporter and keeps its behaviour.
     /// </summary>
-    public class SalesInvoiceExporterXslt : SalesInvoiceExporterAbstract
+    public class SalesInvoiceExporterXslt : SalesInvoiceExporterXml
     {
 
     }

@@ -218,19 +218,18 @@ namespace DraviNix.Winforms.User_Controls
             labelNet.Text = (NetWeight * DisplayFactor).ToString(weightMask);
 
             FactorWeightToQuantity = 1M;
-            // Example: net 0.250 at price 12.00 with Units.HectoGram gives 0.250 * 12.00 * 100 = 300.00.
+            // Example: net 0.250 at price 12.00 with Units.HectoGram gives 0.250 * 12.00 * 10 = 30.00.
             switch (_unit)
             {
-                case Units.Kg:
+                case Units.Gram:
                     FactorWeightToQuantity = 1000;
                     break;
-                case Units.HectoGram:
+                case Units.DeciGram:
                     FactorWeightToQuantity = 100;
                     break;
-                case Units.DeciGram:
+                case Units.HectoGram:
                     FactorWeightToQuantity = 10;
                     break;
-                case Units.Gram:
                 case Units.KiloGram:
                 default:
                     FactorWeightToQuantity = 1;

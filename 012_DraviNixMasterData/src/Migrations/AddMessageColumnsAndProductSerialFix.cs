@@ -9,7 +9,7 @@ namespace DraviNix.MasterData.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class AddMessageColumnsAndProductSerialFix : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddMessageColumnsAndProductSerialFix));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

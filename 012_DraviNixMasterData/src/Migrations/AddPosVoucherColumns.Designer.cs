@@ -6,7 +6,7 @@ namespace DraviNix.MasterData.Migrations
     
     public sealed partial class AddPosVoucherColumns : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddPosVoucherColumns));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -8,7 +8,7 @@ namespace DraviNix.MasterData.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class AddProductJsonCachedDataColumn : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddProductJsonCachedDataColumn));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -6,7 +6,7 @@ namespace DraviNix.MasterData.Migrations
     
     public sealed partial class AddRowVersionToVouchers : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AddRowVersionToVouchers));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -34,6 +34,6 @@ namespace DraviNix.MasterData.Migrations
             get { return Resources.GetString("Target"); }
         }
         
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AlterMoneyInOutAmountPrecision));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
     }
 }

@@ -5,7 +5,7 @@ namespace DraviNix.MasterData.Migrations {
     
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class AlterRemoteCountingTerminalId : IMigrationMetadata {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(AlterRemoteCountingTerminalId));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id {
             get { return "202010151153320_20201015-2"; }

@@ -7,7 +7,7 @@ namespace DraviNix.MasterData.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class Coid201905233 : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(Coid201905233));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -6,7 +6,7 @@ namespace DraviNix.MasterData.Migrations
     
     public sealed partial class CreateEntityImportedMeasureAndColors : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateEntityImportedMeasureAndColors));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id
         {

@@ -5,7 +5,7 @@ namespace DraviNix.MasterData.Migrations {
     
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class CreateRemoteCountingsTable : IMigrationMetadata {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CreateRemoteCountingsTable));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
         
         string IMigrationMetadata.Id {
             get { return "202010150815016_20201015-1"; }

@@ -5,7 +5,7 @@ namespace DraviNix.MasterData.Migrations {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class CustomAttributeTypeMigration : DbMigration, IMigrationMetadata {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(CustomAttributeTypeMigration));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
 
         string IMigrationMetadata.Id {
             get { return "201909130935392_20190913-1"; }

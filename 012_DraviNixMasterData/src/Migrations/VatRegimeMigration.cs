@@ -10,7 +10,7 @@ namespace DraviNix.MasterData.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed class VatRegimeMigration : DbMigration, IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(VatRegimeMigration));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
 
         string IMigrationMetadata.Id
         {

@@ -27,7 +27,7 @@ namespace DraviNix.MasterData.Migrations
             get { return Resources.GetString("Target"); }
         }
 
-        private readonly global::System.Resources.ResourceManager Resources = new global::System.Resources.ResourceManager(typeof(_20190607_eresstuff7));
+        private readonly global::System.Resources.ResourceManager Resources = new global::System.Resources.ResourceManager(typeof(Configuration));
 
         public override void Up()
         {

@@ -93,6 +93,6 @@ namespace DraviNix.MasterData.Migrations
             get { return Resources.GetString("Target"); }
         }
 
-        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(_20190607_eresstuffV21));
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(Configuration));
     }
 }

@@ -21,7 +21,7 @@ namespace DraviNix.MasterData.Migrations
             get { return ((System.Resources.ResourceManager)(this.Resources)).GetString("Target"); }
         }
         
-        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(commercialactions));
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(Configuration));
         
         public override void Up()
         {

@@ -33,6 +33,6 @@ namespace DraviNix.MasterData.Migrations
             get { return Resources.GetString("Target"); }
         }
         
-        private readonly ResourceManager Resources = new ResourceManager(typeof(picturethumbnail));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
     }
 }

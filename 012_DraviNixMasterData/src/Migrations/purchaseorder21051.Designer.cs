@@ -7,7 +7,7 @@ namespace DraviNix.MasterData.Migrations
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class purchaseorder21051 : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(purchaseorder21051));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
 
         string IMigrationMetadata.Id
         {
