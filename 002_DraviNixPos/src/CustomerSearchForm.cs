@@ -412,7 +412,7 @@ namespace DraviNix.Pos
             if (company != null)
             {
                 // This only warns; saving is still allowed.
-                MessageBox.Show(BL.TextBL.GetText("VatCodeAlreadyExists", "Er bestaat al een klant met dit Btw nummer: \r\n{0}", company));
+                MessageBox.Show(BL.TextBL.GetText("VatCodeAlreadyExists", "Er bestaat al een klant met dit Btw nummer: \r\n{0}", company.DisplayName));
 
             }
         }

@@ -1590,7 +1590,6 @@ namespace DraviNix.MasterData.Migrations
                 .Index(t => t.AcceptedUserId)
                 .Index(t => t.ReceivedUserId)
                 .Index(t => t.SentUserId);
-                        
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace SqlServerStandIn
         {
             var set = ((DbScanExpression)target.Expression).Target;
             row = new Record();
-            foreach (var p in set.ElementType.Properties) row.Add(p.Name, new Leaf(PgNames.Quote(p.Name), p.TypeUsage));
+            foreach (var p in set.ElementType.Members.OfType<EdmProperty>()) row.Add(p.Name, new Leaf(PgNames.Quote(p.Name), p.TypeUsage));
             return TableName(set);
         }
 
@@ -117,9 +117,11 @@ namespace SqlServerStandIn
         {
             if (returning == null) return "";
             var leaves = new List<Leaf>();
-            Flatten(Visit(returning), "", leaves, new List<string>());
+            var paths = new List<string>();
+            Flatten(Visit(returning), "", leaves, paths);
             _result.ResultTypes = leaves.Select(l => StandInProviderManifest.ClrType(l.Type)).ToArray();
-            return " RETURNING " + string.Join(", ", leaves.Select(l => l.Sql));
+            // EF reads the returned values by the model's member names.
+            return " RETURNING " + string.Join(", ", leaves.Select((l, i) => l.Sql + " AS \"" + paths[i].Replace("\"", "\"\"") + "\""));
         }
 
         void Insert(DbInsertCommandTree tree)
@@ -234,11 +236,11 @@ namespace SqlServerStandIn
             leaves = new List<Leaf>();
             var paths = new List<string>();
             Flatten(s.Row, "", leaves, paths);
-            names = ColumnNames(paths);
+            var columnNames = names = ColumnNames(paths);
             var sb = new StringBuilder("SELECT ");
             if (s.Distinct) sb.Append("DISTINCT ");
             if (leaves.Count == 0) sb.Append("1 AS \"c\"");
-            else sb.Append(string.Join(", ", leaves.Select((l, i) => l.Sql + " AS \"" + names[i] + "\"")));
+            else sb.Append(string.Join(", ", leaves.Select((l, i) => l.Sql + " AS \"" + columnNames[i] + "\"")));
             if (s.From != null) sb.Append(" FROM " + s.From);
             if (s.Where != null) sb.Append(" WHERE " + s.Where);
             if (s.GroupBy != null && s.GroupBy.Count > 0) sb.Append(" GROUP BY " + string.Join(", ", s.GroupBy));
@@ -290,7 +292,7 @@ namespace SqlServerStandIn
                         var set = ((DbScanExpression)e).Target;
                         var alias = NewAlias();
                         var row = new Record();
-                        foreach (var p in set.ElementType.Properties)
+                        foreach (var p in set.ElementType.Members.OfType<EdmProperty>())
                             row.Add(p.Name, new Leaf(alias + "." + PgNames.Quote(p.Name), p.TypeUsage));
                         string from;
                         var es = set as EntitySet;

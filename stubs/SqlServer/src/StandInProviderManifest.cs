@@ -30,6 +30,7 @@ namespace SqlServerStandIn
                 if (facets.Length > 0) sb.Append("<FacetDescriptions>" + facets + "</FacetDescriptions>");
                 sb.Append("</Type>");
             }
+            string Max(int max) => "<MaxLength DefaultValue=\"" + max + "\" Constant=\"true\" />";
             string Length(int max, int def) => "<MaxLength Minimum=\"1\" Maximum=\"" + max + "\" DefaultValue=\"" + def + "\" Constant=\"false\" />";
             string Unicode(bool on) => "<Unicode DefaultValue=\"" + (on ? "true" : "false") + "\" Constant=\"true\" />";
             string Fixed(bool on) => "<FixedLength DefaultValue=\"" + (on ? "true" : "false") + "\" Constant=\"true\" />";
@@ -55,17 +56,17 @@ namespace SqlServerStandIn
             Type("datetimeoffset", "DateTimeOffset", Precision(0, 7, 7));
             Type("uniqueidentifier", "Guid");
             Type("nvarchar", "String", Length(4000, 4000) + Unicode(true) + Fixed(false));
-            Type("nvarchar(max)", "String", Unicode(true) + Fixed(false));
-            Type("ntext", "String", Unicode(true) + Fixed(false));
+            Type("nvarchar(max)", "String", Max(1073741823) + Unicode(true) + Fixed(false));
+            Type("ntext", "String", Max(1073741823) + Unicode(true) + Fixed(false));
             Type("nchar", "String", Length(4000, 1) + Unicode(true) + Fixed(true));
             Type("varchar", "String", Length(8000, 8000) + Unicode(false) + Fixed(false));
-            Type("varchar(max)", "String", Unicode(false) + Fixed(false));
-            Type("text", "String", Unicode(false) + Fixed(false));
+            Type("varchar(max)", "String", Max(2147483647) + Unicode(false) + Fixed(false));
+            Type("text", "String", Max(2147483647) + Unicode(false) + Fixed(false));
             Type("char", "String", Length(8000, 1) + Unicode(false) + Fixed(true));
-            Type("xml", "String", Unicode(true) + Fixed(false));
+            Type("xml", "String", Max(1073741823) + Unicode(true) + Fixed(false));
             Type("varbinary", "Binary", Length(8000, 8000) + Fixed(false));
-            Type("varbinary(max)", "Binary", Fixed(false));
-            Type("image", "Binary", Fixed(false));
+            Type("varbinary(max)", "Binary", Max(2147483647) + Fixed(false));
+            Type("image", "Binary", Max(2147483647) + Fixed(false));
             Type("binary", "Binary", Length(8000, 1) + Fixed(true));
             Type("rowversion", "Binary", "<MaxLength DefaultValue=\"8\" Constant=\"true\" />" + Fixed(true));
             Type("timestamp", "Binary", "<MaxLength DefaultValue=\"8\" Constant=\"true\" />" + Fixed(true));
@@ -239,7 +240,7 @@ namespace SqlServerStandIn
         {
             var primitive = type.EdmType as PrimitiveType;
             if (primitive == null) throw new NotSupportedException("The SqlServer stand-in has no PostgreSQL type for " + type);
-            var storeName = primitive.DataSpace == DataSpace.SSpace ? primitive.Name.ToLowerInvariant() : null;
+            var storeName = primitive.NamespaceName != "Edm" ? primitive.Name.ToLowerInvariant() : null;
             switch (storeName)
             {
                 case "rowversion":

@@ -3,7 +3,6 @@
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using System;
-using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
@@ -179,6 +178,8 @@ namespace DevExpress.XtraEditors
     /// </summary>
     public class LookUpEdit : ComboBox, BaseEdit
     {
+        bool refreshing;
+
         public LookUpEdit()
         {
             DropDownStyle = ComboBoxStyle.DropDownList;
@@ -204,7 +205,9 @@ namespace DevExpress.XtraEditors
         {
             if (DataSource == Properties.DataSource) return;
             var selected = SelectedItem;
-            DataSource = Properties.DataSource;
+            refreshing = true;
+            try { DataSource = Properties.DataSource; }
+            finally { refreshing = false; }
             EditValue = selected;
         }
 
@@ -213,11 +216,16 @@ namespace DevExpress.XtraEditors
         /// </summary>
         public override void Refresh()
         {
-            var selected = SelectedItem;
-            DataSource = null;
-            DataSource = Properties.DataSource;
-            EditValue = selected;
-            base.Refresh();
+            if (refreshing) return;
+            refreshing = true;
+            try
+            {
+                var selected = SelectedItem;
+                if (DataSource != null && BindingContext?[DataSource] is CurrencyManager manager) manager.Refresh();
+                EditValue = selected;
+                base.Refresh();
+            }
+            finally { refreshing = false; }
         }
 
         protected override void OnSelectedIndexChanged(EventArgs e)

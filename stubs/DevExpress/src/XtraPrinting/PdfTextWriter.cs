@@ -33,8 +33,8 @@ namespace DevExpress.XtraPrinting.Native
             var inv = CultureInfo.InvariantCulture;
             for (int i = 0; i < pages.Count; i++)
             {
-                objects.Add(string.Format(inv, "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {0} {1}] /Resources << /Font << /F1 3 0 R >> >> /Contents {2} 0 R >>", pageWidth, pageHeight, 5 + 2 * i));
-                var content = new StringBuilder(string.Format(inv, "BT /F1 {0} Tf {1} TL {2} {3} Td\n", FontSize, Leading, Margin, pageHeight - Margin));
+                objects.Add(string.Format(inv, "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {0:0.##} {1:0.##}] /Resources << /Font << /F1 3 0 R >> >> /Contents {2} 0 R >>", pageWidth, pageHeight, 5 + 2 * i));
+                var content = new StringBuilder(string.Format(inv, "BT /F1 {0} Tf {1} TL {2} {3:0.##} Td\n", FontSize, Leading, Margin, pageHeight - Margin));
                 foreach (var line in pages[i]) content.Append('(').Append(Escape(line)).Append(") Tj T*\n");
                 content.Append("ET");
                 objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");

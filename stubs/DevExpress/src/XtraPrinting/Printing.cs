@@ -37,7 +37,7 @@ namespace DevExpress.XtraPrinting.Preview
     public class PrintPreviewRibbonFormExBase : XtraForm
     {
         readonly Func<List<string>> document;
-        readonly TextBox text = new TextBox { Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill };
+        readonly TextBox text = new TextBox { Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, BackColor = SystemColors.Window };
 
         /// <summary>
         /// The document's lines are made when the form loads, so they show the data as it is then.
@@ -61,6 +61,12 @@ namespace DevExpress.XtraPrinting.Preview
         {
             base.OnLoad(e);
             text.Lines = document().ToArray();
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            text.Select(0, 0);
         }
     }
 }
