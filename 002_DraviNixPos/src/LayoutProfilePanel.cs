@@ -10,6 +10,9 @@ using DraviNix.GenericData;
 using DraviNix.MasterData;
 using DraviNix.Winforms;
 using DraviNix.Winforms.User_Controls;
+using LayoutProfile = DraviNix.Data.LayoutProfile;
+using Picture = DraviNix.Data.Picture;
+using Product = DraviNix.Data.Product;
 
 namespace DraviNix.Pos
 {

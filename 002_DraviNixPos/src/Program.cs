@@ -65,7 +65,7 @@ namespace DraviNix.Pos
             }
             else
             {
-                Common.LayoutPath = @"c:\DraviNix\Layouts\";
+                Common.LayoutPath = Settings.LocalPath(@"c:\DraviNix\Layouts\");
                 logger.Debug("Launching menuform");
                 Product.SearchCache = new CachedEntity<ProductDto>(parameters: null, where: null, query: Resources.productSearchQuery);
                 // 24 * 60 = 1440 minutes, so the search cache expires after one day.

@@ -17,6 +17,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using SalesTransaction = DraviNix.Data.SalesTransaction;
+using User = DraviNix.Data.User;
 
 namespace DraviNix.Pos
 {

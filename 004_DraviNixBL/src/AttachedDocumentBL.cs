@@ -23,7 +23,7 @@ namespace DraviNix.BL
             try
             {
                 byte[] ByteArray = attachedDocument.DocumentData;
-                string basePath = @"c:\DraviNix\temp";
+                string basePath = Settings.LocalPath(@"c:\DraviNix\temp");
                 Directory.CreateDirectory(basePath);
                 // Path.GetFileName keeps only the name part of the stored file name, so the file
                 // always lands directly in the temp folder.

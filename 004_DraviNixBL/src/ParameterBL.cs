@@ -18,11 +18,11 @@ namespace DraviNix.BL
 { 
     public class ParameterBL
     {
-        public static string PathForPrintedTickets = @"c:\DraviNix\Tickets\";
+        public static string PathForPrintedTickets = Settings.LocalPath(@"c:\DraviNix\Tickets\");
 
-        public static string PathForSavedFormLayouts = @"c:\DraviNix\Saved layout\";
+        public static string PathForSavedFormLayouts = Settings.LocalPath(@"c:\DraviNix\Saved layout\");
 
-        public static string PathForPendingTickets = @"c:\DraviNix\Tickets\Pending\"; 
+        public static string PathForPendingTickets = Settings.LocalPath(@"c:\DraviNix\Tickets\Pending\"); 
 
         public static double WaitTimeForEmptyPrinterQueue = 10;
 

@@ -105,7 +105,12 @@ namespace DraviNix.BL
 
         #endregion
         #region Constants
-        public const string Uri = @"c:\DraviNix\";
+        public static string Uri => LocalPath(@"c:\DraviNix\");
+        /// <summary>
+        /// Off Windows the c:\DraviNix\ folder is the current directory.
+        /// </summary>
+        public static string LocalPath(string WindowsPath) => System.IO.Path.DirectorySeparatorChar == '\\' ? WindowsPath
+            : WindowsPath.Replace(@"c:\DraviNix\", Environment.CurrentDirectory + "/").Replace('\\', '/');
         public const string FileName = "Settings.json";
         public const string PassPhrase = @"PASSPHRASE_PLACEHOLDER";
         #endregion

@@ -316,7 +316,7 @@ namespace DraviNix.Winforms
             {
                 // The saved views live in a fixed folder, one file per form and view number.
                 // LoadView reads the same name.
-                RelatedGridView.SaveLayoutToXml("c:\\DraviNix\\Layouts\\" + this.ParentForm.Name + "SavedView" + ViewId);
+                RelatedGridView.SaveLayoutToXml(DraviNix.BL.Settings.LocalPath("c:\\DraviNix\\Layouts\\") + this.ParentForm.Name + "SavedView" + ViewId);
             }
         }
 
@@ -324,7 +324,7 @@ namespace DraviNix.Winforms
         {
             if (RelatedGridView != null)
             {
-                string fn = "c:\\DraviNix\\Layouts\\" + this.ParentForm.Name + "SavedView" + ViewId;
+                string fn = DraviNix.BL.Settings.LocalPath("c:\\DraviNix\\Layouts\\") + this.ParentForm.Name + "SavedView" + ViewId;
                 if (File.Exists(fn))
                     RelatedGridView.RestoreLayoutFromXml(fn);
             }

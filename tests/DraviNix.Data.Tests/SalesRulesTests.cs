@@ -39,6 +39,53 @@ namespace DraviNix.Data.Tests
         }
 
         [Fact]
+        public void LineTypeFollowsTheFirstFilledField()
+        {
+            Assert.Equal(SalesTransactionDetailTypes.Product, new SalesTransactionDetail { ProductId = 1, PaymentMethodId = 2, DiscountRate = 5m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.Payment, new SalesTransactionDetail { PaymentMethodId = 2, VoucherId = 3 }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.GlobalDiscountRate, new SalesTransactionDetail { DiscountRate = 5m, DiscountAmount = 1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.GlobalDiscountAmount, new SalesTransactionDetail { DiscountAmount = 1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.Voucher, new SalesTransactionDetail { VoucherId = 3, Comment = "x" }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.CommentLine, new SalesTransactionDetail { Comment = "x", MoneyInOutAmount = 1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.MoneyIN, new SalesTransactionDetail { MoneyInOutAmount = 1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.MoneyOUT, new SalesTransactionDetail { MoneyInOutAmount = -1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.Undefined, new SalesTransactionDetail().SalesTransactionDetailType);
+        }
+
+        [Fact]
+        public void DisplayedSubTotalCountsPaymentsAndVouchersInAgainstTheTicket()
+        {
+            Assert.Equal(7.50m, new SalesTransactionDetail { ProductId = 1, Price = 2.50m, Quantity = 3m }.DisplaySubTotal);
+            Assert.Equal(-20m, new SalesTransactionDetail { PaymentMethodId = 1, ActualAmountPayed = 20m }.DisplaySubTotal);
+            Assert.Equal(-15m, new SalesTransactionDetail { VoucherId = 1, AmountPayed = 15m, VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.In }.DisplaySubTotal);
+            Assert.Equal(25m, new SalesTransactionDetail { VoucherId = 1, Price = 25m, VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.Out }.DisplaySubTotal);
+            Assert.Equal("-10%", new SalesTransactionDetail { DiscountRate = 10m, DiscountAmount = 1m }.DisplayDiscount);
+            Assert.Equal("3.00", new SalesTransactionDetail { Price = 2.50m, PriceDefault = 3.00m }.DisplayDiscount);
+        }
+
+        [Fact]
+        public void OnlyNormalLinesMayBeChanged()
+        {
+            ErrorCodes StateCheck(SalesTransactionDetailStates state) => new SalesTransactionDetail { SalesTransactionDetailStateCOID = (int)state }.IsUpdateAllowed().Item1;
+
+            Assert.Equal(ErrorCodes.Succes, StateCheck(SalesTransactionDetailStates.Normal));
+            Assert.Equal(ErrorCodes.CannotUpdateDeletedLine, StateCheck(SalesTransactionDetailStates.Deleted));
+            Assert.Equal(ErrorCodes.CannotUpdateDeletedLine, StateCheck(SalesTransactionDetailStates.Corrected));
+            Assert.Equal(ErrorCodes.CannotUpdateCorrectionLine, StateCheck(SalesTransactionDetailStates.Correction));
+            Assert.Equal(ErrorCodes.CannotUpdateThisLine, StateCheck(SalesTransactionDetailStates.NormalUndeleteable));
+        }
+
+        [Fact]
+        public void DebtIsOnlyOwedWhenTheDeficitIsGivenAsDebt()
+        {
+            var ticket = new SalesTransaction { TotalAmountNet = 20m, TotalAmountNetRounded = 20.02m, TotalPayed = 15m, RefundMode = RefundModes.Debt };
+            Assert.Equal(0.02m, ticket.TotalRoundingOnPayment);
+            Assert.Equal(5.02m, ticket.TotalDebt);
+            ticket.RefundMode = RefundModes.Refund;
+            Assert.Equal(0m, ticket.TotalDebt);
+        }
+
+        [Fact]
         public void RefundAndMixedSignsFollowTheNetAmounts()
         {
             var ticket = new SalesTransaction { VatDetails = new List<VatDetail> { new VatDetail { AmountNet = 10m }, new VatDetail { AmountNet = 0m } } };

@@ -68,45 +68,60 @@ namespace SqlServerStandIn
             }
         }
 
-        public override int ExecuteNonQuery()
+        // Inside a transaction each command runs under a savepoint, so that a failing statement
+        // leaves the transaction usable, as in SQL Server.
+        bool InTransaction => _transaction != null && !_transaction.Inner.IsCompleted;
+
+        T Run<T>(Func<T> execute)
         {
             PrepareInner();
-            return _inner.ExecuteNonQuery();
+            if (!InTransaction) return execute();
+            _inner.CommandText = "SAVEPOINT __standin;\n" + _inner.CommandText + ";\nRELEASE SAVEPOINT __standin";
+            try
+            {
+                return execute();
+            }
+            catch (PostgresException)
+            {
+                using (var undo = new NpgsqlCommand("ROLLBACK TO SAVEPOINT __standin; RELEASE SAVEPOINT __standin", _connection.Inner, _transaction.Inner))
+                    undo.ExecuteNonQuery();
+                throw;
+            }
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            return Run(() => _inner.ExecuteNonQuery());
         }
 
         public override object ExecuteScalar()
         {
-            PrepareInner();
-            var value = _inner.ExecuteScalar();
-            if (ResultTypes != null && ResultTypes.Length > 0) value = StandInDataReader.ConvertTo(value, ResultTypes[0]);
-            return value;
+            using (var reader = ExecuteDbDataReader(CommandBehavior.Default))
+                return reader.Read() && reader.FieldCount > 0 ? reader.GetValue(0) : null;
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            PrepareInner();
-            return new StandInDataReader(_inner.ExecuteReader(behavior), ResultTypes);
+            var connection = _connection;
+            Action onClose = null;
+            if ((behavior & CommandBehavior.CloseConnection) != 0) onClose = () => connection.Close();
+            var inner = behavior & ~CommandBehavior.CloseConnection & ~CommandBehavior.SingleRow;
+            return Run(() => new StandInDataReader(_inner.ExecuteReader(inner), ResultTypes, onClose));
         }
 
-        public override async Task<int> ExecuteNonQueryAsync(CancellationToken cancellationToken)
+        public override Task<int> ExecuteNonQueryAsync(CancellationToken cancellationToken)
         {
-            PrepareInner();
-            return await _inner.ExecuteNonQueryAsync(cancellationToken).ConfigureAwait(false);
+            return Task.FromResult(ExecuteNonQuery());
         }
 
-        public override async Task<object> ExecuteScalarAsync(CancellationToken cancellationToken)
+        public override Task<object> ExecuteScalarAsync(CancellationToken cancellationToken)
         {
-            PrepareInner();
-            var value = await _inner.ExecuteScalarAsync(cancellationToken).ConfigureAwait(false);
-            if (ResultTypes != null && ResultTypes.Length > 0) value = StandInDataReader.ConvertTo(value, ResultTypes[0]);
-            return value;
+            return Task.FromResult(ExecuteScalar());
         }
 
-        protected override async Task<DbDataReader> ExecuteDbDataReaderAsync(CommandBehavior behavior, CancellationToken cancellationToken)
+        protected override Task<DbDataReader> ExecuteDbDataReaderAsync(CommandBehavior behavior, CancellationToken cancellationToken)
         {
-            PrepareInner();
-            var reader = await _inner.ExecuteReaderAsync(behavior, cancellationToken).ConfigureAwait(false);
-            return new StandInDataReader(reader, ResultTypes);
+            return Task.FromResult(ExecuteDbDataReader(behavior));
         }
 
         public object Clone()

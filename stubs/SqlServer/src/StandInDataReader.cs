@@ -1,8 +1,10 @@
-// Stand-in for SQL Server (served here by PostgreSQL through Npgsql): the data reader. It hands EF
-// the CLR types its model expects where PostgreSQL has no such type (tinyint is stored as smallint,
-// count is bigint, and so on).
+// Stand-in for SQL Server (served here by PostgreSQL through Npgsql): the data reader. It reads the
+// whole result at once, so the connection is free again at once, as with SQL Server's
+// MultipleActiveResultSets (lazy loading while a query is being read), and it hands EF the CLR types
+// its model expects where PostgreSQL has no such type (tinyint is stored as smallint, and so on).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Globalization;
@@ -11,16 +13,58 @@ namespace SqlServerStandIn
 {
     public class StandInDataReader : DbDataReader
     {
-        readonly DbDataReader _inner;
-        readonly Type[] _types;
-
-        internal StandInDataReader(DbDataReader inner, Type[] types)
+        sealed class Result
         {
-            _inner = inner;
-            _types = types;
+            public string[] Names;
+            public Type[] FieldTypes;
+            public string[] DataTypeNames;
+            public List<object[]> Rows = new List<object[]>();
         }
 
-        Type Expected(int ordinal) => _types != null && ordinal < _types.Length ? _types[ordinal] : null;
+        readonly List<Result> _results = new List<Result>();
+        readonly int _recordsAffected;
+        readonly Action _onClose;
+        int _result;
+        int _row = -1;
+        bool _closed;
+
+        internal StandInDataReader(DbDataReader inner, Type[] types, Action onClose = null)
+        {
+            _onClose = onClose;
+            using (inner)
+            {
+                bool first = true;
+                do
+                {
+                    var r = new Result();
+                    int n = inner.FieldCount;
+                    r.Names = new string[n];
+                    r.FieldTypes = new Type[n];
+                    r.DataTypeNames = new string[n];
+                    for (int i = 0; i < n; i++)
+                    {
+                        r.Names[i] = inner.GetName(i);
+                        var expected = first && types != null && i < types.Length ? types[i] : null;
+                        r.FieldTypes[i] = expected ?? inner.GetFieldType(i);
+                        r.DataTypeNames[i] = inner.GetDataTypeName(i);
+                    }
+                    while (inner.Read())
+                    {
+                        var row = new object[n];
+                        for (int i = 0; i < n; i++)
+                        {
+                            var value = inner.IsDBNull(i) ? DBNull.Value : inner.GetValue(i);
+                            row[i] = first && types != null && i < types.Length ? ConvertTo(value, types[i]) : value;
+                        }
+                        r.Rows.Add(row);
+                    }
+                    if (n > 0 || first) _results.Add(r);
+                    first = false;
+                } while (inner.NextResult());
+                inner.Close();
+                _recordsAffected = inner.RecordsAffected;
+            }
+        }
 
         internal static object ConvertTo(object value, Type type)
         {
@@ -29,24 +73,39 @@ namespace SqlServerStandIn
             if (type == typeof(Guid)) return value is string s ? Guid.Parse(s) : value;
             if (type == typeof(DateTimeOffset)) return value is DateTime dt ? new DateTimeOffset(dt) : value;
             if (type == typeof(DateTime) && value is DateTimeOffset dto) return dto.DateTime;
-            if (type == typeof(TimeSpan)) return value;
-            if (type == typeof(byte[])) return value;
+            if (type == typeof(TimeSpan) || type == typeof(byte[])) return value;
             if (value is IConvertible) return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             return value;
         }
 
-        public override object GetValue(int ordinal) => ConvertTo(_inner.GetValue(ordinal), Expected(ordinal));
+        Result Current => _results[_result];
+
+        object[] Row
+        {
+            get
+            {
+                if (_row < 0 || _row >= Current.Rows.Count) throw new InvalidOperationException("No row is available.");
+                return Current.Rows[_row];
+            }
+        }
+
+        public override object GetValue(int ordinal) => Row[ordinal];
 
         public override int GetValues(object[] values)
         {
             int n = Math.Min(values.Length, FieldCount);
-            for (int i = 0; i < n; i++) values[i] = GetValue(i);
+            Array.Copy(Row, values, n);
             return n;
         }
 
-        public override Type GetFieldType(int ordinal) => Expected(ordinal) ?? _inner.GetFieldType(ordinal);
+        public override Type GetFieldType(int ordinal) => Current.FieldTypes[ordinal];
 
-        T Get<T>(int ordinal) => (T)ConvertTo(_inner.GetValue(ordinal), typeof(T));
+        T Get<T>(int ordinal)
+        {
+            var value = Row[ordinal];
+            if (value is DBNull) throw new InvalidCastException("Column " + ordinal + " is null.");
+            return (T)ConvertTo(value, typeof(T));
+        }
 
         public override bool GetBoolean(int ordinal) => Get<bool>(ordinal);
         public override byte GetByte(int ordinal) => Get<byte>(ordinal);
@@ -60,30 +119,84 @@ namespace SqlServerStandIn
         public override int GetInt32(int ordinal) => Get<int>(ordinal);
         public override long GetInt64(int ordinal) => Get<long>(ordinal);
         public override string GetString(int ordinal) => Get<string>(ordinal);
-        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) => _inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length);
-        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) => _inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length);
-        public override string GetDataTypeName(int ordinal) => _inner.GetDataTypeName(ordinal);
-        public override string GetName(int ordinal) => _inner.GetName(ordinal);
-        public override int GetOrdinal(string name) => _inner.GetOrdinal(name);
-        public override bool IsDBNull(int ordinal) => _inner.IsDBNull(ordinal);
+
+        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
+        {
+            var data = (byte[])Row[ordinal];
+            if (buffer == null) return data.Length;
+            int n = (int)Math.Max(0, Math.Min(length, data.Length - dataOffset));
+            Array.Copy(data, dataOffset, buffer, bufferOffset, n);
+            return n;
+        }
+
+        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
+        {
+            var data = Convert.ToString(Row[ordinal], CultureInfo.InvariantCulture);
+            if (buffer == null) return data.Length;
+            int n = (int)Math.Max(0, Math.Min(length, data.Length - dataOffset));
+            data.CopyTo((int)dataOffset, buffer, bufferOffset, n);
+            return n;
+        }
+
+        public override string GetDataTypeName(int ordinal) => Current.DataTypeNames[ordinal];
+        public override string GetName(int ordinal) => Current.Names[ordinal];
+
+        public override int GetOrdinal(string name)
+        {
+            var names = Current.Names;
+            for (int i = 0; i < names.Length; i++) if (names[i] == name) return i;
+            for (int i = 0; i < names.Length; i++) if (string.Equals(names[i], name, StringComparison.OrdinalIgnoreCase)) return i;
+            throw new IndexOutOfRangeException("The result has no column " + name);
+        }
+
+        public override bool IsDBNull(int ordinal) => Row[ordinal] is DBNull;
         public override object this[int ordinal] => GetValue(ordinal);
         public override object this[string name] => GetValue(GetOrdinal(name));
-        public override int FieldCount => _inner.FieldCount;
-        public override bool HasRows => _inner.HasRows;
-        public override bool IsClosed => _inner.IsClosed;
-        public override int RecordsAffected => _inner.RecordsAffected;
-        public override int Depth => _inner.Depth;
-        public override bool Read() => _inner.Read();
-        public override bool NextResult() => _inner.NextResult();
-        public override System.Threading.Tasks.Task<bool> ReadAsync(System.Threading.CancellationToken cancellationToken) => _inner.ReadAsync(cancellationToken);
-        public override System.Threading.Tasks.Task<bool> NextResultAsync(System.Threading.CancellationToken cancellationToken) => _inner.NextResultAsync(cancellationToken);
-        public override DataTable GetSchemaTable() => _inner.GetSchemaTable();
+        public override int FieldCount => _results.Count > 0 ? Current.Names.Length : 0;
+        public override bool HasRows => _results.Count > 0 && Current.Rows.Count > 0;
+        public override bool IsClosed => _closed;
+        public override int RecordsAffected => _recordsAffected;
+        public override int Depth => 0;
+
+        public override bool Read()
+        {
+            if (_closed || _results.Count == 0) return false;
+            if (_row < Current.Rows.Count) _row++;
+            return _row < Current.Rows.Count;
+        }
+
+        public override bool NextResult()
+        {
+            if (_closed || _result + 1 >= _results.Count) return false;
+            _result++;
+            _row = -1;
+            return true;
+        }
+
+        public override DataTable GetSchemaTable()
+        {
+            var table = new DataTable("SchemaTable");
+            table.Columns.Add("ColumnName", typeof(string));
+            table.Columns.Add("ColumnOrdinal", typeof(int));
+            table.Columns.Add("DataType", typeof(Type));
+            table.Columns.Add("DataTypeName", typeof(string));
+            table.Columns.Add("AllowDBNull", typeof(bool));
+            for (int i = 0; i < FieldCount; i++) table.Rows.Add(GetName(i), i, GetFieldType(i), GetDataTypeName(i), true);
+            return table;
+        }
+
         public override IEnumerator GetEnumerator() => new DbEnumerator(this);
-        public override void Close() => _inner.Close();
+
+        public override void Close()
+        {
+            if (_closed) return;
+            _closed = true;
+            _onClose?.Invoke();
+        }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing) _inner.Dispose();
+            if (disposing) Close();
             base.Dispose(disposing);
         }
     }
