@@ -83,7 +83,7 @@ namespace DraviNix.Pos
             gridColumnSubTotal.SummaryItem.DisplayFormat = gridColumnTotalAllTables.SummaryItem.DisplayFormat;
 
             // Aanpassen layout voor het onderdeel memo's
-            if (ParameterBL.CateringTableType == CateringTableType.Memo)
+            if (ParameterBL.CateringTableType == CateringTableTypes.MemoTicket)
             {
                 Text = "Beheer memo tickets";
                 buttonSelectSource.Visible = false;

@@ -138,7 +138,7 @@ namespace DraviNix.Pos
             }
 
             // Inform the static product data object for which shop to look.
-            Product.LocalShopId = ParameterBL.CurrentShopId;
+            Data.Product.LocalShopId = ParameterBL.CurrentShopId;
 
             logger.Debug("Initialise finished");
             return true;

@@ -41,7 +41,7 @@ namespace DraviNix.Pos
         /// </summary>
         public int AddtoRibbon(string Caption, List<BarItemDefinition> Items)
         {
-            var toolStrip = new ToolStrip { Dock = DockStyle.Fill, GripStyle = ToolStripGripStyle.Hidden, CanOverflow = false };
+            var toolStrip = new ToolStrip { Dock = DockStyle.None, Location = new System.Drawing.Point(3, 16), GripStyle = ToolStripGripStyle.Hidden, CanOverflow = false };
 
             foreach (var definition in Items)
             {

@@ -67,9 +67,9 @@ namespace DraviNix.Pos
             {
                 Common.LayoutPath = Settings.LocalPath(@"c:\DraviNix\Layouts\");
                 logger.Debug("Launching menuform");
-                Product.SearchCache = new CachedEntity<ProductDto>(parameters: null, where: null, query: Resources.productSearchQuery);
+                Data.Product.SearchCache = new Data.CachedEntity<Data.ProductDto>(Includes: null, wherePredicate: null, SqlQuery: Resources.productSearchQuery);
                 // 24 * 60 = 1440 minutes, so the search cache expires after one day.
-                Product.SearchCache.TimeoutInMinutes = 24 * 60;
+                Data.Product.SearchCache.TimeoutInMinutes = 24 * 60;
                 Application.Run(new MenuForm());
             }
         }

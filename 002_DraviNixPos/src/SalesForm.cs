@@ -112,14 +112,15 @@ namespace DraviNix.Pos
 
         private void SalesForm_BarcodeScanned(string Barcode)
         {
-            // The scanner typed into the entry box as well; the barcode is processed on its own.
-            this.textBoxEntry.Clear();
-            this.showResult(this.salesTransactionBL.ProcessEntry(Barcode, true));
+            // With the entry box focused, the scanned text and its Enter reach the box itself.
+            if (!this.textBoxEntry.Focused)
+            {
+                this.showResult(this.salesTransactionBL.ProcessEntry(Barcode, true));
+            }
         }
 
         private void textBoxEntry_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // A scanned code has already emptied the box before its Enter arrives here.
             if (e.KeyChar == '\r' && this.textBoxEntry.Text.Length > 0)
             {
                 e.Handled = true;

@@ -89,8 +89,8 @@ namespace DraviNix.Pos
             synchronisation.Sync(Program.logger);
 
             // Reset the cache after a succesful synchronisation
-            Product.Cache.Reset();
-            Product.SearchCache.Reset();
+            Data.Product.Cache.Reset();
+            Data.Product.SearchCache.Reset();
         }
 
         private void setButtons(bool Enabled)

@@ -187,7 +187,7 @@ namespace DraviNix.BL
             }
 
             DraviNixMasterContext.ConnectionString = ActiveProfile.ConnectionMasterDb.ConnectionString;
-            DraviNixContext.ConnectionString = ActiveProfile.ConnectionLocalDb.ConnectionString;
+            DraviNixContext.ConnectionString = ActiveProfile.ConnectionLocalDb?.ConnectionString;
 
             if (DraviNixEnvironment == WorkingEnvironments.Local)
             {

@@ -771,6 +771,11 @@ namespace DraviNix.Winforms
             {
                 // EndEdit and CloseEditor push any pending edits from the editors into the bound
                 // objects. Validating and Save then see the values currently typed on screen.
+                // Mono's EndEdit does not pull the values from the editors, so the enabled
+                // editors write them first.
+                foreach (Control c in ControlsCreateAndModify.Concat(ControlsCreateOnly).Concat(ControlsModifyOnly).Where(c => c.Enabled))
+                    foreach (Binding b in c.DataBindings)
+                        b.WriteValue();
                 SelectedBindingSource.EndEdit();
                 foreach (EntryDetailFormController edfc in AssociatedDetailControllers)
                 {

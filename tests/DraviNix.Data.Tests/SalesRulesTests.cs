@@ -60,7 +60,7 @@ namespace DraviNix.Data.Tests
             Assert.Equal(-15m, new SalesTransactionDetail { VoucherId = 1, AmountPayed = 15m, VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.In }.DisplaySubTotal);
             Assert.Equal(25m, new SalesTransactionDetail { VoucherId = 1, Price = 25m, VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.Out }.DisplaySubTotal);
             Assert.Equal("-10%", new SalesTransactionDetail { DiscountRate = 10m, DiscountAmount = 1m }.DisplayDiscount);
-            Assert.Equal("3.00", new SalesTransactionDetail { Price = 2.50m, PriceDefault = 3.00m }.DisplayDiscount);
+            Assert.Equal("3", new SalesTransactionDetail { Price = 2.50m, PriceDefault = 3m }.DisplayDiscount);
         }
 
         [Fact]

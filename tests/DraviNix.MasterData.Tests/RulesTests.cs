@@ -85,8 +85,8 @@ namespace DraviNix.MasterData.Tests
             Assert.False(st.IsRefund);
             st.TotalAmountNet = -1m;
             Assert.True(st.IsRefund);
-            st.LoyaltyCardState = LoyaltyCardStates.Active;
-            Assert.Equal((int)LoyaltyCardStates.Active, st.LoyaltyCardStateCOID);
+            st.LoyaltyCardState = LoyaltyCardStates.Collected;
+            Assert.Equal((int)LoyaltyCardStates.Collected, st.LoyaltyCardStateCOID);
 
             var line = new SalesTransactionDetail { Quantity = 1, Price = 121m, Vat = new Vat { VatRate = 21 } };
             Assert.Equal(21.00m, line.LineTotalVatAmount);

@@ -65,10 +65,12 @@ END $$;
 COMMENT ON SCHEMA dbo IS '" + Marker + @"';
 ";
 
+        // After a database is created or dropped, every database is checked again.
+        public static void Forget() => Done.Clear();
+
         public static void Ensure(NpgsqlConnection connection)
         {
-            var b = new NpgsqlConnectionStringBuilder(connection.ConnectionString);
-            var key = b.Host + ":" + b.Port + "/" + connection.Database;
+            var key = connection.ConnectionString;
             if (Done.ContainsKey(key)) return;
             using (var check = new NpgsqlCommand(
                 "SELECT obj_description(oid, 'pg_namespace') FROM pg_namespace WHERE nspname = 'dbo'", connection))

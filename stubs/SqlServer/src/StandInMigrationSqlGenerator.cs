@@ -40,7 +40,7 @@ namespace SqlServerStandIn
                     case AddForeignKeyOperation o:
                         Statement("ALTER TABLE " + PgNames.Table(o.DependentTable) + " ADD CONSTRAINT " + PgNames.Quote(o.Name)
                             + " FOREIGN KEY (" + Columns(o.DependentColumns) + ") REFERENCES " + PgNames.Table(o.PrincipalTable)
-                            + " (" + Columns(o.PrincipalColumns) + ")" + (o.CascadeDelete ? " ON DELETE CASCADE" : ""));
+                            + (o.PrincipalColumns.Count > 0 ? " (" + Columns(o.PrincipalColumns) + ")" : "") + (o.CascadeDelete ? " ON DELETE CASCADE" : ""));
                         break;
                     case DropForeignKeyOperation o:
                         Statement("ALTER TABLE " + PgNames.Table(o.DependentTable) + " DROP CONSTRAINT " + PgNames.Quote(o.Name));

@@ -85,6 +85,7 @@ namespace SqlServerStandIn
         {
             Target(connection, out var database);
             OnServer(connection, commandTimeout, "CREATE DATABASE " + PgNames.Quote(database), database);
+            DatabaseSetup.Forget();
             var script = DbCreateDatabaseScript(StandInProviderManifest.Token, storeItemCollection);
             using (var c = new StandInConnection(connection.ConnectionString))
             {
@@ -109,6 +110,7 @@ namespace SqlServerStandIn
             Target(connection, out var database);
             NpgsqlConnection.ClearAllPools();
             OnServer(connection, commandTimeout, "DROP DATABASE IF EXISTS " + PgNames.Quote(database) + " WITH (FORCE)", database);
+            DatabaseSetup.Forget();
         }
     }
 

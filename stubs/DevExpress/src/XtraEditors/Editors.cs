@@ -67,7 +67,7 @@ namespace DevExpress.XtraEditors
         internal virtual void ApplyProperties()
         {
             var alignment = Properties.Appearance.TextOptions.HAlignment;
-            TextAlign = alignment == Utils.HorzAlignment.Far ? HorizontalAlignment.Right : alignment == Utils.HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;
+            if (alignment != 0) TextAlign = alignment == Utils.HorzAlignment.Far ? HorizontalAlignment.Right : HorizontalAlignment.Center;
             if (Properties.Appearance.Options.UseFont && Properties.Appearance.Font != null) Font = Properties.Appearance.Font;
             ShowValue();
         }

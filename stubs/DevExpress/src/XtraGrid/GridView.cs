@@ -29,6 +29,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         readonly Dictionary<GridColumn, string> filterTexts = new Dictionary<GridColumn, string>();
         int initCount;
         bool syncing;
+        System.Drawing.Font footerFont;
 
         public GridView()
         {
@@ -231,7 +232,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (IsFooterRow(e.RowIndex))
             {
                 e.CellStyle.BackColor = System.Drawing.SystemColors.Control;
-                e.CellStyle.Font = new System.Drawing.Font(grid.Font, System.Drawing.FontStyle.Bold);
+                e.CellStyle.Font = footerFont ?? (footerFont = new System.Drawing.Font(grid.Font, System.Drawing.FontStyle.Bold));
             }
         }
 
