@@ -7,7 +7,9 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //'
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
 status=0 passed=0 failed=0
-for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
+for project in $(dotnet sln DraviNix.sln list | grep "^tests/"); do
+  name=$(basename "$project" .csproj)
+  dll="$(dirname "$project")/bin/Debug/net48/$name.dll"
   out=$(mono "$runner" "$dll" -noshadow 2>&1); rc=$?
   echo "$out"
   total=$(echo "$out" | sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\).*/\1 \2 \3/p' | tail -1)

@@ -1257,8 +1257,8 @@ namespace DraviNix.BL
                 // Global defaults are not queued here. They reach the database only when Save runs
                 // in the Master environment.
                 if (!IsGlobalParameter)
-                   setDefault(ParameterId, Description, Convert.ToString(DefaultValue), IsGlobalParameter);
-                returnValue = Convert.ToString(DefaultValue);
+                   setDefault(ParameterId, Description, Convert.ToString(DefaultValue, CultureInfo.InvariantCulture), IsGlobalParameter);
+                returnValue = Convert.ToString(DefaultValue, CultureInfo.InvariantCulture);
             }
 
 

@@ -773,7 +773,7 @@ namespace DraviNix.Winforms
                 // objects. Validating and Save then see the values currently typed on screen.
                 // Mono's EndEdit does not pull the values from the editors, so the enabled
                 // editors write them first.
-                foreach (Control c in ControlsCreateAndModify.Concat(ControlsCreateOnly).Concat(ControlsModifyOnly).Where(c => c.Enabled))
+                foreach (Control c in ControlsCreateAndModify.Concat(ControlsCreateOnly).Concat(ControlsModifyOnly).Where(x => x.Enabled))
                     foreach (Binding b in c.DataBindings)
                         b.WriteValue();
                 SelectedBindingSource.EndEdit();

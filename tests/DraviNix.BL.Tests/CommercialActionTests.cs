@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DraviNix.Data;
 using DraviNix.GenericData;
 using Xunit;
@@ -38,12 +39,21 @@ namespace DraviNix.BL.Tests
 
             using (var context = new DraviNixContext())
             {
-                var helper = new CommercialActionHelperLocal(context);
-                decimal? price(Product p) => helper.GetActionPrice(p, null, null, AbstractCommercialActionHelper.PriceExOrIncVat.IncVat).Price;
+                try
+                {
+                    var helper = new CommercialActionHelperLocal(context);
+                    decimal? price(Product p) => helper.GetActionPrice(p, null, null, AbstractCommercialActionHelper.PriceExOrIncVat.IncVat).Price;
 
-                Assert.Equal(8m, price(water));
-                Assert.Null(price(cola));
-                Assert.Equal(8m, price(wine));
+                    Assert.Equal(8m, price(water));
+                    Assert.Null(price(cola));
+                    Assert.Equal(8m, price(wine));
+                }
+                finally
+                {
+                    // Other tests of this collection sell from the same database.
+                    context.CommercialActions.RemoveRange(context.CommercialActions.Where(a => a.CommercialActionId > 99000));
+                    context.SaveChanges();
+                }
             }
         }
     }

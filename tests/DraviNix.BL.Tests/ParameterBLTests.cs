@@ -49,21 +49,26 @@ namespace DraviNix.BL.Tests
             ParameterBL.LoginMode = LoginModes.LoginForEachSale;
             ParameterBL.FdmIsActive = true;
             ParameterBL.TicketFooter = "Tot ziens\r\nen bedankt";
-            ParameterBL.Save();
+            try
+            {
+                ParameterBL.Save();
 
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            ParameterBL.Load();
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                ParameterBL.Load();
 
-            Assert.Equal(1.25m, ParameterBL.TicketDebtLineFactor);
-            Assert.Equal(NegativePayments.Deny, ParameterBL.AllowNegativePayments);
-            Assert.Equal(LoginModes.LoginForEachSale, ParameterBL.LoginMode);
-            Assert.True(ParameterBL.FdmIsActive);
-            Assert.Equal("Tot ziens\r\nen bedankt", ParameterBL.TicketFooter);
-            using (var context = new DraviNixContext())
-                Assert.Equal("Deny", context.Parameters.Find(1029).ParameterValue);
-
-            (ParameterBL.TicketDebtLineFactor, ParameterBL.AllowNegativePayments, ParameterBL.LoginMode, ParameterBL.FdmIsActive, ParameterBL.TicketFooter) = saved;
-            ParameterBL.Save();
+                Assert.Equal(1.25m, ParameterBL.TicketDebtLineFactor);
+                Assert.Equal(NegativePayments.Deny, ParameterBL.AllowNegativePayments);
+                Assert.Equal(LoginModes.LoginForEachSale, ParameterBL.LoginMode);
+                Assert.True(ParameterBL.FdmIsActive);
+                Assert.Equal("Tot ziens\r\nen bedankt", ParameterBL.TicketFooter);
+                using (var context = new DraviNixContext())
+                    Assert.Equal("Deny", context.Parameters.Find(1029).ParameterValue);
+            }
+            finally
+            {
+                (ParameterBL.TicketDebtLineFactor, ParameterBL.AllowNegativePayments, ParameterBL.LoginMode, ParameterBL.FdmIsActive, ParameterBL.TicketFooter) = saved;
+                ParameterBL.Save();
+            }
         }
 
         [Fact]
@@ -71,15 +76,18 @@ namespace DraviNix.BL.Tests
         {
             using (var context = new DraviNixMasterContext())
             {
-                context.Parameters.RemoveRange(context.Parameters.Where(p => p.ParameterID == 1031 || p.ParameterID == 1025 || p.ParameterID == 1008));
+                context.Parameters.RemoveRange(context.Parameters.Where(p => p.ParameterID == 1031 || p.ParameterID == 1025 || p.ParameterID == 1008 || p.ParameterID == 2030));
                 context.Parameters.Add(new MasterData.Parameter { ParameterID = 1031, Description = "Company name", IsGlobalParameter = true, ParameterValue = "Bakkerij Peeters" });
                 context.SaveChanges();
             }
+
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("nl-BE");
 
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
 
             Assert.Equal("Bakkerij Peeters", ParameterBL.CompanyName);
             Assert.Equal(100m, ParameterBL.QuantityMaxAllowed);
+            Assert.Equal(0.05m, ParameterBL.PosRoundingAmount);
             ParameterBL.QuantityMaxAllowed = 12.5m;
             ParameterBL.AllowGlobalDiscountRate = AuthorisationStandard.Deny;
             ParameterBL.Save();

@@ -35,7 +35,7 @@ namespace DraviNix.BL.Tests
             {
                 UseProfile();
                 Data.Migrations.Migrate.UpDate();
-                try { MasterData.Migrations.Migrate.UpDate(Logger); } catch (Exception e) { Console.WriteLine("TEMP master " + e.Message); }
+                MasterData.Migrations.Migrate.UpDate(Logger);
             }
             catch
             {

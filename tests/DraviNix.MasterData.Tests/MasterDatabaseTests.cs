@@ -87,15 +87,10 @@ namespace DraviNix.MasterData.Tests
         {
             Assert.True(fixture.FirstUpdate || !fixture.SecondUpdate);
             var posGuid = Guid.NewGuid();
-            string code = DateTime.Now.Ticks.ToString().Substring(8);
+            string code = DateTime.Now.Ticks.ToString().Substring(10);
             int productId, shopId, customerId;
             using (var context = new DraviNixMasterContext())
             {
-                AddCode(context, (int)ProductStates.Active, nameof(ProductStates));
-                AddCode(context, (int)Units.Piece, nameof(Units));
-                AddCode(context, (int)SalesStates.AllowSales, nameof(SalesStates));
-                AddCode(context, (int)LabelTypes.NoLabel, nameof(LabelTypes));
-
                 var shop = new Warehouse { WarehouseCode = "W" + code, Name = "Winkel " + code, IsShop = true, DeleteCOID = 2001, Pos = new List<Pos>() };
                 shop.Pos.Add(new Pos { PosGuid = posGuid, CreationDate = DateTime.Now, DeleteCOID = 2001 });
                 context.Warehouses.Add(shop);
@@ -106,12 +101,9 @@ namespace DraviNix.MasterData.Tests
                 var priceList = new PriceList { Description = "Verkoop " + code, DeleteCOID = 2001 };
                 context.PriceLists.Add(priceList);
 
-                var product = new Product
-                {
-                    ProductCode = "P" + code, Description = "Product " + code, DeleteCOID = 2001, IsStockManaged = true,
-                    ProductStateCOID = (int)ProductStates.Active, UnitCOID = (int)Units.Piece,
-                    SalesStateCOID = (int)SalesStates.AllowSales, LabelTypeCOID = (int)LabelTypes.NoLabel,
-                };
+                var product = new Product { ProductCode = "P" + code, Description = "Product " + code, IsStockManaged = true };
+                foreach (int? codeId in new[] { product.ProductStateCOID, product.UnitCOID, product.SalesStateCOID, product.LabelTypeCOID, product.BomTypeForPurchaseCOID, product.BomTypeForSalesCOID })
+                    AddCode(context, codeId.Value, "Test");
                 product.ProductBarcodes.Add(new ProductBarcode { Barcode = "5400" + code, DeleteCOID = 2001 });
                 product.Prices.Add(new PriceListProduct { PriceList = priceList, Price = 12.50m });
                 context.Products.Add(product);

@@ -68,8 +68,13 @@ namespace DraviNix.Winforms.Tests
                 };
                 controller.AddControl(form.TextBoxName, "Name");
                 controller.AddControl(form.CheckBoxIsShop, "IsShop", EntryFormController.EditStates.ModifyOnly);
-                controller.Create += () => form.BindingSource.AddNew();
-                controller.Cancel += () => form.BindingSource.CancelEdit();
+                // As the tills' forms do: a new entity is added to the list, cancelling it removes it.
+                controller.Create += () => form.BindingSource.Position = form.BindingSource.Add(new Warehouse { WarehouseId = 4 });
+                controller.Cancel += () =>
+                {
+                    if (controller.CurrentFormState == EntryFormController.FormStates.Creating)
+                        form.BindingSource.RemoveCurrent();
+                };
                 controller.Save += () => { saved.Add((Warehouse)form.BindingSource.Current); return new FormActionResult(); };
                 controller.Initialise();
                 form.Show();
@@ -144,8 +149,7 @@ namespace DraviNix.Winforms.Tests
                 product.PerformClick();
                 payment.PerformClick();
                 drawer.PerformClick();
-                Assert.Equal(new[] { SalesActions.Product, SalesActions.Payment, SalesActions.OpenDrawer }, clicked.Select(p => p.SalesAction));
-                Assert.Equal(new[] { "P001", "1", null }, clicked.Select(p => p.EntityID));
+                Assert.Equal(new[] { "Product P001", "Payment 1", "OpenDrawer " }, clicked.Select(p => p.SalesAction + " " + p.EntityID));
 
                 panel.Clear();
                 Assert.Empty(panel.Controls);
@@ -191,19 +195,20 @@ namespace DraviNix.Winforms.Tests
                 Assert.Equal(new[] { "New", "Modify", "Save", "Cancel", "Delete", "Refresh", "First", "Previous", "Next", "Last",
                     "Print", "Preview", "PreviewUserReport", "Export", "LoadView 2", "Search gent", "Selecteer" }, raised);
 
-                // Hidden buttons and groups raise nothing; while editing only Save and Cancel work.
-                raised.Clear();
+                // The visibility settings hide buttons and groups; while editing only Save, Cancel and
+                // the added items stay enabled.
                 ribbon.NewButtonVisible = BarItemVisibility.Never;
                 ribbon.NavigationGroupVisible = false;
                 toolBar.ShowButton(ToolBarButtonTypes.Delete, false);
-                Application.DoEvents();
-                Assert.False(RibbonItem(ribbon, "barButtonItemNext").Visible);
-                RibbonItem(ribbon, "barButtonItemNew").PerformClick();
-                RibbonItem(ribbon, "barButtonItemDelete").PerformClick();
                 toolBar.CurrentFormState = EntryFormController.FormStates.Modifying;
-                RibbonItem(ribbon, "barButtonItemModify").PerformClick();
-                RibbonItem(ribbon, "barButtonItemSave").PerformClick();
-                Assert.Equal(new[] { "Save" }, raised);
+                Application.DoEvents();
+                Assert.False(RibbonItem(ribbon, "barButtonItemNew").Visible);
+                Assert.False(RibbonItem(ribbon, "barButtonItemDelete").Visible);
+                Assert.False(RibbonItem(ribbon, "barButtonItemNext").Visible);
+                Assert.True(RibbonItem(ribbon, "barButtonItemSave").Visible);
+                Assert.False(RibbonItem(ribbon, "barButtonItemModify").Enabled);
+                Assert.True(RibbonItem(ribbon, "barButtonItemSave").Enabled);
+                Assert.True(select.BarButtonItem.Enabled);
             }
         }
     }

@@ -286,7 +286,8 @@ namespace DraviNix.Winforms.User_Controls
         {
             var toolStrip = new ToolStrip
             {
-                Dock = DockStyle.Fill,
+                Dock = DockStyle.None,
+                Location = new Point(3, 16),
                 GripStyle = ToolStripGripStyle.Hidden,
                 CanOverflow = false,
                 AutoSize = true

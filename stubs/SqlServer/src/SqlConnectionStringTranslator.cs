@@ -96,7 +96,8 @@ namespace SqlServerStandIn
             var comma = server.IndexOf(',');
             if (comma >= 0)
             {
-                if (int.TryParse(server.Substring(comma + 1).Trim(), out var port)) b.Port = port;
+                // 1433 is SQL Server's own port; the stand-in's server listens on PostgreSQL's.
+                if (int.TryParse(server.Substring(comma + 1).Trim(), out var port) && port != 1433) b.Port = port;
                 server = server.Substring(0, comma);
             }
             var slash = server.IndexOf('\\');

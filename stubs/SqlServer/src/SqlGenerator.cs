@@ -736,9 +736,7 @@ namespace SqlServerStandIn
             }
             var a = f.Arguments.Select(Scalar).ToList();
             if (fn.NamespaceName != "Edm")
-                return (fn.Schema ?? fn.Name) == fn.Name || string.IsNullOrEmpty(fn.Schema)
-                    ? fn.Name.ToLowerInvariant() + "(" + string.Join(", ", a) + ")"
-                    : PgNames.Quote(fn.Schema) + "." + PgNames.Quote(fn.Name) + "(" + string.Join(", ", a) + ")";
+                return (string.IsNullOrEmpty(fn.Schema) ? "" : PgNames.Quote(fn.Schema) + ".") + PgNames.Quote(fn.Name) + "(" + string.Join(", ", a) + ")";
             string Text(string sql) => "CAST(" + sql + " AS citext)";
             string Int(string sql) => "CAST(" + sql + " AS integer)";
             string Part(string part) => Int("date_part('" + part + "', " + a[0] + ")");

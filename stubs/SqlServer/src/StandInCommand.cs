@@ -76,7 +76,7 @@ namespace SqlServerStandIn
         {
             PrepareInner();
             if (!InTransaction) return execute();
-            _inner.CommandText = "SAVEPOINT __standin;\n" + _inner.CommandText + ";\nRELEASE SAVEPOINT __standin";
+            _inner.CommandText = "SAVEPOINT __standin;\n" + _inner.CommandText + "\n;\nRELEASE SAVEPOINT __standin";
             try
             {
                 return execute();

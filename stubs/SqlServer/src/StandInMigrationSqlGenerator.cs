@@ -209,16 +209,17 @@ namespace SqlServerStandIn
             var column = PgNames.Quote(c.Name);
             var type = ColumnType(c);
             var alter = "ALTER TABLE " + table + " ALTER COLUMN " + column;
-            if (!IsRowVersion(c)) Statement(alter + " DROP DEFAULT");
+            var attribute = "FROM pg_attribute a WHERE a.attrelid = " + RegClass(o.Table) + " AND a.attname = " + PgNames.Literal(PgNames.Fold(c.Name)) + " AND NOT a.attisdropped";
+            if (!IsRowVersion(c))
+                Statement("DO $$ BEGIN\n  IF (SELECT a.attidentity " + attribute + ") = '' THEN\n    " + alter + " DROP DEFAULT;\n  END IF;\nEND $$");
             var d = Default(c, false);
             if (c.IsNullable == false && d != null && !IsRowVersion(c))
                 Statement("UPDATE " + table + " SET " + column + " = " + d + " WHERE " + column + " IS NULL");
-            Statement("DO $$ BEGIN\n  IF (SELECT replace(replace(format_type(a.atttypid, a.atttypmod), 'dbo.', ''), 'public.', '') FROM pg_attribute a"
-                + " WHERE a.attrelid = " + RegClass(o.Table) + " AND a.attname = " + PgNames.Literal(PgNames.Fold(c.Name)) + " AND NOT a.attisdropped)"
+            Statement("DO $$ BEGIN\n  IF (SELECT replace(replace(format_type(a.atttypid, a.atttypmod), 'dbo.', ''), 'public.', '') " + attribute + ")"
                 + " IS DISTINCT FROM " + PgNames.Literal(type.Replace("dbo.", "")) + " THEN\n    "
                 + alter + " TYPE " + type + " USING " + column + "::" + type + ";\n  END IF;\nEND $$");
             Statement(alter + (c.IsNullable == false || IsRowVersion(c) ? " SET NOT NULL" : " DROP NOT NULL"));
-            if (d != null) Statement(alter + " SET DEFAULT " + d);
+            if (d != null && !c.IsIdentity) Statement(alter + " SET DEFAULT " + d);
             if (IsRowVersion(c)) RowVersionTrigger(o.Table);
         }
 

@@ -41,7 +41,7 @@ namespace SqlServerStandIn
                     if (text.Length > 0) batches.Add(text);
                 }
             }
-            return string.Join(";\n", batches);
+            return string.Join("\n;\n", batches);
         }
 
         public static string TranslateExpression(string sql)
@@ -331,8 +331,8 @@ namespace SqlServerStandIn
                 while (e > b && (rest[e].Kind == Kind.Space)) e--;
                 if (rest[e].Is("END")) rest = rest.GetRange(b + 1, e - b - 1);
             }
-            var inner = string.Join(";\n", SplitStatements(rest).Select(Statement));
-            return "DO $do$ BEGIN IF " + condition + " THEN " + inner + "; END IF; END $do$";
+            var inner = string.Join("\n;\n", SplitStatements(rest).Select(Statement));
+            return "DO $do$ BEGIN IF " + condition + " THEN " + inner + "\n; END IF; END $do$";
         }
 
         static string Plain(List<Token> t, int from, int to)
@@ -402,8 +402,8 @@ namespace SqlServerStandIn
             if (match == null) return Emit(t);
             var sb = new StringBuilder("UPDATE " + matchName + " AS __upd " + Emit(t.GetRange(set, from - set)));
             sb.Append(Emit(t.GetRange(from, end - from)).TrimEnd());
-            sb.Append(" WHERE __upd.ctid = " + match + ".ctid");
-            if (where >= 0) sb.Append(" AND (" + Emit(t.GetRange(where + 1, t.Count - where - 1)).Trim() + ")");
+            sb.Append("\nWHERE __upd.ctid = " + match + ".ctid");
+            if (where >= 0) sb.Append(" AND (" + Emit(t.GetRange(where + 1, t.Count - where - 1)).Trim() + "\n)");
             return sb.ToString();
         }
 
@@ -453,7 +453,7 @@ namespace SqlServerStandIn
                 count = t[n].Text;
             }
             t.RemoveRange(i, last - i + 1);
-            return Emit(t).TrimEnd() + " LIMIT " + count;
+            return Emit(t).TrimEnd() + "\nLIMIT " + count;
         }
     }
 }
