@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure;
+using System.Diagnostics;
 using System.Linq;
 using DraviNix.Data.Migrations;
 using DraviNix.GenericData;
@@ -11,17 +12,17 @@ using Xunit;
 namespace DraviNix.Data.Tests
 {
     /// <summary>
-    /// Empties the test database once, runs the project's migrator on it twice and adds the rows
-    /// the saved entities refer to.
+    /// Starts from an empty database of its own, runs the project's migrator on it twice and adds
+    /// the rows the saved entities refer to.
     /// </summary>
-    public class LocalDatabaseFixture
+    public class LocalDatabaseFixture : IDisposable
     {
         public List<string> HistoryAfterFirstUpdate { get; }
         public List<string> HistoryAfterSecondUpdate { get; }
 
         public LocalDatabaseFixture()
         {
-            DraviNixContext.ConnectionString = "server=127.0.0.1;database=dravinix_data_tests;uid=dravinix;pwd=dravinix";
+            DraviNixContext.ConnectionString = $"server=127.0.0.1;database=dravinix_data_tests_{Process.GetCurrentProcess().Id};uid=dravinix;pwd=dravinix";
             using (var context = new DraviNixContext())
             {
                 if (context.Database.Exists()) context.Database.Delete();
@@ -43,6 +44,12 @@ namespace DraviNix.Data.Tests
                 context.PaymentMethods.Add(new PaymentMethod { PaymentMethodId = 1, Description = "Cash", RoundingMode = RoundingModes.Round, DeleteCOID = 2001 });
                 context.SaveChanges();
             }
+        }
+
+        public void Dispose()
+        {
+            using (var context = new DraviNixContext())
+                context.Database.Delete();
         }
 
         private static List<string> History()

@@ -1,6 +1,6 @@
 // Stand-in for SQL Server (served here by PostgreSQL through Npgsql): the EF provider manifest. It
 // names SQL Server's store types, so models and migrations written for SQL Server resolve as they
-// are; StoreTypes maps each of them to the PostgreSQL type that holds it.
+// are; PgType maps each of them to the PostgreSQL type that holds it.
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Core.Common;
