@@ -31,7 +31,7 @@ namespace DraviNix.Sync
                 pictureLocation = syncSettings.PictureLocation;
 
                 //open the connection with the external database
-                connectionExternal = new SqlConnection(Security.DecryptPasswordInString(ConnectionStringExternalData, ""));
+                connectionExternal = Database.DefaultConnectionFactory.CreateConnection(Security.DecryptPasswordInString(ConnectionStringExternalData, ""));
                 connectionExternal.Open();
 
                 #region shops/brands/categories/countries
@@ -103,7 +103,7 @@ namespace DraviNix.Sync
                     DateTime lastTransactionDate = new DateTime(1900, 1, 1);
                     using (MasterData.DraviNixMasterContext context = new MasterData.DraviNixMasterContext())
                     {
-                        lastTransactionDate = context.SalesTransactions.Max(x => x.TransactionDateTime) ?? new DateTime(1900, 1, 1);
+                        lastTransactionDate = context.SalesTransactions.Max(x => (DateTime?)x.TransactionDateTime) ?? new DateTime(1900, 1, 1);
                     }
                     GetExternalData(getSalesTransactions(lastTransactionDate), new processDataFromReader(processSalesTransactions), "Ophalen verkopen");
                     if (salesTransaction != null)
@@ -128,12 +128,12 @@ namespace DraviNix.Sync
                 {
                     using (MasterData.DraviNixMasterContext context = new MasterData.DraviNixMasterContext())
                     {
-                        Log("Ophalen voorraad");
+                        log("Ophalen voorraad");
                         lookup = LookupBL.GetStockSyncV6Lookup(context);
                         List<V6Stock> v6stock = loadStockFromV6();
                         List<MasterData.MiscStock> miscStocks = new List<MasterData.MiscStock>();
 
-                        Log("Verwerking voorraad");
+                        log("Verwerking voorraad");
                         foreach (MasterData.Product product in context.Products.Include("ProductStocks").ToList())
                         {
 
@@ -169,7 +169,7 @@ namespace DraviNix.Sync
                         foreach (MasterData.MiscStock miscStock in miscStocks)
                         {
                             //save changes
-                            Log($"Wegschrijven bewegingen magazijn #{miscStock.WarehouseId}");
+                            log($"Wegschrijven bewegingen magazijn #{miscStock.WarehouseId}");
                             using (MasterData.DraviNixMasterContext context1 = new MasterData.DraviNixMasterContext())
                             {
                                 context1.MiscStocks.Add(miscStock);

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Data.SqlClient;
+using System.Data.Common;
 using System.Data;
 using System.Collections.Generic;
 using DraviNix.MasterData;
@@ -11,7 +11,7 @@ namespace DraviNix.Sync
 {
     public partial class SyncWithLegacyData
     {
-        private T getValue<T>(SqlDataReader Reader, string FieldName)
+        private T getValue<T>(DbDataReader Reader, string FieldName)
         {
             T result = default(T);
             // A database null gives default(T), e.g. 0 for int, null for int? or string; T must
@@ -59,9 +59,10 @@ namespace DraviNix.Sync
         {
             List<V6Stock> v6Stock = new List<V6Stock>();
 
-            SqlCommand sql = new SqlCommand(getStockQuery(), connectionExternal);
+            DbCommand sql = connectionExternal.CreateCommand();
+            sql.CommandText = getStockQuery();
 
-            SqlDataReader Reader = null;
+            DbDataReader Reader = null;
             try
             {
                 Reader = sql.ExecuteReader();
@@ -116,10 +117,11 @@ namespace DraviNix.Sync
         private void GetExternalData(string SqlCommand, processDataFromReader processDelegate, string LogText)
         {
             log("Started " + LogText);
-            SqlCommand sql = new SqlCommand(SqlCommand, connectionExternal);
+            DbCommand sql = connectionExternal.CreateCommand();
+            sql.CommandText = SqlCommand;
             // Two minutes per command, since the source queries can be long-running.
             sql.CommandTimeout = 120;
-            SqlDataReader reader = null;
+            DbDataReader reader = null;
             try
             {
                 reader = sql.ExecuteReader();
@@ -178,7 +180,7 @@ namespace DraviNix.Sync
         }
 
 
-        private void processReceptionHeaders(SqlDataReader reader)
+        private void processReceptionHeaders(DbDataReader reader)
         {
             string HeaderDocument = getValue<string>(reader, "HeaderDocument");
 
@@ -194,7 +196,7 @@ namespace DraviNix.Sync
             Pos pos = PosBL.GetPosByGuid(getValue<int>(reader, "ColRoot"), contextMaster);
             Reception reception = ReceptionBL.Create();
             reception.ReceivedDate = getValue<DateTime>(reader, "HeaderDateCreate");
-            reception.ReceptionStateCOID = (int)ReceptionState.Processed;
+            reception.ReceptionStateCOID = (int)GenericData.ReceptionStates.Accepted;
             reception.WarehouseId = pos.ShopId;
             reception.SupplierId = supplier.CompanyId;
             reception.Comment = $"V6 levering {HeaderDocument}";
@@ -209,7 +211,7 @@ namespace DraviNix.Sync
             receptionBL.Save(reception, true);
         }
 
-        private void processReceptionDetails(SqlDataReader reader)
+        private void processReceptionDetails(DbDataReader reader)
         {
             double quantity = getValue<double>(reader, "DetailQuantity");
             string productCode = getValue<string>(reader, "ItemCode");
@@ -232,7 +234,7 @@ namespace DraviNix.Sync
             // fractions are rounded.
             receptionDetail.QuantityToReceive = Convert.ToInt32(quantity);
             receptionDetail.QuantityReceived = Convert.ToInt32(quantity);
-            receptionDetail.UnitCOID = (int)UnitType.Stuk;
+            receptionDetail.UnitCOID = (int)GenericData.Units.Piece;
             // Same composite key as processReceptionHeaders (HeaderNumber * 10000 + ColRoot * 100
             // + WsRoot); the detail waits in receptionDetails until its header row picks it up by
             // this ExternalId.
@@ -242,7 +244,7 @@ namespace DraviNix.Sync
         }
 
 
-        private void processSalesTransactions(SqlDataReader reader)
+        private void processSalesTransactions(DbDataReader reader)
         {
             using (DraviNixMasterContext context = new DraviNixMasterContext())
             {
@@ -269,7 +271,7 @@ namespace DraviNix.Sync
                     salesTransaction = new Data.SalesTransaction()
                     {
                         SalesTicketNumber = externalId,
-                        SalesTransactionStateCOID = (int)SalesTransactionState.Finished,
+                        SalesTransactionStateCOID = (int)GenericData.SalesTransactionStates.Normal,
                         SalesTransactionDetails = new List<Data.SalesTransactionDetail>(),
                         TransactionDateTime = transactionDateTime,
                         TransactionStartedDateTime = transactionDateTime,
@@ -337,7 +339,7 @@ namespace DraviNix.Sync
             log($"{SalesTransaction.TransactionDateTime} - {SalesTransaction.SalesTransactionId}");
         }
 
-        private void ProcessShops(SqlDataReader reader)
+        private void ProcessShops(DbDataReader reader)
         {
             int shopIdExternal = (int)reader["ShopId"];
             // A warehouse without an external id is also matched, so an unlinked warehouse gets
@@ -359,7 +361,7 @@ namespace DraviNix.Sync
         }
 
 
-        private void processProductDescriptions(SqlDataReader reader)
+        private void processProductDescriptions(DbDataReader reader)
         {
             int itemId = (int)reader["ItemId"];
             int languageId = (int)reader["languageId"];
@@ -369,7 +371,7 @@ namespace DraviNix.Sync
             itemDesciptions.Add(new Tuple<int, int, string>(itemId, languageId, description));
         }
 
-        private void processProducts(SqlDataReader reader)
+        private void processProducts(DbDataReader reader)
         {
             string productCode = (string)reader["ItemMainCode"];
             int itemId = (int)reader["ItemId"];
@@ -409,11 +411,11 @@ namespace DraviNix.Sync
             if (string.IsNullOrEmpty(product.Description))
                 product.Description = "Diversen";
             product.SalesStateCOID = getValue<bool>(reader, "IsLocked")
-                ? (int)ProductSalesState.NotSaleable
-                : (int)ProductSalesState.Saleable;
+                ? (int)GenericData.SalesStates.RefuseSales
+                : (int)GenericData.SalesStates.AllowSales;
             product.DeleteCOID = getValue<bool>(reader, "IsDeleted")
-                ? (int)ProductDeleteState.Deleted
-                : (int)ProductDeleteState.NotDeleted;
+                ? (int)GenericData.DeleteStates.Deleted
+                : (int)GenericData.DeleteStates.Active;
 
             // Brand => ProductAttribute
             int? brandIdExternal = getValue<int?>(reader, "BrandId");
@@ -532,7 +534,7 @@ namespace DraviNix.Sync
         }
 
 
-        private void processProductPrices(SqlDataReader reader)
+        private void processProductPrices(DbDataReader reader)
         {
             string itemMainCode = (string)reader["ItemMainCode"];
             int priceListExternalId = getValue<int>(reader, "TarifId");

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -14,7 +14,7 @@ namespace DraviNix.Sync
 {
     public partial class SyncWithLegacyData
     {
-        void processProductSuppliers(SqlDataReader reader)
+        void processProductSuppliers(DbDataReader reader)
         {
             var itemId = getValue<int>(reader, "ItemId");
             var itemMainCode = getValue<string>(reader, "ItemMainCode");
@@ -25,7 +25,7 @@ namespace DraviNix.Sync
             var itemSupplMinimum = Convert.ToDecimal(getValue<double>(reader, "ItemSupplMinimum"));
 
             //Get Product
-            var product = contextMaster.Products.Include(nameof(Product.ProductSuppliers)).FirstOrDefault(x => x.ProductCode == itemMainCode);
+            var product = contextMaster.Products.Include(nameof(MasterData.Product.ProductSuppliers)).FirstOrDefault(x => x.ProductCode == itemMainCode);
             // Rows for products or suppliers not yet copied are skipped, so products and companies
             // must be synchronized before this step.
             if (product == null) return;
@@ -60,14 +60,14 @@ namespace DraviNix.Sync
             }
         }
 
-        void processProductBarcodes(SqlDataReader reader)
+        void processProductBarcodes(DbDataReader reader)
         {
             //get the exsisting product
             var barCode = (string)reader["Barcode"]; var productMainCode = (string)reader["ItemMainCode"];
             var product = contextMaster.Products.FirstOrDefault(i => i.ProductCode == productMainCode);
             if (product == null) return;
             //get the barcode
-            var productBarcode = contextMaster.ProductBarcodes.FirstOrDefault(ib => ib.Barcode == barCode && ib.DeleteCOID == (int)StaticMasterDataEnums.DeleteCodes.NotDeleted);
+            var productBarcode = contextMaster.ProductBarcodes.FirstOrDefault(ib => ib.Barcode == barCode && ib.DeleteCOID == (int)DeleteStates.Active);
             if (productBarcode == null)
             {
                 productBarcode = ProductBL.CreateProductBarcode();
@@ -88,17 +88,17 @@ namespace DraviNix.Sync
             return Text.Substring(0, Math.Min(Text.Length, MaximumLength));
         }
 
-        void processVats(SqlDataReader reader)
+        void processVats(DbDataReader reader)
         {
             var vatExternalId = (int)reader["VatId"];
             var vatCode = getValue<string>(reader, "VatCode");
             var vat = contextMaster.Vats.FirstOrDefault(id => id.VatIdExternal == vatExternalId.ToString());
             if (vat == null)
             {
-                vat = new Vat()
+                vat = new MasterData.Vat()
                 {
                     VatIdExternal = vatExternalId.ToString(),
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted
+                    DeleteCOID = (int)DeleteStates.Active
                 };
                 contextMaster.Vats.Add(vat);
             }
@@ -108,7 +108,7 @@ namespace DraviNix.Sync
             log(indentForLog + vat);
         }
 
-        void processCategories(SqlDataReader reader)
+        void processCategories(DbDataReader reader)
         {
             var itemCategoryIdExternal = (String)reader["ItemCategoryId"];
             // Categories without a description, or whose family has not been copied yet, are
@@ -123,10 +123,10 @@ namespace DraviNix.Sync
             if (productFamily == null) return;
             if (productCategory == null)
             {
-                productCategory = new ProductCategory()
+                productCategory = new MasterData.ProductCategory()
                 {
                     ProductCategoryIdExternal = itemCategoryIdExternal,
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted
+                    DeleteCOID = (int)DeleteStates.Active
                 };
                 contextMaster.ProductCategories.Add(productCategory);
             }
@@ -135,7 +135,7 @@ namespace DraviNix.Sync
             log(indentForLog + productCategory);
         }
 
-        void processFamilies(SqlDataReader reader)
+        void processFamilies(DbDataReader reader)
         {
             var familyIdExternal = (int)reader["ItemFamilyId"];
             var productFamily = contextMaster.ProductFamilies.FirstOrDefault(id => id.ProductFamilyIdExternal == familyIdExternal.ToString());
@@ -147,10 +147,10 @@ namespace DraviNix.Sync
             if (productDepartment == null) return;
             if (productFamily == null)
             {
-                productFamily = new ProductFamily()
+                productFamily = new MasterData.ProductFamily()
                 {
                     ProductFamilyIdExternal = familyIdExternal.ToString(),
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted
+                    DeleteCOID = (int)DeleteStates.Active
                 };
                 contextMaster.ProductFamilies.Add(productFamily);
             }
@@ -168,16 +168,16 @@ namespace DraviNix.Sync
             return @"SELECT        10000 AS ItemDepartmentId, 'Departement 1' AS description";
         }
 
-        void processDepartments(SqlDataReader reader)
+        void processDepartments(DbDataReader reader)
         {
             var itemDepartmentIdExternal = (int)reader["ItemDepartmentId"];
             var productDepartment = contextMaster.ProductDepartments.FirstOrDefault(id => id.ProductDepartmentIdExternal == itemDepartmentIdExternal.ToString());
             if (productDepartment == null)
             {
-                productDepartment = new ProductDepartment()
+                productDepartment = new MasterData.ProductDepartment()
                 {
                     ProductDepartmentIdExternal = itemDepartmentIdExternal.ToString(),
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted
+                    DeleteCOID = (int)DeleteStates.Active
                 };
                 contextMaster.ProductDepartments.Add(productDepartment);
             }
@@ -185,7 +185,7 @@ namespace DraviNix.Sync
             log(indentForLog + productDepartment);
         }
 
-        void ProcessBrands(SqlDataReader reader)
+        void ProcessBrands(DbDataReader reader)
         {
             string brandName = (string)reader["Description"];
             if (string.IsNullOrEmpty(brandName)) return;
@@ -200,7 +200,7 @@ namespace DraviNix.Sync
                     brandAttribute = CustomAttributeBL.Create();
                     brandAttribute.AttributeType = AttributeTypes.Brand;
                     brandAttribute.Description = brandAttributeDescription;
-                    brandAttribute.VariableTypeCOID = (int)StaticBusinessEnums.CustomAttributeVariableTypes.General;
+                    brandAttribute.VariableTypeCOID = (int)VariableTypes.Lookup;
                     contextMaster.CustomAttributes.Add(brandAttribute);
                     contextMaster.SaveChanges();
                 }
@@ -220,7 +220,7 @@ namespace DraviNix.Sync
                 contextMaster.SaveChanges();
                 var lookup = new Lookup
                 {
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted,
+                    DeleteCOID = (int)DeleteStates.Active,
                     LookupGroup = brandMappingLookupGroup,
                     Description = brandId.ToString(),
                     AdditionalInfo = customAttributeValue.CustomAttributeValueId.ToString()
@@ -229,7 +229,7 @@ namespace DraviNix.Sync
             }
         }
 
-        void processPayments(SqlDataReader reader)
+        void processPayments(DbDataReader reader)
         {
             var description = (string)reader["Description"];
             // Payment methods with an empty description or just "." are ignored.
@@ -239,11 +239,11 @@ namespace DraviNix.Sync
             var paymentMethod = contextMaster.PaymentMethods.FirstOrDefault(pm => pm.PaymentMethodIdExternal == paymentNumber.ToString());
             if (paymentMethod == null)
             {
-                paymentMethod = new PaymentMethod()
+                paymentMethod = new MasterData.PaymentMethod()
                 {
                     PaymentMethodIdExternal = paymentNumber.ToString(),
-                    DeleteCOID = (int)StaticMasterDataEnums.DeleteCodes.NotDeleted,
-                    RoundingModeCOID = (int)StaticBusinessEnums.RoundingModes.ToZero
+                    DeleteCOID = (int)DeleteStates.Active,
+                    RoundingModeCOID = (int)RoundingModes.DoNotRound
                 };
                 contextMaster.PaymentMethods.Add(paymentMethod);
             }
@@ -251,7 +251,7 @@ namespace DraviNix.Sync
             log(indentForLog + paymentNumber);
         }
 
-        void ProcessCompanies(SqlDataReader reader)
+        void ProcessCompanies(DbDataReader reader)
         {
             var externalCompanyId = (int)reader["CompanyId"];
             var DeleteStatus = (Boolean)reader["DeleteCode"];
@@ -272,7 +272,7 @@ namespace DraviNix.Sync
             company.Address = truncate(getValue<string>(reader, "Address"), 50);
             company.Address2 = truncate(getValue<string>(reader, "Address2"), 50);
             company.City = truncate(getValue<string>(reader, "City"), 50);
-            company.DeleteCOID = DeleteStatus == true ? (int)StaticMasterDataEnums.DeleteCodes.Deleted : (int)StaticMasterDataEnums.DeleteCodes.NotDeleted;
+            company.DeleteCOID = DeleteStatus == true ? (int)DeleteStates.Deleted : (int)DeleteStates.Active;
             company.Email = truncate(getValue<string>(reader, "Email"), 50);
             company.Fax = truncate(getValue<string>(reader, "Fax"), 50);
             company.IsSupplier = IsSupplier;
@@ -328,7 +328,7 @@ namespace DraviNix.Sync
         {
             //Get the next header session in V6.
             var HeaderSession = GetScalarOnV6<double>("select max(HeaderSession) from TransactionHeaders", null) + 1;
-            var salesTrans = contextLocal.SalesTransactions.Include(nameof(SalesTransaction.SalesTransactionDetails))
+            var salesTrans = contextLocal.SalesTransactions.Include(nameof(Data.SalesTransaction.SalesTransactionDetails))
                     .Where(st => st.Processed == null).ToList();
             //loop each and send sale
             foreach (var aSale in salesTrans)

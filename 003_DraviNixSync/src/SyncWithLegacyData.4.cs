@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Entity;
-using System.Data.SqlClient;
+using System.Data.Common;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -21,11 +21,11 @@ namespace DraviNix.Sync
         /// It returns true only after commit; any exception rolls back every insert and is logged,
         /// and the method returns false.
         /// </summary>
-        private bool SendSale(SalesTransaction SalesTransactionToSend,
+        private bool SendSale(Data.SalesTransaction SalesTransactionToSend,
             double HeaderSession)
         {
             bool ret = false;
-            SqlTransaction transaction = null;
+            DbTransaction transaction = null;
 
             
             // The new numbers below are read inside this transaction, so the max() reads and the
@@ -100,7 +100,7 @@ namespace DraviNix.Sync
                     $"update transactionheaders set  HeaderState = 0  where headernumber = {headerNumber} and ColRoot = {colRoot} and WsRoot = {wsRoot}", transaction, true);
                 // Lines are handled in the order the collection yields them. Only product lines
                 // and payment lines write rows; the other types are skipped.
-                foreach (SalesTransactionDetail sLine in SalesTransactionToSend.SalesTransactionDetails.ToList())
+                foreach (Data.SalesTransactionDetail sLine in SalesTransactionToSend.SalesTransactionDetails.ToList())
                 {
 
                     switch (sLine.SalesTransactionDetailType)
@@ -110,7 +110,7 @@ namespace DraviNix.Sync
 
                             // First throws if the local product is missing, and that rolls back
                             // the whole sale.
-                            Product item = contextLocal.Products.First(i => i.ProductId == sLine.ProductId);
+                            Data.Product item = contextLocal.Products.First(i => i.ProductId == sLine.ProductId);
                             string itemCode = item.ProductCode;
 
                             // The item code is quoted with single quotes doubled, so a code such
@@ -235,7 +235,7 @@ namespace DraviNix.Sync
                             // First throws if the local payment method is missing.
                             // PaymentMethodIdExternal is written as the back-office payment
                             // number.
-                            PaymentMethod pm = contextLocal.PaymentMethods.First(m => m.PaymentMethodId == sLine.PaymentMethodId);
+                            Data.PaymentMethod pm = contextLocal.PaymentMethods.First(m => m.PaymentMethodId == sLine.PaymentMethodId);
 
 
                             // AmountPayed fills both PayAmount and PayAmountCurr, so the amount is
@@ -315,9 +315,10 @@ namespace DraviNix.Sync
         /// it does a direct unbox, so T must match the column's SQL type exactly.
         /// </summary>
         private T GetScalarOnV6<T>(string commandText,
-            SqlTransaction transaction)
+            DbTransaction transaction)
         {
-            SqlCommand command = new SqlCommand(commandText, connectionExternal);
+            DbCommand command = connectionExternal.CreateCommand();
+            command.CommandText = commandText;
             command.Transaction = transaction;
             var result = command.ExecuteScalar();
             // A null reference from an empty result set is not caught here and would fail in the
@@ -334,9 +335,10 @@ namespace DraviNix.Sync
         /// together with it.
         /// </summary>
         private void ExecuteCommandOnV6(string commandText,
-            SqlTransaction transaction, bool InsertCopyInTmCommands = false)
+            DbTransaction transaction, bool InsertCopyInTmCommands = false)
         {
-            SqlCommand command = new SqlCommand(commandText, connectionExternal);
+            DbCommand command = connectionExternal.CreateCommand();
+            command.CommandText = commandText;
             command.Transaction = transaction;
             command.ExecuteNonQuery();
 
@@ -348,7 +350,8 @@ namespace DraviNix.Sync
                 string commandText2 =
                     $"Insert into tm_commands (Tm_Command, TM_ProcessedState,TM_SHOPMASK, TM_SERVERMASK ) VALUES ('{commandText.Replace("'", "|")}',0, '1','10')";
 
-                SqlCommand command2 = new SqlCommand(commandText2, connectionExternal);
+                DbCommand command2 = connectionExternal.CreateCommand();
+                command2.CommandText = commandText2;
                 command2.Transaction = transaction;
                 command2.ExecuteNonQuery();
 
@@ -360,13 +363,13 @@ namespace DraviNix.Sync
         /// written earlier in the same transaction.
         /// </summary>
         private DataTable GetTableOnV6(string commandText,
-            SqlTransaction transaction)
+            DbTransaction transaction)
         {
-            SqlCommand command = new SqlCommand(commandText, connectionExternal);
+            DbCommand command = connectionExternal.CreateCommand();
+            command.CommandText = commandText;
             command.Transaction = transaction;
-            SqlDataAdapter da = new SqlDataAdapter(command);
             DataTable dt = new DataTable();
-            da.Fill(dt);
+            dt.Load(command.ExecuteReader());
 
             return (dt);
         }
@@ -375,7 +378,7 @@ namespace DraviNix.Sync
         /// Returns the first row, or null when the query gives no rows. Callers that read fields
         /// from it without checking will fail on null.
         /// </summary>
-        private DataRow GetRowOnV6(string commandText, SqlTransaction transaction)
+        private DataRow GetRowOnV6(string commandText, DbTransaction transaction)
         {
             DataTable dt = GetTableOnV6(commandText, transaction);
             return ((dt.Rows.Count > 0) ? dt.Rows[0] : null);

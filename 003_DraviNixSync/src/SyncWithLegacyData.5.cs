@@ -1,5 +1,5 @@
 using System;
-using System.Data.SqlClient;
+using System.Data.Common;
 using Newtonsoft.Json;
 using System.Linq;
 
@@ -251,7 +251,7 @@ order by SupplierId";
         /// Handles the rows of an open reader, so one routine can run a query and hand its rows to
         /// a per-query handler.
         /// </summary>
-        private delegate void processDataFromReader(SqlDataReader reader);
+        private delegate void processDataFromReader(DbDataReader reader);
         #endregion
     }
 }

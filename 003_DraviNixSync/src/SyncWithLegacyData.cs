@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Data.SqlClient;
+using System.Data.Common;
 using log4net;
 using Newtonsoft.Json;
 
@@ -19,12 +19,12 @@ namespace DraviNix.Sync
         const string indentForLog = "       ";
         int colRoot;
         int wsRoot;
-        SqlConnection connectionExternal;
+        DbConnection connectionExternal;
         DraviNixMasterContext contextMaster;
         DraviNixContext contextLocal;
-        object syncSettings;
+        dynamic syncSettings;
         Lookup lookup;
-        SalesTransaction salesTransaction;
+        Data.SalesTransaction salesTransaction;
         List<Tuple<int, int, string>> itemDesciptions;
         bool brandCustomAttributeHasBeenRead;
         CustomAttribute brandAttribute;
@@ -63,7 +63,6 @@ namespace DraviNix.Sync
         /// </summary>
         public log4net.ILog logger { get; set; }
 
-        public delegate void LogDelegate(int type, int row, string column, string extra, string msg);
         /// <summary>
         /// The event is null while no handler is attached, so raising it needs a null check.
         /// </summary>

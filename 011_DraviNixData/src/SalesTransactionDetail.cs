@@ -131,8 +131,8 @@ namespace DraviNix.Data
         }
 
         /// <summary>
-        /// A line in the altered, cancel, correction or completed state is locked. Any other state
-        /// returns Successful with an empty message.
+        /// A line in the corrected, deleted, correction or undeleteable state is locked. Any other
+        /// state returns Succes with an empty message.
         /// </summary>
         public Tuple<ErrorCodes, string> IsUpdateAllowed()
         {
