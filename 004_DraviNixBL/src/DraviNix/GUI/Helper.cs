@@ -15,5 +15,10 @@ namespace DraviNix.GUI
             stream.Seek(0, SeekOrigin.Begin);
             return stream;
         }
+
+        public static void ShowRibbonPreview(XtraReport report)
+        {
+            new ReportPrintTool(report).ShowRibbonPreview();
+        }
     }
 }
