@@ -184,7 +184,7 @@ namespace DraviNix.BL
                 {
                     ar.SetError($"Het journaal met Id {JournalId} bestaat niet");
                 }
-                else if (InvoiceDate < j.BookYear.FromDate || InvoiceDate >= j.BookYear.ToDate)
+                else if (InvoiceDate < j.BookYear.FromDate || InvoiceDate > j.BookYear.ToDate)
                 {
                     ar.SetError($"De factuurdatum ({InvoiceDate:d}) ligt niet in het boekjaar.\r\nJournaal: {j}\r\nBoekjaar: {j.BookYear}");
                 }

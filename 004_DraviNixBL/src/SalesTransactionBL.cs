@@ -1412,6 +1412,7 @@ namespace DraviNix.BL
             if (this.SalesTransaction.CurrentCateringTable != null)
             {
                 SaveCateringTable();
+                localContext.SaveChanges();
             }
             SalesTransaction.CurrentCateringTable = null;
 
@@ -1491,7 +1492,8 @@ namespace DraviNix.BL
             var masterDataSalesTransactionDetails = selectedSalesTransaction.SalesTransactionDetails.Select(x => x as ISalesTransactionDetail).ToList();
 
             // Set the companyHistory
-            draviNixMasterContext.CompanyHistories.AddRange(companyBL.AddCompanyHistory(selectedSalesTransaction, masterDataSalesTransactionDetails));
+            if (selectedSalesTransaction.CustomerId != null)
+                draviNixMasterContext.CompanyHistories.AddRange(companyBL.AddCompanyHistory(selectedSalesTransaction, masterDataSalesTransactionDetails));
 
             // Save the counterbooked sales transaction to the database
             draviNixMasterContext.SalesTransactions.Add(counterbookingSalesTransaction);

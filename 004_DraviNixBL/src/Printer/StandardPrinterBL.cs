@@ -97,7 +97,6 @@ namespace DraviNix.BL.Printer
             // Every option is stored in fields first because the PrintPage handler only receives
             // the graphics and reads the state from them.
             var printDocument1 = new PrintDocument();
-            printDocument1.PrinterSettings.PrinterName = PrinterName;
 
             // PaperSize is in hundredths of an inch: 315 is about 80 mm wide and 4000 is about one
             // metre long, enough for a single continuous page.
@@ -108,6 +107,7 @@ namespace DraviNix.BL.Printer
 
             try
             {
+                printDocument1.PrinterSettings.PrinterName = PrinterName;
                 printDocument1.Print();
                 ar.ActionState = ActionStates.Ok;
 
@@ -215,11 +215,11 @@ namespace DraviNix.BL.Printer
             if (!System.IO.Directory.Exists(pdfFile))
                 System.IO.Directory.CreateDirectory(pdfFile);
 
-            document.PrinterSettings.PrinterName = ParameterBL.PrinterNameForPDF;
             document.PrinterSettings.PrintToFile = true;
             document.PrinterSettings.PrintFileName = pdfFile + FileName;
             try
             {
+                document.PrinterSettings.PrinterName = ParameterBL.PrinterNameForPDF;
                 document.Print();
             }
             catch (Exception ex2)
