@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DraviNix.Winforms;
 using DraviNix.Winforms.Forms;
-using DraviNix.Winforms.Helpers;
 using DraviNix.Winforms.User_Controls;
 
 namespace DraviNix.Pos
@@ -45,19 +44,8 @@ namespace DraviNix.Pos
 
             foreach (var definition in Items)
             {
-                BarItem item;
-                if (definition.BarItemType == BarItemDefinition.BarItemTypes.ToggleSwitch)
-                    item = definition.BarToggleSwitchItem = new BarToggleSwitchItem();
-                else
-                    item = definition.BarButtonItem = new BarButtonItem();
-
-                item.Caption = definition.Caption;
-                item.Hint = definition.ToolTip;
+                var item = BaseRibbon.CreateBarItem(definition);
                 item.TextImageRelation = TextImageRelation.ImageAboveText;
-                if (definition.IconName != null)
-                    item.Image = IconHelper.GetDevexpressIcon(definition.IconName);
-                if (definition.Action != null)
-                    item.ItemClick += definition.Action;
                 toolStrip.Items.Add(item);
             }
 

@@ -248,19 +248,7 @@ namespace DraviNix.Winforms.User_Controls
             var toolStripItems = new List<ToolStripItem>();
             foreach (var definition in Items)
             {
-                BarItem item;
-                if (definition.BarItemType == BarItemDefinition.BarItemTypes.ToggleSwitch)
-                    item = definition.BarToggleSwitchItem = new BarToggleSwitchItem();
-                else
-                    item = definition.BarButtonItem = new BarButtonItem();
-
-                item.Caption = definition.Caption;
-                item.Hint = definition.ToolTip;
-                if (definition.IconName != null)
-                    item.Image = IconHelper.GetDevexpressIcon(definition.IconName);
-                if (definition.Action != null)
-                    item.ItemClick += definition.Action;
-
+                var item = CreateBarItem(definition);
                 addedItems.Add(definition);
                 ApplyFormState(definition);
                 toolStripItems.Add(item);
@@ -268,6 +256,26 @@ namespace DraviNix.Winforms.User_Controls
 
             addedGroups.Add(AddGroupBox(Caption, toolStripItems.ToArray()));
             return addedGroups.Count - 1;
+        }
+
+        /// <summary>
+        /// The item a definition describes, also stored back in the definition.
+        /// </summary>
+        public static BarItem CreateBarItem(BarItemDefinition definition)
+        {
+            BarItem item;
+            if (definition.BarItemType == BarItemDefinition.BarItemTypes.ToggleSwitch)
+                item = definition.BarToggleSwitchItem = new BarToggleSwitchItem();
+            else
+                item = definition.BarButtonItem = new BarButtonItem();
+
+            item.Caption = definition.Caption;
+            item.Hint = definition.ToolTip;
+            if (definition.IconName != null)
+                item.Image = IconHelper.GetDevexpressIcon(definition.IconName);
+            if (definition.Action != null)
+                item.ItemClick += definition.Action;
+            return item;
         }
 
         /// <summary>
