@@ -402,8 +402,8 @@ namespace DraviNix.Pos
 
         private void vatNumberTextEdit_Validated(object sender, EventArgs e)
         {
-            // Empty VAT numbers are never checked for duplicates.
-            if (string.IsNullOrEmpty(SelectedCustomer.VatNumber))
+            // Empty VAT numbers are never checked for duplicates, nor is an empty list.
+            if (string.IsNullOrEmpty(SelectedCustomer?.VatNumber))
                 return;
 
             // The comparison ignores case and skips the customer itself by CompanyId. It searches

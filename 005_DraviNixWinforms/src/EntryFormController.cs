@@ -530,7 +530,8 @@ namespace DraviNix.Winforms
             if (!string.IsNullOrEmpty(FieldName))
             {
                 // Check boxes bind their Checked property. Every other control binds EditValue.
-                // Formatting is turned on for all bindings.
+                // Formatting is turned on for all bindings. An empty editor stores null, as .NET
+                // does for DBNull; Mono would try to store DBNull itself.
                 if (c is Controls.CheckBox)
                 {
                     if (ClearExistingBindings)
@@ -541,7 +542,7 @@ namespace DraviNix.Winforms
                 {
                     if (ClearExistingBindings)
                         c.DataBindings.Clear();
-                    c.DataBindings.Add("EditValue", SelectedBindingSource, FieldName, true);
+                    c.DataBindings.Add("EditValue", SelectedBindingSource, FieldName, true).Parse += (sender, e) => { if (e.Value == DBNull.Value) e.Value = null; };
                 }
                 c.Tag = FieldName;
 

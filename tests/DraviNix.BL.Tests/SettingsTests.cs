@@ -40,7 +40,7 @@ namespace DraviNix.BL.Tests
         [Fact]
         public void PlainPasswordsAreHashedAndTheFileRewritten()
         {
-            TillFixture.WriteProfile(folder, "kassa_db", "master_db");
+            BackOffice.WriteProfile(folder, "kassa_db", "master_db");
 
             Settings.LoadActiveProfile(TillFixture.Logger);
 
@@ -50,11 +50,11 @@ namespace DraviNix.BL.Tests
                 Assert.Equal(JTokenType.Null, connection["Password"].Type);
                 Assert.DoesNotContain("dravinix", (string)connection["PasswordHash"]);
             }
-            Assert.Equal(TillFixture.ConnectionString("kassa_db"), Settings.ActiveProfile.ConnectionLocalDb.ConnectionString);
+            Assert.Equal(BackOffice.ConnectionString("kassa_db"), Settings.ActiveProfile.ConnectionLocalDb.ConnectionString);
 
             // The rewritten file gives the same connection strings when it is read again.
             Settings.LoadActiveProfile(TillFixture.Logger);
-            Assert.Equal(TillFixture.ConnectionString("master_db"), Settings.ActiveProfile.ConnectionMasterDb.ConnectionString);
+            Assert.Equal(BackOffice.ConnectionString("master_db"), Settings.ActiveProfile.ConnectionMasterDb.ConnectionString);
             Assert.Equal("dravinix", Settings.ActiveProfile.ConnectionMasterDb.PasswordExtractedFromConnectionString);
         }
 
@@ -63,14 +63,14 @@ namespace DraviNix.BL.Tests
         [InlineData(WorkingEnvironments.Master)]
         public void ValidateSetsBothConnectionStrings(WorkingEnvironments environment)
         {
-            TillFixture.WriteProfile(folder, "kassa_db", "master_db");
+            BackOffice.WriteProfile(folder, "kassa_db", "master_db");
             Settings.LoadActiveProfile(TillFixture.Logger);
             DraviNixContext.ConnectionString = DraviNixMasterContext.ConnectionString = null;
 
             Assert.True(Settings.Validate(environment).IsSucces);
 
-            Assert.Equal(TillFixture.ConnectionString("kassa_db"), DraviNixContext.ConnectionString);
-            Assert.Equal(TillFixture.ConnectionString("master_db"), DraviNixMasterContext.ConnectionString);
+            Assert.Equal(BackOffice.ConnectionString("kassa_db"), DraviNixContext.ConnectionString);
+            Assert.Equal(BackOffice.ConnectionString("master_db"), DraviNixMasterContext.ConnectionString);
             // Only the till gets a PosGuid, kept in the file.
             var posGuid = Settings.Load().Profiles[0].PosGuid;
             Assert.Equal(environment == WorkingEnvironments.Local, posGuid != null);
@@ -83,7 +83,7 @@ namespace DraviNix.BL.Tests
         [InlineData(WorkingEnvironments.Master, "kassa_db", null)]
         public void ValidateFailsOnAMissingConnection(WorkingEnvironments environment, string localDatabase, string masterDatabase)
         {
-            TillFixture.WriteProfile(folder, localDatabase, masterDatabase);
+            BackOffice.WriteProfile(folder, localDatabase, masterDatabase);
             Settings.LoadActiveProfile(TillFixture.Logger);
 
             var result = Settings.Validate(environment);
@@ -94,7 +94,7 @@ namespace DraviNix.BL.Tests
         [Fact]
         public void ValidateFailsWhenTheSelectedProfileDoesNotExist()
         {
-            TillFixture.WriteProfile(folder, "kassa_db", "master_db");
+            BackOffice.WriteProfile(folder, "kassa_db", "master_db");
             Settings.LoadActiveProfile(TillFixture.Logger, "Backoffice");
 
             Assert.True(Settings.Validate(WorkingEnvironments.Master).HasErrors);

@@ -3,6 +3,7 @@ using System.Linq;
 using DraviNix.Data;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
+using DraviNix.Testing;
 using Xunit;
 
 namespace DraviNix.BL.Tests
@@ -51,7 +52,7 @@ namespace DraviNix.BL.Tests
         [Fact]
         public void ARefundPaysTheReturnedGoodsBackInCash()
         {
-            var ticketsBefore = Till.TicketFiles();
+            var ticketsBefore = Tickets.Files();
             using (var till = new Till())
             {
                 till.Sale.ProcessEntry("", SalesActions.Refund);
@@ -66,7 +67,7 @@ namespace DraviNix.BL.Tests
                 Assert.Equal((backOffice.CashId, -18m), (back.PaymentMethodId.Value, back.AmountPayed.Value));
                 Assert.Equal(-1, refund.SalesTransactionDetails.Single(d => d.ProductId == backOffice.CakeId).Quantity);
             }
-            var ticket = Till.NextTicket(ticketsBefore);
+            var ticket = Tickets.Next(ticketsBefore);
             Assert.Contains("Taart", ticket);
             Assert.Contains("Terug", ticket);
         }
@@ -166,14 +167,14 @@ namespace DraviNix.BL.Tests
         public void AClosedTicketIsPrintedAgain()
         {
             int number = Till.SellForCash(BackOffice.BreadBarcode, BackOffice.CoffeeCode);
-            var ticketsBefore = Till.TicketFiles();
+            var ticketsBefore = Tickets.Files();
             using (var till = new Till())
             {
                 // The search screen's "Herdruk" on the selected sale.
                 till.Sale.SalesTransaction = SalesTransactionBL.SalesTransactionQuery(till.Context).Single(st => st.SalesTicketNumber == number);
                 till.Sale.RePrintTicket(till.Context);
             }
-            var ticket = Till.NextTicket(ticketsBefore);
+            var ticket = Tickets.Next(ticketsBefore);
             Assert.Contains("Grijs brood", ticket);
             Assert.Contains("Koffie", ticket);
             Assert.Contains("Cash", ticket);

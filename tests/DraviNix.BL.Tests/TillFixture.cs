@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using DraviNix.Data;
-using DraviNix.GenericData;
-using DraviNix.MasterData;
 using log4net;
 using Xunit;
 
@@ -29,13 +27,9 @@ namespace DraviNix.BL.Tests
             Folder = Path.Combine(Path.GetTempPath(), "dravinix_bl_tests_" + id);
             LocalDatabase = "dravinix_bl_local_" + id;
             MasterDatabase = "dravinix_bl_master_" + id;
-            Directory.CreateDirectory(Folder);
-            WriteProfile(Folder, LocalDatabase, MasterDatabase);
             try
             {
-                UseProfile();
-                Data.Migrations.Migrate.UpDate();
-                MasterData.Migrations.Migrate.UpDate(Logger);
+                BackOffice.CreateDatabases(Folder, LocalDatabase, MasterDatabase);
             }
             catch
             {
@@ -44,31 +38,11 @@ namespace DraviNix.BL.Tests
             }
         }
 
-        public static string ConnectionString(string database) => $"server=127.0.0.1;database={database};uid=dravinix;pwd=dravinix";
-
-        /// <summary>
-        /// Writes a Settings.json with one active profile "Kassa" whose passwords are plain text,
-        /// as a user would type them.
-        /// </summary>
-        public static void WriteProfile(string folder, string localDatabase, string masterDatabase)
-        {
-            string connection(string database) => database == null ? "null"
-                : $@"{{ ""ConnectionStringWithoutPassword"": ""server=127.0.0.1;database={database};uid=dravinix"", ""Password"": ""dravinix"" }}";
-            File.WriteAllText(Path.Combine(folder, Settings.FileName),
-                $@"{{ ""ActiveProfileName"": ""Kassa"", ""Profiles"": [ {{ ""Name"": ""Kassa"", ""ConnectionLocalDb"": {connection(localDatabase)}, ""ConnectionMasterDb"": {connection(masterDatabase)} }} ] }}");
-        }
-
         /// <summary>
         /// Makes the fixture's folder current again and loads and validates its profile for the
         /// till, which sets both contexts' connection strings.
         /// </summary>
-        public void UseProfile()
-        {
-            Environment.CurrentDirectory = Folder;
-            Settings.LoadActiveProfile(Logger);
-            var result = Settings.Validate(WorkingEnvironments.Local);
-            if (result.HasErrors) throw new InvalidOperationException(result.Message);
-        }
+        public void UseProfile() => BackOffice.UseProfile(Folder);
 
         /// <summary>
         /// Adds the codes missing from the local database, as the sync copies them from the master.
@@ -86,12 +60,7 @@ namespace DraviNix.BL.Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = Path.GetTempPath();
-            DraviNixContext.ConnectionString = ConnectionString(LocalDatabase);
-            using (var context = new DraviNixContext())
-                if (context.Database.Exists()) context.Database.Delete();
-            DraviNixMasterContext.ConnectionString = ConnectionString(MasterDatabase);
-            using (var context = new DraviNixMasterContext())
-                if (context.Database.Exists()) context.Database.Delete();
+            BackOffice.DropDatabases(LocalDatabase, MasterDatabase);
             Directory.Delete(Folder, true);
         }
     }

@@ -6,6 +6,7 @@ using DraviNix.BL.Printer;
 using DraviNix.Data;
 using DraviNix.GenericData;
 using DraviNix.MasterData;
+using DraviNix.Testing;
 using Xunit;
 
 namespace DraviNix.BL.Tests
@@ -32,8 +33,8 @@ namespace DraviNix.BL.Tests
         [Fact]
         public void ASaleGoesFromTheFirstScanToAPrintedTicket()
         {
-            var ticketsBefore = Till.TicketFiles();
-            var pulsesBefore = Till.DrawerPulses();
+            var ticketsBefore = Tickets.Files();
+            var pulsesBefore = Tickets.DrawerPulses();
             int number;
             using (var context = new DraviNixContext())
                 number = context.NextNumbers.FirstOrDefault(n => n.Group == "SalesTicketNumber")?.Value ?? 1;
@@ -75,10 +76,10 @@ namespace DraviNix.BL.Tests
                 Assert.Equal((2.40m, 0.02m), (cash.AmountPayed.Value, cash.PaymentRoundingDifference.Value));
             }
 
-            var ticket = Till.NextTicket(ticketsBefore);
+            var ticket = Tickets.Next(ticketsBefore);
             foreach (var line in new[] { "Vendor nv", "Grijs brood", "Koffie", "Lijnkorting 10%", "Globale korting", "Totaal", "5 cent afronding", "Bon IN", "Bancontact", "Cash", "Bedankt en tot ziens" })
                 Assert.Contains(line, ticket);
-            Assert.Equal(new byte[] { 0x07 }, File.ReadAllBytes(Till.DrawerPulses().Except(pulsesBefore).Single()));
+            Assert.Equal(new byte[] { 0x07 }, File.ReadAllBytes(Tickets.DrawerPulses().Except(pulsesBefore).Single()));
         }
 
         [Fact]
@@ -93,20 +94,20 @@ namespace DraviNix.BL.Tests
                 new SalesTransactionBL(context, "1.0") { SalesTransaction = stored }.ReProcesSalesTransaction(false);
                 var printer = new StandardPrinterBL(context);
                 Assert.Equal(BackOffice.TicketPrinter, printer.PrinterName);
-                var ticketsBefore = Till.TicketFiles();
-                var pulsesBefore = Till.DrawerPulses();
+                var ticketsBefore = Tickets.Files();
+                var pulsesBefore = Tickets.DrawerPulses();
 
                 var printed = printer.PrintTicket(stored, false);
                 var bitmap = printer.PrintToBitmap(stored);
                 printer.OpenDrawer();
 
                 Assert.False(printed.HasWarnings, printed.Message);
-                var ticket = Till.NextTicket(ticketsBefore);
+                var ticket = Tickets.Next(ticketsBefore);
                 Assert.Contains("Grijs brood", ticket);
                 Assert.Contains("Totaal", ticket);
                 // The bitmap holds the whole width of the ticket, the column of the amounts included.
                 Assert.True(Ink(bitmap, 208, 268), "no amounts drawn");
-                Assert.Equal(new byte[] { 0x07 }, File.ReadAllBytes(Till.DrawerPulses().Except(pulsesBefore).Single()));
+                Assert.Equal(new byte[] { 0x07 }, File.ReadAllBytes(Tickets.DrawerPulses().Except(pulsesBefore).Single()));
 
                 printer.PrinterName = "Geen printer";
                 Assert.True(printer.PrintTicket(stored, false).HasWarnings);
