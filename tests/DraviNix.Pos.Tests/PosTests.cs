@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -15,6 +16,7 @@ namespace DraviNix.Pos.Tests
     public class PosTests
     {
         private readonly BackOffice backOffice;
+        private readonly List<string> firstStart;
 
         public PosTests(PosFixture fixture)
         {
@@ -22,8 +24,6 @@ namespace DraviNix.Pos.Tests
             firstStart = fixture.FirstStart;
             BackOffice.UseProfile(fixture.Folder);
         }
-
-        private readonly List<string> firstStart;
 
         private static TextBox Entry(SalesForm sale) => Ui.Find<TextBox>(sale, "textBoxEntry");
 
@@ -33,7 +33,7 @@ namespace DraviNix.Pos.Tests
         /// <summary>
         /// The menu of a started till with its sale screen opened.
         /// </summary>
-        private static void AtTheTill(System.Action<MenuForm, SalesForm> cashier)
+        private static void AtTheTill(Action<MenuForm, SalesForm> cashier)
         {
             using (var menu = new MenuForm())
             {

@@ -15,9 +15,9 @@ namespace DraviNix.Pos.Tests
 {
     /// <summary>
     /// Drives the till's screens as a cashier does, on a thread of its own with a WinForms message
-    /// loop: clicking buttons and ribbon items, typing into the focused box. The code shows its
-    /// messages with MessageBox.Show; under Mono a message box is a form in Application.OpenForms,
-    /// so a timer keeps its text and answers OK or Yes.
+    /// loop: clicking buttons and ribbon items, typing into boxes, moving through grids. The code
+    /// shows its messages with MessageBox.Show; under Mono a message box is a form in
+    /// Application.OpenForms, so a timer keeps its text and answers OK or Yes.
     /// </summary>
     public static class Ui
     {
