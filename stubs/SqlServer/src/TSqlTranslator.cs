@@ -3,7 +3,9 @@
 // as the code uses it: GO between batches, [name] and "name" quoting (folded to lower case), N'...',
 // GETDATE()/SYSDATETIME()/GETUTCDATE()/NEWID()/ISNULL/LEN/SERVERPROPERTY, COUNT as int, + next to a
 // string literal, SQL Server type names in CAST, TOP n, IF [NOT] EXISTS (...) statement, CREATE OR
-// ALTER VIEW and UPDATE ... SET ... FROM <the same table> JOIN ....
+// ALTER VIEW, UPDATE ... SET ... FROM <the same table> JOIN ..., a string literal as column alias
+// (AS 'name'), ^ as exclusive or, and DATEADD/DATEDIFF/DATENAME (functions of DatabaseSetup, their
+// date part passed as text).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -193,6 +195,7 @@ namespace SqlServerStandIn
                     if ((p >= 0 && t[p].Kind == Kind.String) || (n < t.Count && t[n].Kind == Kind.String)) tok.Text = "||";
                     continue;
                 }
+                if (tok.IsSymbol("^")) { tok.Text = "#"; continue; }
                 if (tok.Kind != Kind.Word) continue;
                 int next = Next(t, i);
                 bool call = next < t.Count && t[next].IsSymbol("(");
@@ -236,11 +239,19 @@ namespace SqlServerStandIn
                             t.Insert(close + 1, new Token(Kind.Space, " AS integer)"));
                         }
                         break;
+                    case "DATEADD":
+                    case "DATEDIFF":
+                    case "DATENAME":
+                        int part = Next(t, next);
+                        if (call && part < t.Count && t[part].Kind == Kind.Word) t[part] = new Token(Kind.String, PgNames.Literal(t[part].Text.ToLowerInvariant()));
+                        break;
                     case "CAST":
                         if (call) castDepths.Push(depth + 1);
                         break;
                     case "AS":
-                        if (castDepths.Count > 0 && castDepths.Peek() == depth && next < t.Count && t[next].Kind == Kind.Word
+                        if (next < t.Count && t[next].Kind == Kind.String)
+                            t[next] = new Token(Kind.Name, PgNames.Quote(t[next].Text.Substring(1, t[next].Text.Length - 2).Replace("''", "'")));
+                        else if (castDepths.Count > 0 && castDepths.Peek() == depth && next < t.Count && t[next].Kind == Kind.Word
                             && TypeNames.TryGetValue(t[next].Text, out var pgType))
                         {
                             int after = Next(t, next);
