@@ -178,10 +178,11 @@ namespace SqlServerStandIn
             var table = new DataTable("SchemaTable");
             table.Columns.Add("ColumnName", typeof(string));
             table.Columns.Add("ColumnOrdinal", typeof(int));
+            table.Columns.Add("ColumnSize", typeof(int));
             table.Columns.Add("DataType", typeof(Type));
             table.Columns.Add("DataTypeName", typeof(string));
             table.Columns.Add("AllowDBNull", typeof(bool));
-            for (int i = 0; i < FieldCount; i++) table.Rows.Add(GetName(i), i, GetFieldType(i), GetDataTypeName(i), true);
+            for (int i = 0; i < FieldCount; i++) table.Rows.Add(GetName(i), i, -1, GetFieldType(i), GetDataTypeName(i), true);
             return table;
         }
 
