@@ -1,9 +1,13 @@
 // Stand-in for SQL Server (served here by PostgreSQL through Npgsql): the command. SQL written by
 // the stand-in itself (queries, saves, migrations) starts with a marker and runs as it is; any other
-// text is SQL Server's dialect (raw SQL the code gives to EF) and is translated before it runs.
+// text is SQL Server's dialect (raw SQL the code gives to EF) and is translated before it runs. A
+// duplicate key comes back as SQL Server's SqlException.
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Npgsql;
@@ -75,18 +79,41 @@ namespace SqlServerStandIn
         T Run<T>(Func<T> execute)
         {
             PrepareInner();
-            if (!InTransaction) return execute();
-            _inner.CommandText = "SAVEPOINT __standin;\n" + _inner.CommandText + "\n;\nRELEASE SAVEPOINT __standin";
+            bool savepoint = InTransaction;
+            if (savepoint) _inner.CommandText = "SAVEPOINT __standin;\n" + _inner.CommandText + "\n;\nRELEASE SAVEPOINT __standin";
             try
             {
                 return execute();
             }
-            catch (PostgresException)
+            catch (PostgresException e)
             {
-                using (var undo = new NpgsqlCommand("ROLLBACK TO SAVEPOINT __standin; RELEASE SAVEPOINT __standin", _connection.Inner, _transaction.Inner))
-                    undo.ExecuteNonQuery();
+                if (savepoint)
+                    using (var undo = new NpgsqlCommand("ROLLBACK TO SAVEPOINT __standin; RELEASE SAVEPOINT __standin", _connection.Inner, _transaction.Inner))
+                        undo.ExecuteNonQuery();
+                if (e.SqlState == PostgresErrorCodes.UniqueViolation) throw DuplicateKey(e);
                 throw;
             }
+        }
+
+        // A duplicate key is reported as SQL Server does: a SqlException numbered 2627 for a primary
+        // key or unique constraint, 2601 for a unique index.
+        SqlException DuplicateKey(PostgresException e)
+        {
+            bool constraint;
+            using (var check = new NpgsqlCommand("SELECT EXISTS (SELECT 1 FROM pg_constraint c JOIN pg_namespace n ON n.oid = c.connamespace WHERE c.conname = @name AND n.nspname = @schema)",
+                _connection.Inner, InTransaction ? _transaction.Inner : null))
+            {
+                check.Parameters.AddWithValue("name", e.ConstraintName ?? "");
+                check.Parameters.AddWithValue("schema", e.SchemaName ?? "");
+                constraint = (bool)check.ExecuteScalar();
+            }
+            var error = typeof(SqlError).GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance)
+                .First(c => c.GetParameters().Length == 8 && c.GetParameters()[7].ParameterType == typeof(Exception))
+                .Invoke(new object[] { constraint ? 2627 : 2601, (byte)1, (byte)14, _connection.DataSource, e.MessageText + " " + e.Detail, "", 1, e });
+            var errors = (SqlErrorCollection)Activator.CreateInstance(typeof(SqlErrorCollection), true);
+            typeof(SqlErrorCollection).GetMethod("Add", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(errors, new[] { error });
+            return (SqlException)typeof(SqlException).GetMethod("CreateException", BindingFlags.NonPublic | BindingFlags.Static, null,
+                new[] { typeof(SqlErrorCollection), typeof(string) }, null).Invoke(null, new object[] { errors, _connection.ServerVersion });
         }
 
         public override int ExecuteNonQuery()
