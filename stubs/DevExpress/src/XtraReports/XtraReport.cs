@@ -1,6 +1,7 @@
 // Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as a plain
-// text listing of its title, parameters and data rows, shown in a preview form or written as PDF.
-// A layout saves as XML naming the report class, its parameters and data source.
+// text listing of its title, parameters and data rows (of an object or a SQL data source), shown in
+// a preview form or written as PDF. A layout saves as XML naming the report class, its parameters
+// and data source.
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.DataAccess.Sql;
@@ -15,6 +16,7 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -49,19 +51,19 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>
-        /// Each data row is a block of "field: value" lines: the fields the detail band binds as
-        /// "[Field]", or else the row's simple properties.
+        /// Each data row is a block of "field: value" lines: the fields "[Field]" the detail band's
+        /// bindings name, or else the row's simple properties.
         /// </summary>
         internal List<string> DocumentLines()
         {
             var lines = new List<string> { DisplayName ?? GetType().Name, "" };
             foreach (var parameter in Parameters.Where(p => p.Value != null))
                 lines.Add((parameter.Description ?? parameter.Name) + ": " + Convert.ToString(parameter.Value, CultureInfo.CurrentCulture));
-            var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource : DataSource;
+            var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource
+                : DataSource is SqlDataSource sqlDataSource ? sqlDataSource.Fill(DataMember, Parameters).DefaultView : DataSource;
             if (!(data is IEnumerable rows) || data is string) return lines;
             var fields = Bands.OfType<DetailBand>().SelectMany(b => b.Controls).SelectMany(c => c.ExpressionBindings)
-                .Select(b => b.Expression.Trim()).Where(e => e.StartsWith("[") && e.EndsWith("]") && e.IndexOf(']') == e.Length - 1)
-                .Select(e => e.Substring(1, e.Length - 2)).Distinct().ToList();
+                .SelectMany(b => Regex.Matches(b.Expression, @"\[([^\[\]]+)\]").Cast<Match>()).Select(m => m.Groups[1].Value).Distinct().ToList();
             foreach (var row in rows)
             {
                 lines.Add("");
