@@ -63,7 +63,7 @@ namespace DraviNix.Testing
             throw new TimeoutException("No ticket came out of the printer " + BackOffice.TicketPrinter);
         }
 
-        private static string PdfText(string file)
+        public static string PdfText(string file)
         {
             var text = Run("pdftotext", $"-layout \"{file}\" -");
             return text.Trim().Length > 0 ? text : null;
