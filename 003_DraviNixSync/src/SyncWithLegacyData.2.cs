@@ -169,8 +169,8 @@ namespace DraviNix.Sync
                 {
                     log("     Inner exception: " + ex.InnerException.Message);
                 }
-                // A read failure ends the whole pass; rows already saved stay saved.
-                contextMaster.RollBack();
+                // A read failure ends the whole pass; rows already saved stay saved, and the failed
+                // row's context is already disposed.
             }
             finally
             {
@@ -481,7 +481,7 @@ namespace DraviNix.Sync
 
             // Picture 
             String pictureName = (string)reader["ItemMainPicture"];
-            var path = pictureLocation + "\\" + pictureName;
+            var path = System.IO.Path.Combine(pictureLocation, pictureName);
             // Missing files and empty picture names are skipped silently; a picture already
             // attached under the same file name is not loaded again.
             if (!String.IsNullOrEmpty(pictureName) && System.IO.File.Exists(path))

@@ -145,7 +145,7 @@ order by th.headerdatecreate, v1_doc
         {
             // Only stock-managed, undeleted items with a nonzero quantity are read. The
             // description join is inner, so an item without a language-1 description is left out
-            // entirely.
+            // entirely; of its versions only the latest is joined, as in getItemDescriptionQuery.
             return @"
 Select itq.ItemQtyCollect as WarehouseId, Ite.ItemExtCode ,  Ite.ItemExtShort , Ite.ItemExtDesc  , Itm_d.MultiDescription as Itm_Desc   , Itm.ItemMainDesc2 , Itm.ItemMainPackSale , Itm.ItemMainType   , ItS.ItemStockBrut as StockBrut , ItS.ItemStockNet as stocknet , Its.ItemStockQty as StockQty , Br.BrandCode , Fa.Familycode , se.SeasonCode  FROM  ItemExts as Ite 
  INNER JOIN ItemMains AS Itm ON (ite.ItemExtMainWs = itm.WsRoot AND ite.ItemExtMainCol = itm.ColRoot AND ite.ItemExtMain = itm.ItemMainNumber) 
@@ -155,6 +155,8 @@ Select itq.ItemQtyCollect as WarehouseId, Ite.ItemExtCode ,  Ite.ItemExtShort , 
  inner join Descriptions as Itm_D on ( Itm_D.MultiCode = Itm.ItemMainnumber and Itm_D.Multicodecol = Itm.colroot and Itm_D.Multicodews = Itm.Wsroot )  
  INNER JOIN ItemQties AS itq ON  (itq.ItemQtyItemExtWs = ite.WsRoot AND itq.ItemQtyItemExtCol = ite.ColRoot AND itq.ItemQtyItemExt = ite.ItemExtNumber)  INNER JOIN ItemStocks AS its ON (its.ItemStockItemQtyWs = itq.WsRoot AND its.ItemStockItemQtyCol = itq.ColRoot AND its.ItemStockItemQty = itq.ItemQtyNumber ) 
   where  itm.ItemMainStock =1  and Itm.ColDelete = 0 and Ite.ColDelete = 0  and Itm_D.MultiTable  = 5  and Itm_D.MultiLang = 1 and Itm_D.MultiLangCol = 0 and Itm_D.MultiLangws = 0 and Its.ItemStockQty <> 0  
+  and (Itm_D.MultiNumber * 100 + Itm_D.ColRoot * 10 + Itm_D.WsRoot) IN (SELECT MAX(MultiNumber * 100 + ColRoot * 10 + WsRoot) FROM Descriptions
+    WHERE MultiTable = 5 AND MultiDescription <> '' GROUP BY MultiCode, MultiCodeCol, MultiCodeWs, MultiLang)
   order by ite.ItemExtCode, WarehouseId
 ";
         }

@@ -9,13 +9,17 @@ using DraviNix.MasterData;
 namespace DraviNix.Testing
 {
     /// <summary>
-    /// Prepares a folder and the databases of a till on this machine (BackOffice.Prepare), or adds
-    /// a product to the back office of the folder's profile.
+    /// Prepares a folder and the databases of a till on this machine (BackOffice.Prepare), adds
+    /// a product to the back office of the folder's profile, or syncs that back office with a legacy
+    /// (V6) database (LegacySync).
     /// </summary>
     internal static class Program
     {
         private const string Usage = "DraviNix.BackOffice.exe <folder> [<local database> [<master database>]]\n"
-            + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>";
+            + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>\n"
+            + "DraviNix.BackOffice.exe <folder> legacy-sync [send]";
+
+        private const string LegacyDatabase = "DraviNixV6";
 
         private static int Main(string[] args)
         {
@@ -39,6 +43,16 @@ namespace DraviNix.Testing
                     context.SaveChanges();
                     Console.WriteLine($"Product #{product.ProductId} {product.ProductCode} {product.Description}");
                 }
+                return 0;
+            }
+
+            if (args.Length > 1 && args[1] == "legacy-sync")
+            {
+                // The legacy database is made anew before getting; sending goes to the one there is.
+                BackOffice.UseProfile(folder);
+                if (args.Length == 2) LegacySync.CreateDatabase(LegacyDatabase);
+                foreach (var line in LegacySync.Run(LegacyDatabase, Path.Combine(folder, "pics"), args.Length == 3 && args[2] == "send"))
+                    Console.WriteLine(line);
                 return 0;
             }
 

@@ -2,7 +2,7 @@
 // SQL the code hands to EF (Database.SqlQuery, ExecuteSqlCommand, a migration's Sql()), taken as far
 // as the code uses it: GO between batches, [name] and "name" quoting (folded to lower case), N'...',
 // GETDATE()/SYSDATETIME()/GETUTCDATE()/NEWID()/ISNULL/LEN/SERVERPROPERTY, COUNT as int, + next to a
-// string literal, SQL Server type names in CAST, TOP n, IF [NOT] EXISTS (...) statement, CREATE OR
+// string literal, SQL Server type names in CAST and CREATE TABLE, TOP n, IF [NOT] EXISTS (...) statement, CREATE OR
 // ALTER VIEW and UPDATE ... SET ... FROM <the same table> JOIN ....
 using System;
 using System.Collections.Generic;
@@ -176,7 +176,7 @@ namespace SqlServerStandIn
         static List<Token> Normalize(List<Token> t)
         {
             var castDepths = new Stack<int>();
-            int depth = 0;
+            int depth = 0, columnDepth = -1;
             for (int i = 0; i < t.Count; i++)
             {
                 var tok = t[i];
@@ -184,6 +184,7 @@ namespace SqlServerStandIn
                 if (tok.IsSymbol(")"))
                 {
                     if (castDepths.Count > 0 && castDepths.Peek() == depth) castDepths.Pop();
+                    if (depth == columnDepth) columnDepth = -1;
                     depth--;
                     continue;
                 }
@@ -195,6 +196,13 @@ namespace SqlServerStandIn
                 }
                 if (tok.Kind != Kind.Word) continue;
                 int next = Next(t, i);
+                // A column's type in CREATE TABLE (...): the word after "(" or "," and the column's name.
+                if (depth == columnDepth && Previous(t, i) >= 0 && Previous(t, Previous(t, i)) >= 0
+                    && t[Previous(t, Previous(t, i))].Kind == Kind.Symbol && (t[Previous(t, Previous(t, i))].Text == "(" || t[Previous(t, Previous(t, i))].Text == ","))
+                {
+                    MapType(t, i);
+                    continue;
+                }
                 bool call = next < t.Count && t[next].IsSymbol("(");
                 switch (tok.Text.ToUpperInvariant())
                 {
@@ -239,20 +247,12 @@ namespace SqlServerStandIn
                     case "CAST":
                         if (call) castDepths.Push(depth + 1);
                         break;
+                    case "TABLE":
+                        if (Previous(t, i) >= 0 && t[Previous(t, i)].Is("CREATE")) columnDepth = depth + 1;
+                        break;
                     case "AS":
-                        if (castDepths.Count > 0 && castDepths.Peek() == depth && next < t.Count && t[next].Kind == Kind.Word
-                            && TypeNames.TryGetValue(t[next].Text, out var pgType))
-                        {
-                            int after = Next(t, next);
-                            bool max = false;
-                            if (after < t.Count && t[after].IsSymbol("("))
-                            {
-                                int close = Closing(t, after);
-                                max = t.Skip(after).Take(close - after).Any(x => x.Is("max"));
-                                if (max || pgType == "bytea" || pgType == "timestamp" || pgType.StartsWith("numeric")) t.RemoveRange(after, close - after + 1);
-                            }
-                            t[next].Text = max ? "text" : pgType;
-                        }
+                        if (castDepths.Count > 0 && castDepths.Peek() == depth && next < t.Count && t[next].Kind == Kind.Word)
+                            MapType(t, next);
                         break;
                     case "ALTER":
                         if (next < t.Count && t[next].Is("VIEW"))
@@ -265,6 +265,21 @@ namespace SqlServerStandIn
                 }
             }
             return t;
+        }
+
+        // A SQL Server type name at t[type], with its length or precision where PostgreSQL's type takes none.
+        static void MapType(List<Token> t, int type)
+        {
+            bool known = TypeNames.TryGetValue(t[type].Text, out var pgType);
+            int after = Next(t, type);
+            bool max = false;
+            if (after < t.Count && t[after].IsSymbol("("))
+            {
+                int close = Closing(t, after);
+                max = t.Skip(after).Take(close - after).Any(x => x.Is("max"));
+                if (max || known && (pgType == "bytea" || pgType == "timestamp" || pgType.StartsWith("numeric"))) t.RemoveRange(after, close - after + 1);
+            }
+            if (known || max) t[type].Text = max ? "text" : pgType;
         }
 
         static void RemoveCall(List<Token> t, int word, int open)
