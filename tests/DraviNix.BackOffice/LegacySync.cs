@@ -32,7 +32,8 @@ namespace DraviNix.Testing
         /// <summary>
         /// Runs the sync with every step on (parameter 8004). Getting and sending the sales exclude
         /// each other in Sync(): with send, the till's sales go to the legacy database instead of
-        /// its sales coming in. Pictures are read from pictureLocation. Returns the lines it logged.
+        /// its sales coming in, and its open receptions and stock, taken already, stay out.
+        /// Pictures are read from pictureLocation. Returns the lines it logged.
         /// </summary>
         public static List<string> Run(string database, string pictureLocation, bool send = false)
         {
@@ -41,7 +42,7 @@ namespace DraviNix.Testing
             {
                 ColRoot = 1, WsRoot = 1, PictureLocation = pictureLocation, SyncMasterData = true, SyncShops = true, SyncBrands = true,
                 SyncCustomers = true, SyncSuppliers = true, SyncPaymentMethods = true, SyncProducts = true, SyncProductSuppliers = true,
-                GetSales = !send, SendSales = send, GetReceptions = true, GetStock = true
+                GetSales = !send, SendSales = send, GetReceptions = !send, GetStock = !send
             });
             ParameterBL.Save();
             // The back office's first user is logged in, as in BackOffice.SetUpMaster.

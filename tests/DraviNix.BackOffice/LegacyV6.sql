@@ -84,9 +84,10 @@ INSERT INTO dbo.Descriptions VALUES
   (17, 1, 1, 1, 1, 1, 82, 2, 0, 0, 'Boulangerie', '', 1, 0, 0),
   (18, 1, 1, 1, 1, 1, 90, 1, 0, 0, 'Brood', '', 1, 0, 0),
   (19, 1, 1, 2, 1, 1, 90, 1, 0, 0, 'Grijs brood', '', 1, 0, 0);
--- A customer, V6's "none" customer, a supplier.
+-- A customer, one without a country (the sync can't take it), V6's "none" customer, a supplier.
 INSERT INTO dbo.Customers VALUES
   (7, 1, 1, 'K007', 'Peeters', 'Anna', 'Markt 1', '', 1, 0, 0, 1, 0, 0, 1, 0, 0, 'BE0123456749', '', '', '050123456', '', 'anna@peeters.be', 0, 0),
+  (8, 1, 1, 'K008', 'Janssens', '', 'Zand 2', '', -1, -1, -1, 1, 0, 0, 1, 0, 0, '', '', '', '', '', '', 0, 0),
   (-1, -1, -1, '', '', '', '', '', -1, -1, -1, -1, -1, -1, -1, -1, -1, '', '', '', '', '', '', 0, 0);
 INSERT INTO dbo.Suppliers VALUES
   (5, 1, 1, 'L005', 'Meelfabriek', '', 'Kaai 3', '', 1, 0, 0, 1, 0, 0, 1, 0, 0, 'BE0987654321', '', '', '050654321', '', '', 0, 0);
