@@ -194,10 +194,10 @@ namespace DraviNix.Data
                     return SalesTransactionDetailTypes.GlobalDiscountAmount;
                 else if (this.VoucherId != null)
                     return SalesTransactionDetailTypes.Voucher;
-                else if (!string.IsNullOrEmpty(this.Comment))
-                    return SalesTransactionDetailTypes.CommentLine;
                 else if (this.MoneyInOutAmount != null)
                     return this.MoneyInOutAmount > 0 ? SalesTransactionDetailTypes.MoneyIN : SalesTransactionDetailTypes.MoneyOUT;
+                else if (!string.IsNullOrEmpty(this.Comment))
+                    return SalesTransactionDetailTypes.CommentLine;
                 else
                     return SalesTransactionDetailTypes.Undefined;
             }

@@ -46,8 +46,8 @@ namespace DraviNix.Data.Tests
             Assert.Equal(SalesTransactionDetailTypes.GlobalDiscountRate, new SalesTransactionDetail { DiscountRate = 5m, DiscountAmount = 1m }.SalesTransactionDetailType);
             Assert.Equal(SalesTransactionDetailTypes.GlobalDiscountAmount, new SalesTransactionDetail { DiscountAmount = 1m }.SalesTransactionDetailType);
             Assert.Equal(SalesTransactionDetailTypes.Voucher, new SalesTransactionDetail { VoucherId = 3, Comment = "x" }.SalesTransactionDetailType);
-            Assert.Equal(SalesTransactionDetailTypes.CommentLine, new SalesTransactionDetail { Comment = "x", MoneyInOutAmount = 1m }.SalesTransactionDetailType);
-            Assert.Equal(SalesTransactionDetailTypes.MoneyIN, new SalesTransactionDetail { MoneyInOutAmount = 1m }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.MoneyIN, new SalesTransactionDetail { MoneyInOutAmount = 1m, Comment = "x" }.SalesTransactionDetailType);
+            Assert.Equal(SalesTransactionDetailTypes.CommentLine, new SalesTransactionDetail { Comment = "x" }.SalesTransactionDetailType);
             Assert.Equal(SalesTransactionDetailTypes.MoneyOUT, new SalesTransactionDetail { MoneyInOutAmount = -1m }.SalesTransactionDetailType);
             Assert.Equal(SalesTransactionDetailTypes.Undefined, new SalesTransactionDetail().SalesTransactionDetailType);
         }
