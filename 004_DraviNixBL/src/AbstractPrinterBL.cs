@@ -31,6 +31,7 @@ namespace DraviNix.BL
         
         public abstract ActionResult PrintTicket(DraviNix.Data.SalesTransaction SelectedSalesTransaction, bool OpenDrawerFirst = false, bool SaveToDiskWhenErro = true, PosEventSignResult PosEventSignResult = null, bool IsTrainingMode = false, bool IsProForma = false, Company SelectedCustomer = null);
         public abstract void OpenDrawer();
+        public abstract void PrintTicketData(string TicketData);
         LocalPrintServer server = new LocalPrintServer();
         public virtual ActionResult GetPrinterState(bool QueueMustBeEmpty = false)
         {

@@ -337,11 +337,11 @@ namespace DraviNix.BL
                 // CardServiceResponse messages come back on it.
                 simpleTcpClientChannel0.Connect(ParameterBL.ElectronicPaymentTerminalPort, 4100);
 
-                simpleTcpClientChannel0.StringEncoder = System.Text.Encoding.ASCII;
+                simpleTcpClientChannel0.StringEncoder = System.Text.Encoding.GetEncoding(28591);
                 simpleTcpClientChannel0.DataReceived += this.SimpleTcpClient_DataReceived;
 
 
-                simpleTcpServerChannel1 = new SimpleTCP.SimpleTcpServer();
+                simpleTcpServerChannel1 = new SimpleTCP.SimpleTcpServer { StringEncoder = System.Text.Encoding.GetEncoding(28591) };
                 // Channel 1 is a local server on port 4102. The terminal connects to it to send
                 // DeviceRequest output, such as receipt and journal lines.
                 simpleTcpServerChannel1.Start(4102, true);
@@ -510,7 +510,7 @@ namespace DraviNix.BL
             }
             // Below this length the frame is not complete yet, so the bytes stay buffered until
             // the next DataReceived call.
-            if (this.receiveBufferLength < length)
+            if (this.receiveBufferLength < length + 4)
                 return;
 
             // The four-byte prefix is skipped and everything buffered after it is decoded. The
@@ -675,8 +675,9 @@ namespace DraviNix.BL
         {
             // BitConverter.GetBytes returns the length in little-endian order, and reversing it
             // gives the big-endian prefix the terminal reads. For example, a message of 300
-            // characters gets the prefix bytes 00 00 01 2C.
-            return System.Text.Encoding.ASCII.GetString(BitConverter.GetBytes(Message.Length).Take(4).Reverse().ToArray());
+            // characters gets the prefix bytes 00 00 01 2C. Latin-1 (as the channels' encoders)
+            // keeps a byte of 128 or more as one character, where ASCII made it '?'.
+            return System.Text.Encoding.GetEncoding(28591).GetString(BitConverter.GetBytes(Message.Length).Take(4).Reverse().ToArray());
         }
 
         private string convertMessage(string message)

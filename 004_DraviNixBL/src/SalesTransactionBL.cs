@@ -729,6 +729,37 @@ namespace DraviNix.BL
                     return ToggleTicketLanguage();
                 case SalesActions.AddComment:
                     return TryAddComment(EntryText);
+
+                case SalesActions.MoneyInOut:
+                    // The amount entered goes into the drawer, a negative amount out of it.
+                    result = isActionAllowed(SalesTransactionProcessStates.Active, false, false, SalesActions.MoneyInOut, ParameterBL.AllowMoneyInOut);
+                    if (result.HasErrors) return result;
+                    if (!TryParseDecimal(EntryText, out decimal amount) || amount == 0)
+                    {
+                        result.SetError("Amount", "Ingave is geen geldig bedrag.");
+                        return result;
+                    }
+                    TryAddMoneyInOut(amount > 0, Math.Abs(amount), null);
+                    result.IsSucces = true;
+                    break;
+
+                case SalesActions.ElectronicPayment:
+                    return TryAddElectronicPayment(EntryText);
+
+                case SalesActions.ElectronicPaymentReprintTicket:
+                    return TryReprintElectronicPaymentTicket();
+
+                case SalesActions.Plus:
+                case SalesActions.Minus:
+                    // The selected line's quantity goes up or down by one.
+                    return TryApplyQuantity(null, (GetSelectedLine()?.Quantity ?? 0) + (SelectedSaleAction == SalesActions.Plus ? 1 : -1));
+
+                case SalesActions.ShowCustomersCreditState:
+                    if (SelectedCustomer == null)
+                        result.SetError("Selecteer eerst een klant.");
+                    else
+                        result.SetNotification("Customer", $"Resterend krediet {SelectedCustomer.Name}: {CompanyBL.OutstandingDebtAmountText(SelectedCustomer)}");
+                    break;
             }
 
             return result;
@@ -2020,6 +2051,103 @@ namespace DraviNix.BL
             };
 
             SalesTransaction.SalesTransactionDetails.Add(Detail);
+        }
+
+        /// <summary>
+        /// Pays the amount entered, or else the balance, on the payment terminal of parameter 2108
+        /// (Ccv, Vic, else the dummy); once the terminal has taken the payment, it is added with
+        /// the payment method of parameter 2107 and the terminal's slip as its ticket data.
+        /// </summary>
+        public ActionResult TryAddElectronicPayment(string EntryText)
+        {
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true);
+            if (result.HasErrors) return result;
+
+            PaymentMethod paymentMethod = localContext.PaymentMethods.FirstOrDefault(pm => pm.PaymentMethodId == ParameterBL.DefaultElectronicPaymentId);
+            decimal amount = SalesTransaction.TotalBalance;
+            if (paymentMethod == null)
+                result.SetError("AmountPayed", "Ongeldige betaalwijze.");
+            else if (!string.IsNullOrEmpty(EntryText) && !TryParseDecimal(EntryText, out amount))
+                result.SetError("AmountPayed", "Ingave is geen geldig bedrag.");
+            else if (amount <= 0)
+                result.SetError("AmountPayed", "Bedrag moet groter dan 0 zijn.");
+            if (result.HasErrors) return result;
+
+            Log($"Electronic payment: {amount} on {ParameterBL.ElectronicPaymentTerminalType}", LogDetails.Detailed);
+            string progress = "Betaalterminal niet bereikbaar";
+            decimal? amountPayed = null;
+            string ticketData = null;
+            if (string.Equals(ParameterBL.ElectronicPaymentTerminalType, "Ccv", StringComparison.OrdinalIgnoreCase))
+            {
+                var lines = new List<string>();
+                using (var ccv = connectCcv(lines, text => progress = text))
+                {
+                    if (ccv.TaskState == TaskStates.Connected) ccv.RequestPayment(amount, Electronic_payment.AbstractElectronicPaymentBL.CardTypes.UnSpecified);
+                    if (ccv.TaskState == TaskStates.PaymentSuccessfull) amountPayed = ccv.AmountPayed;
+                }
+                ticketData = string.Join("\r\n", lines);
+            }
+            else
+            {
+                var terminal = string.Equals(ParameterBL.ElectronicPaymentTerminalType, "Vic", StringComparison.OrdinalIgnoreCase)
+                    ? new Electronic_payment.ElectronicPaymentVicBL(ParameterBL.ElectronicPaymentTerminalPort, Logger) : (Electronic_payment.AbstractElectronicPaymentBL)new Electronic_payment.ElectronicPaymentDummyBL();
+                terminal.Progress += (currentProgress, text) => progress = text;
+                try
+                {
+                    terminal.RequestPayment(amount, Electronic_payment.AbstractElectronicPaymentBL.CardTypes.UnSpecified);
+                }
+                catch (NotSupportedException e)
+                {
+                    progress = e.Message;
+                }
+                if (terminal.TerminalState == Electronic_payment.AbstractElectronicPaymentBL.TerminalStates.Succes) (amountPayed, ticketData) = (terminal.AmountPayed, terminal.TicketData);
+            }
+
+            if (amountPayed == null)
+            {
+                result.SetError("AmountPayed", $"Elektronische betaling is niet gelukt: {progress}");
+                return result;
+            }
+            return TryAddPayment(amountPayed.Value, paymentMethod, true, false, ticketData);
+        }
+
+        /// <summary>
+        /// The CCV terminal sends the slip of its last payment again, which is printed on the
+        /// ticket printer.
+        /// </summary>
+        public ActionResult TryReprintElectronicPaymentTicket()
+        {
+            var result = new ActionResult();
+            string progress = "Betaalterminal niet bereikbaar";
+            var lines = new List<string>();
+            using (var ccv = connectCcv(lines, text => progress = text))
+            {
+                if (ccv.TaskState == TaskStates.Connected) ccv.RequestTicketData(Electronic_payment.AbstractElectronicPaymentBL.RequestTypes.ReprintTicket);
+                if (ccv.TaskState != TaskStates.PrintTicketSuccessFull)
+                {
+                    result.SetError("Ticket", $"Herdruk van het betaalticket is niet gelukt: {progress}");
+                    return result;
+                }
+            }
+            PrinterBL.PrintTicketData(string.Join("\r\n", lines));
+            result.IsSucces = true;
+            return result;
+        }
+
+        /// <summary>
+        /// The CCV terminal at ElectronicPaymentTerminalPort; the lines it sends for the printer are
+        /// gathered in Lines.
+        /// </summary>
+        private Ccv connectCcv(List<string> Lines, Action<string> Progress)
+        {
+            var ccv = new Ccv { Log = Logger ?? LogManager.GetLogger(typeof(Ccv)) };
+            ccv.Progress += text => Progress(text);
+            ccv.ProcessOutput += (target, outputLines, copies) =>
+            {
+                if (target == "Printer") lock (Lines) Lines.AddRange(outputLines);
+            };
+            ccv.Connect();
+            return ccv;
         }
 
         /// <summary>

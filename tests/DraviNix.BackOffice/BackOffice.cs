@@ -160,6 +160,7 @@ namespace DraviNix.Testing
             ParameterBL.CurrencyId = CurrencyId;
             ParameterBL.DefaultLanguageId = LanguageId;
             ParameterBL.CashPaymentMethodId = CashId;
+            ParameterBL.DefaultElectronicPaymentId = CardId;
             ParameterBL.Save();
 
             using (var context = new DraviNixMasterContext())
@@ -290,7 +291,10 @@ namespace DraviNix.Testing
                     {
                         button(0, 0, SalesActions.SelectTable, "Tafel"), button(2, 0, SalesActions.ParkTable, "Parkeer"), button(4, 0, SalesActions.TableManagement, "Tafels"),
                         button(0, 1, SalesActions.Payment, null, CashId), button(2, 1, SalesActions.Payment, null, CardId), button(4, 1, SalesActions.CloseSale, "Afsluiten"),
-                        button(0, 2, SalesActions.CustomerSearch, "Klanten"), button(2, 2, SalesActions.SalesTransactionSearch, "Verkopen"), button(4, 2, SalesActions.DeleteLine, "Lijn wissen")
+                        button(0, 2, SalesActions.CustomerSearch, "Klanten"), button(2, 2, SalesActions.SalesTransactionSearch, "Verkopen"), button(4, 2, SalesActions.DeleteLine, "Lijn wissen"),
+                        button(0, 3, SalesActions.ElectronicPayment, "Kaart"), button(2, 3, SalesActions.ElectronicPaymentReprintTicket, "Kaartticket"), button(4, 3, SalesActions.MoneyInOut, "Kas in/uit"),
+                        button(0, 4, SalesActions.ToggleInvoice, "Factuur"), button(2, 4, SalesActions.PrintInvoice, "Laatste factuur"), button(4, 4, SalesActions.ShowCustomersCreditState, "Krediet"),
+                        button(0, 5, SalesActions.ProductSearch, "Zoeken"), button(2, 5, SalesActions.Plus, "+"), button(4, 5, SalesActions.Minus, "-")
                     } }
             };
         }
@@ -306,7 +310,15 @@ namespace DraviNix.Testing
             ParameterBL.TicketPrinterType = "Star";
             ParameterBL.LogoForSalesTicket = LogoId;
             ParameterBL.ActiveLayoutProfile = LayoutProfileId;
+            ParameterBL.ElectronicPaymentTerminalType = "Ccv";
+            ParameterBL.ElectronicPaymentTerminalPort = "127.0.0.1";
             ParameterBL.Save();
+            // The card terminal's slip is printed after the ticket (a row, as BL keeps it read-only).
+            using (var context = new DraviNixContext())
+            {
+                context.Parameters.Find(2132).ParameterValue = "True";
+                context.SaveChanges();
+            }
         }
 
         /// <summary>

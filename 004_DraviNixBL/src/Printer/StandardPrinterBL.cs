@@ -156,6 +156,16 @@ namespace DraviNix.BL.Printer
             // the sale had several card payments.
             ticketData = _salesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && x.TicketData != null)?.TicketData;
             if (ParameterBL.ElectronicPaymentPrintTicketData && ticketData != null)
+                PrintTicketData(ticketData);
+            return ar;
+        }
+
+        /// <summary>
+        /// Prints the slip of a payment terminal on a page of its own.
+        /// </summary>
+        public override void PrintTicketData(string TicketData)
+        {
+            ticketData = TicketData;
             {
                 var printDocumentTicketData = new PrintDocument();
                 printDocumentTicketData.PrinterSettings.PrinterName = PrinterName;
@@ -165,7 +175,6 @@ namespace DraviNix.BL.Printer
 
                 printDocumentTicketData.Print();
             }
-            return ar;
         }
 
         private void printDocumentTicketData_PrintPage(object sender, PrintPageEventArgs e)
