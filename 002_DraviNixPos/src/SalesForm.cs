@@ -132,6 +132,8 @@ namespace DraviNix.Pos
         {
             string entry = this.textBoxEntry.Text;
             ActionResult result = null;
+            var salesTransaction = this.salesTransactionBL.SalesTransaction;
+            bool invoiceRequired = this.salesTransactionBL.InvoiceRequired;
 
             switch (button.SalesAction)
             {
@@ -210,6 +212,20 @@ namespace DraviNix.Pos
                     }
 
                     break;
+                case SalesActions.ProductSearch:
+                    using (var productSearchForm = new ProductSearchForm())
+                    {
+                        if (productSearchForm.ShowDialog(this) == DialogResult.OK && productSearchForm.SelectedProduct != null)
+                            result = this.salesTransactionBL.TryAddProduct(productSearchForm.SelectedProduct.ProductId, entry);
+                    }
+
+                    break;
+                case SalesActions.PrintInvoice:
+                    // The last sale closed on this till.
+                    int lastSalesTicketNumber = this.localContext.SalesTransactions.Where(st => st.SalesTicketNumber > 0).OrderByDescending(st => st.SalesTransactionId).Select(st => st.SalesTicketNumber).FirstOrDefault();
+                    if (lastSalesTicketNumber > 0)
+                        this.invoice(lastSalesTicketNumber);
+                    break;
                 case SalesActions.ScaleStart:
                     this.scaleDisplay?.Start();
                     break;
@@ -231,6 +247,20 @@ namespace DraviNix.Pos
             }
 
             this.showResult(result);
+
+            // A sale closed while an invoice was required is invoiced at once.
+            if (invoiceRequired && salesTransaction != this.salesTransactionBL.SalesTransaction && salesTransaction.SalesTransactionId > 0)
+                this.invoice(salesTransaction.SalesTicketNumber);
+        }
+
+        /// <summary>
+        /// Sends the till's sales to the back office and makes the invoice of the sale there, as
+        /// the Verkopen screen's Factuur does.
+        /// </summary>
+        private void invoice(int salesTicketNumber)
+        {
+            this.salesTransactionBL.SendSales();
+            SalesTransactionSearchForm.Invoice(salesTicketNumber, new MasterData.DraviNixMasterContext(), this.salesTransactionBL.CurrentLoggedUser);
         }
 
         /// <summary>

@@ -95,9 +95,18 @@ namespace DraviNix.Pos
 
     private void doInvoice(object sender, ItemClickEventArgs e)
     {
+      Invoice(currentSalesTransaction.SalesTicketNumber, draviNixMasterContext, salesTransactionBL.CurrentLoggedUser);
+    }
+
+    /// <summary>
+    /// Makes the invoice of the till's sale with this ticket number, or shows it when it is
+    /// already invoiced; the sale screen's invoice actions do the same.
+    /// </summary>
+    internal static void Invoice(int SalesTicketNumber, DraviNixMasterContext draviNixMasterContext, User CurrentLoggedUser)
+    {
       // The ticket is fetched again from the master context by ticket number and POS guid. The
       // invoice check and the wizard use that record, not the grid row.
-      var sourceTransaction = BL.SalesTransactionBL.GetSalesTransactionByNumber(currentSalesTransaction.SalesTicketNumber, BL.Settings.ActiveProfile.PosGuid.Value, draviNixMasterContext);
+      var sourceTransaction = BL.SalesTransactionBL.GetSalesTransactionByNumber(SalesTicketNumber, BL.Settings.ActiveProfile.PosGuid.Value, draviNixMasterContext);
 
       // Is this already invoiced
       if (sourceTransaction.SalesInvoiceId.HasValue)
@@ -116,7 +125,7 @@ namespace DraviNix.Pos
         return;
       }
 
-      var salesInvoiceWizardForm = new SalesInvoiceWizardForm(draviNixMasterContext, salesTransactionBL.CurrentLoggedUser);
+      var salesInvoiceWizardForm = new SalesInvoiceWizardForm(draviNixMasterContext, CurrentLoggedUser);
       var loadResult = salesInvoiceWizardForm.LoadSalesTransaction(sourceTransaction);
 
       // The wizard opens only when the transaction loaded into it.

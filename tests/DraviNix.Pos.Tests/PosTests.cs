@@ -25,15 +25,15 @@ namespace DraviNix.Pos.Tests
             BackOffice.UseProfile(fixture.Folder);
         }
 
-        private static TextBox Entry(SalesForm sale) => Ui.Find<TextBox>(sale, "textBoxEntry");
+        internal static TextBox Entry(SalesForm sale) => Ui.Find<TextBox>(sale, "textBoxEntry");
 
-        private static List<string> Lines(SalesForm sale) =>
+        internal static List<string> Lines(SalesForm sale) =>
             Ui.Find<ListView>(sale, "listViewLines").Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
 
         /// <summary>
         /// The menu of a started till with its sale screen opened.
         /// </summary>
-        private static void AtTheTill(Action<MenuForm, SalesForm> cashier)
+        internal static void AtTheTill(Action<MenuForm, SalesForm> cashier)
         {
             using (var menu = new MenuForm())
             {
@@ -46,7 +46,7 @@ namespace DraviNix.Pos.Tests
         /// <summary>
         /// The cashier takes a table, scans the bread and is paid in cash, which closes the sale.
         /// </summary>
-        private static void SellBread(SalesForm sale)
+        internal static void SellBread(SalesForm sale)
         {
             Ui.Type(Entry(sale), "1");
             Ui.Click(sale, "Tafel");
