@@ -54,6 +54,8 @@ namespace DraviNix.Pos
 
             this.salesTransaction = SelectedSalesTransaction;
             this.salesInvoice = (SalesInvoice)result.AdditionalInfo;
+            // The sale's customer is shown from this context, as a customer chosen here is.
+            this.salesInvoice.Customer = this.salesInvoice.Customer ?? this.draviNixMasterContext.Companies.Find(this.salesInvoice.CustomerId);
             this.labelSalesTransaction.Text = $"Kasverkoop ticket #{SelectedSalesTransaction.SalesTicketNumber} van {SelectedSalesTransaction.TransactionDateTime:dd-MM-yyyy HH:mm}: {SelectedSalesTransaction.TotalAmountNet:N2} €";
             this.showCustomer();
             return true;

@@ -52,7 +52,11 @@ namespace DraviNix.Pos.Tests
                 Ui.Click(sale, "Tafel");
                 Ui.Type(Entry(sale), BackOffice.BreadBarcode + "\r");
             }
-            void invoiceIt(SalesInvoiceWizardForm wizard) => Ui.Click(wizard, "Factureren");
+            void invoiceIt(SalesInvoiceWizardForm wizard)
+            {
+                Assert.StartsWith("Brasserie De Linde", Ui.Find<Label>(wizard, "labelCustomer").Text);
+                Ui.Click(wizard, "Factureren");
+            }
             int[] numbers = null;
 
             var messages = Ui.Run(() => AtTheTill((menu, sale) =>
