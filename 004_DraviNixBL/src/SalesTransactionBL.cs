@@ -2085,7 +2085,7 @@ namespace DraviNix.BL
                     if (ccv.TaskState == TaskStates.Connected) ccv.RequestPayment(amount, Electronic_payment.AbstractElectronicPaymentBL.CardTypes.UnSpecified);
                     if (ccv.TaskState == TaskStates.PaymentSuccessfull) amountPayed = ccv.AmountPayed;
                 }
-                ticketData = string.Join("\r\n", lines);
+                ticketData = lines.Count > 0 ? string.Join("\r\n", lines) : null;
             }
             else
             {
