@@ -17,7 +17,7 @@ namespace DraviNix.Testing
     /// project makes the master data and the parameters the tills read, so they are made here,
     /// through BL's own creators where BL has one.
     /// </summary>
-    public class BackOffice
+    public partial class BackOffice
     {
         public const string TicketPrinter = "DraviNixTicket";
         public const string BreadBarcode = "5412345000013";
@@ -36,14 +36,16 @@ namespace DraviNix.Testing
         /// <summary>
         /// The folder as c:\DraviNix\ of a till with a new Settings.json profile, fresh local and
         /// master databases made by the project's migrators, the back office's data and the till's
-        /// own settings. The till registers itself at its first start.
+        /// own settings. The till registers itself at its first start. A registered till gets the
+        /// settings of the fiscal data module (SetUpRegisteredTill).
         /// </summary>
-        public static BackOffice Prepare(string folder, string localDatabase, string masterDatabase, bool catering = true)
+        public static BackOffice Prepare(string folder, string localDatabase, string masterDatabase, bool catering = true, bool registered = false)
         {
             CreateDatabases(folder, localDatabase, masterDatabase);
             var backOffice = new BackOffice();
             backOffice.SetUpMaster(catering);
             backOffice.SetUpTill();
+            backOffice.AddButtons(registered);
             return backOffice;
         }
 
@@ -121,7 +123,7 @@ namespace DraviNix.Testing
                 var language = LanguageBL.Create();
                 language.LanguageCode = "nl";
                 language.Name = "Nederlands";
-                var vatLow = new MasterData.Vat { VatCode = "6", Description = "6 %", VatRate = 6, VatCodeFDM = "B", DeleteCOID = 2001 };
+                var vatLow = new MasterData.Vat { VatCode = "6", Description = "6 %", VatRate = 6, VatCodeFDM = "C", DeleteCOID = 2001 };
                 var vatHigh = new MasterData.Vat { VatCode = "21", Description = "21 %", VatRate = 21, VatCodeFDM = "A", DeleteCOID = 2001 };
                 var cash = PaymentMethodBL.Create();
                 cash.Description = "Cash";
@@ -177,7 +179,7 @@ namespace DraviNix.Testing
             using (var context = new DraviNixMasterContext())
             {
                 // The back office's first user, logged in from here on.
-                var user = new MasterData.User { Name = "Peeters", FirstName = "An", PasswordHash = Security.GetPasswordHash(UserPassword), InszNumber = "85073100366", DeleteCOID = 2001 };
+                var user = new MasterData.User { Name = "Peeters", FirstName = "An", PasswordHash = Security.GetPasswordHash(UserPassword), InszNumber = "85073100328", DeleteCOID = 2001 };
                 context.Users.Add(user);
                 context.SaveChanges();
                 ParameterBL.CurrentUser = user;

@@ -14,11 +14,13 @@ namespace DraviNix.Testing
     /// </summary>
     internal static class Program
     {
-        private const string Usage = "DraviNix.BackOffice.exe <folder> [<local database> [<master database>]]\n"
+        private const string Usage = "DraviNix.BackOffice.exe <folder> [registered] [<local database> [<master database>]]\n"
             + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>";
 
         private static int Main(string[] args)
         {
+            bool registered = args.Length > 1 && args[1] == "registered";
+            if (registered) args = args.Where((arg, i) => i != 1).ToArray();
             if (args.Length == 0 || args.Length > 3 && (args.Length != 6 || args[1] != "product"))
             {
                 Console.Error.WriteLine(Usage);
@@ -43,8 +45,9 @@ namespace DraviNix.Testing
             }
 
             string local = args.Length > 1 ? args[1] : "DraviNixV7Local", master = args.Length > 2 ? args[2] : "DraviNixV7Master";
-            BackOffice.Prepare(folder, local, master);
+            var prepared = BackOffice.Prepare(folder, local, master, registered: registered);
             Console.WriteLine($"{Path.Combine(folder, Settings.FileName)}: profile Kassa, local database {local.ToLower()}, master database {master.ToLower()} on 127.0.0.1");
+            if (registered) Console.WriteLine($"Registered till: FDM server {BackOffice.FdmServerAddress}:{BackOffice.FdmServerPort}, badge of {ParameterBL.CurrentUser}: {prepared.Badge}");
             return 0;
         }
     }
