@@ -1,7 +1,8 @@
 // Stand-in for FDM.Client, the client library of the fiscal data module (not served by any registry):
 // the module itself. Each signed event gets a running count per event type and a signature over its
 // data and that count made with the key file's key; counts and a journal of every event are kept in
-// the key file's folder. The module counts as connected while its key file is there.
+// the key file's folder (read by the FDM server's stand-in, stubs/FDM.Server, for its X and Z reports).
+// The module counts as connected while its key file is there.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -58,13 +59,13 @@ namespace FDM.Client
             var plu = new StringBuilder();
             foreach (var p in posEvent.Products)
             {
-                plu.Append(Invariant($"{p.ProductCode};{p.Description};{p.Quantity};{p.Amount:0.00};{p.VatRate};{p.ProductGroupId}|"));
+                plu.Append(Invariant($"{p.ProductCode};{p.Description};{p.Quantity};{p.Amount:0.00};{p.VatRate};{p.ProductGroupId};{p.ProductGroupName}|"));
                 foreach (var d in p.Discounts)
                     plu.Append(Invariant($"{d.DiscountId};{d.DiscountType};{d.DiscountAmount:0.00}|"));
             }
             var data = new StringBuilder(plu.ToString());
             foreach (var p in posEvent.Payments)
-                data.Append(Invariant($"{p.PaymentId};{p.PaymentType};{p.Quantity};{p.Amount:0.00}|"));
+                data.Append(Invariant($"{p.PaymentId};{p.PaymentName};{p.PaymentType};{p.Quantity};{p.Amount:0.00}|"));
             data.Append(Invariant($"{string.Join("/", posEvent.VatRatePercentages)};{posEvent.DrawerOpen}"));
 
             result.Signature = Sign(posEvent, eventType, data.ToString());
@@ -160,7 +161,7 @@ namespace FDM.Client
         private void WriteJournal(FdmEvent fdmEvent, string eventType, int count, string signature, string data)
         {
             File.AppendAllText(Path.Combine(KeyFile.Folder, keyFile.FdmSerialNumber + ".journal"),
-                Invariant($"{DateTime.Now:yyyy-MM-dd HH:mm:ss};{eventType};{count};{fdmEvent.PosSerial};{fdmEvent.TerminalId};{fdmEvent.OperatorId};{fdmEvent.TransactionNumber};{signature};{data}") + Environment.NewLine);
+                Invariant($"{DateTime.Now:yyyy-MM-dd HH:mm:ss};{eventType};{count};{fdmEvent.PosSerial};{fdmEvent.TerminalId};{fdmEvent.TerminalName};{fdmEvent.OperatorId};{fdmEvent.OperatorName};{fdmEvent.TransactionNumber};{signature};{data}") + Environment.NewLine);
         }
 
         private static string Invariant(FormattableString text) => text.ToString(CultureInfo.InvariantCulture);

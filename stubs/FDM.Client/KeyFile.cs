@@ -4,9 +4,12 @@
 // with the credentials it was made for.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+
+[assembly: InternalsVisibleTo("FDM.Server")]
 
 namespace FDM.Client
 {
