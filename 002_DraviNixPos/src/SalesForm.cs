@@ -179,7 +179,7 @@ namespace DraviNix.Pos
                     result = this.salesTransactionBL.TryLogOut();
                     break;
                 case SalesActions.ReprintLastTicket:
-                    this.salesTransactionBL.ReprintLastTicket();
+                    result = this.salesTransactionBL.ReprintLastTicket();
                     break;
                 case SalesActions.ChangePage:
                     // EntityID holds the first column of the page.

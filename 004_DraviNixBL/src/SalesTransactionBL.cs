@@ -729,6 +729,17 @@ namespace DraviNix.BL
                     return ToggleTicketLanguage();
                 case SalesActions.AddComment:
                     return TryAddComment(EntryText);
+
+                case SalesActions.XReportFinancial:
+                case SalesActions.XReportUser:
+                case SalesActions.ZReportFinancial:
+                case SalesActions.ZReportUser:
+                    return TryGetXZReport(SelectedSaleAction);
+
+                case SalesActions.LinkToXZReports:
+                    try { System.Diagnostics.Process.Start(ParameterBL.FdmXZReportUrl); }
+                    catch (Exception e) { result.SetError("XZReport", $"{ParameterBL.FdmXZReportUrl} kan niet geopend worden: {e.Message}"); }
+                    break;
             }
 
             return result;
@@ -2612,6 +2623,7 @@ namespace DraviNix.BL
             }
 
             SalesTransaction.TransactionDateTime = date;
+            SalesTransaction.PosEventSignResult = fdmResult;
             //Do not register a training sales transaction in the database
             if (!IsTrainingMode) localContext.SalesTransactions.Add(SalesTransaction);
             localContext.SaveChanges();
@@ -2906,6 +2918,78 @@ namespace DraviNix.BL
             return result;
         }
 
+        /// <summary>
+        /// Today's X or Z report as the FDM server gives it, its financial part or its part per user, as text
+        /// </summary>
+        private ActionResult TryGetXZReport(SalesActions SelectedSaleAction)
+        {
+            ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, false, false);
+            if (result.HasErrors) return result;
+
+            if (!ParameterBL.FdmIsActive)
+            {
+                result.SetError("XZReport", "X- en Z-rapporten komen van de FDM; deze kassa heeft geen FDM.");
+                return result;
+            }
+
+            string xz = SelectedSaleAction == SalesActions.XReportFinancial || SelectedSaleAction == SalesActions.XReportUser ? "X" : "Z";
+            FiscalData report;
+            try
+            {
+                report = FiscalData.ParseCSVData(fdmHelper.GetXYReport(DateTime.Today)).LastOrDefault(r => r.XZIndicator == xz);
+            }
+            catch (Exception e)
+            {
+                result.SetError("XZReport", $"Fout bij het ophalen van het {xz}-rapport bij de FDM server: {e.Message}");
+                return result;
+            }
+            if (report == null)
+            {
+                result.SetError("XZReport", $"De FDM server gaf geen {xz}-rapport van vandaag.");
+                return result;
+            }
+
+            string mask = ParameterBL.MaskAmount;
+            var text = new System.Text.StringBuilder();
+            if (SelectedSaleAction == SalesActions.XReportFinancial || SelectedSaleAction == SalesActions.ZReportFinancial)
+            {
+                text.AppendLine($"{report.FinancialReportTitle} - {report.ReportDateTime:dd-MM-yyyy HH:mm} - FDM {report.FDMProductionNumber}");
+                text.AppendLine($"{report.TurnoverTitle} ({report.SalesTurnOverTitle} / {report.RefundTurnOverTitle})");
+                report.ProductGroupDetails.ForEach(pg => text.AppendLine($"   {pg.ProductGroupName}: {pg.SalesTurnOver.ToString(mask)} / {pg.RefundTurnOver.ToString(mask)}"));
+                text.AppendLine(report.ProductGroupTurnoverFooter);
+                text.AppendLine(report.PaymentTypeTitle);
+                report.PaymentDetails.ForEach(p => text.AppendLine($"   {p.PaymentName}: {p.Amount.ToString(mask)}"));
+                text.AppendLine(report.PaymentTotalFooter);
+                text.AppendLine($"{report.VatRateTitle} ({report.SalesBaseTitle} / {report.RefundsBaseTitle} / {report.VatTitle} / {report.TotalAmountTitle})");
+                report.VatDetails.ForEach(v => text.AppendLine($"   {v.VatRate}: {v.SalesBase.ToString(mask)} / {v.RefundsBase.ToString(mask)} / {v.VatAmount.ToString(mask)} / {v.TotalAmount.ToString(mask)}"));
+                text.AppendLine(report.VatTotalFooter);
+                text.AppendLine($"{report.VatReceiptCountTitle}: {report.VatReceiptCount}");
+                text.AppendLine($"{report.RefundCountTitle}: {report.RefundCount}");
+                text.AppendLine($"{report.OpenDrawerCountTitle}: {report.OpenDrawerCount}");
+                text.AppendLine($"{report.LineVoidCountTitle}: {report.LineVoidCount} ({report.LineVoidTurnOver.ToString(mask)})");
+                text.AppendLine($"{report.ProformaCountTitle}: {report.ProformaCount} ({report.ProFormaTurnOver.ToString(mask)})");
+                text.AppendLine($"{report.TrainingCountTitle}: {report.TrainingCount} ({report.TrainingTurnOver.ToString(mask)})");
+            }
+            else
+            {
+                text.AppendLine($"{report.UserReportTitle} - {report.ReportDateTime:dd-MM-yyyy HH:mm} - FDM {report.FDMProductionNumber}");
+                foreach (var user in report.OperatorDetails)
+                {
+                    text.AppendLine($"{user.OperatorName} ({user.SocialSecurityNumber})");
+                    user.OperatorShifts.ForEach(sh => text.AppendLine($"   {user.ShiftTitle} {sh.ShiftStart:HH:mm}-{sh.ShiftEnd:HH:mm}, {user.FirstVatReceiptTitle} {sh.FirstSale:HH:mm}, {user.LastVatReceiptTitle} {sh.LastSale:HH:mm}"));
+                    text.AppendLine($"   {user.TurnoverTitle} ({user.SalesTurnOverTitle} / {user.RefundTurnOverTitle})");
+                    user.ProductGroupDetails.ForEach(pg => text.AppendLine($"      {pg.ProductGroupName}: {pg.SalesTurnOver.ToString(mask)} / {pg.RefundTurnOver.ToString(mask)}"));
+                    text.AppendLine($"   {user.PaymentNameTitle}");
+                    user.PaymentDetails.ForEach(p => text.AppendLine($"      {p.PaymentName}: {p.Amount.ToString(mask)}"));
+                }
+            }
+
+            result.SetNotification("XZReport", text.ToString().TrimEnd());
+            result.AdditionalInfo = report;
+            result.IsSucces = true;
+            return result;
+        }
+
         public IEnumerable<PaymentMethod> GetPaymentMethods()
         {
             return localContext.PaymentMethods.Where(pm => pm.DeleteCOID == (int)DeleteStates.Active);
@@ -2922,7 +3006,7 @@ namespace DraviNix.BL
 
             try
             {
-                PrinterBL.PrintTicket(this.SalesTransaction, false, true, null);
+                PrinterBL.PrintTicket(this.SalesTransaction, false, true, this.SalesTransaction.PosEventSignResult);
                 result.ActionState = ActionStates.Ok;
             }
             catch (Exception e)
@@ -2934,12 +3018,12 @@ namespace DraviNix.BL
         }
 
 
-        public void RePrintTicket(DraviNixContext draviNixContext)
+        public ActionResult RePrintTicket(DraviNixContext draviNixContext)
         {
             PreprocessSalesTransactionForPrint(SalesTransaction);
             ReProcesSalesTransaction(false);//needed to get corect  dat from ticket notes
             this.PrinterBL = PrinterFactory.GetPrinter(draviNixContext);
-            this.TryPrintTicket();
+            return this.TryPrintTicket();
         }
 
         public static void PreprocessSalesTransactionForPrint(SalesTransaction salesTransaction)
@@ -2952,15 +3036,25 @@ namespace DraviNix.BL
             salesTransaction.GlobalDiscountMode = ParameterBL.GlobalDiscountMode;
         }
 
-        public void ReprintLastTicket()
+        public ActionResult ReprintLastTicket()
         {
 
             var draviNixContext = new DraviNixContext();
-            this.SalesTransaction = SalesTransactionQuery(draviNixContext).OrderByDescending(x => x.SalesTransactionId).FirstOrDefault();
-            if (this.SalesTransaction != null)
+            // Printed by a sales transaction of its own, as the sales search screen does, so the current sale stays as it was
+            var lastSalesTransaction = new SalesTransactionBL(draviNixContext, posVersionNumber) { CurrentLoggedUser = CurrentLoggedUser };
+            lastSalesTransaction.SalesTransaction = SalesTransactionQuery(draviNixContext).OrderByDescending(x => x.SalesTransactionId).FirstOrDefault();
+            if (lastSalesTransaction.SalesTransaction == null)
+                return new ActionResult();
+
+            // The signature the fiscal data module gave the ticket when this till closed it
+            lastSalesTransaction.SalesTransaction.PosEventSignResult = localContext.SalesTransactions.Local.FirstOrDefault(x => x.SalesTransactionId == lastSalesTransaction.SalesTransaction.SalesTransactionId)?.PosEventSignResult;
+            if (ParameterBL.FdmIsActive && lastSalesTransaction.SalesTransaction.PosEventSignResult == null)
             {
-                RePrintTicket(draviNixContext);
+                var result = new ActionResult();
+                result.SetError("Herdruk", $"De handtekening van ticket {lastSalesTransaction.SalesTransaction.SalesTicketNumber} is op deze kassa niet gekend.");
+                return result;
             }
+            return lastSalesTransaction.RePrintTicket(draviNixContext);
         }
 
         public static System.Data.Entity.Infrastructure.DbQuery<SalesTransaction> SalesTransactionQuery(DraviNixContext draviNixContext = null)
