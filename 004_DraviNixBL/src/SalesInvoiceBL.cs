@@ -331,10 +331,13 @@ namespace DraviNix.BL
                         // Each transaction is reloaded through this context, so the counterbooking
                         // and the link are saved by this context.
                         SalesTransaction st2 = SalesTransactionBL.GetSalesTransactionQuery(true, draviNixMasterContext).First(x => x.SalesTransactionId == salesTransaction.SalesTransactionId);
+                        // Its totals are not stored; the ledger rows of the counterbooking read them.
+                        SalesTransactionBL.CalculateTotals(st2);
                         SalesTransactionBL.CounterBookSalesTransaction(st2, draviNixMasterContext, SalesTransactionStates.CounterBookedForInvoicing, ParameterBL.CurrentUser);
                         st2.SalesInvoiceId = si.SalesInvoiceId;
                     }
                     draviNixMasterContext.SaveChanges();
+                    ar.IsSucces = true;
                 }
             }
 
@@ -404,7 +407,9 @@ namespace DraviNix.BL
             if (ar.HasErrors)
                 return ar;
 
-            // Totals are computed before the transaction, so they are stored with the invoice.
+            // Totals are computed before the transaction, so they are stored with the invoice;
+            // lines that carry only a VatId get their VAT first, as the totals read its rate.
+            SelectedInvoice.SalesInvoiceDetails.Where(d => d.VatId.HasValue && d.Vat == null).ToList().ForEach(d => d.Vat = draviNixMasterContext.Vats.Find(d.VatId));
             SelectedInvoice.CalculateTotals();
             // Use a transaction to rollback all changes if one change fails.
             using (var tx = draviNixMasterContext.Database.BeginTransaction())
@@ -422,10 +427,10 @@ namespace DraviNix.BL
                 }
                 try
                 {
-                    // "#" in the comment becomes the invoice number. For example, "Verzamelfactuur
-                    // #" with number 57 gives "Verzamelfactuur 57". This happens after numbering,
-                    // so new invoices get their real number.
-                    draviNixMasterContext.CompanyHistories.AddRange(cbl.AddCompanyHistory(SelectedInvoice, Comment.Replace("#", $"{SelectedInvoice.InvoiceNo}")));
+                    // The first "#" in the comment becomes the invoice number. For example,
+                    // "Verzamelfactuur #" with number 57 gives "Verzamelfactuur 57". This happens
+                    // after numbering, so new invoices get their real number.
+                    draviNixMasterContext.CompanyHistories.AddRange(cbl.AddCompanyHistory(SelectedInvoice, new System.Text.RegularExpressions.Regex("#").Replace(Comment, $"{SelectedInvoice.InvoiceNo}", 1)));
 
                     draviNixMasterContext.SaveChanges();
                     tx.Commit();
