@@ -222,14 +222,14 @@ namespace DraviNix.BL
         }
 
         /// <summary>
-        /// Builds the ledger entries for an invoice; type 3011 reverses the sign of the total.
+        /// Builds the ledger entries for an invoice: an invoice's total goes to debit, a credit
+        /// note's (negative) total to credit.
         /// </summary>
         public List<CompanyHistory> AddCompanyHistory(SalesInvoice SelectedSalesInvoice, string Comment)
         {
             List<CompanyHistory> lDbCompanyHistory = new List<CompanyHistory>();
 
-            decimal invoiceAmount = SelectedSalesInvoice.SalesInvoiceTypeCOID == 3011 ?
-            -SelectedSalesInvoice.TotalAmount : SelectedSalesInvoice.TotalAmount;
+            decimal invoiceAmount = -SelectedSalesInvoice.TotalAmount;
 
 
             CompanyHistory dbCompanyHistorySalesInvoice = new CompanyHistory

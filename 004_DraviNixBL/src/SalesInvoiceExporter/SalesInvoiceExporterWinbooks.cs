@@ -30,9 +30,9 @@ namespace DraviNix.BL.SalesInvoiceExporter
                 salesInvoice.CalculateTotals();
 
                 // Header line of the invoice: customer account for the full total, written with
-                // "?" when the customer has no external id. Type 3011 flips debit and credit here
-                // and on the detail lines.
-                AppendLine(exportResult, salesInvoice, salesInvoice.Customer.CompanyIdExternal ?? "?", salesInvoice.SalesInvoiceTypeCOID == 3011 ? "C" : "D", "C", salesInvoice.TotalAmount);
+                // "?" when the customer has no external id. A negative total (a credit note) flips
+                // debit and credit here and on the detail lines.
+                AppendLine(exportResult, salesInvoice, salesInvoice.Customer.CompanyIdExternal ?? "?", salesInvoice.TotalAmount < 0 ? "D" : "C", "C", Math.Abs(salesInvoice.TotalAmount));
 
                 // Details are grouped per sales account, VAT account and VAT rate, so the journal
                 // gets one line per combination. Details without a profit type fall back to the
@@ -58,7 +58,7 @@ namespace DraviNix.BL.SalesInvoiceExporter
                     if (x.TotalBase == 0 && x.TotalVatInc == 0) continue;
 
                     // VAT amount is derived, e.g. 121.00 incl. minus 100.00 base gives 21.00.
-                    AppendLine(exportResult, salesInvoice, x.Key.AccountNumber ?? defaultCostType.AccountNoSales, salesInvoice.SalesInvoiceTypeCOID == 3011 ? "D" : "C", "G", x.TotalBase, x.Key.AccountNumberVat, x.Key.VatRate, x.TotalVatInc - x.TotalBase);
+                    AppendLine(exportResult, salesInvoice, x.Key.AccountNumber ?? defaultCostType.AccountNoSales, salesInvoice.TotalAmount < 0 ? "C" : "D", "G", x.TotalBase, x.Key.AccountNumberVat, x.Key.VatRate, x.TotalVatInc - x.TotalBase);
                 }
             }
 
