@@ -191,6 +191,8 @@ namespace DraviNix.BL
                     
                 }
 
+                // A saved order read without its histories gets them loaded first.
+                if (SalesOrder.DocumentHistories == null) masterContext.Entry(SalesOrder).Collection(x => x.DocumentHistories).Load();
                 SalesOrder.DocumentHistories.Add(documentHistory);
 
             }
@@ -306,6 +308,8 @@ namespace DraviNix.BL
                 orderDetail.IsPriceNet = quoteDetail.IsPriceNet;
                 orderDetail.PriceExVat = quoteDetail.PriceExVat;
                 orderDetail.PriceIncVat = quoteDetail.PriceIncVat;
+                orderDetail.VatId = quoteDetail.VatId;
+                orderDetail.UnitCOID = quoteDetail.UnitCOID;
 
                 newOrder.SalesOrderDetail.Add(orderDetail);
             }
@@ -361,6 +365,8 @@ namespace DraviNix.BL
             using (DraviNixMasterContext context = new DraviNixMasterContext())
             {
                 SalesOrder reloadedSalesOrder = context.SalesOrders.Include("SalesOrderDetail.DeliveryDetails.Delivery").First(x => x.SalesOrderId == SalesOrder.SalesOrderId);
+                // The discount a line delivers with is worked out again on the reloaded order.
+                ReCalculate(reloadedSalesOrder);
                 Warehouse warehouse = context.Warehouses.First(x => x.WarehouseId == reloadedSalesOrder.WarehouseId);
                 DeliveryTypes deliveryType = DeliveryTypes.Delivery;
 
@@ -390,7 +396,8 @@ namespace DraviNix.BL
                     if (FullDelivery)
                         QuantityToDeliver = Deliverable;
                     else
-                        QuantityToDeliver = Math.Min(sod.QuantityToDeliver.GetValueOrDefault(), Deliverable);
+                        // The quantity to deliver is not stored: it is the caller's line's.
+                        QuantityToDeliver = Math.Min(SalesOrder.SalesOrderDetail.FirstOrDefault(x => x.SalesOrderDetailId == sod.SalesOrderDetailId)?.QuantityToDeliver ?? 0, Deliverable);
                     if (QuantityToDeliver > 0)
                     {
                         DeliveryDetail deliveryDetail = deliveryBL.AddDetail(sod, QuantityToDeliver);
