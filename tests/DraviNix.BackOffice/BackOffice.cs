@@ -28,7 +28,7 @@ namespace DraviNix.Testing
 
         public int CountryId, CurrencyId, LanguageId, VatLowId, VatHighId, CashId, CardId, PriceListId;
         public int BreadId, CoffeeId, CakeId, UserId, RoleId, ShopId, PosId, LogoId, CustomerId, JournalId, LayoutProfileId;
-        public int CommercialActionId;
+        public int CommercialActionId, CostTypeId;
         public string OtherPosVoucherNumber;
 
         private Dictionary<int, string> parameters;
@@ -135,9 +135,13 @@ namespace DraviNix.Testing
                 context.Languages.Add(language);
                 context.Vats.AddRange(new[] { vatLow, vatHigh });
                 context.PaymentMethods.AddRange(new[] { cash, card });
+                // The accounts sales are booked on where a product names none.
+                var costType = CostTypeBL.Create();
+                (costType.Description, costType.AccountNoSales, costType.AccountNoVatSales) = ("Verkopen", "700000", "451000");
+                context.CostTypes.Add(costType);
                 context.SaveChanges();
-                (CountryId, CurrencyId, LanguageId, VatLowId, VatHighId, CashId, CardId) =
-                    (country.CountryId, currency.CurrencyId, language.LanguageId, vatLow.VatId, vatHigh.VatId, cash.PaymentMethodId, card.PaymentMethodId);
+                (CountryId, CurrencyId, LanguageId, VatLowId, VatHighId, CashId, CardId, CostTypeId) =
+                    (country.CountryId, currency.CurrencyId, language.LanguageId, vatLow.VatId, vatHigh.VatId, cash.PaymentMethodId, card.PaymentMethodId, costType.CostTypeId);
 
                 // The shop the first till is given to, with its tables.
                 var shop = WarehouseBL.New();
@@ -160,6 +164,7 @@ namespace DraviNix.Testing
             ParameterBL.CurrencyId = CurrencyId;
             ParameterBL.DefaultLanguageId = LanguageId;
             ParameterBL.CashPaymentMethodId = CashId;
+            ParameterBL.DefaultCostTypeId = CostTypeId;
             ParameterBL.Save();
 
             using (var context = new DraviNixMasterContext())

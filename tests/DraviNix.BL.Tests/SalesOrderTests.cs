@@ -1,0 +1,108 @@
+using System;
+using System.Data.Entity;
+using System.Linq;
+using DraviNix.GenericData;
+using DraviNix.MasterData;
+using Xunit;
+
+namespace DraviNix.BL.Tests
+{
+    /// <summary>
+    /// A quote through SalesOrderBL as a back office calls it: saved, edited, turned into an order,
+    /// delivered in part and the delivery invoiced.
+    /// </summary>
+    [Collection(TillFixture.Collection)]
+    public class SalesOrderTests : IDisposable
+    {
+        private readonly BackOffice backOffice;
+
+        public SalesOrderTests(TillFixture fixture)
+        {
+            backOffice = BackOffice.Of(fixture);
+        }
+
+        public void Dispose()
+        {
+            ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
+        }
+
+        private SalesOrderDetail Line(DraviNixMasterContext master, int productId, decimal quantity, decimal price, int vatId)
+        {
+            var line = SalesOrderBL.NewDetail();
+            line.Product = master.Products.Find(productId);
+            (line.ProductId, line.Description, line.QuantityOrdered, line.PriceExVat, line.VatId, line.UnitCOID) = (productId, line.Product.Description, quantity, price, vatId, (int)Units.Piece);
+            return line;
+        }
+
+        [Fact]
+        public void AQuoteBecomesAnOrderThatIsDeliveredInPartAndInvoiced()
+        {
+            var salesOrderBL = new SalesOrderBL();
+            int quoteId;
+            using (var master = new DraviNixMasterContext())
+            {
+                var deliveryCondition = DeliveryConditionBL.Create();
+                var paymentCondition = new PaymentCondition { Description = "30 dagen", NumberOfDays = 30, DeleteCOID = 2001 };
+                master.DeliveryConditions.Add(deliveryCondition);
+                master.PaymentConditions.Add(paymentCondition);
+                master.SaveChanges();
+                var quote = SalesOrderBL.New(SalesOrderTypes.Quote);
+                (quote.CustomerId, quote.WarehouseId, quote.PriceListId, quote.SalesContactId, quote.GlobalDiscount) = (backOffice.CustomerId, backOffice.ShopId, backOffice.PriceListId, backOffice.UserId, 10m);
+                (quote.DeliveryConditionId, quote.PaymentConditionId) = (deliveryCondition.DeliveryConditionId, paymentCondition.PaymentConditionId);
+                quote.SalesOrderDetail.Add(Line(master, backOffice.BreadId, 10, 2.00m, backOffice.VatLowId));
+                quote.SalesOrderDetail.Add(Line(master, backOffice.CoffeeId, 4, 3.00m, backOffice.VatHighId));
+                Assert.True(salesOrderBL.Save(quote, master).IsSucces);
+                quoteId = quote.SalesOrderId;
+            }
+
+            // The saved quote edited later, read as an edit screen reads it: without its histories.
+            using (var master = new DraviNixMasterContext())
+            {
+                var quote = master.SalesOrders.Include("SalesOrderDetail.Product").Single(o => o.SalesOrderId == quoteId);
+                quote.SalesOrderDetail.Single(l => l.ProductId == backOffice.BreadId).QuantityOrdered = 12;
+                Assert.True(salesOrderBL.Save(quote, master).IsSucces);
+                Assert.Equal(2, quote.VersionNumber);
+                Assert.Equal(2, master.DocumentHistories.Count(h => h.SalesOrderId == quoteId));
+
+                var result = salesOrderBL.Order(quote, master);
+                Assert.True(result.IsSucces, result.Message);
+            }
+
+            int orderId;
+            using (var master = new DraviNixMasterContext())
+            {
+                var order = master.SalesOrders.Include("SalesOrderDetail").Single(o => o.SalesOrdersSourceQuoteId == quoteId);
+                orderId = order.SalesOrderId;
+                Assert.Equal(SalesOrderStates.Ordered, (SalesOrderStates)master.SalesOrders.Find(quoteId).SalesOrderStateCOID);
+                Assert.Equal(new int?[] { backOffice.VatLowId, backOffice.VatHighId }, order.SalesOrderDetail.OrderBy(l => l.SalesOrderDetailId).Select(l => l.VatId));
+                Assert.All(order.SalesOrderDetail, l => Assert.Equal((int)Units.Piece, l.UnitCOID));
+
+                // 4 of the 12 loaves now, the coffee later.
+                SalesOrderBL.LoadSalesOrderDetail(order.SalesOrderDetail, master);
+                order.SalesOrderDetail.Single(l => l.ProductId == backOffice.BreadId).QuantityToDeliver = 4;
+                var result = salesOrderBL.Deliver(order, false);
+
+                Assert.True(result.AdditionalInfo is Delivery, result.Message);
+                Assert.Equal(SalesOrderStates.PartialDelivery, (SalesOrderStates)master.SalesOrders.AsNoTracking().Single(o => o.SalesOrderId == orderId).SalesOrderStateCOID);
+            }
+
+            using (var master = new DraviNixMasterContext())
+            {
+                var delivery = master.Deliveries.Include("DeliveryDetails.Product").Include("DeliveryCondition").Include("PaymentCondition").Include("Warehouse")
+                    .Single(d => d.DeliveryDetails.Any(dd => dd.SalesOrderDetail.SalesOrderId == orderId));
+                var line = delivery.DeliveryDetails.Single();
+                Assert.Equal((backOffice.BreadId, 4m, 10m), (line.ProductId.Value, line.QuantityToDeliver.Value, line.DiscountRate.Value));
+
+                line.QuantityDelivered = line.QuantityToDeliver;
+                var deliveryBL = new DeliveryBL(master, delivery);
+                Assert.False(deliveryBL.SetReadyToSend().HasErrors);
+                Assert.False(deliveryBL.Send().HasErrors);
+                var invoiced = deliveryBL.Invoice();
+                Assert.False(invoiced.HasErrors, invoiced.Message);
+
+                // 4 x 2.00 less 10 %, 7.20 with 6 % VAT.
+                Assert.Equal(7.63m, master.CompanyHistories.Single(h => h.Comment.EndsWith("voor levering " + delivery.DeliveryId)).Debit);
+            }
+        }
+    }
+}
