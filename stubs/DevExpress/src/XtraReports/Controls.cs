@@ -1,6 +1,6 @@
 // Stand-in for DevExpress XtraReports (not served by any registry): the bands and controls a report
-// designer file builds. They hold their settings; the stand-in renderer reads only the detail
-// band's field bindings.
+// designer file builds. They hold their settings; the stand-in renderer prints the labels and
+// tables of the bands (see XtraReport.Render).
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
 using System.Collections.Generic;
@@ -68,7 +68,14 @@ namespace DevExpress.XtraReports.UI
     public class TopMarginBand : Band { }
     public class BottomMarginBand : Band { }
     public class DetailBand : Band { }
+    public class ReportHeaderBand : Band { }
     public class ReportFooterBand : Band { }
+
+    public class DetailReportBand : Band
+    {
+        public string DataMember { get; set; }
+        public List<Band> Bands { get; } = new List<Band>();
+    }
 
     public class XRLabel : XRControl
     {

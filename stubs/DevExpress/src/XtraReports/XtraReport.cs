@@ -49,7 +49,8 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>
-        /// Each data row is a block of "field: value" lines: the fields the detail band binds as
+        /// A report whose bands hold controls prints them band by band (see Render). Otherwise each
+        /// data row is a block of "field: value" lines: the fields the detail band binds as
         /// "[Field]", or else the row's simple properties.
         /// </summary>
         internal List<string> DocumentLines()
@@ -59,6 +60,11 @@ namespace DevExpress.XtraReports.UI
                 lines.Add((parameter.Description ?? parameter.Name) + ": " + Convert.ToString(parameter.Value, CultureInfo.CurrentCulture));
             var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource : DataSource;
             if (!(data is IEnumerable rows) || data is string) return lines;
+            if (Bands.Any(b => b.Controls.Count > 0))
+            {
+                Render(Bands, rows.Cast<object>().ToList(), lines);
+                return lines;
+            }
             var fields = Bands.OfType<DetailBand>().SelectMany(b => b.Controls).SelectMany(c => c.ExpressionBindings)
                 .Select(b => b.Expression.Trim()).Where(e => e.StartsWith("[") && e.EndsWith("]") && e.IndexOf(']') == e.Length - 1)
                 .Select(e => e.Substring(1, e.Length - 2)).Distinct().ToList();
@@ -71,6 +77,46 @@ namespace DevExpress.XtraReports.UI
                     lines.Add(name + ": " + Convert.ToString(XtraGrid.Views.Grid.GridView.Value(row, name), CultureInfo.CurrentCulture));
             }
             return lines;
+        }
+
+        /// <summary>
+        /// The report header with the first row, the detail band and the detail reports (over the
+        /// row's DataMember) for each row, the report footer with the last row. A label prints its
+        /// bound "[Field.Path]" or "sumSum([Field])" (over all rows) through its TextFormatString,
+        /// or else its Text; a table prints a line per row with its cells side by side.
+        /// </summary>
+        static void Render(List<Band> bands, List<object> rows, List<string> lines)
+        {
+            foreach (var band in bands.OfType<ReportHeaderBand>()) RenderBand(band, rows.FirstOrDefault(), rows, lines);
+            foreach (var row in rows)
+            {
+                foreach (var band in bands.OfType<DetailBand>()) RenderBand(band, row, rows, lines);
+                foreach (var detailReport in bands.OfType<DetailReportBand>())
+                    Render(detailReport.Bands, (XtraGrid.Views.Grid.GridView.Value(row, detailReport.DataMember) as IEnumerable)?.Cast<object>().ToList() ?? new List<object>(), lines);
+            }
+            foreach (var band in bands.OfType<ReportFooterBand>()) RenderBand(band, rows.LastOrDefault(), rows, lines);
+        }
+
+        static void RenderBand(Band band, object row, List<object> rows, List<string> lines)
+        {
+            foreach (var control in band.Controls)
+                if (control is XRTable table)
+                    lines.AddRange(table.Rows.Select(r => string.Join("  ", r.Cells.Select(c => ControlText(c, row, rows)))));
+                else
+                    lines.AddRange((ControlText(control, row, rows) ?? "").Split('\n'));
+        }
+
+        static string ControlText(XRControl control, object row, List<object> rows)
+        {
+            var binding = control.ExpressionBindings.FirstOrDefault(b => b.PropertyName == "Text");
+            if (binding == null) return control.Text;
+            var expression = binding.Expression.Trim();
+            object value = null;
+            if (expression.StartsWith("sumSum([") && expression.EndsWith("])"))
+                value = rows.Sum(r => Convert.ToDecimal(XtraGrid.Views.Grid.GridView.Value(r, expression.Substring(8, expression.Length - 10)) ?? 0m));
+            else if (expression.StartsWith("[") && expression.EndsWith("]"))
+                value = XtraGrid.Views.Grid.GridView.Value(row, expression.Substring(1, expression.Length - 2));
+            return value == null ? "" : string.Format(CultureInfo.CurrentCulture, control.TextFormatString ?? "{0}", value);
         }
 
         static bool IsSimple(Type type)
