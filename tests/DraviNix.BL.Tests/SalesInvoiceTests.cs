@@ -31,6 +31,23 @@ namespace DraviNix.BL.Tests
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
         }
 
+        /// <summary>
+        /// The text of a PDF as pdftotext reads it, its columns kept.
+        /// </summary>
+        internal static string PdfText(byte[] pdf)
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllBytes(file, pdf);
+            var info = new System.Diagnostics.ProcessStartInfo("pdftotext", $"-layout \"{file}\" -") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = System.Diagnostics.Process.Start(info))
+            {
+                var text = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                File.Delete(file);
+                return text;
+            }
+        }
+
         private CompanyHistory Booked(DraviNixMasterContext master, string comment) => master.CompanyHistories.Single(h => h.Comment == comment);
 
         [Fact]
@@ -58,6 +75,11 @@ namespace DraviNix.BL.Tests
                 Assert.Equal((35.20m, (decimal?)null), (invoiceRow.Debit.Value, invoiceRow.Credit));
                 var creditRow = Booked(master, "Kredietnota " + creditNote.InvoiceNo);
                 Assert.Equal(((decimal?)null, 3.50m), (creditRow.Debit, creditRow.Credit.Value));
+
+                // The invoice as a PDF: company, customer, number, the lines and the totals.
+                var pdf = PdfText(salesInvoiceBL.ToPdf(invoice).ToArray());
+                foreach (var text in new[] { "Bakkerij Peeters", "Brasserie De Linde", "Factuur", $"{invoice.InvoiceNo}", $"{DateTime.Today:dd-MM-yyyy}", "Grijs brood", "10.00", "6 %", "20.00", "Koffie", "2.89", "21 %", "11.57", "31.57", "3.63", "35.20" })
+                    Assert.True(pdf.Contains(text), text + " not in\n" + pdf);
 
                 // The Winbooks export: the customer line on one side, the revenue lines on the other.
                 ParameterBL.SalesInvoiceExportPath = Path.Combine(fixture.Folder, "Winbooks");

@@ -58,11 +58,15 @@ namespace DraviNix.BL.Tests
             // The saved quote edited later, read as an edit screen reads it: without its histories.
             using (var master = new DraviNixMasterContext())
             {
-                var quote = master.SalesOrders.Include("SalesOrderDetail.Product").Single(o => o.SalesOrderId == quoteId);
+                var quote = master.SalesOrders.Include("Customer").Include("SalesOrderDetail.Product").Include("SalesOrderDetail.Vat").Single(o => o.SalesOrderId == quoteId);
                 quote.SalesOrderDetail.Single(l => l.ProductId == backOffice.BreadId).QuantityOrdered = 12;
                 Assert.True(salesOrderBL.Save(quote, master).IsSucces);
                 Assert.Equal(2, quote.VersionNumber);
                 Assert.Equal(2, master.DocumentHistories.Count(h => h.SalesOrderId == quoteId));
+                // The new version as printed: 12 x 2.00 and 4 x 3.00.
+                var pdf = SalesInvoiceTests.PdfText(master.DocumentHistories.Where(h => h.SalesOrderId == quoteId).OrderByDescending(h => h.DocumentHistoryId).First().PDF);
+                foreach (var text in new[] { "Bakkerij Peeters", "Offerte", $"{quote.SalesOrderNumber}-2", "Brasserie De Linde", "Grijs brood", "24.00", "6 %", "Koffie", "12.00", "36.00" })
+                    Assert.True(pdf.Contains(text), text + " not in\n" + pdf);
 
                 var result = salesOrderBL.Order(quote, master);
                 Assert.True(result.IsSucces, result.Message);
