@@ -1,6 +1,7 @@
-// Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as a plain
-// text listing of its title, parameters and data rows, shown in a preview form or written as PDF.
-// A layout saves as XML naming the report class, its parameters and data source.
+// Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as plain
+// text, its title, parameters and data rows (of an object or a SQL data source) as the labels and
+// tables of its bands or as a listing, shown in a preview form or written as PDF. A layout saves as XML naming the report class, its parameters
+// and data source.
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.DataAccess.Sql;
@@ -15,6 +16,7 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -49,25 +51,26 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>
-        /// A report whose bands hold controls prints them band by band (see Render). Otherwise each
-        /// data row is a block of "field: value" lines: the fields the detail band binds as
-        /// "[Field]", or else the row's simple properties.
+        /// A report whose bands hold controls bound only to what the stand-in evaluates prints them
+        /// band by band (see Render). Otherwise each data row is a block of "field: value" lines:
+        /// the fields "[Field]" the detail band's bindings name, or else the row's simple properties.
         /// </summary>
         internal List<string> DocumentLines()
         {
             var lines = new List<string> { DisplayName ?? GetType().Name, "" };
             foreach (var parameter in Parameters.Where(p => p.Value != null))
                 lines.Add((parameter.Description ?? parameter.Name) + ": " + Convert.ToString(parameter.Value, CultureInfo.CurrentCulture));
-            var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource : DataSource;
+            var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource
+                : DataSource is SqlDataSource sqlDataSource ? sqlDataSource.Fill(DataMember, Parameters).DefaultView : DataSource;
             if (!(data is IEnumerable rows) || data is string) return lines;
-            if (Bands.Any(b => b.Controls.Count > 0))
+            var controls = Controls(Bands).ToList();
+            if (controls.Count > 0 && controls.SelectMany(c => c.ExpressionBindings).All(b => Regex.IsMatch(b.Expression.Trim(), @"^(\[[^\[\]]+\]|sumSum\(\[[^\[\]]+\]\))$")))
             {
                 Render(Bands, rows.Cast<object>().ToList(), lines);
                 return lines;
             }
             var fields = Bands.OfType<DetailBand>().SelectMany(b => b.Controls).SelectMany(c => c.ExpressionBindings)
-                .Select(b => b.Expression.Trim()).Where(e => e.StartsWith("[") && e.EndsWith("]") && e.IndexOf(']') == e.Length - 1)
-                .Select(e => e.Substring(1, e.Length - 2)).Distinct().ToList();
+                .SelectMany(b => Regex.Matches(b.Expression, @"\[([^\[\]]+)\]").Cast<Match>()).Select(m => m.Groups[1].Value).Distinct().ToList();
             foreach (var row in rows)
             {
                 lines.Add("");
@@ -96,6 +99,12 @@ namespace DevExpress.XtraReports.UI
             }
             foreach (var band in bands.OfType<ReportFooterBand>()) RenderBand(band, rows.LastOrDefault(), rows, lines);
         }
+
+        static IEnumerable<XRControl> Controls(IEnumerable<Band> bands) =>
+            bands.SelectMany(b => b is DetailReportBand detailReport ? Controls(detailReport.Bands) : b.Controls.SelectMany(Controls));
+
+        static IEnumerable<XRControl> Controls(XRControl control) =>
+            new[] { control }.Concat(control.Controls.SelectMany(Controls)).Concat((control as XRTable)?.Rows.SelectMany(r => r.Cells) ?? Enumerable.Empty<XRControl>());
 
         static void RenderBand(Band band, object row, List<object> rows, List<string> lines)
         {
