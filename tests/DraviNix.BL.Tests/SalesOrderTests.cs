@@ -92,7 +92,7 @@ namespace DraviNix.BL.Tests
 
             using (var master = new DraviNixMasterContext())
             {
-                var delivery = master.Deliveries.Include("DeliveryDetails.Product").Include("DeliveryCondition").Include("PaymentCondition").Include("Warehouse")
+                var delivery = master.Deliveries.Include("DeliveryDetails.Product").Include("DeliveryDetails.Vat").Include("Customer").Include("DeliveryCondition").Include("PaymentCondition").Include("Warehouse")
                     .Single(d => d.DeliveryDetails.Any(dd => dd.SalesOrderDetail.SalesOrderId == orderId));
                 var line = delivery.DeliveryDetails.Single();
                 Assert.Equal((backOffice.BreadId, 4m, 10m), (line.ProductId.Value, line.QuantityToDeliver.Value, line.DiscountRate.Value));
@@ -101,6 +101,11 @@ namespace DraviNix.BL.Tests
                 var deliveryBL = new DeliveryBL(master, delivery);
                 Assert.False(deliveryBL.SetReadyToSend().HasErrors);
                 Assert.False(deliveryBL.Send().HasErrors);
+                var pdf = new System.IO.MemoryStream();
+                DeliveryBL.GetReport(delivery).ExportToPdf(pdf);
+                var note = SalesInvoiceTests.PdfText(pdf.ToArray());
+                foreach (var text in new[] { "Leveringsbon", $"{delivery.DeliveryId}", "Brasserie De Linde", "Grijs brood", "4", "2.00", "6 %" })
+                    Assert.True(note.Contains(text), text + " not in\n" + note);
                 var invoiced = deliveryBL.Invoice();
                 Assert.False(invoiced.HasErrors, invoiced.Message);
 
