@@ -10,13 +10,14 @@ namespace DraviNix.Testing
 {
     /// <summary>
     /// Prepares a folder and the databases of a till on this machine (BackOffice.Prepare), adds
-    /// a product to the back office of the folder's profile, or syncs that back office with a legacy
-    /// (V6) database (LegacySync).
+    /// a product to the back office of the folder's profile, runs the README's library example on
+    /// it, or syncs that back office with a legacy (V6) database (LegacySync).
     /// </summary>
     internal static class Program
     {
         private const string Usage = "DraviNix.BackOffice.exe <folder> [registered] [<local database> [<master database>]]\n"
             + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>\n"
+            + "DraviNix.BackOffice.exe <folder> example\n"
             + "DraviNix.BackOffice.exe <folder> legacy-sync [send]";
 
         private const string LegacyDatabase = "DraviNixV6";
@@ -32,6 +33,12 @@ namespace DraviNix.Testing
             }
 
             var folder = Path.GetFullPath(args[0]);
+            if (args.Length == 2 && args[1] == "example")
+            {
+                BackOffice.UseProfile(folder);
+                Example.Sales(folder);
+                return 0;
+            }
             if (args.Length == 6)
             {
                 BackOffice.UseProfile(folder);

@@ -1,6 +1,6 @@
-// Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as a plain
-// text listing of its title, parameters and data rows (of an object or a SQL data source), shown in
-// a preview form or written as PDF. A layout saves as XML naming the report class, its parameters
+// Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as plain
+// text, its title, parameters and data rows (of an object or a SQL data source) as the labels and
+// tables of its bands or as a listing, shown in a preview form or written as PDF. A layout saves as XML naming the report class, its parameters
 // and data source.
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.ObjectBinding;
@@ -51,8 +51,9 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>
-        /// Each data row is a block of "field: value" lines: the fields "[Field]" the detail band's
-        /// bindings name, or else the row's simple properties.
+        /// A report whose bands hold controls bound only to what the stand-in evaluates prints them
+        /// band by band (see Render). Otherwise each data row is a block of "field: value" lines:
+        /// the fields "[Field]" the detail band's bindings name, or else the row's simple properties.
         /// </summary>
         internal List<string> DocumentLines()
         {
@@ -62,6 +63,12 @@ namespace DevExpress.XtraReports.UI
             var data = DataSource is ObjectDataSource objectDataSource ? objectDataSource.DataSource
                 : DataSource is SqlDataSource sqlDataSource ? sqlDataSource.Fill(DataMember, Parameters).DefaultView : DataSource;
             if (!(data is IEnumerable rows) || data is string) return lines;
+            var controls = Controls(Bands).ToList();
+            if (controls.Count > 0 && controls.SelectMany(c => c.ExpressionBindings).All(b => Regex.IsMatch(b.Expression.Trim(), @"^(\[[^\[\]]+\]|sumSum\(\[[^\[\]]+\]\))$")))
+            {
+                Render(Bands, rows.Cast<object>().ToList(), lines);
+                return lines;
+            }
             var fields = Bands.OfType<DetailBand>().SelectMany(b => b.Controls).SelectMany(c => c.ExpressionBindings)
                 .SelectMany(b => Regex.Matches(b.Expression, @"\[([^\[\]]+)\]").Cast<Match>()).Select(m => m.Groups[1].Value).Distinct().ToList();
             foreach (var row in rows)
@@ -73,6 +80,52 @@ namespace DevExpress.XtraReports.UI
                     lines.Add(name + ": " + Convert.ToString(XtraGrid.Views.Grid.GridView.Value(row, name), CultureInfo.CurrentCulture));
             }
             return lines;
+        }
+
+        /// <summary>
+        /// The report header with the first row, the detail band and the detail reports (over the
+        /// row's DataMember) for each row, the report footer with the last row. A label prints its
+        /// bound "[Field.Path]" or "sumSum([Field])" (over all rows) through its TextFormatString,
+        /// or else its Text; a table prints a line per row with its cells side by side.
+        /// </summary>
+        static void Render(List<Band> bands, List<object> rows, List<string> lines)
+        {
+            foreach (var band in bands.OfType<ReportHeaderBand>()) RenderBand(band, rows.FirstOrDefault(), rows, lines);
+            foreach (var row in rows)
+            {
+                foreach (var band in bands.OfType<DetailBand>()) RenderBand(band, row, rows, lines);
+                foreach (var detailReport in bands.OfType<DetailReportBand>())
+                    Render(detailReport.Bands, (XtraGrid.Views.Grid.GridView.Value(row, detailReport.DataMember) as IEnumerable)?.Cast<object>().ToList() ?? new List<object>(), lines);
+            }
+            foreach (var band in bands.OfType<ReportFooterBand>()) RenderBand(band, rows.LastOrDefault(), rows, lines);
+        }
+
+        static IEnumerable<XRControl> Controls(IEnumerable<Band> bands) =>
+            bands.SelectMany(b => b is DetailReportBand detailReport ? Controls(detailReport.Bands) : b.Controls.SelectMany(Controls));
+
+        static IEnumerable<XRControl> Controls(XRControl control) =>
+            new[] { control }.Concat(control.Controls.SelectMany(Controls)).Concat((control as XRTable)?.Rows.SelectMany(r => r.Cells) ?? Enumerable.Empty<XRControl>());
+
+        static void RenderBand(Band band, object row, List<object> rows, List<string> lines)
+        {
+            foreach (var control in band.Controls)
+                if (control is XRTable table)
+                    lines.AddRange(table.Rows.Select(r => string.Join("  ", r.Cells.Select(c => ControlText(c, row, rows)))));
+                else
+                    lines.AddRange((ControlText(control, row, rows) ?? "").Split('\n'));
+        }
+
+        static string ControlText(XRControl control, object row, List<object> rows)
+        {
+            var binding = control.ExpressionBindings.FirstOrDefault(b => b.PropertyName == "Text");
+            if (binding == null) return control.Text;
+            var expression = binding.Expression.Trim();
+            object value = null;
+            if (expression.StartsWith("sumSum([") && expression.EndsWith("])"))
+                value = rows.Sum(r => Convert.ToDecimal(XtraGrid.Views.Grid.GridView.Value(r, expression.Substring(8, expression.Length - 10)) ?? 0m));
+            else if (expression.StartsWith("[") && expression.EndsWith("]"))
+                value = XtraGrid.Views.Grid.GridView.Value(row, expression.Substring(1, expression.Length - 2));
+            return value == null ? "" : string.Format(CultureInfo.CurrentCulture, control.TextFormatString ?? "{0}", value);
         }
 
         static bool IsSimple(Type type)
