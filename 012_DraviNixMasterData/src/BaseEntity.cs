@@ -38,6 +38,7 @@ namespace DraviNix.MasterData
                 DeSerializeAdditionalJSON();
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public dynamic JSONDataAsDynamic { get; set; }
 
         

@@ -75,6 +75,7 @@ namespace DraviNix.MasterData
 
         public virtual List<SalesInvoiceDetail> SalesInvoiceDetails { get; set; }
         public virtual List<VatSummary> VatSummaries { get; set; }
+        [XmlIgnore]
         public List<AccountSummary> AccountSummaries { get; set; }
         public bool IsPayed { get; set; }
         [MaxLength(250)]

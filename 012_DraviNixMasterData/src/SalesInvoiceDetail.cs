@@ -27,6 +27,7 @@ namespace DraviNix.MasterData
         [XmlIgnore]
         public SalesOrderDetail SalesOrderDetail { get; set; }
         public int? ProductId { get; set; }
+        [XmlIgnore]
         public Product Product { get; set; }
         [StringLength(200)]
         public string Description { get; set; }
