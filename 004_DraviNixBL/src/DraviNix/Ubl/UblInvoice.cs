@@ -129,7 +129,7 @@ namespace DraviNix.Ubl
     public class ClassifiedTaxCategory
     {
         [XmlElement(Namespace = UblNamespaces.Cbc)] public Amount TaxAmount { get; set; }
-        [XmlElement(Namespace = UblNamespaces.Cac)] public TaxSubtotalEntry TaxSubtotal { get; set; }
+        [XmlElement(Namespace = UblNamespaces.Cac)] public List<TaxSubtotalEntry> TaxSubtotal { get; set; } = new List<TaxSubtotalEntry>();
     }
 
     public class TaxSubtotalEntry

@@ -154,7 +154,7 @@ namespace DraviNix.Ubl
             // tax breakdown share one source.
             foreach (SalesInvoice.VatSummary vs in salesInvoice.VatSummaries)
             {
-                taxCategory.TaxSubtotal = new TaxSubtotalEntry()
+                taxCategory.TaxSubtotal.Add(new TaxSubtotalEntry()
                 {
                     // the total invoice excl VAT for the invoice
                     TaxableAmount = new Amount(vs.AmountExVat, currency),
@@ -165,7 +165,7 @@ namespace DraviNix.Ubl
                         Percent = vs.Vat.VatRate,
                         TaxScheme = new TaxScheme { ID = "VAT" }
                     }
-                };
+                });
             }
             // The tax total is assigned only after it is filled in, so the serialized invoice
             // holds the summed VAT amount.
@@ -196,13 +196,14 @@ namespace DraviNix.Ubl
             System.Xml.XmlWriterSettings xws = new System.Xml.XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true };
             // The file name is the book year's start year, a space and the invoice number.
             // Re-exporting the same invoice replaces the earlier file.
-            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(System.IO.Path.Combine(BL.ParameterBL.SalesInvoiceExportPath, string.Format("{0} {1}.xml", salesInvoice.Journal.BookYear.FromDate.Year, salesInvoice.InvoiceNo)), xws))
+            string fileName = System.IO.Path.Combine(BL.ParameterBL.SalesInvoiceExportPath, string.Format("{0} {1}.xml", salesInvoice.Journal.BookYear.FromDate.Year, salesInvoice.InvoiceNo));
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(fileName, xws))
             {
                 // Passing the namespace object here is what applies the namespace handling
                 // described above to the output.
                 xSer.Serialize(writer, invoice, ns); // glue XmlSerializer cast to XmlWriter
-                return writer.ToString();
             }
+            return System.IO.File.ReadAllText(fileName);
         }
     }
 
