@@ -792,9 +792,10 @@ namespace DraviNix.BL
                             Description = GlAccountDescription
                         },
                     };
-                    // A line without a product falls back to the configured fallback product.
+                    // A line without a product falls back to the configured fallback product; without
+                    // one it has no item.
                     var p = detail.Product ?? missingProduct;
-                    line.Item = new ExactItem()
+                    if (p != null) line.Item = new ExactItem()
                     {
                         Code = p.ProductCode,
                         Description = p.Description,
