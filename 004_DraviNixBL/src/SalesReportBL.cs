@@ -24,7 +24,7 @@ namespace DraviNix.BL
                 {
                     continue;
                 }
-                string template = System.IO.File.ReadAllText(templateFileName);
+                string template = System.IO.File.ReadAllText(Settings.LocalPath(templateFileName));
                 // A fresh key per run makes RazorEngine compile the template anew each time
                 // instead of reusing a cached compilation.
                 string key = Guid.NewGuid().ToString();
@@ -33,7 +33,7 @@ namespace DraviNix.BL
                 // The name has one-second resolution, so templates processed within the same
                 // second write to the same file and the later one overwrites the earlier; the
                 // extension is read again here rather than from the local copy.
-                string filename = ParameterBL.SalesReportExportPath + string.Format("\\SalesReportExport {0:yyyyMMddHHmmss}.{1}", DateTime.Now, ParameterBL.SalesReportExportFileExtension);
+                string filename = System.IO.Path.Combine(Settings.LocalPath(ParameterBL.SalesReportExportPath), string.Format("SalesReportExport {0:yyyyMMddHHmmss}.{1}", DateTime.Now, ParameterBL.SalesReportExportFileExtension));
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filename));
                 System.IO.File.WriteAllText(filename, result);
             }

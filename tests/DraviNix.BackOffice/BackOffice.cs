@@ -48,12 +48,17 @@ namespace DraviNix.Testing
         }
 
         /// <summary>
-        /// Writes the profile into the folder and makes both databases again with the migrators.
+        /// Writes the profile and the export templates into the folder and makes both databases
+        /// again with the migrators.
         /// </summary>
         public static void CreateDatabases(string folder, string localDatabase, string masterDatabase)
         {
             Directory.CreateDirectory(folder);
             WriteProfile(folder, localDatabase, masterDatabase);
+            // The export templates that parameters #4003 and #4012 name by default.
+            var templates = Directory.CreateDirectory(Path.Combine(folder, "Export", "Templates")).FullName;
+            foreach (var template in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Export", "Templates")))
+                File.Copy(template, Path.Combine(templates, Path.GetFileName(template)), true);
             DropDatabases(localDatabase, masterDatabase);
             UseProfile(folder);
             Data.Migrations.Migrate.UpDate();

@@ -47,7 +47,7 @@ namespace DraviNix.BL.SalesInvoiceExporter
 
         public string GetFileName(int ExportJobNumber, string suffix ="")
         {
-            return ParameterBL.SalesInvoiceExportPath + String.Format("\\SalesInvoicesExport Job {0}{1} - {2:yyyyMMddHHmmss}", ExportJobNumber, suffix, DateTime.Now);
+            return System.IO.Path.Combine(ParameterBL.SalesInvoiceExportPath, String.Format("SalesInvoicesExport Job {0}{1} - {2:yyyyMMddHHmmss}", ExportJobNumber, suffix, DateTime.Now));
         }
 
         public void FillInJobNumber(List<SalesInvoice> SalesInvoices, DraviNixMasterContext draviNixMasterContext)

@@ -13,9 +13,10 @@ namespace DraviNix.BL.SalesInvoiceExporter
     /// </summary>
     public class SalesInvoiceExporterRazor : SalesInvoiceExporterAbstract
     {
+        private static int SalesInvoiceCount = 1;
+
         public override void ExportSalesInvoices(List<SalesInvoice> SalesInvoices)
         {
-            int SalesInvoiceCount = 1;
 
             DynamicViewBag viewBag = new DynamicViewBag();
             viewBag.AddValue("CompanyName", ParameterBL.CompanyName);
@@ -50,7 +51,7 @@ namespace DraviNix.BL.SalesInvoiceExporter
             {
                 if (string.IsNullOrEmpty(templateFileName)) continue;
 
-                string exportTemplateData = File.ReadAllText(templateFileName);
+                string exportTemplateData = File.ReadAllText(Settings.LocalPath(templateFileName));
                 // A fresh GUID per template file keeps each file's compiled template apart in the
                 // shared engine cache.
                 string templateName = System.Guid.NewGuid().ToString();
@@ -69,8 +70,8 @@ namespace DraviNix.BL.SalesInvoiceExporter
                         exportResult = Engine.Razor.RunCompile(exportTemplateData, templateName, null, SingleSalesInvoicelist, viewBag);
                         // Every file in this loop is named from the first invoice's export job
                         // number, with a running suffix that is shared across all templates, so
-                        // names never repeat within one call (e.g. -1, -2, -3 for three invoices,
-                        // then -4 onwards for the next template).
+                        // names never repeat (e.g. -1, -2, -3 for three invoices, then -4 onwards
+                        // for the next template).
                         string xmlExportFullFileName = GetFileName(SalesInvoices[0].ExportJobNumber, string.Format("-{0}", SalesInvoiceCount++)) + "." + exportFileExtension;
                         File.WriteAllText(xmlExportFullFileName, exportResult);
 

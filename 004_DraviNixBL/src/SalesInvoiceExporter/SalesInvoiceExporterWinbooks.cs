@@ -65,7 +65,7 @@ namespace DraviNix.BL.SalesInvoiceExporter
             // The file has no extension; the timestamp to the second keeps it from replacing an
             // earlier export unless two run within the same second.
             string xmlExportFullFileName = 
-                ParameterBL.SalesInvoiceExportPath + string.Format("\\SalesInvoicesExport Job {0:yyyyMMddHHmmss}", DateTime.Now);
+                Path.Combine(ParameterBL.SalesInvoiceExportPath, string.Format("SalesInvoicesExport Job {0:yyyyMMddHHmmss}", DateTime.Now));
 
             if (!Directory.Exists(ParameterBL.SalesInvoiceExportPath)) Directory.CreateDirectory(ParameterBL.SalesInvoiceExportPath);
 
