@@ -27,7 +27,7 @@ namespace DraviNix.BL
                 Directory.CreateDirectory(basePath);
                 // Path.GetFileName keeps only the name part of the stored file name, so the file
                 // always lands directly in the temp folder.
-                string fileName = basePath + @"\" + Path.GetFileName(attachedDocument.FileName);
+                string fileName = Path.Combine(basePath, Path.GetFileName(attachedDocument.FileName));
                 File.WriteAllBytes(fileName, ByteArray);
                 Process process = System.Diagnostics.Process.Start(fileName);
             }
