@@ -13,6 +13,7 @@ namespace DraviNix.BL
             using (DraviNixMasterContext context = new DraviNixMasterContext()) // all changes in current context would be saved
             {
                 currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
+                context.BookYears.Find(currentEntity.BookYearId).DeleteCOID = currentEntity.DeleteCOID;
                 context.SaveChanges();
             }
         }
