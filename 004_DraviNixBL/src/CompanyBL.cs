@@ -62,11 +62,11 @@ namespace DraviNix.BL
 
             // A ledger entry carries exactly one side: zero on both or a value on both is
             // rejected.
-            if (companyHistory.Credit == 0 && companyHistory.Debit == 0)
+            if (companyHistory.Credit.GetValueOrDefault() == 0 && companyHistory.Debit.GetValueOrDefault() == 0)
             {
                 result.SetError("Debet of credit ingeven aub.");
             }
-            if (companyHistory.Credit != 0 && companyHistory.Debit != 0)
+            if (companyHistory.Credit.GetValueOrDefault() != 0 && companyHistory.Debit.GetValueOrDefault() != 0)
             {
                 result.SetError("Debet en credit mogen niet beide ingevuld zijn.");
             }
@@ -84,7 +84,7 @@ namespace DraviNix.BL
         }
         public static string ToJSON(Company SelectedCompany)
         {
-            return JsonConvert.SerializeObject(SelectedCompany);
+            return JsonConvert.SerializeObject(SelectedCompany, Formatting.None, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
         }
 
         public static Company FromJSON(string entityJSON)
