@@ -247,9 +247,8 @@ namespace DraviNix.BL
             var PrevDayStock = StockBL.GetStocksituation(WarehouseId, CutOffDate.AddDays(1d));
             foreach (Product product in PList)
             {
-                // If the product has no entry, the subtraction gives null and the result falls
-                // back to 0. Such products are then dropped by the filter below.
-                product.QuantityStockAtSelectedDate = product.QuantityPhysicalStock - (PrevDayStock.FirstOrDefault(x => x.Item1 == product.ProductId)?.Item2 ?? null) ?? 0;
+                // A product without movements after the cutoff keeps its physical stock.
+                product.QuantityStockAtSelectedDate = product.QuantityPhysicalStock - (PrevDayStock.FirstOrDefault(x => x.Item1 == product.ProductId)?.Item2 ?? 0);
             }
 
             // Only products with a positive stock on the selected date are returned; zero and

@@ -51,6 +51,8 @@ namespace DraviNix.BL
             // open on the shared context.
             MasterContext.Database.BeginTransaction();
             EntityState state = MasterContext.Entry(PurchaseOrder).State;
+            // A new order the caller has not added to the context is added and numbered here too.
+            if (state == EntityState.Detached) state = EntityState.Added;
             if (state == EntityState.Added)
             {
                 // The number is drawn only for new orders, inside the transaction, so a rollback

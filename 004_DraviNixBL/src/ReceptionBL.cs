@@ -76,9 +76,10 @@ namespace DraviNix.BL
 
         public void Delete(Reception currentEntity)
         {
-            // Deletion only sets DeleteCOID to 2002 and saves; the row is kept and no transaction
-            // is used here.
+            // Deletion sets DeleteCOID to 2002, takes the reception's quantities off the stock and
+            // saves; the row is kept and no transaction is used here.
             currentEntity.DeleteCOID = 2002;
+            StockBL.Process(currentEntity, MasterContext);
             MasterContext.SaveChanges();
         }
 

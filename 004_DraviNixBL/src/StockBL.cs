@@ -450,13 +450,14 @@ namespace DraviNix.BL
 
             foreach (PurchaseOrderDetail PurchaseOrderDetail in PurchaseOrder.PurchaseOrderDetail)
             {
-                if (PurchaseOrderDetail.ProductId == null || !PurchaseOrderDetail.Product.IsStockManaged)
+                if (PurchaseOrderDetail.ProductId == null || !(PurchaseOrderDetail.Product ?? MasterContext.Products.Find(PurchaseOrderDetail.ProductId)).IsStockManaged)
                     continue;
 
                 decimal PurchasedQuantity = GetPurchasedQuantity(CurrentPurchaseOrderState, PurchaseOrderDetail.QuantityOrdered, PurchaseOrderDetail.QuantityReceived);
 
                 int? CurrentProductID = PurchaseOrderDetail.ProductId;
-                bool CurrentIsDeleted = PurchaseOrderDetail.IsDeleted;
+                // A deleted order counts as deleted lines.
+                bool CurrentIsDeleted = PurchaseOrderDetail.IsDeleted || PurchaseOrder.IsDeleted;
                 decimal OriginalPurchasedQuantity = 0;
                 int? OriginalProductID = CurrentProductID;
                 bool OriginalIsDeleted = false;
@@ -471,7 +472,8 @@ namespace DraviNix.BL
                     OriginalPurchasedQuantity = GetPurchasedQuantity(OriginalPurchaseOrderState, OriginalQuantityOrdered, OriginalQuantityReceived);
 
                     OriginalProductID = (int?)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["ProductId"];
-                    OriginalIsDeleted = (int)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted;
+                    OriginalIsDeleted = (int)MasterContext.Entry(PurchaseOrderDetail).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted
+                        || (int)MasterContext.Entry(PurchaseOrder).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted;
 
                 }
                 // Nothing changed in product, warehouse or deletion flag, so only the difference
@@ -522,8 +524,8 @@ namespace DraviNix.BL
         }
 
         /// <summary>
-        /// Open and Confirmed orders count the ordered quantity; received orders count the received
-        /// quantity; Cancelled, Closed and any other state count zero.
+        /// Open and Confirmed orders count the ordered quantity; received and closed orders count the
+        /// received quantity; Cancelled and any other state count zero.
         /// </summary>
         private static decimal GetPurchasedQuantity(PurchaseOrderStates SelectedPurchaseOrderState, decimal? quantityOrdered, decimal? quantityReceived)
         {
@@ -536,11 +538,10 @@ namespace DraviNix.BL
 
                 case PurchaseOrderStates.Received:
                 case PurchaseOrderStates.PartialReception:
+                case PurchaseOrderStates.Closed:
                     return quantityReceived.GetValueOrDefault();
 
                 case PurchaseOrderStates.Cancelled:
-                    break;
-                case PurchaseOrderStates.Closed:
                     break;
             }
             return decimal.Zero;
@@ -558,7 +559,8 @@ namespace DraviNix.BL
         /// <param name="ForceTransactionDateToReceiveDate">True to force the transaction datetime to the Reception.ReceivedDate property, otherwise false</param>
         public static void Process(Reception Reception, DraviNixMasterContext MasterContext, bool ForceTransactionDateToReceiveDate = false)
         {
-            ReceptionStates CurrentReceptionState = (ReceptionStates)Reception.ReceptionStateCOID;
+            // A deleted reception books nothing, as a cancelled one.
+            ReceptionStates CurrentReceptionState = Reception.IsDeleted ? ReceptionStates.Cancelled : (ReceptionStates)Reception.ReceptionStateCOID;
             int CurrentWarehouseId = Reception.WarehouseId;
 
             ReceptionStates OriginalReceiptionState = CurrentReceptionState;
@@ -566,7 +568,7 @@ namespace DraviNix.BL
 
             if (MasterContext.Entry(Reception).State != System.Data.Entity.EntityState.Added)
             {
-                OriginalReceiptionState = (ReceptionStates)MasterContext.Entry(Reception).OriginalValues["ReceptionStateCOID"];
+                OriginalReceiptionState = (int)MasterContext.Entry(Reception).OriginalValues["DeleteCOID"] == (int)DeleteStates.Deleted ? ReceptionStates.Cancelled : (ReceptionStates)MasterContext.Entry(Reception).OriginalValues["ReceptionStateCOID"];
                 OriginalWarehouseId = (int)MasterContext.Entry(Reception).OriginalValues["WarehouseId"];
             }
 
@@ -579,7 +581,7 @@ namespace DraviNix.BL
             foreach (ReceptionDetail ReceptionDetail in Reception.ReceptionDetails)
             {
                 //Stock managed ?
-                if (!ReceptionDetail.Product.IsStockManaged)
+                if (!(ReceptionDetail.Product ?? MasterContext.Products.Find(ReceptionDetail.ProductId)).IsStockManaged)
                     continue;
 
                 decimal CurrentReceptionQuantity = GetReceptionQuantity(CurrentReceptionState, ReceptionDetail.QuantityToReceive, ReceptionDetail.QuantityReceived);

@@ -30,11 +30,11 @@ namespace DraviNix.MasterData
     {
       get
       {
-        // Reception must be loaded, or this throws. A closed reception counts the quantity to
-        // receive; an open one prefers the entered received quantity; any other state counts zero.
+        // Reception must be loaded, or this throws. A closed reception counts the quantity
+        // received; an open one prefers the entered received quantity; any other state counts zero.
         switch (Reception.ReceptionStateCOID)
         {
-          case (int)ReceptionStates.Accepted: return QuantityToReceive ?? 0;
+          case (int)ReceptionStates.Accepted: return QuantityReceived ?? 0;
           case (int)ReceptionStates.Open: return QuantityReceived ?? QuantityToReceive ?? 0;
           default: return 0;
         }
