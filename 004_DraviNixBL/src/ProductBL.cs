@@ -394,7 +394,7 @@ namespace DraviNix.BL
 
             // This runs even when suppliers were not copied, so the destination's existing prices
             // are re-suggested.
-            RecalculateLandedCosts(DestinationProduct);
+            RecalculateLandedCosts(DestinationProduct, false);
 
         }
 
@@ -439,7 +439,7 @@ namespace DraviNix.BL
             foreach (var productDto in SelectedProducts)
             {
                     // First throws if a selected product no longer exists.
-                    Product product = MasterContext.Products.Include(p => p.ProductStocks).First(p => p.ProductId == productDto.ProductId);
+                    Product product = MasterContext.Products.Include(p => p.ProductView).First(p => p.ProductId == productDto.ProductId);
                     if (product.LabelTypeCOID == (int)LabelTypes.Both || product.LabelTypeCOID == (int)LabelTypes.IndividualLabel) //If product is a listprice label product, generate request for list price label
                     {
                         // List price labels are made one per unit of physical stock, and only when
@@ -485,7 +485,8 @@ namespace DraviNix.BL
             var productLabelRequest = new ProductLabelRequest
             {
                 LabelRequestSource = LabelRequestSources.Manual,
-                LabelLayoutCOID = LabelLayoutCOID??SelectedProduct.LabelTypeCOID,
+                // Without a layout, a product with rayon labels only gets a rayon label, any other an individual one.
+                LabelLayoutCOID = LabelLayoutCOID ?? (int)(SelectedProduct.LabelTypeCOID == (int)LabelTypes.RayonLabel ? LabelLayouts.RayonStandard : LabelLayouts.IndividualStandard),
                 ProductId = SelectedProduct.ProductId,
                 Quantity = Quantity,
                 WarehouseId = ParameterBL.DefaultWarehouseId
@@ -638,10 +639,10 @@ namespace DraviNix.BL
         {
             var ar = new ActionResult { IsSucces = true };
             var existingDuplicate = MasterContext.Products.FirstOrDefault(c => c.ProductCode == CurrentEntity.ProductCode);
-            // FirstOrDefault may return null when no product has this code, and the next line
-            // throws. An active match is reported as a duplicate. An inactive match is reactivated
-            // and takes the new description.
-            if (existingDuplicate.DeleteCOID == 2001) ar.SetError("Product", TextBL.GetText("A product with this code already exists: {0}","Product met deze code bestaat reeds: {0}",new string[] {"existingDuplicate"}));
+            // No product with this code: there is nothing to recover. An active match is reported
+            // as a duplicate. An inactive match is reactivated and takes the new description.
+            if (existingDuplicate == null) return ar;
+            if (existingDuplicate.DeleteCOID == 2001) ar.SetError("Product", TextBL.GetText("A product with this code already exists: {0}","Product met deze code bestaat reeds: {0}", existingDuplicate));
             else
             {
                 existingDuplicate.DeleteCOID = 2001;
@@ -868,13 +869,11 @@ namespace DraviNix.BL
         {
             foreach (var productSupplier in Product.ProductSuppliers)
             {
-                // CopyDebugInfoToClipboard is not passed on, so each supplier line writes to the
-                // clipboard no matter which value the caller chose.
-                CalculateLandedCost(productSupplier, Product);
+                CalculateLandedCost(productSupplier, Product, CopyDebugInfoToClipboard);
             }
             // Sales prices depend on the landed costs just computed, so they must be recalculated
             // after them.
-            RecalculateSalesPrices(Product);
+            CalculateSalesPrices(Product, CopyDebugInfoToClipboard);
         }
 
         private static decimal GetCostElements(ProductSupplier productSupplier, Product Product, CostInjectionPositions CostInjectionPosition, decimal BaseForRateTypeCost)
@@ -1036,6 +1035,7 @@ namespace DraviNix.BL
         {
             var newProductSupplier = new ProductSupplier() { DeleteCOID = 2001 };
             newProductSupplier.CurrencyId = ParameterBL.CurrencyId;
+            newProductSupplier.CurrencyRate = DraviNix.MasterData.Currency.Cache.Entities.FirstOrDefault(c => c.CurrencyId == ParameterBL.CurrencyId)?.Rate;
 
             return newProductSupplier;
         }
