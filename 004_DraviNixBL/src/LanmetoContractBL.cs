@@ -94,7 +94,7 @@ namespace DraviNix.BL
                 if (salesInvoice == null || salesInvoice.CustomerId != lanmetoContract.CustomerId)
                 {
                     // Create new sales invoice with header data
-                    var salesInvoiceResult = salesInvoiceBL.Create();
+                    var salesInvoiceResult = salesInvoiceBL.Create(draviNixMasterContext.Warehouses.Find(ParameterBL.DefaultWarehouseId));
                     salesInvoice = (SalesInvoice)salesInvoiceResult.AdditionalInfo;
                     salesInvoice.CustomerId = lanmetoContract.CustomerId;
                     salesInvoice.WarehouseId = ParameterBL.DefaultWarehouseId;
@@ -189,6 +189,13 @@ namespace DraviNix.BL
                     //calcualte to beginning-, and end of year conterscores of each product
                     lanmetoContractProduct.LanmetoCounterBeginOfYear = lanmetoContractProduct.ProductSerialNumber.LanmetoCounters.Where(ec => ec.DateTime <= consumptionInvoicePeroideFrom).OrderBy(ec => ec.DateTime).LastOrDefault();
                     lanmetoContractProduct.LanmetoCounterEndOfThisPeriode = lanmetoContractProduct.ProductSerialNumber.LanmetoCounters.Where(ec => ec.DateTime <= consumptionInvoicePeroideTo).OrderBy(ec => ec.DateTime).LastOrDefault();
+
+                    // The copies made in the consumption period count towards the contract's volumes.
+                    if (lanmetoContractProduct.LanmetoCounterEndOfThisPeriode != null)
+                    {
+                        totalCopyCountBw += lanmetoContractProduct.LanmetoCounterEndOfThisPeriode.BlackCounter - (lanmetoContractProduct.LanmetoCounterBeginOfYear?.BlackCounter ?? 0);
+                        totalCopyCountColor += lanmetoContractProduct.LanmetoCounterEndOfThisPeriode.ColorCounter - (lanmetoContractProduct.LanmetoCounterBeginOfYear?.ColorCounter ?? 0);
+                    }
                 }
 
                 // Add an empty line between contracts on the same invoice
@@ -423,6 +430,7 @@ namespace DraviNix.BL
                 salesInvoiceDetail.UnitCOID = null;
             }
 
+            salesInvoiceDetail.SalesInvoice = salesInvoice;
             salesInvoice.SalesInvoiceDetails.Add(salesInvoiceDetail);
         }
     }

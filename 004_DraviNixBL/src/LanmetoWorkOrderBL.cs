@@ -236,7 +236,7 @@ namespace DraviNix.BL
             // quantity stays 1 whatever the distance.
             int km = 1;
             SalesInvoiceBL salesInvoiceBL = new SalesInvoiceBL(this.masterContext);
-            ActionResult res = salesInvoiceBL.Create();
+            ActionResult res = salesInvoiceBL.Create(masterContext.Warehouses.Find(ParameterBL.DefaultWarehouseId));
             SalesInvoice salesInvoice = (SalesInvoice)res.AdditionalInfo;
             salesInvoice.CustomerId = SelectedLanmetoWorkOrder.CustomerId;
             salesInvoice.WarehouseId = ParameterBL.DefaultWarehouseId;
@@ -345,10 +345,11 @@ namespace DraviNix.BL
 
 
             // An invoice with a zero total is not saved; the execution state changes are still
-            // saved and the method returns null.
+            // saved and the method returns null. An invoice that can't be saved stops here.
             if (salesInvoice.TotalAmountExVat != 0)
             {
-                salesInvoiceBL.Save(salesInvoice, $"Factuur # voor werkorder {SelectedLanmetoWorkOrder.LanmetoWorkOrderId}");
+                var saveResult = salesInvoiceBL.Save(salesInvoice, $"Factuur # voor werkorder {SelectedLanmetoWorkOrder.LanmetoWorkOrderId}");
+                if (saveResult.HasErrors) throw new SoftExeception(saveResult.Message);
             }
             else //alle verplaatsingen waren al gefactureerd -> geen factuur
             {
