@@ -710,7 +710,7 @@ namespace DraviNix.BL {
 
             salesTransactionBL.TryAddComment($"Werkbon {text} van {bloxWorkOrder.createDate}");
             salesTransactionBL.TryAddProduct(ParameterBL.BloxProductIdWorkOrderToSalesTransaction, "");
-            salesTransactionBL.TryApplyPrice(bloxWorkOrder.totalExVat.ToString("0.00"));
+            salesTransactionBL.TryApplyPrice(bloxWorkOrder.totalExVat.ToString("0.00"), IsPriceVatIncl: false);
 
             salesTransactionBL.TryApplyDescription(bloxWorkOrder.name);
 

@@ -31,8 +31,7 @@ namespace DraviNix.BL
             using (var masterContext = new DraviNixMasterContext())
             {
                 // The newest order carrying an "Odoo:" or "Amazon:" reference marks where the
-                // previous run stopped. If there is none, lastOrder is null and the method fails
-                // before anything is fetched.
+                // previous run stopped. If there is none, the first run starts from the first order.
                 var lastOrder = masterContext.SalesOrders
                     .Where(x => x.CustomersReference.StartsWith("Odoo:") || x.CustomersReference.StartsWith("Amazon:"))
                     .OrderByDescending(x => x.SalesOrderId)
@@ -40,7 +39,7 @@ namespace DraviNix.BL
                 //(local) ref = "Odoo: 356"
                 //odoo ref = "S00356"
 
-                lastOdooOrderId = Convert.ToInt64(Regex.Match(lastOrder.CustomersReference, @"\d{3,5}").Value);
+                lastOdooOrderId = lastOrder == null ? 0 : Convert.ToInt64(Regex.Match(lastOrder.CustomersReference, @"\d{3,5}").Value);
             }
             // Only orders in state "sale" (confirmed) are fetched, sorted by name, so they are
             // imported in that order.

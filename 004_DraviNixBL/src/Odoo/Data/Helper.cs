@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 
@@ -24,5 +25,18 @@ namespace Odoo.Data
                     return null;
             }
         }
+    }
+
+    /// <summary>
+    /// Reads a text field that Odoo sends as false when it is empty: false becomes null.
+    /// </summary>
+    public class FalseAsNullConverter : JsonConverter
+    {
+        public override bool CanConvert(Type objectType) => objectType == typeof(string);
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            => reader.TokenType == JsonToken.Boolean ? null : reader.Value?.ToString();
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteValue(value);
     }
 }

@@ -10,6 +10,7 @@ namespace Odoo.Data.Models
         public long id { get; set; }
         public string name { get; set; }
         public string street { get; set; }
+        [Newtonsoft.Json.JsonConverter(typeof(FalseAsNullConverter))]
         public string street2 { get; set; }
         public string zip { get; set; }
         public string city { get; set; }
