@@ -9,13 +9,14 @@ using DraviNix.MasterData;
 namespace DraviNix.Testing
 {
     /// <summary>
-    /// Prepares a folder and the databases of a till on this machine (BackOffice.Prepare), or adds
-    /// a product to the back office of the folder's profile.
+    /// Prepares a folder and the databases of a till on this machine (BackOffice.Prepare), adds
+    /// a product to the back office of the folder's profile, or runs the library example on it.
     /// </summary>
     internal static class Program
     {
         private const string Usage = "DraviNix.BackOffice.exe <folder> [<local database> [<master database>]]\n"
-            + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>";
+            + "DraviNix.BackOffice.exe <folder> product <code> <description> <price> <barcode>\n"
+            + "DraviNix.BackOffice.exe <folder> example";
 
         private static int Main(string[] args)
         {
@@ -26,6 +27,13 @@ namespace DraviNix.Testing
             }
 
             var folder = Path.GetFullPath(args[0]);
+            if (args.Length == 2 && args[1] == "example")
+            {
+                BackOffice.UseProfile(folder);
+                ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
+                Example.Purchase();
+                return 0;
+            }
             if (args.Length == 6)
             {
                 BackOffice.UseProfile(folder);
