@@ -12,22 +12,10 @@ namespace DraviNix.BL.Tests
     /// in the shop's journal.
     /// </summary>
     [Collection(TillFixture.Collection)]
-    public class LanmetoInvoiceTests : IDisposable
+    public class LanmetoInvoiceTests : BackOfficeJobs
     {
-        private readonly BackOffice backOffice;
-
-        public LanmetoInvoiceTests(TillFixture fixture)
+        public LanmetoInvoiceTests(TillFixture fixture) : base(fixture)
         {
-            backOffice = BackOffice.Of(fixture);
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
-            using (var context = new DraviNixMasterContext())
-                ParameterBL.CurrentUser = context.Users.Find(backOffice.UserId);
-            ParameterBL.DefaultWarehouseId = backOffice.ShopId;
-        }
-
-        public void Dispose()
-        {
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
         }
 
         [Fact]

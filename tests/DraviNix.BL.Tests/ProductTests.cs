@@ -12,20 +12,10 @@ namespace DraviNix.BL.Tests
     /// supplier's price and the label requests.
     /// </summary>
     [Collection(TillFixture.Collection)]
-    public class ProductTests : IDisposable
+    public class ProductTests : BackOfficeJobs
     {
-        private readonly BackOffice backOffice;
-
-        public ProductTests(TillFixture fixture)
+        public ProductTests(TillFixture fixture) : base(fixture)
         {
-            backOffice = BackOffice.Of(fixture);
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
-            ParameterBL.DefaultWarehouseId = backOffice.ShopId;
-        }
-
-        public void Dispose()
-        {
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
         }
 
         [Fact]

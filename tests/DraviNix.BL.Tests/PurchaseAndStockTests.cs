@@ -12,23 +12,10 @@ namespace DraviNix.BL.Tests
     /// purchase order received into stock, closed and deleted, and the stock at a date.
     /// </summary>
     [Collection(TillFixture.Collection)]
-    public class PurchaseAndStockTests : IDisposable
+    public class PurchaseAndStockTests : BackOfficeJobs
     {
-        private readonly BackOffice backOffice;
-
-        public PurchaseAndStockTests(TillFixture fixture)
+        public PurchaseAndStockTests(TillFixture fixture) : base(fixture)
         {
-            backOffice = BackOffice.Of(fixture);
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
-            using (var context = new DraviNixMasterContext())
-                ParameterBL.CurrentUser = context.Users.Find(backOffice.UserId);
-            // The shop is the back office's default warehouse, as its settings screen sets it.
-            ParameterBL.DefaultWarehouseId = backOffice.ShopId;
-        }
-
-        public void Dispose()
-        {
-            ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
         }
 
         /// <summary>
