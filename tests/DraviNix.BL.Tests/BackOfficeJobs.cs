@@ -22,9 +22,14 @@ namespace DraviNix.BL.Tests
             ParameterBL.DefaultWarehouseId = backOffice.ShopId;
         }
 
+        /// <summary>
+        /// The till takes what the job changed in the back office, as its next sync does, so the
+        /// next test's sync starts from there.
+        /// </summary>
         public void Dispose()
         {
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
+            backOffice.Sync();
         }
     }
 }
