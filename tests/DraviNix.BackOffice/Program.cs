@@ -37,6 +37,8 @@ namespace DraviNix.Testing
             {
                 BackOffice.UseProfile(folder);
                 Example.Sales(folder);
+                ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
+                Example.Purchase();
                 return 0;
             }
             if (args.Length == 6)
