@@ -322,7 +322,8 @@ namespace DraviNix.Pos
             // New companies made on this form are always marked as customers.
             customer.IsCustomer = true;
             customer.CompanyHistories = new List<CompanyHistory>();
-            bindingSource1.Add(customer);
+            mainEntities.Add(customer);
+            gridView1.RefreshData();
             // Moving Position to the new item raises CurrentChanged. That handler sees Create
             // state, clears the history grid and sets the "new customer" tab caption.
             bindingSource1.Position = bindingSource1.IndexOf(customer);
