@@ -362,6 +362,7 @@ namespace DraviNix.Winforms.User_Controls
             this.flowLayoutPanelGroups.Dock = DockStyle.Fill;
             this.flowLayoutPanelGroups.Name = "flowLayoutPanelGroups";
             this.flowLayoutPanelGroups.WrapContents = false;
+            this.flowLayoutPanelGroups.AutoScroll = true;
             // 
             // items
             // 
