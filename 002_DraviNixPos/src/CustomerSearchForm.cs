@@ -264,7 +264,7 @@ namespace DraviNix.Pos
             }
 
             // The in-memory list is updated by hand so the grid drops the row without a reload.
-            mainEntities.Remove(SelectedCustomer);
+            bindingSource1.Remove(SelectedCustomer);
             gridView1.RefreshData();
         }
 
@@ -390,7 +390,7 @@ namespace DraviNix.Pos
         {
             // This is true for an unsaved new customer. That record is kept as it is instead of
             // being refetched.
-            bool focusTabPageCustomer = SelectedCustomer.CompanyId == 0;
+            bool focusTabPageCustomer = SelectedCustomer?.CompanyId == 0;
 
             if (tabControl1.SelectedTabPage == xtraTabPageCustomer && !focusTabPageCustomer)
                 refreshSelectedCustomer();

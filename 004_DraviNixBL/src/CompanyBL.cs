@@ -79,6 +79,7 @@ namespace DraviNix.BL
         public static void Delete(Company currentEntity, DraviNixMasterContext masterContext)
         {
             // Deletion only flips the flag and saves; the row stays in the database.
+            masterContext.Companies.Attach(currentEntity);
             currentEntity.DeleteCOID = 2002;
             masterContext.SaveChanges();
         }
