@@ -60,6 +60,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 grid.CellFormatting += Grid_CellFormatting;
                 grid.CurrentCellChanged += Grid_CurrentCellChanged;
                 grid.ColumnHeaderMouseClick += Grid_ColumnHeaderMouseClick;
+                grid.CellClick += (s, e) => { if (e.RowIndex >= 0 && Handle(e.RowIndex) >= 0 && Handle(e.RowIndex) < rows.Count) Focus(Handle(e.RowIndex)); };
                 grid.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0 && Handle(e.RowIndex) >= 0 && Handle(e.RowIndex) < rows.Count) DoubleClick?.Invoke(this, EventArgs.Empty); };
                 grid.HandleCreated += (s, e) => grid.BeginInvoke((Action)SyncFocusedRow);
                 LayoutColumns();
@@ -136,7 +137,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             var visible = new List<int>();
             if (list != null)
             {
-                CompileFilter();
+                if (list.Count > 0) CompileFilter();
                 for (int i = 0; i < list.Count; i++)
                     if (Matches(list[i])) visible.Add(i);
                 IOrderedEnumerable<int> sorted = null;
