@@ -127,7 +127,7 @@ namespace DraviNix.Pos
     private void doCounterbook(object sender, ItemClickEventArgs e)
     {
       salesTransactionBL.SalesTransaction = currentSalesTransaction;
-      var counterbookResult = salesTransactionBL.TryCounterBookSalesTransaction(currentSalesTransaction.SalesTicketNumber.ToString());
+      var counterbookResult = salesTransactionBL.TryCounterBookSalesTransaction(currentSalesTransaction.SalesTicketNumber.ToString(), false);
       if (counterbookResult.HasErrors)
         MessageBox.Show(counterbookResult.Message);
       else
