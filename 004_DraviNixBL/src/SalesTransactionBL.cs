@@ -329,7 +329,7 @@ namespace DraviNix.BL
         public static MasterData.SalesTransaction GetSalesTransactionByNumber(int salesTicketNumber, Guid SelectedPosGuid, DraviNixMasterContext MasterContext = null)
         {
             if (MasterContext == null) MasterContext = new DraviNixMasterContext();
-            return MasterContext.SalesTransactions.Include("SalesTransactionDetails.Product").Include("SalesTransactionDetails.Vat").Include("SalesTransactionDetails.PaymentMethod").Include("Warehouse").FirstOrDefault(st => st.SalesTicketNumber == salesTicketNumber && st.PosGuid == SelectedPosGuid);
+            return MasterContext.SalesTransactions.Include("SalesTransactionDetails.Product").Include("SalesTransactionDetails.Vat").Include("SalesTransactionDetails.PaymentMethod").Include("Warehouse").Include("Customer").FirstOrDefault(st => st.SalesTicketNumber == salesTicketNumber && st.PosGuid == SelectedPosGuid);
         }
 
         /// <summary>
