@@ -33,11 +33,11 @@ namespace DraviNix.Pos
 
         private void SyncForm_Load(object sender, EventArgs e)
         {
-            // The ribbon group is created once on load; Activated (or the parent's MdiChildActivate,
-            // which also comes when another child closes) and Deactivate then only show or hide it
-            // through the stored index.
+            // The ribbon group is created once on load; Activated and Deactivate, and the parent's
+            // MdiChildActivate, which also comes when another child closes, then only show or hide
+            // it through the stored index.
             MenuForm parentForm = (MenuForm)FormManager.ParentForm;
-            parentForm.MdiChildActivate += (s, a) => { if (parentForm.ActiveMdiChild == this) this.SyncForm_Activated(s, a); };
+            parentForm.MdiChildActivate += (s, a) => { if (parentForm.ActiveMdiChild == this) this.SyncForm_Activated(s, a); else this.SyncForm_Deactivate(s, a); };
             this.ribbonGroup = parentForm.AddtoRibbon(
                 "Synchronisatie",
                 new List<Winforms.User_Controls.BarItemDefinition>
