@@ -331,6 +331,9 @@ namespace DraviNix.Pos
 
         private void bindingSource1_CurrentChanged(object sender, EventArgs e)
         {
+            // Deleting the last customer of the list leaves no current customer.
+            if (SelectedCustomer == null) return;
+
             // CompanyId 0 marks an unsaved new customer, which cannot be reloaded from the
             // database. A reload only happens while browsing with the detail tab visible.
             if (entryFormController.CurrentFormState == EntryFormController.FormStates.Viewing && tabControl1.SelectedTabPage == xtraTabPageCustomer && SelectedCustomer.CompanyId != 0)

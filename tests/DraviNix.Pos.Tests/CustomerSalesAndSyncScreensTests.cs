@@ -85,6 +85,17 @@ namespace DraviNix.Pos.Tests
             string invoiceCustomer = null;
             var messages = Ui.Run(() => AtTheTill((menu, sale) =>
             {
+                // A customer added to an empty list and deleted again leaves it empty.
+                Ui.Type(Entry(sale), "geen klant");
+                Ui.Dialog<CustomerSearchForm>(() => Ui.Click(sale, "Klanten"), customers =>
+                {
+                    Ui.Click(customers, "Nieuw");
+                    Ui.Click(customers, "Bewaren");
+                    Ui.Click(customers, "Verwijderen");
+                    Assert.Null(customers.SelectedCustomer);
+                    customers.Close();
+                });
+
                 Ui.Type(Entry(sale), "1");
                 Ui.Click(sale, "Tafel");
                 Ui.Dialog<CustomerSearchForm>(() => Ui.Click(sale, "Klanten"), customers =>
@@ -133,7 +144,7 @@ namespace DraviNix.Pos.Tests
                 });
             }));
 
-            Assert.Equal(new[] { "Ok to delete ?" }, messages);
+            Assert.Equal(new[] { "Ok to delete ?", "Ok to delete ?" }, messages);
             using (var master = new DraviNixMasterContext())
                 Assert.Equal(master.Companies.Find(backOffice.CustomerId).DisplayName, invoiceCustomer);
         }
