@@ -264,7 +264,7 @@ namespace DraviNix.Pos
             }
 
             // The in-memory list is updated by hand so the grid drops the row without a reload.
-            mainEntities.Remove(SelectedCustomer);
+            bindingSource1.Remove(SelectedCustomer);
             gridView1.RefreshData();
         }
 
@@ -322,7 +322,8 @@ namespace DraviNix.Pos
             // New companies made on this form are always marked as customers.
             customer.IsCustomer = true;
             customer.CompanyHistories = new List<CompanyHistory>();
-            bindingSource1.Add(customer);
+            mainEntities.Add(customer);
+            gridView1.RefreshData();
             // Moving Position to the new item raises CurrentChanged. That handler sees Create
             // state, clears the history grid and sets the "new customer" tab caption.
             bindingSource1.Position = bindingSource1.IndexOf(customer);
@@ -330,6 +331,9 @@ namespace DraviNix.Pos
 
         private void bindingSource1_CurrentChanged(object sender, EventArgs e)
         {
+            // Deleting the last customer of the list leaves no current customer.
+            if (SelectedCustomer == null) return;
+
             // CompanyId 0 marks an unsaved new customer, which cannot be reloaded from the
             // database. A reload only happens while browsing with the detail tab visible.
             if (entryFormController.CurrentFormState == EntryFormController.FormStates.Viewing && tabControl1.SelectedTabPage == xtraTabPageCustomer && SelectedCustomer.CompanyId != 0)
@@ -389,7 +393,7 @@ namespace DraviNix.Pos
         {
             // This is true for an unsaved new customer. That record is kept as it is instead of
             // being refetched.
-            bool focusTabPageCustomer = SelectedCustomer.CompanyId == 0;
+            bool focusTabPageCustomer = SelectedCustomer?.CompanyId == 0;
 
             if (tabControl1.SelectedTabPage == xtraTabPageCustomer && !focusTabPageCustomer)
                 refreshSelectedCustomer();
