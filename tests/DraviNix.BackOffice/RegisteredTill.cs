@@ -24,8 +24,8 @@ namespace DraviNix.Testing
         public string Badge => $"29004{UserId:0000000}0";
 
         /// <summary>
-        /// Adds "Herdruk" to the functions of the till's screen and, for a registered till, the X
-        /// and Z reports, the FDM's report page and clocking on and off.
+        /// Adds "Herdruk" to the functions of the till's screen, in two columns right of the others,
+        /// and, for a registered till, the X and Z reports, the FDM's report page and clocking on and off.
         /// </summary>
         public void AddButtons(bool registered)
         {
@@ -39,7 +39,7 @@ namespace DraviNix.Testing
                 for (int i = 0; i < buttons.Count; i++)
                 {
                     var button = LayoutProfileBL.CreateButton();
-                    (button.XPosition, button.YPosition, button.VerticalScale, button.ButtonType, button.Description) = (i % 3 * 2, 3 + i / 3, 1, (int)buttons[i].Action, buttons[i].Description);
+                    (button.XPosition, button.YPosition, button.VerticalScale, button.ButtonType, button.Description) = (6 + i % 2 * 2, i / 2, 1, (int)buttons[i].Action, buttons[i].Description);
                     button.LayoutProfileContainerID = functions.LayoutProfileContainerID;
                     context.LayoutProfileContainerButtons.Add(button);
                 }
