@@ -310,7 +310,7 @@ namespace DraviNix.BL
             if (salesTransaction.LineDiscountMode != salesTransaction.GlobalDiscountMode)
                 throw new Exception("Mixed discountmodes (for line and global discount) does not work.");//this is a validation fot the users, dono't translate
 
-            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType == LoyaltyCardTriggerTypes.NA ? LoyaltyCardStates.Open : LoyaltyCardStates.NA;
+            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType != LoyaltyCardTriggerTypes.NA ? LoyaltyCardStates.Open : LoyaltyCardStates.NA;
             salesTransaction.LoyaltyCardGlobalDiscountAmount = null;
             salesTransaction.LoyaltyCardGlobalDiscountRate = null;
 
@@ -599,7 +599,7 @@ namespace DraviNix.BL
                             AmountPayed = SelectedVoucher.Amount,
                             Description = "Bon IN " + EntryText,
                             VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.In,
-                            SalesTransactionDetailStateCOID = (int)SalesTransactionStates.Normal,
+                            SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                         };
                         SalesTransaction.SalesTransactionDetails.Add(detail);
 
@@ -3117,7 +3117,7 @@ namespace DraviNix.BL
             }
 
             if (SalesTransaction.GlobalDiscountAmount > SalesTransaction.TotalAmountNet)
-                SalesTransaction.GlobalDiscountAmount = SalesTransaction.TotalAmountNet;
+                SalesTransaction.GlobalDiscountAmount = Math.Max(SalesTransaction.TotalAmountNet, 0);
         }
 
         private void RecalculatePostGlobalDiscounts(bool forceRoundingOfTotalAmount = false)
