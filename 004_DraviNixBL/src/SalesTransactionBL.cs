@@ -805,7 +805,7 @@ namespace DraviNix.BL
                     salesOrderDetail.Product = masterContext.Products.Find(salesOrderDetail.ProductId);
                     salesOrderDetail.Description = st.Description;
                     salesOrderDetail.QuantityOrdered = st.Quantity;
-                    salesOrderDetail.UnitCOID = st.Product.UnitCOID;
+                    salesOrderDetail.UnitCOID = st.Product?.UnitCOID;
                     salesOrderDetail.VatId = st.VatId;
                     salesOrderDetail.DiscountRate = st.DiscountRate;
                     salesOrder.SalesOrderDetail.Add(salesOrderDetail);
@@ -815,7 +815,7 @@ namespace DraviNix.BL
                 var salesOrderBL = new SalesOrderBL();
                 result.Combine(salesOrderBL.Save(salesOrder, masterContext));
                 result.AdditionalInfo = salesOrder;
-                result.IsSucces = true;
+                if (!result.HasErrors) result.IsSucces = true;
             }
             return result;
         }
@@ -833,6 +833,7 @@ namespace DraviNix.BL
             if (!int.TryParse(SalesOrderNumber, out salesOrderNumber))
             {
                 result.SetError("Ingave in geen getal");
+                return result;
             }
 
             using (var masterContext = new DraviNixMasterContext())

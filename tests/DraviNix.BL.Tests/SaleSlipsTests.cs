@@ -68,5 +68,38 @@ namespace DraviNix.BL.Tests
                 Assert.Equal(printed, Tickets.Next(ticketsBefore).Contains("Uw klanten kaart"));
             }
         }
+        [Fact]
+        public void ASaleWithACommentBecomesASalesOrderThatTheTillGetsBack()
+        {
+            int orders() { using (var master = new MasterData.DraviNixMasterContext()) return master.SalesOrders.Count(); }
+            int before = orders();
+            using (var till = new Till())
+            {
+                Assert.True(till.Sale.TryAssignCustomer(backOffice.CustomerId).IsSucces);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                till.Sale.ProcessEntry("Gesneden", SalesActions.AddComment);
+                var created = till.Sale.ProcessEntry("", SalesActions.SalesOrderCreate);
+                Assert.True(created.IsSucces, created.Message);
+                var order = (MasterData.SalesOrder)created.AdditionalInfo;
+                Assert.Equal((backOffice.ShopId, backOffice.CustomerId, 2), (order.WarehouseId, order.CustomerId, order.SalesOrderDetail.Count));
+
+                Assert.True(till.Sale.TryCancelSale().IsSucces);
+                Assert.False(till.Sale.ProcessEntry(order.SalesOrderNumber.ToString(), SalesActions.SalesOrderGet).HasErrors);
+                Assert.Equal(new[] { backOffice.BreadId }, till.Sale.SalesTransaction.SalesTransactionDetails.Select(d => d.ProductId.Value));
+                Assert.True(till.Sale.TryCancelSale().IsSucces);
+
+                Assert.Equal(new[] { "Ingave in geen getal" }, till.Sale.ProcessEntry("abc", SalesActions.SalesOrderGet).Messages.Select(m => m.Item3));
+            }
+            Assert.Equal(before + 1, orders());
+
+            // A payment condition the back office doesn't know: the order can't be saved.
+            using (var till = new Till((3104, 99999)))
+            {
+                Assert.True(till.Sale.TryAssignCustomer(backOffice.CustomerId).IsSucces);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                Assert.True(till.Sale.ProcessEntry("", SalesActions.SalesOrderCreate).HasErrors);
+            }
+            Assert.Equal(before + 1, orders());
+        }
     }
 }

@@ -228,8 +228,19 @@ namespace DraviNix.Testing
                 var journal = JournalBL.Create();
                 journal.Description = "Verkopen";
                 context.Journal.Add(journal);
+                // The conditions and the warehouse a sales order made at the till takes.
+                var delivery = DeliveryConditionBL.Create();
+                delivery.Description = "Afhalen";
+                var payment = PaymentConditionBL.New();
+                payment.Description = "Contant";
+                context.DeliveryConditions.Add(delivery);
+                context.PaymentConditions.Add(payment);
                 context.SaveChanges();
                 JournalId = journal.JournalId;
+                context.Parameters.Find(3008).ParameterValue = ShopId.ToString();
+                context.Parameters.Find(3103).ParameterValue = delivery.DeliveryConditionId.ToString();
+                context.Parameters.Find(3104).ParameterValue = payment.PaymentConditionId.ToString();
+                context.SaveChanges();
             }
             // Parameters BL keeps read-only are edited as rows, as the settings screen does.
             using (var context = new DraviNixMasterContext())
