@@ -45,14 +45,14 @@ namespace DraviNix.Data
         [MaxLength(50)]
         public string ContactName { get; set; }
         public int? LanguageId { get; set; }
-        public Language Language { get; set; }
+        public virtual Language Language { get; set; }
         /// <summary>
         /// Two links to Language exist, so the second one names its navigation explicitly to keep
         /// the mapping apart from LanguageId.
         /// </summary>
         [ForeignKey("Language2")]
         public int? Language2Id { get; set; }
-        public Language Language2 { get; set; }
+        public virtual Language Language2 { get; set; }
         public bool IsShop { get; set; }
         public int? CompanyId { get; set; }
         public string Comment { get; set; }

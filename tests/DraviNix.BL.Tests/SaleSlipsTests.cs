@@ -101,5 +101,29 @@ namespace DraviNix.BL.Tests
             }
             Assert.Equal(before + 1, orders());
         }
+        [Fact]
+        public void TheTicketLanguageTogglesToTheShopsSecondLanguageAndTheTicketPrintsInIt()
+        {
+            // The back office edits the shop and its second language; both come to the till with
+            // the same synchronisation.
+            using (var master = new MasterData.DraviNixMasterContext())
+            {
+                var shop = master.Warehouses.Include("Language2").Single(w => w.WarehouseId == backOffice.ShopId);
+                (shop.City, shop.Language2.Name) = ("Gent", "Frans");
+                master.SaveChanges();
+            }
+            Assert.DoesNotContain(backOffice.Sync(), line => line.StartsWith("Fout"));
+            var ticketsBefore = Tickets.Files();
+            using (var till = new Till())
+            {
+                Assert.False(till.Sale.ProcessEntry("", SalesActions.ToggleTicketLanguage).HasErrors);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                Assert.False(till.Sale.TryAddPayment("", backOffice.CashId).HasErrors);
+                Assert.Equal("fr", till.Context.Languages.Find(Last(till).TicketLanguageId).LanguageCode);
+            }
+            var ticket = Tickets.Next(ticketsBefore);
+            Assert.Contains("TVA %", ticket);
+            Assert.DoesNotContain("Totaal", ticket);
+        }
     }
 }

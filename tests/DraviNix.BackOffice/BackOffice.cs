@@ -121,6 +121,9 @@ namespace DraviNix.Testing
                 var language = LanguageBL.Create();
                 language.LanguageCode = "nl";
                 language.Name = "Nederlands";
+                var french = LanguageBL.Create();
+                french.LanguageCode = "fr";
+                french.Name = "Français";
                 var vatLow = new MasterData.Vat { VatCode = "6", Description = "6 %", VatRate = 6, VatCodeFDM = "B", DeleteCOID = 2001 };
                 var vatHigh = new MasterData.Vat { VatCode = "21", Description = "21 %", VatRate = 21, VatCodeFDM = "A", DeleteCOID = 2001 };
                 var cash = PaymentMethodBL.Create();
@@ -132,7 +135,7 @@ namespace DraviNix.Testing
                 card.RoundingMode = RoundingModes.DoNotRound;
                 context.Countries.Add(country);
                 context.Currencies.Add(currency);
-                context.Languages.Add(language);
+                context.Languages.AddRange(new[] { language, french });
                 context.Vats.AddRange(new[] { vatLow, vatHigh });
                 context.PaymentMethods.AddRange(new[] { cash, card });
                 context.SaveChanges();
@@ -146,6 +149,7 @@ namespace DraviNix.Testing
                 shop.IsShop = true;
                 shop.CountryId = CountryId;
                 shop.LanguageId = LanguageId;
+                shop.Language2Id = french.LanguageId;
                 context.Warehouses.Add(shop);
                 context.CateringTables.AddRange(new[] { 1, 2 }.Select(n => new MasterData.CateringTable { Shop = shop, CateringTableNumber = n, Description = "Tafel " + n, DeleteCOID = 2001 }));
                 context.SaveChanges();
