@@ -284,7 +284,8 @@ namespace DraviNix.Testing
         }
 
         /// <summary>
-        /// The till's screen: every product on the left, the functions of the till on the right.
+        /// The till's screen: every product on the left, the functions of the till on the right,
+        /// and the scale.
         /// </summary>
         private List<MasterData.LayoutProfileContainer> Containers()
         {
@@ -296,6 +297,8 @@ namespace DraviNix.Testing
             }
             var products = LayoutProfileBL.CreateButton();
             products.LayoutProfileContainerButtonSource = (int)LayoutProfileContainerButtonSources.AllItems;
+            var scale = LayoutProfileBL.CreateButton();
+            (scale.LayoutProfileContainerButtonSource, scale.XPosition, scale.HorizontalScale, scale.VerticalScale) = ((int)LayoutProfileContainerButtonSources.ScaleDisplay, 2, 5, 3);
             return new List<MasterData.LayoutProfileContainer>
             {
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Producten", ContainerID = 1, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
@@ -306,7 +309,9 @@ namespace DraviNix.Testing
                         button(0, 0, SalesActions.SelectTable, "Tafel"), button(2, 0, SalesActions.ParkTable, "Parkeer"), button(4, 0, SalesActions.TableManagement, "Tafels"),
                         button(0, 1, SalesActions.Payment, null, CashId), button(2, 1, SalesActions.Payment, null, CardId), button(4, 1, SalesActions.CloseSale, "Afsluiten"),
                         button(0, 2, SalesActions.CustomerSearch, "Klanten"), button(2, 2, SalesActions.SalesTransactionSearch, "Verkopen"), button(4, 2, SalesActions.DeleteLine, "Lijn wissen")
-                    } }
+                    } },
+                new MasterData.LayoutProfileContainer { DescriptionContainer = "Weegschaal", ContainerID = 3, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
+                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { button(0, 0, SalesActions.ScaleStart, "Weeg"), button(0, 1, SalesActions.ScaleUseWeigth, "Gewicht"), scale } }
             };
         }
 
@@ -321,6 +326,7 @@ namespace DraviNix.Testing
             ParameterBL.TicketPrinterType = "Star";
             ParameterBL.LogoForSalesTicket = LogoId;
             ParameterBL.ActiveLayoutProfile = LayoutProfileId;
+            ParameterBL.ScaleBrand = "DEMO";
             ParameterBL.Save();
         }
 
