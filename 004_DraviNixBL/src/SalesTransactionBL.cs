@@ -803,7 +803,7 @@ namespace DraviNix.BL
                     salesOrderDetail.PriceIncVat = st.Price;
                     salesOrderDetail.ProductId = st.ProductId;
                     salesOrderDetail.Product = masterContext.Products.Find(salesOrderDetail.ProductId);
-                    salesOrderDetail.Description = st.Description;
+                    salesOrderDetail.Description = st.Description ?? st.Comment;
                     salesOrderDetail.QuantityOrdered = st.Quantity;
                     salesOrderDetail.UnitCOID = st.Product?.UnitCOID;
                     salesOrderDetail.VatId = st.VatId;

@@ -81,7 +81,8 @@ namespace DraviNix.BL.Tests
                 var created = till.Sale.ProcessEntry("", SalesActions.SalesOrderCreate);
                 Assert.True(created.IsSucces, created.Message);
                 var order = (MasterData.SalesOrder)created.AdditionalInfo;
-                Assert.Equal((backOffice.ShopId, backOffice.CustomerId, 2), (order.WarehouseId, order.CustomerId, order.SalesOrderDetail.Count));
+                Assert.Equal((backOffice.ShopId, backOffice.CustomerId), (order.WarehouseId, order.CustomerId));
+                Assert.Equal(new[] { "Grijs brood", "Gesneden" }, order.SalesOrderDetail.Select(d => d.Description));
 
                 Assert.True(till.Sale.TryCancelSale().IsSucces);
                 Assert.False(till.Sale.ProcessEntry(order.SalesOrderNumber.ToString(), SalesActions.SalesOrderGet).HasErrors);
