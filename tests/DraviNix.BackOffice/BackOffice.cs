@@ -284,8 +284,8 @@ namespace DraviNix.Testing
         }
 
         /// <summary>
-        /// The till's screen: every product on the left, the functions of the till on the right,
-        /// and the scale.
+        /// The till's screen: every product, with the scale below them, on the left, the functions of
+        /// the till on the right.
         /// </summary>
         private List<MasterData.LayoutProfileContainer> Containers()
         {
@@ -298,20 +298,18 @@ namespace DraviNix.Testing
             var products = LayoutProfileBL.CreateButton();
             products.LayoutProfileContainerButtonSource = (int)LayoutProfileContainerButtonSources.AllItems;
             var scale = LayoutProfileBL.CreateButton();
-            (scale.LayoutProfileContainerButtonSource, scale.XPosition, scale.HorizontalScale, scale.VerticalScale) = ((int)LayoutProfileContainerButtonSources.ScaleDisplay, 2, 5, 3);
+            (scale.LayoutProfileContainerButtonSource, scale.XPosition, scale.YPosition, scale.HorizontalScale, scale.VerticalScale) = ((int)LayoutProfileContainerButtonSources.ScaleDisplay, 2, 3, 5, 3);
             return new List<MasterData.LayoutProfileContainer>
             {
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Producten", ContainerID = 1, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
-                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products } },
+                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products, button(0, 3, SalesActions.ScaleStart, "Weeg"), button(0, 4, SalesActions.ScaleUseWeigth, "Gewicht"), scale } },
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Functies", ContainerID = 2, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
                     LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton>
                     {
                         button(0, 0, SalesActions.SelectTable, "Tafel"), button(2, 0, SalesActions.ParkTable, "Parkeer"), button(4, 0, SalesActions.TableManagement, "Tafels"),
                         button(0, 1, SalesActions.Payment, null, CashId), button(2, 1, SalesActions.Payment, null, CardId), button(4, 1, SalesActions.CloseSale, "Afsluiten"),
                         button(0, 2, SalesActions.CustomerSearch, "Klanten"), button(2, 2, SalesActions.SalesTransactionSearch, "Verkopen"), button(4, 2, SalesActions.DeleteLine, "Lijn wissen")
-                    } },
-                new MasterData.LayoutProfileContainer { DescriptionContainer = "Weegschaal", ContainerID = 3, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
-                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { button(0, 0, SalesActions.ScaleStart, "Weeg"), button(0, 1, SalesActions.ScaleUseWeigth, "Gewicht"), scale } }
+                    } }
             };
         }
 
