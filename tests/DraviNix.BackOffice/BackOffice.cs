@@ -121,9 +121,6 @@ namespace DraviNix.Testing
                 var language = LanguageBL.Create();
                 language.LanguageCode = "nl";
                 language.Name = "Nederlands";
-                var french = LanguageBL.Create();
-                french.LanguageCode = "fr";
-                french.Name = "Français";
                 var vatLow = new MasterData.Vat { VatCode = "6", Description = "6 %", VatRate = 6, VatCodeFDM = "B", DeleteCOID = 2001 };
                 var vatHigh = new MasterData.Vat { VatCode = "21", Description = "21 %", VatRate = 21, VatCodeFDM = "A", DeleteCOID = 2001 };
                 var cash = PaymentMethodBL.Create();
@@ -133,6 +130,9 @@ namespace DraviNix.Testing
                 var card = PaymentMethodBL.Create();
                 card.Description = "Bancontact";
                 card.RoundingMode = RoundingModes.DoNotRound;
+                var french = LanguageBL.Create();
+                french.LanguageCode = "fr";
+                french.Name = "Français";
                 context.Countries.Add(country);
                 context.Currencies.Add(currency);
                 context.Languages.AddRange(new[] { language, french });
@@ -322,9 +322,9 @@ namespace DraviNix.Testing
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
             ParameterBL.PrinterName = TicketPrinter;
             ParameterBL.TicketPrinterType = "Star";
+            ParameterBL.ScaleBrand = "DEMO";
             ParameterBL.LogoForSalesTicket = LogoId;
             ParameterBL.ActiveLayoutProfile = LayoutProfileId;
-            ParameterBL.ScaleBrand = "DEMO";
             ParameterBL.Save();
         }
 
