@@ -310,7 +310,7 @@ namespace DraviNix.BL
             if (salesTransaction.LineDiscountMode != salesTransaction.GlobalDiscountMode)
                 throw new Exception("Mixed discountmodes (for line and global discount) does not work.");//this is a validation fot the users, dono't translate
 
-            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType == LoyaltyCardTriggerTypes.NA ? LoyaltyCardStates.Open : LoyaltyCardStates.NA;
+            salesTransaction.LoyaltyCardState = ParameterBL.LoyaltyCardTriggerType != LoyaltyCardTriggerTypes.NA ? LoyaltyCardStates.Open : LoyaltyCardStates.NA;
             salesTransaction.LoyaltyCardGlobalDiscountAmount = null;
             salesTransaction.LoyaltyCardGlobalDiscountRate = null;
 
@@ -599,7 +599,7 @@ namespace DraviNix.BL
                             AmountPayed = SelectedVoucher.Amount,
                             Description = "Bon IN " + EntryText,
                             VoucherTransactionTypeCOID = (int)VoucherTransactionTypes.In,
-                            SalesTransactionDetailStateCOID = (int)SalesTransactionStates.Normal,
+                            SalesTransactionDetailStateCOID = (int)SalesTransactionDetailStates.Normal,
                         };
                         SalesTransaction.SalesTransactionDetails.Add(detail);
 
@@ -845,9 +845,9 @@ namespace DraviNix.BL
                     salesOrderDetail.PriceIncVat = st.Price;
                     salesOrderDetail.ProductId = st.ProductId;
                     salesOrderDetail.Product = masterContext.Products.Find(salesOrderDetail.ProductId);
-                    salesOrderDetail.Description = st.Description;
+                    salesOrderDetail.Description = st.Description ?? st.Comment;
                     salesOrderDetail.QuantityOrdered = st.Quantity;
-                    salesOrderDetail.UnitCOID = st.Product.UnitCOID;
+                    salesOrderDetail.UnitCOID = st.Product?.UnitCOID;
                     salesOrderDetail.VatId = st.VatId;
                     salesOrderDetail.DiscountRate = st.DiscountRate;
                     salesOrder.SalesOrderDetail.Add(salesOrderDetail);
@@ -857,7 +857,7 @@ namespace DraviNix.BL
                 var salesOrderBL = new SalesOrderBL();
                 result.Combine(salesOrderBL.Save(salesOrder, masterContext));
                 result.AdditionalInfo = salesOrder;
-                result.IsSucces = true;
+                if (!result.HasErrors) result.IsSucces = true;
             }
             return result;
         }
@@ -875,6 +875,7 @@ namespace DraviNix.BL
             if (!int.TryParse(SalesOrderNumber, out salesOrderNumber))
             {
                 result.SetError("Ingave in geen getal");
+                return result;
             }
 
             using (var masterContext = new DraviNixMasterContext())
@@ -3339,7 +3340,7 @@ namespace DraviNix.BL
             }
 
             if (SalesTransaction.GlobalDiscountAmount > SalesTransaction.TotalAmountNet)
-                SalesTransaction.GlobalDiscountAmount = SalesTransaction.TotalAmountNet;
+                SalesTransaction.GlobalDiscountAmount = Math.Max(SalesTransaction.TotalAmountNet, 0);
         }
 
         private void RecalculatePostGlobalDiscounts(bool forceRoundingOfTotalAmount = false)

@@ -137,9 +137,12 @@ namespace DraviNix.Testing
                 var card = PaymentMethodBL.Create();
                 card.Description = "Bancontact";
                 card.RoundingMode = RoundingModes.DoNotRound;
+                var french = LanguageBL.Create();
+                french.LanguageCode = "fr";
+                french.Name = "Français";
                 context.Countries.Add(country);
                 context.Currencies.Add(currency);
-                context.Languages.Add(language);
+                context.Languages.AddRange(new[] { language, french });
                 context.Vats.AddRange(new[] { vatLow, vatHigh });
                 context.PaymentMethods.AddRange(new[] { cash, card });
                 // The accounts sales are booked on where a product names none.
@@ -157,6 +160,7 @@ namespace DraviNix.Testing
                 shop.IsShop = true;
                 shop.CountryId = CountryId;
                 shop.LanguageId = LanguageId;
+                shop.Language2Id = french.LanguageId;
                 context.Warehouses.Add(shop);
                 context.CateringTables.AddRange(new[] { 1, 2 }.Select(n => new MasterData.CateringTable { Shop = shop, CateringTableNumber = n, Description = "Tafel " + n, DeleteCOID = 2001 }));
                 context.SaveChanges();
@@ -241,8 +245,19 @@ namespace DraviNix.Testing
                 var journal = JournalBL.Create();
                 journal.Description = "Verkopen";
                 context.Journal.Add(journal);
+                // The conditions and the warehouse a sales order made at the till takes.
+                var delivery = DeliveryConditionBL.Create();
+                delivery.Description = "Afhalen";
+                var payment = PaymentConditionBL.New();
+                payment.Description = "Contant";
+                context.DeliveryConditions.Add(delivery);
+                context.PaymentConditions.Add(payment);
                 context.SaveChanges();
                 JournalId = journal.JournalId;
+                context.Parameters.Find(3008).ParameterValue = ShopId.ToString();
+                context.Parameters.Find(3103).ParameterValue = delivery.DeliveryConditionId.ToString();
+                context.Parameters.Find(3104).ParameterValue = payment.PaymentConditionId.ToString();
+                context.SaveChanges();
             }
             // Parameters BL keeps read-only are edited as rows, as the settings screen does.
             using (var context = new DraviNixMasterContext())
@@ -282,7 +297,8 @@ namespace DraviNix.Testing
         }
 
         /// <summary>
-        /// The till's screen: every product on the left, the functions of the till on the right.
+        /// The till's screen: every product, with the scale below them, on the left, the functions of
+        /// the till on the right.
         /// </summary>
         private List<MasterData.LayoutProfileContainer> Containers()
         {
@@ -294,10 +310,12 @@ namespace DraviNix.Testing
             }
             var products = LayoutProfileBL.CreateButton();
             products.LayoutProfileContainerButtonSource = (int)LayoutProfileContainerButtonSources.AllItems;
+            var scale = LayoutProfileBL.CreateButton();
+            (scale.LayoutProfileContainerButtonSource, scale.XPosition, scale.YPosition, scale.HorizontalScale, scale.VerticalScale) = ((int)LayoutProfileContainerButtonSources.ScaleDisplay, 2, 3, 5, 3);
             return new List<MasterData.LayoutProfileContainer>
             {
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Producten", ContainerID = 1, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
-                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products } },
+                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products, button(0, 3, SalesActions.ScaleStart, "Weeg"), button(0, 4, SalesActions.ScaleUseWeigth, "Gewicht"), scale } },
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Functies", ContainerID = 2, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
                     LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton>
                     {
@@ -320,6 +338,7 @@ namespace DraviNix.Testing
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
             ParameterBL.PrinterName = TicketPrinter;
             ParameterBL.TicketPrinterType = "Star";
+            ParameterBL.ScaleBrand = "DEMO";
             ParameterBL.LogoForSalesTicket = LogoId;
             ParameterBL.ActiveLayoutProfile = LayoutProfileId;
             ParameterBL.ElectronicPaymentTerminalType = "Ccv";
