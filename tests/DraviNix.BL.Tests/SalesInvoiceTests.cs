@@ -38,14 +38,9 @@ namespace DraviNix.BL.Tests
         {
             var file = Path.GetTempFileName();
             File.WriteAllBytes(file, pdf);
-            var info = new System.Diagnostics.ProcessStartInfo("pdftotext", $"-layout \"{file}\" -") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var process = System.Diagnostics.Process.Start(info))
-            {
-                var text = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                File.Delete(file);
-                return text;
-            }
+            var text = Testing.Tickets.PdfText(file);
+            File.Delete(file);
+            return text;
         }
 
         private CompanyHistory Booked(DraviNixMasterContext master, string comment) => master.CompanyHistories.Single(h => h.Comment == comment);

@@ -324,7 +324,9 @@ namespace DraviNix.Testing
                         button(0, 2, SalesActions.CustomerSearch, "Klanten"), button(2, 2, SalesActions.SalesTransactionSearch, "Verkopen"), button(4, 2, SalesActions.DeleteLine, "Lijn wissen"),
                         button(0, 3, SalesActions.ElectronicPayment, "Kaart"), button(2, 3, SalesActions.ElectronicPaymentReprintTicket, "Kaartticket"), button(4, 3, SalesActions.MoneyInOut, "Kas in/uit"),
                         button(0, 4, SalesActions.ToggleInvoice, "Factuur"), button(2, 4, SalesActions.PrintInvoice, "Laatste factuur"), button(4, 4, SalesActions.ShowCustomersCreditState, "Krediet"),
-                        button(0, 5, SalesActions.ProductSearch, "Zoeken"), button(2, 5, SalesActions.Plus, "+"), button(4, 5, SalesActions.Minus, "-")
+                        button(0, 5, SalesActions.ProductSearch, "Zoeken"), button(2, 5, SalesActions.Plus, "+"), button(4, 5, SalesActions.Minus, "-"),
+                        button(6, 4, SalesActions.SalesOrderCreate, "Bestelling"), button(8, 4, SalesActions.SalesOrderGet, "Bestelling ophalen"),
+                        button(6, 5, SalesActions.ToggleTicketLanguage, "Taal")
                     } }
             };
         }
