@@ -160,7 +160,7 @@ namespace FDM.Client
 
         private void WriteJournal(FdmEvent fdmEvent, string eventType, int count, string signature, string data)
         {
-            File.AppendAllText(Path.Combine(KeyFile.Folder, keyFile.FdmSerialNumber + ".journal"),
+            File.AppendAllText(KeyFile.JournalPath(keyFile.FdmSerialNumber),
                 Invariant($"{DateTime.Now:yyyy-MM-dd HH:mm:ss};{eventType};{count};{fdmEvent.PosSerial};{fdmEvent.TerminalId};{fdmEvent.TerminalName};{fdmEvent.OperatorId};{fdmEvent.OperatorName};{fdmEvent.TransactionNumber};{signature};{data}") + Environment.NewLine);
         }
 

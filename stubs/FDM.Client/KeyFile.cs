@@ -28,7 +28,7 @@ namespace FDM.Client
             if (string.IsNullOrEmpty(serverAddress) || serverPort <= 0 || string.IsNullOrEmpty(userName))
                 return null;
 
-            var path = Path.Combine(Folder, $"{string.Concat(serverAddress.Select(c => char.IsLetterOrDigit(c) ? c : '_'))}_{serverPort}.key");
+            var path = PathFor(serverAddress, serverPort);
             var credentials = Hex(Sha256(Encoding.UTF8.GetBytes(userName + ":" + password)));
             if (!File.Exists(path))
             {
@@ -50,6 +50,17 @@ namespace FDM.Client
                 SigningKey = Sha256(keyBytes.Concat(Encoding.UTF8.GetBytes(passPhrase ?? "")).ToArray())
             };
         }
+
+        /// <summary>
+        /// The key file of the module on the FDM server at this address and port.
+        /// </summary>
+        internal static string PathFor(string serverAddress, int serverPort) =>
+            Path.Combine(Folder, $"{string.Concat(serverAddress.Select(c => char.IsLetterOrDigit(c) ? c : '_'))}_{serverPort}.key");
+
+        /// <summary>
+        /// The journal of the signed events of the module with this serial number.
+        /// </summary>
+        internal static string JournalPath(string fdmSerialNumber) => Path.Combine(Folder, fdmSerialNumber + ".journal");
 
         internal static string Folder
         {

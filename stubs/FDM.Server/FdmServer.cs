@@ -81,7 +81,8 @@ namespace FDM.Server
             }
             else if (path == "/")
             {
-                var days = File.Exists(JournalPath()) ? File.ReadAllLines(JournalPath()).Select(l => l.Substring(0, 10)).Distinct() : Enumerable.Empty<string>();
+                var journalPath = JournalPath();
+                var days = File.Exists(journalPath) ? File.ReadAllLines(journalPath).Select(l => l.Substring(0, 10)).Distinct() : Enumerable.Empty<string>();
                 Reply(context.Response, 200, "text/html", "<html><body><h1>FDM X- en Z-rapporten</h1>"
                     + string.Concat(days.Select(d => $"<p><a href=\"/client/XZReports/{d.Replace("-", "")}\">{d}</a></p>")) + "</body></html>");
             }
@@ -111,7 +112,7 @@ namespace FDM.Server
             var keyFile = credentials.Length == 2 ? KeyFile.DownloadFromServer(Address, Port, credentials[0], credentials[1], null) : null;
             if (keyFile == null)
                 return null;
-            var path = Path.Combine(KeyFile.Folder, keyFile.FdmSerialNumber + ".journal");
+            var path = KeyFile.JournalPath(keyFile.FdmSerialNumber);
             return new JournalFile
             {
                 FdmSerialNumber = keyFile.FdmSerialNumber,
@@ -119,9 +120,9 @@ namespace FDM.Server
             };
         }
 
-        private string KeyPath() => Path.Combine(KeyFile.Folder, $"{string.Concat(Address.Select(c => char.IsLetterOrDigit(c) ? c : '_'))}_{Port}.key");
+        private string KeyPath() => KeyFile.PathFor(Address, Port);
 
-        private string JournalPath() => File.Exists(KeyPath()) ? Path.Combine(KeyFile.Folder, File.ReadAllLines(KeyPath())[1] + ".journal") : "";
+        private string JournalPath() => File.Exists(KeyPath()) ? KeyFile.JournalPath(File.ReadAllLines(KeyPath())[1]) : "";
 
         /// <summary>
         /// The records of an X or a Z report of the day: the financial part (turnover per product

@@ -1,7 +1,7 @@
 // Stand-in for DevExpress XtraReports (not served by any registry): a report is rendered as plain
 // text, its title, parameters and data rows (of an object or a SQL data source) as the labels and
-// tables of its bands or as a listing, shown in a preview form or written as PDF. A layout saves as XML naming the report class, its parameters
-// and data source.
+// tables of its bands or as a listing, shown in a preview form or written as PDF. A layout saves as
+// XML naming the report class, its parameters and data source.
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.DataAccess.Sql;
