@@ -199,7 +199,7 @@ namespace DraviNix.Pos
 
         private void LoadData()
         {
-            List<Company> cachedEntities = Company.Cache.Entities;
+            List<Company> cachedEntities = Company.Cache.ActiveEntities;
             if (_selectedCustomer == null)
             {
                 // The status bar shows the lowercased filter. Clicking the label clears the filter
@@ -208,8 +208,8 @@ namespace DraviNix.Pos
 
                 try
                 {
-                    // Filtering runs in memory over Company.Cache. A null filter keeps every
-                    // cached company. An empty filter also keeps every company with a non-null
+                    // Filtering runs in memory over Company.Cache's undeleted companies. A null
+                    // filter keeps every one. An empty filter also keeps every company with a non-null
                     // Name, because Contains("") is true.
                     mainEntities = cachedEntities.Where(x => _initialFilter == null ||
                                         ((x.Name?.ToLower().Contains(_initialFilter) ?? false) ||

@@ -857,7 +857,11 @@ namespace DraviNix.BL
                 var salesOrderBL = new SalesOrderBL();
                 result.Combine(salesOrderBL.Save(salesOrder, masterContext));
                 result.AdditionalInfo = salesOrder;
-                if (!result.HasErrors) result.IsSucces = true;
+                if (!result.HasErrors)
+                {
+                    result.IsSucces = true;
+                    result.SetNotification("SalesOrder", $"Bestelling {salesOrder.SalesOrderNumber} gemaakt.");
+                }
             }
             return result;
         }

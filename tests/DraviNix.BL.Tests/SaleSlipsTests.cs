@@ -81,6 +81,7 @@ namespace DraviNix.BL.Tests
                 var created = till.Sale.ProcessEntry("", SalesActions.SalesOrderCreate);
                 Assert.True(created.IsSucces, created.Message);
                 var order = (MasterData.SalesOrder)created.AdditionalInfo;
+                Assert.Equal($"Bestelling {order.SalesOrderNumber} gemaakt.", created.Message);
                 Assert.Equal((backOffice.ShopId, backOffice.CustomerId), (order.WarehouseId, order.CustomerId));
                 Assert.Equal(new[] { "Grijs brood", "Gesneden" }, order.SalesOrderDetail.Select(d => d.Description));
 

@@ -209,8 +209,6 @@ namespace DraviNix.Testing
                 context.Roles.Add(role);
                 context.UserRoles.Add(new MasterData.UserRole { User = user, Role = role, DeleteCOID = 2001 });
 
-                var layout = new MasterData.LayoutProfile { Description = "Bakkerij", DeleteCOID = 2001, LayoutProfileContainers = Containers() };
-                context.LayoutProfiles.Add(layout);
 
                 var action = CommercialActionBL.Create();
                 action.Description = "Zomeractie";
@@ -227,6 +225,11 @@ namespace DraviNix.Testing
                 customer.Name = "Brasserie De Linde";
                 customer.IsCustomer = true;
                 context.Companies.Add(customer);
+                // The customer first: the layout has a button for it.
+                context.SaveChanges();
+                CustomerId = customer.CompanyId;
+                var layout = new MasterData.LayoutProfile { Description = "Bakkerij", DeleteCOID = 2001, LayoutProfileContainers = Containers() };
+                context.LayoutProfiles.Add(layout);
 
                 var bookYear = BookYearBL.Create();
                 context.BookYears.Add(bookYear);
@@ -298,7 +301,7 @@ namespace DraviNix.Testing
 
         /// <summary>
         /// The till's screen: every product, with the scale below them, on the left, the functions of
-        /// the till on the right.
+        /// the till on the right, on two pages (Meer, Terug).
         /// </summary>
         private List<MasterData.LayoutProfileContainer> Containers()
         {
@@ -315,7 +318,8 @@ namespace DraviNix.Testing
             return new List<MasterData.LayoutProfileContainer>
             {
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Producten", ContainerID = 1, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
-                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products, button(0, 3, SalesActions.ScaleStart, "Weeg"), button(0, 4, SalesActions.ScaleUseWeigth, "Gewicht"), scale } },
+                    LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton> { products, button(0, 3, SalesActions.ScaleStart, "Weeg"), button(0, 4, SalesActions.ScaleUseWeigth, "Gewicht"),
+                        button(0, 5, SalesActions.ScaleAddTare, "Tarra"), button(0, 6, SalesActions.ScaleResetTare, "Tarra wissen"), scale } },
                 new MasterData.LayoutProfileContainer { DescriptionContainer = "Functies", ContainerID = 2, GridSize = 50, GridMargin = 4, DeleteCOID = 2001,
                     LayoutProfileContainerButtons = new List<MasterData.LayoutProfileContainerButton>
                     {
@@ -326,7 +330,19 @@ namespace DraviNix.Testing
                         button(0, 4, SalesActions.ToggleInvoice, "Factuur"), button(2, 4, SalesActions.PrintInvoice, "Laatste factuur"), button(4, 4, SalesActions.ShowCustomersCreditState, "Krediet"),
                         button(0, 5, SalesActions.ProductSearch, "Zoeken"), button(2, 5, SalesActions.Plus, "+"), button(4, 5, SalesActions.Minus, "-"),
                         button(6, 4, SalesActions.SalesOrderCreate, "Bestelling"), button(8, 4, SalesActions.SalesOrderGet, "Bestelling ophalen"),
-                        button(6, 5, SalesActions.ToggleTicketLanguage, "Taal")
+                        button(6, 5, SalesActions.ToggleTicketLanguage, "Taal"), button(8, 5, SalesActions.Refund, "Retour"),
+                        button(10, 0, SalesActions.Enter, "Enter"), button(10, 1, SalesActions.ApplyQuantity, "Aantal"), button(10, 2, SalesActions.ApplyPrice, "Prijs"),
+                        button(10, 3, SalesActions.ProductDescription, "Omschrijving"), button(10, 4, SalesActions.AddComment, "Opmerking"), button(10, 5, SalesActions.CancelSale, "Annuleren"),
+                        button(10, 6, SalesActions.OpenDrawer, "Lade"), button(10, 7, SalesActions.ChangePage, "Meer", 20),
+                        button(0, 6, SalesActions.Voucher, "Bon"), button(2, 6, SalesActions.Debt, "Schuld"), button(4, 6, SalesActions.LineDiscountRate, "Korting %"),
+                        button(6, 6, SalesActions.LineDiscountAmount, "Korting €"), button(8, 6, SalesActions.ToggleDineInTakeAway, "Hier/mee"),
+                        button(0, 7, SalesActions.GlobalDiscountRate, "Totaalkorting %"), button(2, 7, SalesActions.GlobalDiscountAmount, "Totaalkorting €"),
+                        button(4, 7, SalesActions.Customer, null, CustomerId),
+                        // The second page, from column 20: Meer shows it, Terug the first again.
+                        button(20, 0, SalesActions.ApplyPriceExvat, "Prijs excl."), button(22, 0, SalesActions.DeleteSale, "Tegenboeken"),
+                        button(24, 0, SalesActions.CommercialActionActivate, "Actie aan"), button(26, 0, SalesActions.CommercialActionDeactivate, "Actie uit"),
+                        button(20, 1, SalesActions.LockPos, "Vergrendel"), button(22, 1, SalesActions.Login, "Aanmelden"), button(24, 1, SalesActions.Logout, "Afmelden"),
+                        button(30, 7, SalesActions.ChangePage, "Terug", 0)
                     } }
             };
         }

@@ -25,7 +25,8 @@ namespace DraviNix.Testing
 
         /// <summary>
         /// Adds "Herdruk" to the functions of the till's screen, in two columns right of the others,
-        /// and, for a registered till, the X and Z reports, the FDM's report page and clocking on and off.
+        /// and, for a registered till, the X and Z reports, the FDM's report page and clocking on and off
+        /// there, training and the pro forma ticket on the second page.
         /// </summary>
         public void AddButtons(bool registered)
         {
@@ -36,12 +37,19 @@ namespace DraviNix.Testing
             using (var context = new DraviNixMasterContext())
             {
                 var functions = context.LayoutProfileContainers.Single(c => c.LayoutProfileID == LayoutProfileId && c.ContainerID == 2);
-                for (int i = 0; i < buttons.Count; i++)
+                void add(int x, int y, SalesActions action, string description)
                 {
                     var button = LayoutProfileBL.CreateButton();
-                    (button.XPosition, button.YPosition, button.VerticalScale, button.ButtonType, button.Description) = (6 + i % 2 * 2, i / 2, 1, (int)buttons[i].Action, buttons[i].Description);
+                    (button.XPosition, button.YPosition, button.VerticalScale, button.ButtonType, button.Description) = (x, y, 1, (int)action, description);
                     button.LayoutProfileContainerID = functions.LayoutProfileContainerID;
                     context.LayoutProfileContainerButtons.Add(button);
+                }
+                for (int i = 0; i < buttons.Count; i++)
+                    add(6 + i % 2 * 2, i / 2, buttons[i].Action, buttons[i].Description);
+                if (registered)
+                {
+                    add(20, 2, SalesActions.ToggleTraining, "Training");
+                    add(22, 2, SalesActions.PrintProForma, "Pro forma");
                 }
                 context.SaveChanges();
             }

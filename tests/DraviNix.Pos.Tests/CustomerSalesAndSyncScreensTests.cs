@@ -110,6 +110,11 @@ namespace DraviNix.Pos.Tests
                         Assert.Equal(2002, master.Companies.Find(added.CompanyId).DeleteCOID);
                     var view = (GridView)Ui.Find<GridControl>(customers, "baseGridControl1").MainView;
                     Assert.DoesNotContain(added, Enumerable.Range(0, view.RowCount).Select(view.GetRow));
+                    // Vernieuwen reads the customers again: the deleted one stays out, the others in.
+                    Ui.Click(customers, "Vernieuwen");
+                    var listed = Enumerable.Range(0, view.RowCount).Select(view.GetRow).OfType<Company>().Select(c => c.CompanyId).ToList();
+                    Assert.DoesNotContain(added.CompanyId, listed);
+                    Assert.Contains(backOffice.CustomerId, listed);
 
                     // Every group of the ribbon can be scrolled into the form's view, Selecteer's too.
                     var ribbon = Ui.Controls(customers).OfType<BaseRibbon>().Single();

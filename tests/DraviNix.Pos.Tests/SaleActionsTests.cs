@@ -42,6 +42,53 @@ namespace DraviNix.Pos.Tests
         }
 
         [Fact]
+        public void AVoucherSoldFromItsButtonIsCashedOnTheNextSaleAndARefundCloses()
+        {
+            Data.Voucher voucher = null;
+            var messages = Ui.Run(() => AtTheTill((menu, sale) =>
+            {
+                // Bon, then 5 in cash: the sale closes with a gift voucher of 5.
+                Ui.Type(Entry(sale), "1");
+                Ui.Click(sale, "Tafel");
+                Ui.Click(sale, "Bon");
+                Ui.Type(Entry(sale), "5");
+                Ui.Click(sale, "Cash");
+                Assert.Empty(Lines(sale));
+                using (var context = new Data.DraviNixContext())
+                    voucher = context.Vouchers.OrderByDescending(v => v.VoucherId).First();
+
+                // The next sale takes it in and the rest in cash.
+                Ui.Type(Entry(sale), "1");
+                Ui.Click(sale, "Tafel");
+                Ui.Type(Entry(sale), BackOffice.BreadBarcode + "\r");
+                Ui.Type(Entry(sale), BackOffice.CoffeeCode + "\r");
+                Ui.Type(Entry(sale), voucher.VoucherNumberFormatted + "\r");
+                Assert.Equal(3, Lines(sale).Count);
+                Ui.Click(sale, "Cash");
+                Assert.Empty(Lines(sale));
+
+                // Retour: a bread brought back is paid back as the sale closes.
+                Ui.Type(Entry(sale), "1");
+                Ui.Click(sale, "Tafel");
+                Ui.Type(Entry(sale), BackOffice.BreadBarcode + "\r");
+                Ui.Type(Entry(sale), "-1");
+                Ui.Click(sale, "Aantal");
+                Ui.Click(sale, "Retour");
+                Ui.Click(sale, "Afsluiten");
+                Assert.Empty(Lines(sale));
+            }));
+
+            Assert.Equal(new[] { "Bedrag: 5.00€\r\n\r\nAkkoord?" }, messages);
+            using (var context = new Data.DraviNixContext())
+            {
+                Assert.NotNull(context.Vouchers.Find(voucher.VoucherId).DateCollected);
+                // Paid back in cash, not as a voucher (which would have asked a second time).
+                var refund = context.SalesTransactions.Include("SalesTransactionDetails").OrderByDescending(st => st.SalesTicketNumber).First();
+                Assert.Contains(refund.SalesTransactionDetails, d => d.PaymentMethodId == backOffice.CashId && d.AmountPayed == -2.95m);
+            }
+        }
+
+        [Fact]
         public void ASaleClosedWithInvoiceAndTheLastSaleAreInvoiced()
         {
             void chooseCustomer(SalesForm sale)
