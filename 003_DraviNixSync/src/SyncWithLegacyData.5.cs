@@ -132,7 +132,7 @@ Where
 		        (tp.PaymentOnInvoice=0 or tp.PaymentOnInvoice is null)
 				or ( th.headerinv<>-1 and th.HeaderInvCol<>-1 and th.HeaderInvWs<>-1 and tp.PaymentOnInvoice=1 )
 			 )
-        and th.headerdatecreate>'{lastTransactionDate:yyyy-MM-dd}'
+        and th.headerdatecreate>'{lastTransactionDate:yyyy-MM-ddTHH:mm:ss}'
 order by th.headerdatecreate, v1_doc
 ";
         }

@@ -320,6 +320,7 @@ namespace DraviNix.BL
             if (newOrder.SalesOrderDetail.Count > 0)
             {
                 Quote.SalesOrderStateCOID = (int)SalesOrderStates.Ordered;
+                ReCalculate(newOrder);
 
                 // The result of Save is ignored, so IsSucces is set even when saving the new order
                 // fails.

@@ -237,7 +237,7 @@ namespace DraviNix.BL
 
         public List<Product> GetStockSituation(int WarehouseId, DateTime CutOffDate)
         {
-            var prods = context.Products.Include("ProductSuppliers").Include(nameof(ProductView))
+            var prods = context.Products.Include("ProductSuppliers").Include(nameof(ProductView)).Include(nameof(Product.ProductStocks))
                 .Where(x => x.DeleteCOID == (int)DeleteStates.Active && x.IsStockManaged)
                 .OrderBy(x => x.ProductCode);
             List<Product> PList = prods.ToList();
@@ -247,8 +247,8 @@ namespace DraviNix.BL
             var PrevDayStock = StockBL.GetStocksituation(WarehouseId, CutOffDate.AddDays(1d));
             foreach (Product product in PList)
             {
-                // A product without movements after the cutoff keeps its physical stock.
-                product.QuantityStockAtSelectedDate = product.QuantityPhysicalStock - (PrevDayStock.FirstOrDefault(x => x.Item1 == product.ProductId)?.Item2 ?? 0);
+                // A product without movements after the cutoff keeps its physical stock in the warehouse.
+                product.QuantityStockAtSelectedDate = (product.ProductStocks.FirstOrDefault(x => x.WarehouseId == WarehouseId)?.PhysicalStockQuantity ?? 0) - (PrevDayStock.FirstOrDefault(x => x.Item1 == product.ProductId)?.Item2 ?? 0);
             }
 
             // Only products with a positive stock on the selected date are returned; zero and

@@ -107,23 +107,35 @@ namespace DraviNix.BL.Tests
         }
 
         [Fact]
-        public void TheStockSituationAtADateCountsTheGoodsOnHand()
+        public void TheStockSituationAtADateCountsTheGoodsOnHandInTheWarehouse()
         {
             var (productId, supplierId) = NewProduct("7002");
+            int depot;
             using (var context = new DraviNixMasterContext())
             {
-                var reception = ReceptionBL.Create();
-                (reception.SupplierId, reception.WarehouseId) = (supplierId, backOffice.ShopId);
-                var line = ReceptionBL.CreateDetail(reception);
-                (line.ProductId, line.QuantityToReceive, line.QuantityReceived) = (productId, 12, 12);
-                Assert.True(new ReceptionBL(context).Save(reception).IsSucces);
+                var warehouse = WarehouseBL.New();
+                (warehouse.Name, warehouse.WarehouseCode, warehouse.CountryId, warehouse.LanguageId) = ("Depot", "DEPOT", backOffice.CountryId, backOffice.LanguageId);
+                context.Warehouses.Add(warehouse);
+                context.SaveChanges();
+                depot = warehouse.WarehouseId;
             }
+            foreach (var (warehouseId, quantity) in new[] { (backOffice.ShopId, 12), (depot, 7) })
+                using (var context = new DraviNixMasterContext())
+                {
+                    var reception = ReceptionBL.Create();
+                    (reception.SupplierId, reception.WarehouseId) = (supplierId, warehouseId);
+                    var line = ReceptionBL.CreateDetail(reception);
+                    (line.ProductId, line.QuantityToReceive, line.QuantityReceived) = (productId, quantity, quantity);
+                    Assert.True(new ReceptionBL(context).Save(reception).IsSucces);
+                }
             using (var context = new DraviNixMasterContext())
             {
-                var situation = new InventoryBL(context).GetStockSituation(backOffice.ShopId, DateTime.Today);
-                Assert.Equal(12m, situation.Single(p => p.ProductId == productId).QuantityStockAtSelectedDate);
-                // The day before, the goods had not come in yet.
-                Assert.DoesNotContain(new InventoryBL(context).GetStockSituation(backOffice.ShopId, DateTime.Today.AddDays(-1)), p => p.ProductId == productId);
+                var inventory = new InventoryBL(context);
+                Assert.Equal(12m, inventory.GetStockSituation(backOffice.ShopId, DateTime.Today).Single(p => p.ProductId == productId).QuantityStockAtSelectedDate);
+                Assert.Equal(7m, inventory.GetStockSituation(depot, DateTime.Today).Single(p => p.ProductId == productId).QuantityStockAtSelectedDate);
+                // The day before, the goods had come in in neither.
+                Assert.DoesNotContain(inventory.GetStockSituation(backOffice.ShopId, DateTime.Today.AddDays(-1)), p => p.ProductId == productId);
+                Assert.DoesNotContain(inventory.GetStockSituation(depot, DateTime.Today.AddDays(-1)), p => p.ProductId == productId);
             }
         }
     }

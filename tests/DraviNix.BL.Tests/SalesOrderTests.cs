@@ -70,6 +70,11 @@ namespace DraviNix.BL.Tests
 
                 var result = salesOrderBL.Order(quote, master);
                 Assert.True(result.IsSucces, result.Message);
+                // The order as stored: each line less the quote's 10 %.
+                var made = (SalesOrder)result.AdditionalInfo;
+                pdf = SalesInvoiceTests.PdfText(master.DocumentHistories.Single(h => h.SalesOrderId == made.SalesOrderId).PDF);
+                foreach (var text in new[] { "Grijs brood", "21.60", "Koffie", "10.80" })
+                    Assert.True(pdf.Contains(text), text + " not in\n" + pdf);
             }
 
             int orderId;

@@ -163,4 +163,46 @@ namespace DraviNix.Sync.Tests
                 Assert.DoesNotContain(local.SalesTransactions.ToList(), s => s.Processed == null);
         }
     }
+
+    /// <summary>
+    /// Further gets from the legacy back office, on databases of their own (the stock and the
+    /// receptions of a later get would change the other tests' figures).
+    /// </summary>
+    public class LegacySalesTests : IClassFixture<LegacyFixture>
+    {
+        private readonly LegacyFixture fixture;
+
+        public LegacySalesTests(LegacyFixture fixture)
+        {
+            this.fixture = fixture;
+            BackOffice.Of(fixture.Till);
+        }
+
+        [Fact]
+        public void AnotherGetTakesOnlyTheLegacySalesMadeSinceTheLastOne()
+        {
+            int sales() { using (var master = new DraviNixMasterContext()) return master.SalesTransactions.Count(); }
+            int before = sales();
+            LegacySync.Run(fixture.Legacy, fixture.Pictures);
+            Assert.Equal(before, sales());
+
+            // A ticket of a bread made in V6 after that comes in.
+            using (var legacy = new DbContext(Testing.BackOffice.ConnectionString(fixture.Legacy)))
+            {
+                legacy.Database.ExecuteSqlCommand("INSERT INTO TransactionHeaders (HeaderNumber, ColRoot, WsRoot, HeaderDocument, HeaderLearning, HeaderState, HeaderType, HeaderInv, HeaderInvCol, HeaderInvWs,"
+                    + " HeaderDeli, HeaderDeliCol, HeaderDeliWs, HeaderRecInv, HeaderCustSuppl, HeaderCustSupplCol, HeaderCustSupplWs, HeaderReference, HeaderDateCreate, HeaderDateDue,"
+                    + " HeaderCashier, HeaderCashierCol, HeaderCashierWs, HeaderSeller, HeaderSellerCol, HeaderSellerWs, HeaderVat, HeaderAutoNumber, HeaderSession) VALUES"
+                    + " (101, 1, 1, '101', 0, 0, 1, -1, -1, -1, -1, -1, -1, 0, -1, -1, -1, '', @p0, @p0, 1, 1, 1, 1, 1, 1, 1, 101, 1)", DateTime.Now.AddSeconds(1));
+                legacy.Database.ExecuteSqlCommand("INSERT INTO TransactionDetails (DetailNumber, ColRoot, WsRoot, DetailHeader, DetailHeaderCol, DetailHeaderWs, DetailType, DetailItem, DetailItemCol, DetailItemWs,"
+                    + " DetailDesc, DetailAmountBrut, DetailAmountNet, DetailBenifit, DetailDiscTot, DetailQuantity, DetailQuantityDelivery, DetailVat, DetailVatCol, DetailVatWs, DetailFlags, DetailOrder)"
+                    + " VALUES (1001, 1, 1, 101, 1, 1, 0, 1, 1, 1, 'Volkoren brood', 3.2, 3.2, 0, 0, 1, 0, 2, 1, 1, 0, 1)");
+                legacy.Database.ExecuteSqlCommand("INSERT INTO TransactionPayments (PayNumber, ColRoot, WsRoot, PayHeader, PayHeaderCol, PayHeaderWs, PayPayment, PayPaymentCol, PayPaymentWs, PayAmount, PayAmountCurr)"
+                    + " VALUES (2, 1, 1, 101, 1, 1, 1, 1, 1, 3.2, 3.2)");
+            }
+            LegacySync.Run(fixture.Legacy, fixture.Pictures);
+            Assert.Equal(before + 1, sales());
+            using (var master = new DraviNixMasterContext())
+                Assert.Equal(1, master.SalesTransactions.Count(s => s.SalesTicketNumber == 101));
+        }
+    }
 }
