@@ -447,7 +447,7 @@ namespace DraviNix.Report.Report
             PaperKind = System.Drawing.Printing.PaperKind.A4;
             Parameters.AddRange(new DevExpress.XtraReports.Parameters.Parameter[] { FromDate, ToDate });
             Scripts.OnBeforePrint = "ProductReport_BeforePrint";
-            ScriptsSource = "\r\nprivate void ProductReport_BeforePrint(object sender, System.Drawing.Printing.PrintEventArgs e) {\r\n\r\n}\r\n";
+            ScriptsSource = "\r\nprivate void ProductReport_BeforePrint(object sender, System.Drawing.Printing.PrintEventArgs e) {\r\n\r\n}\r\n\r\nprivate void Detail_BeforePrint(object sender, System.Drawing.Printing.PrintEventArgs e) {\r\n\r\n}\r\n";
             StyleSheetPath = "";
             Version = "19.2";
             ((System.ComponentModel.ISupportInitialize)table1).EndInit();
