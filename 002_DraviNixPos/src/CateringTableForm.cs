@@ -99,14 +99,17 @@ namespace DraviNix.Pos
         }
 
         /// <summary>
-        /// Unlike the view handler, this one has no total or id check. Once a source is set, every
-        /// double-click replaces the destination.
+        /// Like the view handler, this one checks the total and the id. Once a source is set, every
+        /// double-click on another table replaces the destination.
         /// </summary>
         private void baseGridControl1_DoubleClick(object sender, EventArgs e)
         {
             if (sourceTable == null)
-                sourceTable = CurrentCateringTable;
-            else
+            {
+                if (CurrentCateringTable != null && CurrentCateringTable.TotalAmount > 0)
+                    sourceTable = CurrentCateringTable;
+            }
+            else if (CurrentCateringTable == null || CurrentCateringTable.CateringTableId != sourceTable.CateringTableId)
                 destinationTable = CurrentCateringTable;
         }
 
