@@ -98,6 +98,7 @@ namespace DraviNix.Pos
 
                 // Save id to config file
                 ParameterBL.CurrentPosId = masterPos.PosId;
+                ParameterBL.CurrentShopId = masterPos.ShopId;
                 ParameterBL.Save();
             }
             else

@@ -72,6 +72,12 @@ namespace DraviNix.Pos.Tests
                 Assert.Empty(Ui.Run(() => Assert.True(Helpers.Initialize(null))));
                 Assert.Equal(1, master.Pos.Count());
                 Assert.Equal((pos.PosId, pos.PosId, pos.ShopId), (ParameterBL.CurrentPosId, ParameterBL.ValidatedPosId, ParameterBL.CurrentShopId));
+
+                // A till that lost its local registration takes its pos and shop back from the master.
+                (ParameterBL.CurrentPosId, ParameterBL.CurrentShopId) = (0, 0);
+                ParameterBL.Save();
+                Assert.Empty(Ui.Run(() => Assert.True(Helpers.Initialize(null))));
+                Assert.Equal((pos.PosId, pos.ShopId), (ParameterBL.CurrentPosId, ParameterBL.CurrentShopId));
             }
         }
 
