@@ -102,6 +102,7 @@ namespace DraviNix.Sync
         private void SetStockIsManaged()
         {
             List<V6Stock> v6Stock = loadStockFromV6();
+            if (v6Stock == null) return;
             // All products are reset first, so only products still holding stock end up
             // stock-managed.
             contextMaster.Database.ExecuteSqlCommand("update products set IsStockManaged=0");
@@ -110,6 +111,7 @@ namespace DraviNix.Sync
             foreach (string productCode in v6Stock.Where(x => x.QuantityStock > 0).Select(x => x.ProductCode).Distinct())
             {
                 MasterData.Product product = contextMaster.Products.FirstOrDefault(x => x.ProductCode == productCode);
+                if (product == null) continue;
                 product.IsStockManaged = true;
                 contextMaster.SaveChanges();
             }
@@ -342,10 +344,10 @@ namespace DraviNix.Sync
         private void ProcessShops(DbDataReader reader)
         {
             int shopIdExternal = (int)reader["ShopId"];
-            // A warehouse without an external id is also matched, so an unlinked warehouse gets
-            // claimed by the first shop read and receives that shop's id below.
-            var warehouse = contextMaster.Warehouses.FirstOrDefault(s => s.WarehouseIdExternal == shopIdExternal.ToString() ||
-                s.WarehouseIdExternal == null);
+            // A warehouse without an external id is matched when no linked one exists, so an
+            // unlinked warehouse gets claimed by the first shop read and receives that shop's id below.
+            var warehouse = contextMaster.Warehouses.FirstOrDefault(s => s.WarehouseIdExternal == shopIdExternal.ToString()) ??
+                contextMaster.Warehouses.FirstOrDefault(s => s.WarehouseIdExternal == null);
             if (warehouse == null)
             {
                 warehouse = new Warehouse();
