@@ -46,7 +46,7 @@ namespace DraviNix.Sync
             {
                 // Supplier prices are keyed by supplier, reference and minimum quantity, so
                 // several price breaks for one supplier become separate rows.
-                var productSupplier = contextMaster.ProductSuppliers.FirstOrDefault(x => x.SupplierId == supplier.CompanyId && x.SuppliersReference == itemSupplReference && x.Quantity1 == itemSupplMinimum);
+                var productSupplier = product.ProductSuppliers.FirstOrDefault(x => x.SupplierId == supplier.CompanyId && x.SuppliersReference == itemSupplReference && x.Quantity1 == itemSupplMinimum);
                 if (productSupplier == null)
                 {
                     productSupplier = ProductBL.CreateProductSupplier();
