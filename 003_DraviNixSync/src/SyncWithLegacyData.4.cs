@@ -31,6 +31,8 @@ namespace DraviNix.Sync
             // The new numbers below are read inside this transaction, so the max() reads and the
             // inserts that use them go through the same transaction.
             transaction = connectionExternal.BeginTransaction();
+            try
+            {
 
             // The next header number is max + 1. On an empty table max() is NULL, GetScalarOnV6
             // returns default(int) = 0, and numbering starts at 1.
@@ -54,10 +56,8 @@ namespace DraviNix.Sync
             double headerAutonumber = GetScalarOnV6<double>(
                 $"select max(HeaderAutoNumber) from TransactionHeaders where HeaderType=1", transaction) + 1;
 
-            // These four numbering queries run before the try block, so if one of them throws, the
-            // catch never runs and the transaction opened above is not rolled back here.
-            try
-            {
+            // These four numbering queries run inside the try block, so if one of them throws, the
+            // catch rolls back the transaction opened above.
                 // The header needs the Euro currency number. Without that row the whole sale fails
                 // and rolls back.
                 DataRow drEuroCurrency = GetRowOnV6(
@@ -212,8 +212,8 @@ namespace DraviNix.Sync
                                                $" ) " +
 
                                                $"values ( " +
-                                               $"{documentNumber} , {colRoot} , {wsRoot} , {headerNumber} , 1 , " +
-                                               $"1 , 0 , -1 , -1 , -1 , '{SalesTransactionToSend.TransactionDateTime:yyyy-MM-dd}' , 0 , " +
+                                               $"{documentNumber} , {colRoot} , {wsRoot} , {headerNumber} , {colRoot} , " +
+                                               $"{wsRoot} , 0 , -1 , -1 , -1 , '{SalesTransactionToSend.TransactionDateTime:yyyy-MM-dd}' , 0 , " +
                                                $"{itemMainNumber} , {itemMainCol} , {itemMainWs} , {detailLotNumber}, {detailLotCol}, {detailLotWs}, " +
                                                $"0 , {detailFamily}, {detailFamilyCol} , {detailFamilyWs} , '{sLine.Description?.Replace("'", "''")}' , " +
                                                $"{FormatAmount(sLine.LineTotalGross)} , {FormatAmount(sLine.LineTotalNet)} , 0 , " +
@@ -345,10 +345,10 @@ namespace DraviNix.Sync
             if (InsertCopyInTmCommands)
             {
                 // Single quotes in the copy are swapped for '|' so the text fits inside a quoted
-                // literal. Here the shop and server masks are the literals '1' and '10', not the
-                // tm_ fields used above.
+                // literal. Here the shop and server masks are the same tm_ fields used for the
+                // BEGIN/END markers.
                 string commandText2 =
-                    $"Insert into tm_commands (Tm_Command, TM_ProcessedState,TM_SHOPMASK, TM_SERVERMASK ) VALUES ('{commandText.Replace("'", "|")}',0, '1','10')";
+                    $"Insert into tm_commands (Tm_Command, TM_ProcessedState,TM_SHOPMASK, TM_SERVERMASK ) VALUES ('{commandText.Replace("'", "|")}',0, '{tm_ShopMask}','{tm_ServerMask}')";
 
                 DbCommand command2 = connectionExternal.CreateCommand();
                 command2.CommandText = commandText2;
