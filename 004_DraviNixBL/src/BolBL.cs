@@ -81,6 +81,11 @@ namespace DraviNix.BL
                 // The list call returns summaries only; the detail call is needed for billing,
                 // shipment and item data.
                 response = await httpClient.GetAsync($"https://api.bol.com/retailer/orders/" + order.orderId);
+                if (!response.IsSuccessStatusCode)
+                {
+                    Log("      Error getting order: " + response.StatusCode);
+                    continue;
+                }
                 content = await response.Content.ReadAsStringAsync();
                 log?.Debug("Bol order: " + content);
                 Order singleOrder = JsonConvert.DeserializeObject<Order>(content);
@@ -177,10 +182,9 @@ namespace DraviNix.BL
                             }
                             else
                             {
-                                // Compares the address's Company, which is the customer itself,
-                                // with the shipping company, so an existing link is only found
-                                // when both are the same company.
-                                deliveryAddress = customer.CompanyAddresses.FirstOrDefault(x => x.Company.CompanyId == shippingAddress.CompanyId);
+                                // Looks for an existing link from the customer to the shipping
+                                // company, so the same delivery address is not added twice.
+                                deliveryAddress = customer.CompanyAddresses.FirstOrDefault(x => x.AddressCompany?.CompanyId == shippingAddress.CompanyId);
                                 if (deliveryAddress == null)
                                 {
                                     deliveryAddress = new CompanyAddress()
@@ -224,9 +228,14 @@ namespace DraviNix.BL
                         {
                             salesOrderDetail = AbstractSalesOrderBL.NewDetail();
 
-                            // A missing product code gives null here and the Description line
-                            // below then throws, ending the whole run.
+                            // A missing product code gives null here; the line is then logged
+                            // and skipped.
                             var product = context.Products.FirstOrDefault(x => x.ProductCode == orderItem.offer.reference);
+                            if (product == null)
+                            {
+                                Log("      Unknown product " + orderItem.offer.reference);
+                                continue;
+                            }
                             salesOrderDetail.Product = product;
                             salesOrderDetail.QuantityOrdered = orderItem.quantity;
                             salesOrderDetail.Description = product.Description;
