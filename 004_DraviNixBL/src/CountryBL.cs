@@ -160,7 +160,7 @@ namespace DraviNix.BL
                         JObject translations = JObject.Parse(dbCountryJson.translations.ToString());
                         // The local name comes from the "nld" translation and falls back to the
                         // common name when that translation is absent.
-                        string nameLocal = translations.SelectToken("nld")?.ToString() ?? name;
+                        string nameLocal = translations.SelectToken("nld.common")?.ToString() ?? name;
 
                         country = new Country()
                         {
@@ -175,6 +175,7 @@ namespace DraviNix.BL
                         // A country without a usable currency is saved with no CurrencyId.
                         if (firstCurrency != null) country.CurrencyId = firstCurrency.CurrencyId;
                         context.Countries.Add(country);
+                        dbCountries.Add(country);
                     }
                     //Recover if marked as deleted
                     else if (country.IsDeleted)
