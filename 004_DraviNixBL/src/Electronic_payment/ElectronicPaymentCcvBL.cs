@@ -14,6 +14,7 @@ namespace DraviNix.BL.Electronic_payment
     {
         private SimpleTcpClient simpleTcpClient;
         private SimpleTcpServer simpleTcpServer;
+        private static XmlSerializer cachedResponseSerializer;
 
         /// <summary>
         /// Request IDs start at 1 per instance and are not persisted, so they restart after a new
@@ -89,6 +90,10 @@ namespace DraviNix.BL.Electronic_payment
             // Handlers are attached to a fresh client each time, so a reconnect does not
             // double-subscribe.
             simpleTcpClient.DataReceived += SimpleTcpClient_DataReceived;
+            if (simpleTcpServer != null)
+            {
+                simpleTcpServer.Stop();
+            }
             simpleTcpServer = new SimpleTcpServer();
 
             // A new server is started on every reconnect; 4102 must be free or Start fails.
@@ -122,13 +127,17 @@ namespace DraviNix.BL.Electronic_payment
             // message shorter than 4 characters throws here, outside the try.
             Debug.WriteLine("Received from client: " + e.MessageString.Substring(4));
 
-            XmlRootAttribute xmlRootAttribute = new XmlRootAttribute();
-            xmlRootAttribute.ElementName = "CardServiceResponse";
-            xmlRootAttribute.Namespace = "http://www.nrf-arts.org/IXRetail/namespace";
-            xmlRootAttribute.IsNullable = true;
-            // The root must match CardServiceResponse in the IXRetail namespace or deserialization
-            // fails and lands in the catch.
-            XmlSerializer xmlSerializer = new XmlSerializer(typeof(CardServiceResponse), xmlRootAttribute);
+            if (cachedResponseSerializer == null)
+            {
+                XmlRootAttribute xmlRootAttribute = new XmlRootAttribute();
+                xmlRootAttribute.ElementName = "CardServiceResponse";
+                xmlRootAttribute.Namespace = "http://www.nrf-arts.org/IXRetail/namespace";
+                xmlRootAttribute.IsNullable = true;
+                // The root must match CardServiceResponse in the IXRetail namespace or deserialization
+                // fails and lands in the catch.
+                cachedResponseSerializer = new XmlSerializer(typeof(CardServiceResponse), xmlRootAttribute);
+            }
+            XmlSerializer xmlSerializer = cachedResponseSerializer;
             
             try
             {
@@ -137,9 +146,9 @@ namespace DraviNix.BL.Electronic_payment
                 // state stays Processing.
                 switch (response.OverallResult)
                 {
-                    // Matched as the exact string "Succes"; a different spelling from the terminal
+                    // Matched as the exact string "Success"; a different spelling from the terminal
                     // falls through with no state change.
-                    case "Succes":
+                    case "Success":
                         TerminalState = TerminalStates.Succes;
                         ReportProgress(Progresses.RequestSent, "Payment succesfull");
                         break;
@@ -200,10 +209,9 @@ namespace DraviNix.BL.Electronic_payment
 
         string GetAbortMessage(string PosId, int RequestId, string LanguageCode, int ShiftNumber) {
 
-            // Starts with a newline, so the XML declaration is not the first character of the
+            // The XML declaration is the first character of the
             // payload.
-            var abortMessage = $@"
-<?xml version='1.0' encoding='utf-8'?>
+            var abortMessage = $@"<?xml version='1.0' encoding='utf-8'?>
 <CardServiceRequest WorkstationID = '{PosId}' RequestID='{RequestId}' RequestType='AbortRequest' xmlns='http://www.nrf-arts.org/IXRetail/namespace'>
   <POSdata LanguageCode = '{LanguageCode}' >
     <POSTimeStamp>{DateTime.Now:yyyy-MM-ddTHH:mm:ss}</POSTimeStamp>
