@@ -220,7 +220,7 @@ namespace DraviNix.BL
         public void UpdateCache(T EntityToAddOrUpdate)
         {
             if (_cachedEntities == null) return;
-            var index = _cachedEntities.FindIndex(e => FindEntityPredicate(EntityToAddOrUpdate));
+            var index = _cachedEntities.FindIndex(e => FindEntityPredicate(e));
             if (index >= 0) _cachedEntities[index] = EntityToAddOrUpdate;
             else _cachedEntities.Add(EntityToAddOrUpdate);
             foreach (var lookupEdit in _EntitiesLookupEdits)
