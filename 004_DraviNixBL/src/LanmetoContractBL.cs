@@ -300,9 +300,9 @@ namespace DraviNix.BL
                 // Calculate extra copies per product
                 foreach (var lanmetoContractProduct in lanmetoContract.LanmetoContractProducts.Where(ecp => ecp.IndividualMonthCount != contractsMonthCount))
                 { 
-                // Only products with no end-of-period counter reading continue to the supplement
+                // Only products with an end-of-period counter reading continue to the supplement
                 // calculation below.
-                if (lanmetoContractProduct.LanmetoCounterEndOfThisPeriode != null)
+                if (lanmetoContractProduct.LanmetoCounterEndOfThisPeriode == null)
                         continue;
 
                     if (lanmetoContractProduct.CopyCountBW != null)
