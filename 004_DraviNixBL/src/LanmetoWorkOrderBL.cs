@@ -194,13 +194,12 @@ namespace DraviNix.BL
                 HistoryBL.HistoryToHtml(currentEntity.Histories, "<h4>Historiek</h4>"),
                 productCompatibility);
 
-            // GenerateWorkOrderPDF returns null when the report definition is missing, and that
-            // null is passed straight to the report-to-stream helper.
+            // GenerateWorkOrderPDF returns null when the report definition is missing, and then
+            // the mail is sent without the work-order PDF.
             XtraReport reportWorkOrder = GenerateWorkOrderPDF(currentEntity);
-            List<Attachment> attachmentList = new List<Attachment>()
-            {
-                new Attachment(DraviNix.GUI.Helper.DoReportAsMemoryStream(reportWorkOrder),  $"Prestatienota {currentEntity.LanmetoWorkOrderId}.pdf")
-            };
+            List<Attachment> attachmentList = new List<Attachment>();
+            if (reportWorkOrder != null)
+                attachmentList.Add(new Attachment(DraviNix.GUI.Helper.DoReportAsMemoryStream(reportWorkOrder),  $"Prestatienota {currentEntity.LanmetoWorkOrderId}.pdf"));
             foreach (AttachedDocument attachment in currentEntity.AttachedDocuments)
             {
                 // Each attachment reads from its own MemoryStream over the stored bytes; a null
