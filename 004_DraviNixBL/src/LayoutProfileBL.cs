@@ -87,6 +87,8 @@ namespace DraviNix.BL
         {
             foreach (LayoutProfileContainer container in layoutProfile.LayoutProfileContainers)
             {
+                if (container.LayoutProfileContainerButtons == null) continue;
+
                 foreach (var button in container.LayoutProfileContainerButtons)
                 {
                     // The Any also passes over the button itself, so whether a live button is
