@@ -20,7 +20,7 @@ namespace DraviNix.BL
             {
                 ar.SetError("GridSize", "Grid size mag niet 0 zijn.");
             }
-            if (LayoutProfileContainerToValidate.GridSize == 0)
+            if (LayoutProfileContainerToValidate.GridMargin == 0)
             {
                 ar.SetError("GridMargin", "Grid marge mag niet 0 zijn.");
             }
