@@ -187,7 +187,8 @@ namespace DraviNix.BL
         /// <summary>
         /// Only AndAlso combines conditions. Each comparison becomes a [field, operator, value]
         /// triple, and the triples are listed one after another, which Odoo reads as an implicit
-        /// AND. Any expression that is not binary adds nothing, so the filter matches more records.
+        /// AND. A boolean property, or its negation, becomes a test against true or false. Any
+        /// other expression that is not binary adds nothing, so the filter matches more records.
         /// </summary>
         private void DecomposeExpression(Expression expression, List<object> stack)
         {
@@ -281,6 +282,20 @@ namespace DraviNix.BL
                     stack.Add(new object[]{ fieldName, operand, value });
                 }
             }
+            else if (expression is MemberExpression && expression.Type == typeof(bool))
+            {
+                stack.Add(new object[] { GetFieldName(expression as MemberExpression), "=", true });
+            }
+            else if (expression.NodeType == ExpressionType.Not && (expression as UnaryExpression).Operand is MemberExpression && expression.Type == typeof(bool))
+            {
+                stack.Add(new object[] { GetFieldName((expression as UnaryExpression).Operand as MemberExpression), "=", false });
+            }
+        }
+
+        private string GetFieldName(MemberExpression member)
+        {
+            var attr = member.Member.GetCustomAttribute(typeof(JsonPropertyAttribute));
+            return attr == null ? member.Member.Name : ((JsonPropertyAttribute)attr).PropertyName;
         }
 
         /// <summary>
@@ -453,8 +468,13 @@ namespace DraviNix.BL
                         new object[] { attachment }
                 }
             };
-            // The response is ignored, so a failed upload is silent.
+            // A failed upload raises an OdooException.
             var response = getResponse(odooRoot);
+            if (response.error != null)
+            {
+                var message = response.error.data?.message ?? response.error.message;
+                throw new OdooException(message, response.DebugInformation);
+            }
         }
 
         /// <summary>
