@@ -33,8 +33,8 @@ namespace DraviNix.BL
             var picture = Create();
 
             MemoryStream imageStream = new MemoryStream();
-            Image img = Image.FromFile(fileName);
-            img.Save(imageStream, ImageFormat.Png);
+            using (Image img = Image.FromFile(fileName))
+                img.Save(imageStream, ImageFormat.Png);
 
             picture.PictureData = imageStream.ToArray();
             picture.Description = System.IO.Path.GetFileName(fileName).Truncate(150);
