@@ -68,6 +68,20 @@ namespace DraviNix.BL.Tests
                 Assert.Equal(printed, Tickets.Next(ticketsBefore).Contains("Uw klanten kaart"));
             }
         }
+
+        [Fact]
+        public void AFullCustomersCardPrintsItsAdvantageOnTheTicket()
+        {
+            var ticketsBefore = Tickets.Files();
+            using (var till = new Till((2701, LoyaltyCardTriggerTypes.SalesCountTriggered), (2711, 0), (2702, LoyaltyCardResultTypes.DiscountAmount), (2721, 1)))
+            {
+                Assert.True(till.Sale.TryAssignCustomer(backOffice.CustomerId).IsSucces);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                Assert.False(till.Sale.TryAddPayment("", backOffice.CashId).HasErrors);
+                Assert.Equal(LoyaltyCardStates.Collector, Last(till).LoyaltyCardState);
+            }
+            Assert.Contains("Uw voordeel: " + 1m.ToString(ParameterBL.MaskAmount), Tickets.Next(ticketsBefore));
+        }
         [Fact]
         public void ASaleWithACommentBecomesASalesOrderThatTheTillGetsBack()
         {

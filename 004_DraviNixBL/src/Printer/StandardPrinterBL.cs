@@ -156,7 +156,16 @@ namespace DraviNix.BL.Printer
             // the sale had several card payments.
             ticketData = _salesTransaction.SalesTransactionDetails.FirstOrDefault(x => x.SalesTransactionDetailType == SalesTransactionDetailTypes.Payment && x.TicketData != null)?.TicketData;
             if (ParameterBL.ElectronicPaymentPrintTicketData && ticketData != null)
-                PrintTicketData(ticketData);
+            {
+                try
+                {
+                    PrintTicketData(ticketData);
+                }
+                catch (Exception)
+                {
+                    ar.SetWarning("Printer", "Afdruk van het ticket is mislukt.");
+                }
+            }
             return ar;
         }
 
@@ -541,7 +550,7 @@ namespace DraviNix.BL.Printer
                     DrawString(e, 0, TextBL.GetText("TICKETYOURCUSTOMERCARD", "Uw klanten kaart", culture: culture), lineSpacing, null, StringAlignment.Near, null);
                     DrawLine(e);
                     DrawString(e, 0, TextBL.GetText("TICKETSAVINGSCOLLECTED", "Het spaarsaldo werd verzilverd", culture: culture), lineSpacing, null, StringAlignment.Near, null);
-                    DrawString(e, 0, TextBL.GetText("TICKETYOURADVANTAGE", "Uw voordeel: {0}", culture: culture), lineSpacing * 2, null, StringAlignment.Near, null);
+                    DrawString(e, 0, TextBL.GetText("TICKETYOURADVANTAGE", "Uw voordeel: {0}", (_salesTransaction.LoyaltyCardGlobalDiscountAmount ?? 0).ToString(ParameterBL.MaskAmount), culture: culture), lineSpacing * 2, null, StringAlignment.Near, null);
                 }
             }
             // A voucher handed out by this sale is printed as a second coupon below the receipt,
