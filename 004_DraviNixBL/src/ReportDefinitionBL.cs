@@ -140,14 +140,19 @@ namespace DraviNix.BL
                     if (query is DevExpress.DataAccess.Sql.CustomSqlQuery)
                     {
                         DevExpress.DataAccess.Sql.CustomSqlQuery q = query as DevExpress.DataAccess.Sql.CustomSqlQuery;
-                        var match = System.Text.RegularExpressions.Regex.Match(q.Sql, @"\s+where\s+");
+                        var match = System.Text.RegularExpressions.Regex.Match(q.Sql, @"\s+where\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                         // An existing WHERE gets the filter placed first and joined with " and ",
-                        // e.g. "... where a=1" becomes "... where F and a=1".
+                        // e.g. "... where a=1" becomes "... where (F) and (a=1)".
                         if (match.Success)
-                            q.Sql = q.Sql.Substring(0, match.Index + match.Length) + FilterExpression + " and " + q.Sql.Substring(match.Index + match.Length);
+                        {
+                            var rest = q.Sql.Substring(match.Index + match.Length);
+                            var end = System.Text.RegularExpressions.Regex.Match(rest, @"\s+(group\s+by|having|order\s+by)\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                            int endIndex = end.Success ? end.Index : rest.Length;
+                            q.Sql = q.Sql.Substring(0, match.Index + match.Length) + "(" + FilterExpression + ") and (" + rest.Substring(0, endIndex) + ")" + rest.Substring(endIndex);
+                        }
                         else
                         {
-                            var match2 = System.Text.RegularExpressions.Regex.Match(q.Sql, @"\s+order\s+by\s+");
+                            var match2 = System.Text.RegularExpressions.Regex.Match(q.Sql, @"\s+order\s+by\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                             if (match2.Success)
                             {
                                 // Without a WHERE, the clause must go before ORDER BY to stay
