@@ -290,7 +290,7 @@ namespace DraviNix.BL
             {
                 var st = SelectedSalesTransactions.Where(x => x.CustomerId == customerId);
                 Company c = st.FirstOrDefault().Customer;
-                int warehouseId = SelectedSalesTransactions.First().Warehouse.WarehouseId;
+                int warehouseId = st.First().Warehouse.WarehouseId;
                 Warehouse w = draviNixMasterContext.Warehouses.FirstOrDefault(x => x.WarehouseId == warehouseId);
                 ActionResult arc = siBL.Create(w);
                 if (arc.HasErrors)
@@ -324,7 +324,7 @@ namespace DraviNix.BL
                 ar.Combine(ai);
                 // Transactions are counterbooked and linked to the invoice only after the save
                 // succeeded.
-                if (!ar.HasErrors)
+                if (!ai.HasErrors)
                 {
                     foreach (var salesTransaction in st)
                     {
@@ -515,8 +515,9 @@ namespace DraviNix.BL
                 invoiceDetail.SalesInvoice = sales;
                 sales.SalesInvoiceDetails.Add(invoiceDetail);
             }
-            // Save's result is not checked here, so validation errors do not raise an exception.
-            Save(sales, $"Factuur # voor levering {delivery.DeliveryId}");
+            // Save's result is checked here, so validation or save errors raise an exception.
+            ActionResult arSave = Save(sales, $"Factuur # voor levering {delivery.DeliveryId}");
+            if (arSave.HasErrors) throw new SoftExeception(arSave.Message);
         }
 
         public void AddDetail(SalesInvoice salesInvoice, string Description, 
