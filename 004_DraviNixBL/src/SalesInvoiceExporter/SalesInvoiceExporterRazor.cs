@@ -73,6 +73,7 @@ namespace DraviNix.BL.SalesInvoiceExporter
                         // names never repeat (e.g. -1, -2, -3 for three invoices, then -4 onwards
                         // for the next template).
                         string xmlExportFullFileName = GetFileName(SalesInvoices[0].ExportJobNumber, string.Format("-{0}", SalesInvoiceCount++)) + "." + exportFileExtension;
+                        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(xmlExportFullFileName));
                         File.WriteAllText(xmlExportFullFileName, exportResult);
 
                     }
