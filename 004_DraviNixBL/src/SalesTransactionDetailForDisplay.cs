@@ -76,8 +76,8 @@ namespace DraviNix.BL
         /// <summary>
         ///     The Discount of the current row
         /// </summary>
-        public decimal LineDiscount => decimal.Round((Quantity ?? 0 * Price ?? 0 * DiscountRate ?? 0) + DiscountAmount ??
-                                                     0 + DiscountAmountAssigned ?? 0, 2, MidpointRounding.AwayFromZero);
+        public decimal LineDiscount => decimal.Round(((Quantity ?? 0) * (Price ?? 0) * (DiscountRate ?? 0) / 100) + (DiscountAmount ??
+                                                     0) + (DiscountAmountAssigned ?? 0), 2, MidpointRounding.AwayFromZero);
 
         // Helpers
         // -------
