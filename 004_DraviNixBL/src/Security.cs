@@ -61,7 +61,7 @@ namespace DraviNix.BL
         public static void Encrypt(string fileIn, string fileOut, string Password)
         {
             var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            var fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
 
             var pdb = new PasswordDeriveBytes(Password, Salt);
             var RJ = Rijndael.Create();
@@ -122,7 +122,7 @@ namespace DraviNix.BL
         public static void Decrypt(string fileIn, string fileOut, string Password)
         {
             var fsIn = new FileStream(fileIn, FileMode.Open, FileAccess.Read);
-            var fsOut = new FileStream(fileOut, FileMode.OpenOrCreate, FileAccess.Write);
+            var fsOut = new FileStream(fileOut, FileMode.Create, FileAccess.Write);
 
             var pdb = new PasswordDeriveBytes(Password, Salt);
             var RJ = Rijndael.Create();
@@ -157,7 +157,7 @@ namespace DraviNix.BL
                 // Replace encrypted password with decrypted version and build new string
                 var encrpytedPassWord = Regex.Match(StringWithEncryptedPassword, regExPasswordFinder).Groups[2].Value;
                 var clearPassword = Decrypt(encrpytedPassWord, PassPhrase);
-                returnString = Regex.Replace(StringWithEncryptedPassword, regExPasswordFinder, "$1" + clearPassword + "$3");
+                returnString = Regex.Replace(StringWithEncryptedPassword, regExPasswordFinder, "$1" + clearPassword.Replace("$", "$$") + "$3");
             }
 
             return returnString;
