@@ -215,6 +215,8 @@ namespace DraviNix.BL
 				catch (Exception ex)
 				{
 					LogWrite("Fout tijdens het opsturen van voucher " + localVoucher.VoucherNumberFormatted + " naar master - " + ex.Message);
+					if (MasterContext.Entry(masterVoucherToCreate).State == EntityState.Added)
+						MasterContext.Entry(masterVoucherToCreate).State = EntityState.Detached;
 				}
 			}
 
