@@ -141,7 +141,7 @@ namespace DraviNix.Winforms
             if (this.Create != null)
                 this.Create();
             // The state change runs after the Create handlers so hasRows sees the newly added row.
-            ChangeControlState(EntryFormController.FormStates.Modifying);
+            ChangeControlState(EntryFormController.FormStates.Creating);
             if (this.ControlWithFocusOnCreate != null)
                 this.ControlWithFocusOnCreate.Focus();
         }
