@@ -469,7 +469,8 @@ namespace DraviNix.Winforms
                     }
                 case Keys.F9:
                     {
-                        AssociatedToolBar.FocusFindString();
+                        if (AssociatedToolBar != null)
+                            AssociatedToolBar.FocusFindString();
                         break;
                     }
                 case Keys.F12:
@@ -887,7 +888,7 @@ namespace DraviNix.Winforms
                     if (PrintPreview != null)
                         PrintPreview();
                     else
-                        RelatedGridView.ShowRibbonPrintPreview();
+                        RelatedGridView?.ShowRibbonPrintPreview();
                 }
                 RefreshAssociatedStateBox();
             }
