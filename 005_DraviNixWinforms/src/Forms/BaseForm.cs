@@ -20,6 +20,7 @@ namespace DraviNix.Winforms.Forms
 
         DateTime? dateTimeOfFirstKey = null;
         StringBuilder stringEntered = null;
+        bool typingDetected = false;
 
         private IContainer components = null;
 
@@ -55,11 +56,12 @@ namespace DraviNix.Winforms.Forms
             if (BarcodeScanned != null)
             {
                 // Any sequence running more than 100 ms from its first key is treated as typing
-                // and dropped, since a scanner sends a whole code faster than that.
+                // and dropped up to the next Enter, since a scanner sends a whole code faster than that.
                 if (dateTimeOfFirstKey.HasValue && DateTime.Now.Subtract(dateTimeOfFirstKey.Value) > new TimeSpan(0, 0, 0, 0, 100))
                 {
                     stringEntered = null;
                     dateTimeOfFirstKey = null;
+                    typingDetected = true;
                 }
 
                 // Enter ends a code; an Enter with nothing buffered raises no event.
@@ -72,8 +74,9 @@ namespace DraviNix.Winforms.Forms
 
                     stringEntered = null;
                     dateTimeOfFirstKey = null;
+                    typingDetected = false;
                 }
-                else
+                else if (!typingDetected)
                 {
                     if (stringEntered == null)
                     {
