@@ -21,10 +21,8 @@ namespace DraviNix.Winforms.Helpers
             var rows = new List<T>();
             for (int i = 0; i < SelectedGridView.DataRowCount; i++)
             {
-                // visible index
-                var visibleIndex = SelectedGridView.GetVisibleRowHandle(i);
-
-                rows.Add((T)SelectedGridView.GetRow(visibleIndex));
+                // i is the data row handle, in view order
+                rows.Add((T)SelectedGridView.GetRow(i));
             }
             return rows;
         }
