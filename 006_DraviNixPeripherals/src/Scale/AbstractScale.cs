@@ -70,7 +70,7 @@ namespace DraviNix.Peripherals.Scale
 
             try
             {
-                while (sp.IsOpen && sp.ReadBufferSize > 0)
+                while (sp.IsOpen && sp.BytesToRead > 0)
                 {
 
                     //Get raw-data
