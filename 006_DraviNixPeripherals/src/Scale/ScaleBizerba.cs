@@ -160,6 +160,7 @@ namespace DraviNix.Peripherals.Scale
                                 this.Weight = x;
                                 break;
                             }
+                            state = ScaleStates.GeneralError;
 
                         }
                         break;
