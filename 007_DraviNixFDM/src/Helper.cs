@@ -166,7 +166,7 @@ namespace DraviNixFDM
 		{
 
 
-			ClockOnOffEvent ce = new ClockOnOffEvent(this.PosSerial, TerminalId, TerminalName,SelectedUser.InszNumber, $"{SelectedUser}", TransactionNumber, DateTime.Now, ClockingType: ClockingType);
+			ClockOnOffEvent ce = new ClockOnOffEvent(this.PosSerial, TerminalId, TerminalName,SelectedUser.InszNumber ?? SelectedUser.BisNumber, $"{SelectedUser}", TransactionNumber, DateTime.Now, ClockingType: ClockingType);
 			PosEventSignResult result2 = fdmClient.HashAndSign(ce);
 			return result2;
 		}
