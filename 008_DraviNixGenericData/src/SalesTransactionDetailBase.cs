@@ -121,9 +121,9 @@ namespace DraviNix.GenericData
         {
             get
             {
-                // Gives DiscountAmount plus Quantity when both are set; the Price and DiscountRate
-                // branches only add 0, and a missing DiscountAmount makes the sum null.
-                decimal? intermediateResult = (Quantity ?? Price * 0 ?? DiscountRate * 0 ?? 0) + DiscountAmount;
+                // Gives DiscountAmount per unit times Quantity (taken once when Quantity is unset) plus
+                // the DiscountRate share of LineSubTotal2; a missing DiscountAmount makes the sum null.
+                decimal? intermediateResult = DiscountAmount * (Quantity ?? 1) + LineSubTotal2 * (DiscountRate.GetValueOrDefault() / 100);
                 // If the sum above is null this falls back to DiscountAmountAssigned, else 0.
                 return Math.Round(intermediateResult ?? DiscountAmountAssigned ?? 0, 2, MidpointRounding.AwayFromZero); 
             }
