@@ -192,7 +192,11 @@ namespace Vic
             message = new byte[0];
             // An empty message still gives a full frame: STX, sequence, ETX and CRC. It is sent
             // with no wait for data, so only the ACK is awaited.
-            Send(GenerateKissFrame(message));
+            if (Send(GenerateKissFrame(message)) != CommunicationResults.DataReceived)
+            {
+                serialPort.Close();
+                return ActionResults.ConnectionError;
+            }
 
             return ActionResults.Connected;
         }
@@ -625,9 +629,9 @@ namespace Vic
 
             NewVicMessage(24);
 
-            addFieldToVicMessage(fieldIndexes.vic_version, VicVersion);
-
             addFieldToVicMessage(fieldIndexes.vmc_type, 0, 3);
+
+            addFieldToVicMessage(fieldIndexes.vic_version, VicVersion);
 
             byte[] TotalMessage = getVicMessage(new byte[] { (byte)'V', (byte)'C' });
 
