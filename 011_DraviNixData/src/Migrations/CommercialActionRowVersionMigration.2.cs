@@ -15,8 +15,9 @@ namespace DraviNix.Data.Migrations
         
         public override void Down()
         {
-            // This restores the column type only, as non-nullable and server-generated.
-            AlterColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"));
+            // As in Up, the column is dropped and re-added, as non-nullable and server-generated.
+            DropColumn("dbo.CommercialActions", "RowVersion");
+            AddColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"));
         }
     }
 }
