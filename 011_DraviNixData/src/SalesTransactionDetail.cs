@@ -118,6 +118,7 @@ namespace DraviNix.Data
 
                 PaymentMethodId = this.PaymentMethodId,
                 AmountPayed = this.AmountPayed,
+                _actualAmountPayed = this._actualAmountPayed,
                 PaymentTransactionId = this.PaymentTransactionId,
                 PaymentBarcode = this.PaymentBarcode,
                 SalesTransactionDetailStateCOID = this.SalesTransactionDetailStateCOID,
@@ -125,7 +126,8 @@ namespace DraviNix.Data
                 VatId = this.VatId,
                 Vat = this.Vat,
                 Voucher = this.Voucher,
-                VoucherId = this.VoucherId
+                VoucherId = this.VoucherId,
+                VoucherTransactionTypeCOID = this.VoucherTransactionTypeCOID
             };
             return c;
         }
