@@ -142,6 +142,7 @@ namespace DraviNix.MasterData
             DeleteCOID = 2001;
             CompanyAttributes = new List<EntityAttribute>();
             SalesInvoices = new List<SalesInvoice>();
+            SalesTransactions = new List<SalesTransaction>();
         }
 
         public Int32? LoyaltyInitialSalesCount { get; set; }
