@@ -19,7 +19,7 @@ namespace DraviNix.MasterData.Migrations
                 _dbCon.Open();
                 // ExecuteScalar returns null when no row has ParameterId 3008; the Id then stays
                 // 0.
-                var _sParamValue = (String)_dbCmd_Wh.ExecuteScalar();
+                var _sParamValue = _dbCmd_Wh.ExecuteScalar() as String;
                 if (_sParamValue != null)
                 {
                     _iDefaultWareHouseId = Convert.ToInt32(_sParamValue);
