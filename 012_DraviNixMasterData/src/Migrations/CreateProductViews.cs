@@ -15,7 +15,7 @@ namespace DraviNix.MasterData.Migrations
             {
                 productCollectionViewSql = @"
 create view [dbo].[ProductCollectionView] as
-SELECT        ProductCollections.ProductId, STRING_AGG (substring(Collections.Description,0,5), ',') as Collections
+SELECT        ProductCollections.ProductId, STRING_AGG (substring(Collections.Description,1,5), ', ') as Collections
 FROM            ProductCollections INNER JOIN
                          Collections ON ProductCollections.CollectionId = Collections.CollectionId
 group by ProductCollections.ProductId
