@@ -21,7 +21,7 @@ namespace DraviNix.MasterData.Migrations {
 
         public override void Up() {
             try {
-                var q = $"Insert into Codes (CodeId, CoidGroup, Description) values ({(int) GenericData.AttributeTypes.Undefined}, 'AttributeTypes', '{GenericData.AttributeTypes.Undefined}')";
+                var q = $"If Not Exists (Select 1 From Codes Where CodeId = {(int) GenericData.AttributeTypes.Undefined}) Insert into Codes (CodeId, CoidGroup, Description) values ({(int) GenericData.AttributeTypes.Undefined}, 'AttributeTypes', '{GenericData.AttributeTypes.Undefined}')";
                 Sql(q);
             }
             catch {
