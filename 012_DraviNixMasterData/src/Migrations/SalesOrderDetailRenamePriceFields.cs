@@ -6,8 +6,8 @@ namespace DraviNix.MasterData.Migrations
     public partial class SalesOrderDetailRenamePriceFields : DbMigration
     {
         /// <summary>
-        /// Up adds the new columns before dropping the old ones, but copies no values across, so
-        /// any existing PriceVatIn and Discount data on sales order lines is lost.
+        /// Up adds the new columns before dropping the old ones, and copies existing PriceVatIn and
+        /// Discount data on sales order lines into them.
         /// </summary>
         public override void Up()
         {
@@ -19,7 +19,8 @@ namespace DraviNix.MasterData.Migrations
             AddColumn("dbo.DeliveryDetails", "IsPriceNet", c => c.Boolean(nullable: false));
             AddColumn("dbo.SalesOrderDetails", "PriceIncVat", c => c.Decimal(precision: 18, scale: 2));
             AddColumn("dbo.SalesOrderDetails", "DiscountRate", c => c.Decimal(precision: 18, scale: 2));
-            // The drop goes through without a data copy, so anything still reading PriceVatIn or
+            Sql("UPDATE dbo.SalesOrderDetails SET PriceIncVat = PriceVatIn, DiscountRate = Discount");
+            // The drop follows the data copy, so anything still reading PriceVatIn or
             // Discount fails after Up.
             DropColumn("dbo.SalesOrderDetails", "PriceVatIn");
             DropColumn("dbo.SalesOrderDetails", "Discount");
