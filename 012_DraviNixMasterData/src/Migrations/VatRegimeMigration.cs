@@ -31,7 +31,7 @@ namespace DraviNix.MasterData.Migrations
         {
             try
             {
-                Sql($"Insert into Codes (CodeId, CoidGroup, Description) values ({(int)SystemAttributes.SourceEpcisDataSender}, 'SystemAttributes', '{SystemAttributes.SourceEpcisDataSender}')");
+                Sql($"IF NOT EXISTS (SELECT 1 FROM Codes WHERE CodeId = {(int)SystemAttributes.SourceEpcisDataSender}) Insert into Codes (CodeId, CoidGroup, Description) values ({(int)SystemAttributes.SourceEpcisDataSender}, 'SystemAttributes', '{SystemAttributes.SourceEpcisDataSender}')");
             }
             catch { }
 
