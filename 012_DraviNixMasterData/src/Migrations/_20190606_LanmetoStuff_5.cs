@@ -15,6 +15,7 @@ namespace DraviNix.MasterData.Migrations
         public override void Down()
         {
             DropForeignKey("dbo.CompanyAddresses", "CompanyId", "dbo.Companies");
+            AddForeignKey("dbo.CompanyAddresses", "CompanyId", "dbo.Companies", "CompanyId");
         }
     }
 }
