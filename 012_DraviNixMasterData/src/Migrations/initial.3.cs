@@ -44,11 +44,11 @@ namespace DraviNix.MasterData.Migrations
                         COM_RECORD_LOCK = c.Boolean(nullable: false),
                         COM_DELETED = c.Boolean(nullable: false),
                         COM_LATTITUDE = c.Decimal(precision: 18, scale: 2),
-                        COM_LONGITUDE = c.Boolean(nullable: false),
+                        COM_LONGITUDE = c.Decimal(nullable: false, precision: 18, scale: 2),
                         COM_CREATED_BY = c.Int(),
                         COM_MODIFIED_BY = c.Int(),
                         COM_UPLOADED_ON = c.Int(),
-                        COM_TIMESTAMP = c.Binary(nullable: false, fixedLength: true, timestampAsDateTime: true, storeType: "rowversion"),
+                        COM_TIMESTAMP = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
                         COM_REMARK = c.Int(nullable: false),
                     })
                 .PrimaryKey(t => t.COM_ID);
@@ -59,11 +59,11 @@ namespace DraviNix.MasterData.Migrations
                 "dbo.CompanyOffices",
                 c => new
                     {
-                        COM_ID = c.Int(nullable: false, identity: true),
+                        COM_ID = c.Int(nullable: false),
                         CMO_ID = c.Int(nullable: false),
                         CMO_SBU = c.Int(nullable: false),
                         CMO_BRH = c.Int(nullable: false),
-                        CMO_TIMESTAMP = c.Binary(nullable: false, fixedLength: true, timestampAsDateTime: true, storeType: "rowversion"),
+                        CMO_TIMESTAMP = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
                         CMO_CREATED_BY = c.Int(nullable: false),
                         CMO_MODIFIED_BY = c.Int(),
                         CMO_MODIFIED_DATE = c.Int(),
