@@ -644,7 +644,7 @@ namespace DraviNix.MasterData
                     // For variable type 4004, the description is taken from the
                     // CustomAttributeValue cache. Otherwise the free-text value is returned.
                     if (pa.CustomAttribute.VariableTypeCOID == 4004)
-                        return CustomAttributeValue.Cached.Entities.FirstOrDefault(x => x.CustomAttributeValueId == pa.CustomAttributeValueId).Description;
+                        return CustomAttributeValue.Cached.Entities.FirstOrDefault(x => x.CustomAttributeValueId == pa.CustomAttributeValueId)?.Description;
                     return pa?.CustomAttributeValue2;
                 }
             }
