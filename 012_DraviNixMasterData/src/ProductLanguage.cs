@@ -39,7 +39,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// Strips the tag markers and keeps the text between them.
         /// </summary>
-        public string DescriptionLongWithAttributes => Regex.Replace(DescriptionLong, @"<attr>|<|attr>", "");
+        public string DescriptionLongWithAttributes => Regex.Replace(DescriptionLong, @"<attr>|</attr>", "");
 
         #endregion Properties READ ONLY
     }
