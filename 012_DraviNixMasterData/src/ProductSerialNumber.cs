@@ -106,7 +106,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// De meest recente lanmeto teller voor dit serienummer
         /// </summary>
-        public LanmetoCounter LastLanmetoCounter => LanmetoCounters.OrderBy(x => x.DateTime).LastOrDefault();
+        public LanmetoCounter LastLanmetoCounter => LanmetoCounters?.OrderBy(x => x.DateTime).LastOrDefault();
 
         /// <summary>
         /// Alle gebeurtenissen die gekoppeld zijn aan deze serial.
@@ -115,13 +115,13 @@ namespace DraviNix.MasterData
         public List<ProductSerialEvent> ProductSerialEvents { get; set; }
 
         /// <summary>
-        /// Writes the events into the JSON data; ProductSerialEvents must be set, an empty list
+        /// Writes the events into the JSON data; a null or empty ProductSerialEvents
         /// gives an empty array.
         /// </summary>
         internal override void SerializeAdditionalJSON()
         {
             var list = new JArray();
-            ProductSerialEvents.ForEach(x => list.Add(JToken.FromObject(x)));
+            ProductSerialEvents?.ForEach(x => list.Add(JToken.FromObject(x)));
             JSONDataAsDynamic.ProductSerialEvents = list;
         }
 
