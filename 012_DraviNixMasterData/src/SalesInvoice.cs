@@ -208,8 +208,7 @@ namespace DraviNix.MasterData
             TotalVat = tpvs.Sum(tpv => tpv.AmountVat);
             if (DefaultCostType != null)
             {
-                // Every line needs its Vat loaded here, because the total including VAT reads
-                // an.Vat.VatRate without a null check.
+                // A line without a Vat counts with a VAT rate of 0 in the total including VAT.
                 AccountSummaries =
                 ActiveSalesInvoiceDetails
                 .GroupBy(salesInvoiceDetail =>
@@ -225,7 +224,7 @@ namespace DraviNix.MasterData
                     AccountNumberVat = accountNumber.Key.AccountNumberVat,
                     VatRate = accountNumber.Key.VatRate,
                     TotalBase = accountNumber.Sum(s => s.AmountExVatRounded6),
-                    TotalVatInc = accountNumber.Sum(an => an.AmountExVatRounded6 * (1 + an.Vat.VatRate / 100).Afronden(6))
+                    TotalVatInc = accountNumber.Sum(an => an.AmountExVatRounded6 * (1 + (an.Vat?.VatRate ?? 0) / 100).Afronden(6))
                 })
                 .ToList();
             }
@@ -270,10 +269,10 @@ namespace DraviNix.MasterData
                 // The prefix is padded with zeros and cut to 10 digits before the invoice number
                 // is added. A prefix that is not numeric makes Convert.ToInt64 throw.
                 var s = Convert.ToInt64((Parameter.SalesInvoiceStructuredCommentPrefix + "0000000000").Substring(0, 10)) + InvoiceNo;
-                // The two check digits are the remainder modulo 97 and are appended to the number.
+                // The two check digits are the remainder modulo 97 (97 when it is 0) and are appended to the number.
                 // Example: s = 1000000042 gives rest 4 and 100000004204, which formats as
                 // +++100/0000/04204+++.
-                var rest = s % 97;
+                var rest = s % 97 == 0 ? 97 : s % 97;
                 var number = (s * 100) + rest;
                 return $"{number:+++000/0000/00000+++}";
             }

@@ -48,6 +48,13 @@ namespace DraviNix.MasterData.Tests
         }
 
         [Fact]
+        public void AStructuredPaymentReferenceWhoseNumberDividesBy97EndsIn97()
+        {
+            Parameter.SalesInvoiceStructuredCommentPrefix = "100";
+            Assert.Equal("+++100/0000/06397+++", new SalesInvoice { InvoiceNo = 63 }.StructuredComment);
+        }
+
+        [Fact]
         public void SalesOrderTextsAndLineTotals()
         {
             var order = new SalesOrder { SalesOrderNumber = 1024, VersionNumber = 3, SalesOrderTypeCOID = (int)SalesOrderTypes.Quote };
