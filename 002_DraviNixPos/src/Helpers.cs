@@ -69,7 +69,7 @@ namespace DraviNix.Pos
                     // Find shop
                     var shop = mastercontext.Warehouses
                         .Include("Pos")
-                        .FirstOrDefault(wh => wh.IsShop && wh.DeleteCOID == 2001);
+                        .FirstOrDefault(wh => wh.IsShop && wh.DeleteCOID == (int)DeleteStates.Active);
 
                     // When there are no shops yet, create a shop as well
                     if (shop == null)

@@ -44,7 +44,7 @@ namespace DraviNix.Pos
         /// </summary>
         public void ApplyLayoutProfileToPanel(FunctionPanel functionPanel, int SelectedContainerId, int? FromX = null)
         {
-            var container = this.LayoutProfile.LayoutProfileContainers.FirstOrDefault(lpc => lpc.ContainerID == SelectedContainerId && lpc.DeleteCOID == 2001);
+            var container = this.LayoutProfile.LayoutProfileContainers.FirstOrDefault(lpc => lpc.ContainerID == SelectedContainerId && lpc.DeleteCOID == (int)DeleteStates.Active);
 
             // Nothing happens when the container is absent or its DeleteCOID is not 2001.
             if (container == null)
@@ -54,7 +54,7 @@ namespace DraviNix.Pos
 
             int ToX = FromX.HasValue ? FromX.Value + 10 : int.MaxValue;
 
-            var containerButtons = container.LayoutProfileContainerButtons.Where(lpcb => lpcb.DeleteCOID == 2001 && lpcb.XPosition >= (FromX ?? 0) && lpcb.XPosition <= ToX);
+            var containerButtons = container.LayoutProfileContainerButtons.Where(lpcb => lpcb.DeleteCOID == (int)DeleteStates.Active && lpcb.XPosition >= (FromX ?? 0) && lpcb.XPosition <= ToX);
 
             if (FromX.HasValue)
             {
@@ -96,30 +96,30 @@ namespace DraviNix.Pos
                         var brandId = Convert.ToInt32(containerButton.EntityID);
                         // Only products with SalesStateCOID 3001 and DeleteCOID 2001 get a button;
                         // every range source uses the same filter.
-                        var brandVisibleProducts = this.LocalContext.Products.Where(i => i.BrandId == brandId && i.SalesStateCOID == 3001 && i.DeleteCOID == 2001).ToList();
+                        var brandVisibleProducts = this.LocalContext.Products.Where(i => i.BrandId == brandId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(brandVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
                     case 202: // Category
                         var productCategoryId = Convert.ToInt32(containerButton.EntityID);
-                        var categoryVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategoryId == productCategoryId && i.SalesStateCOID == 3001 && i.DeleteCOID == 2001).ToList();
+                        var categoryVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategoryId == productCategoryId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(categoryVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
                     case 203: // Family
                         var productFamilyId = Convert.ToInt32(containerButton.EntityID);
-                        var familyVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamilyId == productFamilyId && i.SalesStateCOID == 3001 && i.DeleteCOID == 2001).ToList();
+                        var familyVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamilyId == productFamilyId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(familyVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
                     case 204: // Department
                         var productDepartmentId = Convert.ToInt32(containerButton.EntityID);
-                        var departmentVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamily.ProductDepartmentId == productDepartmentId && i.SalesStateCOID == 3001 && i.DeleteCOID == 2001).ToList();
+                        var departmentVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamily.ProductDepartmentId == productDepartmentId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(departmentVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
                     case 209: // Allproducts
-                        var allVisibleProducts = this.LocalContext.Products.Where(i => i.SalesStateCOID == 3001 && i.DeleteCOID == 2001).ToList();
+                        var allVisibleProducts = this.LocalContext.Products.Where(i => i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(allVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;

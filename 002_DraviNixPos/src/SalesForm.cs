@@ -67,7 +67,7 @@ namespace DraviNix.Pos
             if (layoutProfile != null)
             {
                 this.layoutProfilePanel = new LayoutProfilePanel(this.localContext) { LayoutProfile = layoutProfile };
-                var containers = layoutProfile.LayoutProfileContainers.Where(lpc => lpc.DeleteCOID == 2001).OrderBy(lpc => lpc.ContainerID).ToList();
+                var containers = layoutProfile.LayoutProfileContainers.Where(lpc => lpc.DeleteCOID == (int)DeleteStates.Active).OrderBy(lpc => lpc.ContainerID).ToList();
 
                 // One panel per container, stacked with equal heights.
                 this.tableLayoutPanelFunctions.RowCount = containers.Count;

@@ -78,7 +78,7 @@ namespace DraviNix.BL
                     if (!checkCustomer(commercialAction, Customer)) continue;
 
                     // Only product rows whose DeleteCOID equals 2001 are considered.
-                    ICommercialActionProduct commercialActionProduct = commercialAction.ICommercialActionProducts.FirstOrDefault(cap => cap.ProductId == Product.ProductId && cap.DeleteCOID == 2001);
+                    ICommercialActionProduct commercialActionProduct = commercialAction.ICommercialActionProducts.FirstOrDefault(cap => cap.ProductId == Product.ProductId && cap.DeleteCOID == (int)DeleteStates.Active);
                     if (commercialActionProduct != null)
                     {
                         Decimal? newPrice = (priceExOrIncVat == PriceExOrIncVat.ExVat ? commercialActionProduct.PriceExVat : commercialActionProduct.PriceIncVat);

@@ -276,21 +276,21 @@ namespace DraviNix.BL {
                         // A new department is not added to the context here. It reaches the
                         // database only through the chain from the product's category, or is
                         // already tracked from an earlier product in this same context.
-                        productDepartment = new ProductDepartment() { DeleteCOID=2001, Description = name, ProductDepartmentIdExternal = id.ToString() };
+                        productDepartment = new ProductDepartment() { DeleteCOID=(int)DeleteStates.Active, Description = name, ProductDepartmentIdExternal = id.ToString() };
                     }
                     
                     id = bloxCategories[1].Id;
                     name = bloxCategories[1].Name;
                     var productFamily = context.ProductFamilies.FirstOrDefault(x => (id != 0 && x.ProductFamilyIdExternal == id.ToString()) || (id == 0 && x.Description == name));
                     if (productFamily == null) {
-                        productFamily = new ProductFamily() { DeleteCOID = 2001, Description = name, ProductDepartment = productDepartment, ProductFamilyIdExternal = id.ToString() };
+                        productFamily = new ProductFamily() { DeleteCOID = (int)DeleteStates.Active, Description = name, ProductDepartment = productDepartment, ProductFamilyIdExternal = id.ToString() };
                     }
                     
                     id = bloxCategories[2].Id;
                     name = bloxCategories[2].Name;
                     var productCategory = context.ProductCategories.FirstOrDefault(x => (id != 0 && x.ProductCategoryIdExternal == id.ToString() || (id == 0 && x.Description == name)));
                     if (productCategory == null) {
-                        productCategory = new ProductCategory() { DeleteCOID = 2001, Description = name, ProductFamily = productFamily, ProductCategoryIdExternal = id.ToString() };
+                        productCategory = new ProductCategory() { DeleteCOID = (int)DeleteStates.Active, Description = name, ProductFamily = productFamily, ProductCategoryIdExternal = id.ToString() };
                     }
 
                     priravexProduct.ProductCategory = productCategory;
@@ -321,7 +321,7 @@ namespace DraviNix.BL {
                         // Barcodes are only ever added, never removed. A product whose EAN changes
                         // keeps its old barcode as well as the new one.
                         if (!priravexProduct.ProductBarcodes.Exists(x => x.Barcode == bloxProduct.Ean)) {
-                            priravexProduct.ProductBarcodes.Add(new ProductBarcode() { Barcode = bloxProduct.Ean, DeleteCOID = 2001 });
+                            priravexProduct.ProductBarcodes.Add(new ProductBarcode() { Barcode = bloxProduct.Ean, DeleteCOID = (int)DeleteStates.Active });
                         }
                     }
 

@@ -39,7 +39,7 @@ namespace DraviNix.BL
             var whereClause = CriteriaToWhereClauseHelper.GetDynamicLinqWhere(filterCriteria);
             // Only customers with this DeleteCOID are loaded from the database. The saved filter
             // is then applied in memory as a Dynamic LINQ where clause.
-            List<Company> orgListE = draviNixMasterContext.Companies.Where(c => c.IsCustomer == true && c.DeleteCOID == 2001).ToList<Company>();
+            List<Company> orgListE = draviNixMasterContext.Companies.Where(c => c.IsCustomer == true && c.DeleteCOID == (int)DeleteStates.Active).ToList<Company>();
             List<Company> orgList = orgListE.AsQueryable().Where(whereClause).ToList<Company>();
             return orgList.Select(c => (ICustomer)c).ToList<ICustomer>();
         }

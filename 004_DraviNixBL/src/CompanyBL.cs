@@ -26,7 +26,7 @@ namespace DraviNix.BL
             };
             // Records are soft-deleted: 2001 marks a live record and 2002 a deleted one, so new
             // entities start as 2001.
-            c.DeleteCOID = 2001;
+            c.DeleteCOID = (int)DeleteStates.Active;
             c.CompanyHistories = new List<CompanyHistory>();
             return c;
         }
@@ -37,7 +37,7 @@ namespace DraviNix.BL
             {
                 AddressTypeCOID = 2203
             };
-            c.DeleteCOID = 2001;
+            c.DeleteCOID = (int)DeleteStates.Active;
             return c;
 
         }
@@ -80,7 +80,7 @@ namespace DraviNix.BL
         {
             // Deletion only flips the flag and saves; the row stays in the database.
             masterContext.Companies.Attach(currentEntity);
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
         public static string ToJSON(Company SelectedCompany)
@@ -111,7 +111,7 @@ namespace DraviNix.BL
             // Unlike LoadCompanyWithAddresses, this filters deleted addresses in the query itself
             // and replaces the whole collection.
             List<CompanyAddress> companyAddresses = masterContext.CompanyAddresses.Include("AddressCompany").
-                Where(ca => ca.CompanyId == customer.CompanyId && ca.DeleteCOID == 2001).ToList();
+                Where(ca => ca.CompanyId == customer.CompanyId && ca.DeleteCOID == (int)DeleteStates.Active).ToList();
             customer.CompanyAddresses = companyAddresses;
         }
 

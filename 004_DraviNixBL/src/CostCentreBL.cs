@@ -11,7 +11,7 @@ namespace DraviNix.BL
         public static void Delete(CostCentre currentEntity, DraviNixMasterContext masterContext)
         {
             // Soft delete: 2002 marks the record deleted while the row stays.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -29,7 +29,7 @@ namespace DraviNix.BL
         public static CostCentre Create()
         {
             CostCentre res = new CostCentre() { Description = "Nieuwe kostenplaats" };
-            res.DeleteCOID = 2001;
+            res.DeleteCOID = (int)DeleteStates.Active;
             return res;
         }
     }

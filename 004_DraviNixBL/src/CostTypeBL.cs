@@ -11,7 +11,7 @@ namespace DraviNix.BL
         public static void Delete(CostType currentEntity, DraviNixMasterContext masterContext)
         {
             // Soft delete: 2002 marks the record deleted while the row stays.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -29,7 +29,7 @@ namespace DraviNix.BL
         public static CostType Create()
         {
             CostType res = new CostType() { Description = "Nieuw kosten type" };
-            res.DeleteCOID = 2001;
+            res.DeleteCOID = (int)DeleteStates.Active;
             return res;
         }
     }

@@ -16,7 +16,7 @@ namespace DraviNix.BL
         {
             // New countries start with DeleteCOID 2001, the same value that recovery and import
             // write back.
-            return new Country { DeleteCOID = 2001 };
+            return new Country { DeleteCOID = (int)DeleteStates.Active };
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace DraviNix.BL
         {
             // Delete keeps the row and only sets DeleteCOID to 2002, so TryToRecover can bring it
             // back later.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -48,7 +48,7 @@ namespace DraviNix.BL
             var recovered = masterContext.Countries.FirstOrDefault(c => c.CountryCode == CurrentEntity.CountryCode);
             // A code that already belongs to an entry with DeleteCOID 2001 is reported as a
             // duplicate and nothing is saved.
-            if (recovered.DeleteCOID == 2001)
+            if (recovered.DeleteCOID == (int)DeleteStates.Active)
             {
                 result.SetError("Country", $"Land met deze code bestaat reeds: {recovered}");
             }
@@ -56,7 +56,7 @@ namespace DraviNix.BL
             {
                 // The stored row is reused with the caller's values, and its key is copied back so
                 // the caller refers to that row.
-                recovered.DeleteCOID = 2001;
+                recovered.DeleteCOID = (int)DeleteStates.Active;
                 recovered.IsIntraComm = CurrentEntity.IsIntraComm;
                 recovered.Name = CurrentEntity.Name;
                 recovered.NameLocal = CurrentEntity.NameLocal;
@@ -106,7 +106,7 @@ namespace DraviNix.BL
                             var language = dbLanguages.FirstOrDefault(l => l.LanguageCode == languageCode);
                             if (language == null)
                             {
-                                language = new Language() { LanguageCode = languageCode, DeleteCOID = 2001, Name = lang.Value.ToString() };
+                                language = new Language() { LanguageCode = languageCode, DeleteCOID = (int)DeleteStates.Active, Name = lang.Value.ToString() };
                                 context.Languages.Add(language);
                                 // New languages go into the in-memory list too, so a language
                                 // shared by several countries is added only once per import.
@@ -132,7 +132,7 @@ namespace DraviNix.BL
                                 currency = new Currency()
                                 {
                                     CurrencyCode = currencyCode,
-                                    DeleteCOID = 2001,
+                                    DeleteCOID = (int)DeleteStates.Active,
                                     Name = cur.Value.name.ToString(),
                                     Symbol = cur.Value.symbol.ToString()
                                 };
@@ -169,7 +169,7 @@ namespace DraviNix.BL
                             NameLocal = nameLocal.Truncate(50),
                             Flag = dbCountryJson.flag,
                             Region = dbCountryJson.region,
-                            DeleteCOID = 2001
+                            DeleteCOID = (int)DeleteStates.Active
                         };
 
                         // A country without a usable currency is saved with no CurrencyId.
@@ -180,7 +180,7 @@ namespace DraviNix.BL
                     //Recover if marked as deleted
                     else if (country.IsDeleted)
                     {
-                        country.DeleteCOID = 2001;
+                        country.DeleteCOID = (int)DeleteStates.Active;
                     }
                 }
                 context.SaveChanges();

@@ -15,7 +15,7 @@ namespace DraviNix.BL
         {
             // Soft delete: 2002 marks the row as deleted, so Get no longer returns it but the code
             // stays taken.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
         public static ActionResult Validate(Currency currentEntity)
@@ -32,7 +32,7 @@ namespace DraviNix.BL
         public static Currency Create()
         {
             var currency = new Currency { Name = "Nieuwe munt" };
-            currency.DeleteCOID = 2001;
+            currency.DeleteCOID = (int)DeleteStates.Active;
             return currency;
         }
 
@@ -45,13 +45,13 @@ namespace DraviNix.BL
             var CurrencyFound = masterContext.Currencies.FirstOrDefault(c => c.CurrencyCode == CurrentEntity.CurrencyCode);
             // An active match means the code is genuinely in use; only a soft-deleted match is
             // revived with the new name.
-            if (CurrencyFound.DeleteCOID == 2001)
+            if (CurrencyFound.DeleteCOID == (int)DeleteStates.Active)
             {
                 actionResult.SetError("Currency", $"Munt met deze code bestaat reeds: {CurrencyFound}");
             }
             else
             {
-                CurrencyFound.DeleteCOID = 2001;
+                CurrencyFound.DeleteCOID = (int)DeleteStates.Active;
                 CurrencyFound.Name = CurrentEntity.Name;
                 masterContext.SaveChanges();
             }
@@ -63,7 +63,7 @@ namespace DraviNix.BL
         /// </summary>
         public static List<Currency> Get(DraviNixMasterContext masterContext)
         {
-            return masterContext.Currencies.Where(c => c.DeleteCOID == 2001).ToList();
+            return masterContext.Currencies.Where(c => c.DeleteCOID == (int)DeleteStates.Active).ToList();
         }
 
     }

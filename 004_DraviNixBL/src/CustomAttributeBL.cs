@@ -12,7 +12,7 @@ namespace DraviNix.BL
 	{
 		public static void Delete(CustomAttribute currentEntity, DraviNixMasterContext masterContext)
 		{
-			currentEntity.DeleteCOID = 2002;
+			currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
 			masterContext.SaveChanges();
 		}
 		public static ActionResult Validate(CustomAttribute currentEntity)
@@ -31,7 +31,7 @@ namespace DraviNix.BL
 			{
 				Description = "Nieuw attribuut"
 			};
-			CustomAttribute.DeleteCOID = 2001;
+			CustomAttribute.DeleteCOID = (int)DeleteStates.Active;
 			CustomAttribute.VariableTypeCOID = 4002;
 			CustomAttribute.CustomAttributeValues = new List<CustomAttributeValue>();
 
@@ -46,7 +46,7 @@ namespace DraviNix.BL
 		public static CustomAttributeValue CreateValue()
 		{
 			var value = new CustomAttributeValue();
-			value.DeleteCOID = 2001;
+			value.DeleteCOID = (int)DeleteStates.Active;
 			value.Description = "Keuze";
 			return value;
 		}

@@ -13,7 +13,7 @@ namespace DraviNix.BL
         /// </summary>
         public static void Delete(DeliveryCondition currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
         public static ActionResult Validate(DeliveryCondition currentEntity)
@@ -32,7 +32,7 @@ namespace DraviNix.BL
             {
                 Description = "Nieuw DeliveryCondition"
             };
-            DeliveryCondition.DeleteCOID = 2001;
+            DeliveryCondition.DeleteCOID = (int)DeleteStates.Active;
             return DeliveryCondition;
         }
     }

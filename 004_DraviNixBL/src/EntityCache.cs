@@ -44,12 +44,12 @@ namespace DraviNix.BL
             DraviNixMasterContext draviNixMasterContext = new DraviNixMasterContext();
             // Only rows with DeleteCOID 2001 are loaded. Each load gets its own context, because
             // one context cannot run two async queries at once.
-            loadCompaniesTask = draviNixMasterContext.Companies.Where(p => p.DeleteCOID == 2001).ToListAsync();
+            loadCompaniesTask = draviNixMasterContext.Companies.Where(p => p.DeleteCOID == (int)DeleteStates.Active).ToListAsync();
         }
         static void loadProducts()
         {
             DraviNixMasterContext draviNixMasterContext = new DraviNixMasterContext();
-            loadProductsTask = draviNixMasterContext.Products.Where(p => p.DeleteCOID == 2001).ToListAsync();
+            loadProductsTask = draviNixMasterContext.Products.Where(p => p.DeleteCOID == (int)DeleteStates.Active).ToListAsync();
         }
 
 
@@ -95,7 +95,7 @@ namespace DraviNix.BL
                 if(_customAttributes == null)
                 {
                     var draviNixContext = new DraviNixMasterContext();
-                    _customAttributes = draviNixContext.CustomAttributes.Include("CustomAttributeValues").Where(ca=>ca.DeleteCOID == 2001).ToList();
+                    _customAttributes = draviNixContext.CustomAttributes.Include("CustomAttributeValues").Where(ca=>ca.DeleteCOID == (int)DeleteStates.Active).ToList();
                 }
                 return _customAttributes;
             }

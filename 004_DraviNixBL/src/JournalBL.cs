@@ -25,7 +25,7 @@ namespace DraviNix.BL
         public static Journal Create(bool UseCurrentBookYear = true)
         {
             // New journals start document numbering at 1.
-            Journal r = new Journal() { Description = "Nieuw journaal", DeleteCOID = 2001, NextDocumentNo = 1};
+            Journal r = new Journal() { Description = "Nieuw journaal", DeleteCOID = (int)DeleteStates.Active, NextDocumentNo = 1};
             if (UseCurrentBookYear)
             {
                 // Uses a separate context, not the caller's, and takes the book year with the

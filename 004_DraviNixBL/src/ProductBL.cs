@@ -61,14 +61,14 @@ namespace DraviNix.BL
         public void Delete(Product currentEntity)
         {
 
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             MasterContext.SaveChanges();
         }
         public void Delete(int ProductId)
         {
             // Find returns null for an unknown id, so the next line throws.
             var product = MasterContext.Products.Find(ProductId);
-            product.DeleteCOID = 2002;
+            product.DeleteCOID = (int)DeleteStates.Deleted;
             MasterContext.SaveChanges();
 
         }
@@ -149,7 +149,7 @@ namespace DraviNix.BL
             // is not checked from below, so a too-small volume passes.
             decimal factorToThink = 1.1M;
 
-            foreach (var pp in currentEntity.ProductPackagings.Where(x=>x.DeleteCOID==2001))
+            foreach (var pp in currentEntity.ProductPackagings.Where(x=>x.DeleteCOID==(int)DeleteStates.Active))
             {
                 // The entered volume is compared with width times height times depth. A volume of
                 // 0.12 against 0.1 * 1 * 1 gives a ratio of 1.2, which is over the limit.
@@ -188,7 +188,7 @@ namespace DraviNix.BL
         internal static ProductStock CreateProductStock(int warehouseId, int productId)
         {
             var productStock = new ProductStock();
-            productStock.DeleteCOID = 2001;
+            productStock.DeleteCOID = (int)DeleteStates.Active;
             return productStock;
         }
 
@@ -642,10 +642,10 @@ namespace DraviNix.BL
             // No product with this code: there is nothing to recover. An active match is reported
             // as a duplicate. An inactive match is reactivated and takes the new description.
             if (existingDuplicate == null) return ar;
-            if (existingDuplicate.DeleteCOID == 2001) ar.SetError("Product", TextBL.GetText("A product with this code already exists: {0}","Product met deze code bestaat reeds: {0}", existingDuplicate));
+            if (existingDuplicate.DeleteCOID == (int)DeleteStates.Active) ar.SetError("Product", TextBL.GetText("A product with this code already exists: {0}","Product met deze code bestaat reeds: {0}", existingDuplicate));
             else
             {
-                existingDuplicate.DeleteCOID = 2001;
+                existingDuplicate.DeleteCOID = (int)DeleteStates.Active;
                 existingDuplicate.Description = CurrentEntity.Description;
                 MasterContext.SaveChanges();
             }
@@ -657,25 +657,25 @@ namespace DraviNix.BL
             // Packagings are tried in order: the requested type, then the PRODUCT packaging, then
             // any active one. Only packagings with DeleteCOID 2001 and a non-zero calculated
             // volume are used. If none qualifies, the result is 0.
-            var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)SelectedPackagingType && pp.VolumeCalculated!=0);
-            if (selectedProductPackaging==null && SelectedPackagingType != PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)PackagingTypes.Unit && pp.VolumeCalculated != 0);
-            if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.VolumeCalculated != 0);
+            var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)SelectedPackagingType && pp.VolumeCalculated!=0);
+            if (selectedProductPackaging==null && SelectedPackagingType != PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)PackagingTypes.Unit && pp.VolumeCalculated != 0);
+            if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.VolumeCalculated != 0);
             return selectedProductPackaging != null ? selectedProductPackaging.VolumeCalculated : 0;
         }
         public static decimal GetWeigth(Product SelectedProduct, PackagingTypes SelectedPackagingType = PackagingTypes.Unit)
         {
             // This uses the same fallback order as GetVolume, but selects on the entered Weight
             // and returns WeightCalculated.
-            var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == (int)SelectedPackagingType && (pp.Weight ?? 0) != 0);
-            if (selectedProductPackaging == null && SelectedPackagingType!= PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID ==  (int)PackagingTypes.Unit && (pp.Weight ?? 0) != 0);
-            if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == 2001 && (pp.Weight ?? 0) != 0);
+            var selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)SelectedPackagingType && (pp.Weight ?? 0) != 0);
+            if (selectedProductPackaging == null && SelectedPackagingType!= PackagingTypes.Unit) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID ==  (int)PackagingTypes.Unit && (pp.Weight ?? 0) != 0);
+            if (selectedProductPackaging == null) selectedProductPackaging = SelectedProduct.ProductPackagings.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && (pp.Weight ?? 0) != 0);
             return selectedProductPackaging != null ? selectedProductPackaging.WeightCalculated : 0;
         }
 
         public static ProductLanguage NewProductLanguage(Product SelectedProduct = null)
         {
             // DeleteCOID 2001 marks lines as active throughout this class.
-            var newProductLanguage = new ProductLanguage { DeleteCOID = 2001 };
+            var newProductLanguage = new ProductLanguage { DeleteCOID = (int)DeleteStates.Active };
             if (SelectedProduct != null)
                 if (!SelectedProduct.ProductLanguages.Any(pl => pl.LanguageId == ParameterBL.DefaultLanguageId))
                     newProductLanguage.LanguageId = ParameterBL.DefaultLanguageId;
@@ -686,7 +686,7 @@ namespace DraviNix.BL
 
         public static ProductBom CreateProductBom()
         {
-            var productBom = new ProductBom() { DeleteCOID = 2001, Quantity = 1 };
+            var productBom = new ProductBom() { DeleteCOID = (int)DeleteStates.Active, Quantity = 1 };
             return productBom;
         }
 
@@ -722,7 +722,7 @@ namespace DraviNix.BL
             }
             var productCounty = new ProductCountry
             {
-                DeleteCOID = 2001,
+                DeleteCOID = (int)DeleteStates.Active,
                 CountryId = ParameterBL.CompanyCountryId,
                 VatId =vat.VatId
             };
@@ -732,7 +732,7 @@ namespace DraviNix.BL
 
         public static ProductPicture CreateProductPicture(Picture picture = null)
         {
-            var newProductPicture = new ProductPicture { DeleteCOID = 2001, UseOnWebsite = true };
+            var newProductPicture = new ProductPicture { DeleteCOID = (int)DeleteStates.Active, UseOnWebsite = true };
             if (picture != null)
             {
                 newProductPicture.Picture = picture;
@@ -747,13 +747,13 @@ namespace DraviNix.BL
                 CustomAttributeId =CustomAttributeValue?.CustomAttributeId??0,
                 CustomAttributeValueId = CustomAttributeValue?.CustomAttributeValueId
             };
-            newProductAttribute.DeleteCOID = 2001;
+            newProductAttribute.DeleteCOID = (int)DeleteStates.Active;
             return newProductAttribute;
         }
 
         public static ProductBarcode CreateProductBarcode()
         {
-            var productBarcode = new ProductBarcode() { DeleteCOID = 2001 };
+            var productBarcode = new ProductBarcode() { DeleteCOID = (int)DeleteStates.Active };
             return productBarcode;
         }
 
@@ -775,18 +775,18 @@ namespace DraviNix.BL
 
         public static ProductCollection CreateProductCollection()
         {
-            var newProductCollection = new ProductCollection { DeleteCOID = 2001 };
+            var newProductCollection = new ProductCollection { DeleteCOID = (int)DeleteStates.Active };
             return newProductCollection;
         }
 
         public static ProductRelated NewProductRelated()
         {
-            return new ProductRelated { DeleteCOID = 2001 };
+            return new ProductRelated { DeleteCOID = (int)DeleteStates.Active };
         }
 
         public static ProductSupplier NewProductSupplier(Company SelectedSupplier = null, int? SupplierId = null, Product SelectedProduct=null)
         {
-            var newProductSupplier = new ProductSupplier { DeleteCOID = 2001 };
+            var newProductSupplier = new ProductSupplier { DeleteCOID = (int)DeleteStates.Active };
 
             if (SelectedSupplier != null)
             {
@@ -819,7 +819,7 @@ namespace DraviNix.BL
         /// </summary>
         public static ProductPackaging NewProductPackaging(Product SelectedProduct = null, PackagingTypes? PackagingType = null)
         {
-            var newProductPackaging = new ProductPackaging { DeleteCOID = 2001 };
+            var newProductPackaging = new ProductPackaging { DeleteCOID = (int)DeleteStates.Active };
             if (PackagingType!=null) newProductPackaging.PackagingTypeCOID = (int)PackagingType.Value;
 
             if (SelectedProduct != null)
@@ -1033,7 +1033,7 @@ namespace DraviNix.BL
 
         public static ProductSupplier CreateProductSupplier()
         {
-            var newProductSupplier = new ProductSupplier() { DeleteCOID = 2001 };
+            var newProductSupplier = new ProductSupplier() { DeleteCOID = (int)DeleteStates.Active };
             newProductSupplier.CurrencyId = ParameterBL.CurrencyId;
             newProductSupplier.CurrencyRate = DraviNix.MasterData.Currency.Cache.Entities.FirstOrDefault(c => c.CurrencyId == ParameterBL.CurrencyId)?.Rate;
 
@@ -1123,7 +1123,7 @@ namespace DraviNix.BL
             return LocalContext.Products
                 .Include(p => p.Vat)
                 .Include(p => p.ProductStocks)
-                .Where(i => i.DeleteCOID != 2002)
+                .Where(i => i.DeleteCOID != (int)DeleteStates.Deleted)
                 .ToList();
         }
 

@@ -28,7 +28,7 @@ namespace DraviNix.BL
         public static void Delete(ProductCategory currentEntity, DraviNixMasterContext masterContext)
         {
             // 2002 marks the category as deleted; the row itself is kept.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -45,7 +45,7 @@ namespace DraviNix.BL
             ProductCategory result = new ProductCategory() { Description = "Nieuwe collectie" };
             // 2001 is the value used for a new, not deleted record, as in the other Create
             // methods.
-            result.DeleteCOID = 2001;
+            result.DeleteCOID = (int)DeleteStates.Active;
             result.Products = new List<Product>();
             return result;
         }

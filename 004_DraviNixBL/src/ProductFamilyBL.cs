@@ -15,7 +15,7 @@ namespace DraviNix.BL
         public static void Delete(ProductFamily currentEntity, DraviNixMasterContext masterContext)
         {
             // Sets the deleted marker 2002 and saves at once; the row stays in the database.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -31,7 +31,7 @@ namespace DraviNix.BL
         {
             ProductFamily result = new ProductFamily() { Description = "Nieuw ProductFamily" };
             // A new family starts with the not-deleted marker 2001 and an empty category list.
-            result.DeleteCOID = 2001;
+            result.DeleteCOID = (int)DeleteStates.Active;
             result.ProductCategories = new List<ProductCategory>();
             return result;
         }

@@ -279,7 +279,7 @@ namespace DraviNix.BL
         {
             PurchaseOrderDetail purchaseOrderDetail =
                 new PurchaseOrderDetail();
-            purchaseOrderDetail.DeleteCOID = 2001;
+            purchaseOrderDetail.DeleteCOID = (int)DeleteStates.Active;
             purchaseOrderDetail.ReceptionDetails = new List<ReceptionDetail>();
             currentEntity.PurchaseOrderDetail.Add(purchaseOrderDetail);
             return purchaseOrderDetail;
@@ -389,7 +389,7 @@ namespace DraviNix.BL
         {
             RaiseBusyEvent(true);
             // 2002 marks the order as deleted; the row is kept and stock is reprocessed for it.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             StockBL.Process(currentEntity, MasterContext);
             MasterContext.SaveChanges();
             RaisePurchaseStateChangedEvent();
@@ -420,7 +420,7 @@ namespace DraviNix.BL
                 OrderDate = DateTime.Today,
                 PurchaseOrderStateCOID = (int)PurchaseOrderStates.Open
             };
-            result.DeleteCOID = 2001;
+            result.DeleteCOID = (int)DeleteStates.Active;
             result.VersionNumber = 1;
             result.AllowPartialDelivery = ParameterBL.DefaultAllowPartialDeliveryForPurchaseOrders;
             result.DocumentHistories = new List<DocumentHistory>();

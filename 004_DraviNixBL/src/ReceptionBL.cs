@@ -78,7 +78,7 @@ namespace DraviNix.BL
         {
             // Deletion sets DeleteCOID to 2002, takes the reception's quantities off the stock and
             // saves; the row is kept and no transaction is used here.
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             StockBL.Process(currentEntity, MasterContext);
             MasterContext.SaveChanges();
         }
@@ -114,7 +114,7 @@ namespace DraviNix.BL
                 ReceivedDate = DateTime.Today,
             };
 
-            reception.DeleteCOID = 2001;
+            reception.DeleteCOID = (int)DeleteStates.Active;
             // Starts with an empty history list so stock processing can add entries without a null
             // check.
             reception.ProductStockHistories = new System.Collections.Generic.List<ProductStockHistory>();
@@ -124,7 +124,7 @@ namespace DraviNix.BL
 
         public static ReceptionDetail CreateDetail(Reception currentEntity = null)
         {
-            ReceptionDetail receptionDetail = new ReceptionDetail() { DeleteCOID = 2001 };
+            ReceptionDetail receptionDetail = new ReceptionDetail() { DeleteCOID = (int)DeleteStates.Active };
             if (currentEntity != null)
                 currentEntity.ReceptionDetails.Add(receptionDetail);
             return receptionDetail;

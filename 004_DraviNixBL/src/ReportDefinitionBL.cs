@@ -45,7 +45,7 @@ namespace DraviNix.BL
         {
             return new ReportDefinition()
             {
-                DeleteCOID = 2001,
+                DeleteCOID = (int)DeleteStates.Active,
                 BaseEntityTypeCOID = (int)entityType,
                 Description = Description,
                 ReportTypeCOID = ReportTypeCOID,

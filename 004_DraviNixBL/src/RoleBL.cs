@@ -21,7 +21,7 @@ namespace DraviNix.BL
 
         public static Role New()
         {
-            var role = new Role() { DeleteCOID = 2001 };
+            var role = new Role() { DeleteCOID = (int)DeleteStates.Active };
             return role;
         }
 

@@ -444,7 +444,7 @@ namespace DraviNix.BL
 				localEntity.Attribute5 = masterEntity.DisplayAttribute5;
 				// Only collections with DeleteCOID 2001 are listed, each written as "<id>" and
 				// separated by spaces. For example, ids 3 and 7 give "<3> <7>".
-				localEntity.CollectionsJSON = string.Join(" ", masterEntity.ProductCollections.Where(c => c.DeleteCOID == 2001).Select(c => $"<{c.CollectionId}>"));
+				localEntity.CollectionsJSON = string.Join(" ", masterEntity.ProductCollections.Where(c => c.DeleteCOID == (int)DeleteStates.Active).Select(c => $"<{c.CollectionId}>"));
 				localEntity.AttributesJSON = JsonConvert.SerializeObject(new { SuppliersReference = masterEntity.DisplaySupplierReference, Collections = masterEntity.DisplayCollections });
 
 				return true;

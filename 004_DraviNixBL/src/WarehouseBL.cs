@@ -13,7 +13,7 @@ namespace DraviNix.BL
     {
         public static void Delete(Warehouse currentEntity, DraviNixMasterContext masterContext)
         {
-            currentEntity.DeleteCOID = 2002;
+            currentEntity.DeleteCOID = (int)DeleteStates.Deleted;
             masterContext.SaveChanges();
         }
 
@@ -39,7 +39,7 @@ namespace DraviNix.BL
             
             // New warehouses start in the live state, 2001, which Delete and TryToRecover also
             // rely on.
-            newWarehouse.DeleteCOID = 2001;
+            newWarehouse.DeleteCOID = (int)DeleteStates.Active;
             newWarehouse.Pos = new List<Pos>();
 
             return newWarehouse;
@@ -54,13 +54,13 @@ namespace DraviNix.BL
 
             // A live warehouse with the same code blocks recovery; a deleted one is revived, gets
             // the new description and is saved.
-            if (warehouse.DeleteCOID == 2001)
+            if (warehouse.DeleteCOID == (int)DeleteStates.Active)
             {
                 actionResult.SetError("Warehouse", "Magazijn met deze code bestaat reeds: " + warehouse);
             }
             else
             {
-                warehouse.DeleteCOID = 2001;
+                warehouse.DeleteCOID = (int)DeleteStates.Active;
                 warehouse.Description = CurrentEntity.Description;
                 masterContext.SaveChanges();
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
+using DraviNix.GenericData;
 
 namespace DraviNix.Data
 {
@@ -139,7 +140,7 @@ namespace DraviNix.Data
                                                             "ProductStocks",
                                                             "ProductCategory.ProductFamily.ProductDepartment",
                                             },
-            p => p.DeleteCOID == 2001);
+            p => p.DeleteCOID == (int)DeleteStates.Active);
 
         public int? ProductFamilyId { get; set; }
         public int? ProductDepartmentId { get; set; }

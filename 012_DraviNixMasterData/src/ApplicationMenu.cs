@@ -28,7 +28,7 @@ namespace DraviNix.MasterData
         public ApplicationMenu() 
         {
             // New menus start as not deleted (2001).
-            DeleteCOID = 2001;
+            DeleteCOID = (int)DeleteStates.Active;
         }
 
         /// <summary>

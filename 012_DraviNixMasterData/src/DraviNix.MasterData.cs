@@ -139,7 +139,7 @@ namespace DraviNix.MasterData
         {
             // Creates the lists so that Attributes and invoice handling work on a new instance
             // before anything is loaded.
-            DeleteCOID = 2001;
+            DeleteCOID = (int)DeleteStates.Active;
             CompanyAttributes = new List<EntityAttribute>();
             SalesInvoices = new List<SalesInvoice>();
             SalesTransactions = new List<SalesTransaction>();

@@ -253,7 +253,7 @@ namespace DraviNix.MasterData
             ProductRelateds = new List<ProductRelated>();
 
             LabelTypeCOID = 6333;
-            DeleteCOID = 2001;
+            DeleteCOID = (int)DeleteStates.Active;
             ProductStateCOID = 2011;
             BomTypeForPurchaseCOID = 2109;
             BomTypeForSalesCOID = 2109;
@@ -269,7 +269,7 @@ namespace DraviNix.MasterData
                 // current SupplierId. With no supplier, or no matching entry, the getter yields
                 // null.
                 if (!SupplierId.HasValue || ProductSuppliers == null) return null;
-                return ProductSuppliers.FirstOrDefault(ps => ((ps.SupplierId == SupplierId.Value) && (ps.DeleteCOID == 2001)))?.Price1; 
+                return ProductSuppliers.FirstOrDefault(ps => ((ps.SupplierId == SupplierId.Value) && (ps.DeleteCOID == (int)DeleteStates.Active)))?.Price1; 
             }
             set
             {
@@ -277,7 +277,7 @@ namespace DraviNix.MasterData
                 // is stored as 0.
                 if (SupplierId.HasValue && ProductSuppliers != null) //try to find specific productsupplier
                 {
-                    var ps = ProductSuppliers.FirstOrDefault(p => p.SupplierId == SupplierId.Value && p.DeleteCOID == 2001);
+                    var ps = ProductSuppliers.FirstOrDefault(p => p.SupplierId == SupplierId.Value && p.DeleteCOID == (int)DeleteStates.Active);
 
                     if (ps != null)
                         ps.Price1 = value.GetValueOrDefault();
@@ -291,7 +291,7 @@ namespace DraviNix.MasterData
             get 
             { 
                 if (!SupplierId.HasValue || ProductSuppliers == null) return null;
-                return ProductSuppliers.FirstOrDefault(ps => ((ps.SupplierId == SupplierId.Value) && (ps.DeleteCOID == 2001)))?.Discount1; 
+                return ProductSuppliers.FirstOrDefault(ps => ((ps.SupplierId == SupplierId.Value) && (ps.DeleteCOID == (int)DeleteStates.Active)))?.Discount1; 
             } 
         }
 
@@ -301,8 +301,8 @@ namespace DraviNix.MasterData
             {
                 // Prefers a picture flagged as main. Otherwise it takes the first picture that
                 // qualifies, and it yields null when there is none.
-                var pp = ProductPictures.FirstOrDefault(p => p.DeleteCOID == 2001 && p.IsMainPicture) ??
-                    ProductPictures.FirstOrDefault(p => p.DeleteCOID == 2001);
+                var pp = ProductPictures.FirstOrDefault(p => p.DeleteCOID == (int)DeleteStates.Active && p.IsMainPicture) ??
+                    ProductPictures.FirstOrDefault(p => p.DeleteCOID == (int)DeleteStates.Active);
                 return pp?.Picture.PictureData;
             }
         }
@@ -340,7 +340,7 @@ namespace DraviNix.MasterData
             // Packagings are tried in PriorityForWeightAndVolume order. A packaging with zero
             // quantity qualifies only when its type is 6345. The filter picks the first packaging
             // that has a weight, or a volume.
-            return ProductPackagings?.OrderBy(x => x.PriorityForWeightAndVolume).FirstOrDefault(x => ((x.DeleteCOID == 2001) && (x.Quantity > 0 || x.PackagingTypeCOID == 6345) && filter(x)));
+            return ProductPackagings?.OrderBy(x => x.PriorityForWeightAndVolume).FirstOrDefault(x => ((x.DeleteCOID == (int)DeleteStates.Active) && (x.Quantity > 0 || x.PackagingTypeCOID == 6345) && filter(x)));
         }
 
         public decimal Weight
@@ -365,21 +365,21 @@ namespace DraviNix.MasterData
             {
                 // Dimensions come only from the first packaging of type 6345. Without one, each
                 // dimension is 0.
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == 6345)?.Height ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Height ?? 0;
             }
         }
         public decimal Depth
         {
             get
             {
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == 6345)?.Depth ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Depth ?? 0;
             }
         }
         public decimal Width
         {
             get
             {
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == 2001 && pp.PackagingTypeCOID == 6345)?.Width ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Width ?? 0;
             }
         }
 
@@ -471,7 +471,7 @@ namespace DraviNix.MasterData
         {
             // Matches by the attribute's description, not its id. Each matching entry must have
             // CustomAttribute loaded.
-            var pa = ProductAttributes?.FirstOrDefault(att => att.CustomAttribute.Description == AttributeName && att.DeleteCOID == 2001);
+            var pa = ProductAttributes?.FirstOrDefault(att => att.CustomAttribute.Description == AttributeName && att.DeleteCOID == (int)DeleteStates.Active);
             // A value picked from a list takes precedence. Otherwise the free-text
             // CustomAttributeValue2 is returned, which may be null.
             if (pa == null) return "";
@@ -535,7 +535,7 @@ namespace DraviNix.MasterData
                     ProductBarcodes.Add(new ProductBarcode
                     {
                         Barcode = value,
-                        DeleteCOID = 2001
+                        DeleteCOID = (int)DeleteStates.Active
                     });
                 else productBarcode.IsDeleted = false;
             }
@@ -550,7 +550,7 @@ namespace DraviNix.MasterData
         {
             get
             {
-                return ProductSuppliers?.FirstOrDefault(x => x.SupplierId == SupplierId && x.DeleteCOID == 2001)?.SuppliersReference;
+                return ProductSuppliers?.FirstOrDefault(x => x.SupplierId == SupplierId && x.DeleteCOID == (int)DeleteStates.Active)?.SuppliersReference;
             }
         }
 
@@ -590,7 +590,7 @@ namespace DraviNix.MasterData
             {
                 // Measure and Color are the code suffixes of the first attribute of type 3702 and
                 // of type 3703.
-                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3702) && (pa.DeleteCOID == 2001)))?.CustomAttributeValue?.ProductCodeSuffixActual;
+                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3702) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
             }
         }
 
@@ -598,7 +598,7 @@ namespace DraviNix.MasterData
         {
             get
             {
-                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3703) && (pa.DeleteCOID == 2001)))?.CustomAttributeValue?.ProductCodeSuffixActual;
+                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3703) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
             }
         }
 
@@ -764,7 +764,7 @@ namespace DraviNix.MasterData
             get
             {
                 if (!SupplierId.HasValue || ProductSuppliers == null) return null;
-                var ps = ProductSuppliers.FirstOrDefault(x => ((x.SupplierId == SupplierId.Value) && (x.DeleteCOID == 2001))); 
+                var ps = ProductSuppliers.FirstOrDefault(x => ((x.SupplierId == SupplierId.Value) && (x.DeleteCOID == (int)DeleteStates.Active))); 
                 // Net price is Price1 less Discount1 percent, rounded to cents away from zero. For
                 // Price1 19.99 and Discount1 15, 19.99 × 0.85 = 16.9915, which becomes 16.99. A
                 // missing discount counts as 0%.
