@@ -1,28 +1,23 @@
 namespace DraviNix.Data.Migrations
 {
-    using System.CodeDom.Compiler;
     using System.Data.Entity.Migrations;
-    using System.Data.Entity.Migrations.Infrastructure;
-    using System.Resources;
-
-    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
-    public sealed partial class CommercialActionRowVersionMigration : IMigrationMetadata
+    
+    public partial class CommercialActionRowVersionMigration : DbMigration
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(Configuration));
-        
-        string IMigrationMetadata.Id
+        public override void Up()
         {
-            get { return "201909181253100_20190918-2"; }
+            // SQL Server cannot alter a rowversion column into plain binary, so it is dropped and
+            // re-added. Existing values are lost.
+            DropColumn("dbo.CommercialActions", "RowVersion");
+            AddColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(maxLength: 8));
+            AlterColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(maxLength: 8));
         }
         
-        string IMigrationMetadata.Source
+        public override void Down()
         {
-            get { return null; }
-        }
-        
-        string IMigrationMetadata.Target
-        {
-            get { return Resources.GetString("Target"); }
+            // As in Up, the column is dropped and re-added, as non-nullable and server-generated.
+            DropColumn("dbo.CommercialActions", "RowVersion");
+            AddColumn("dbo.CommercialActions", "RowVersion", c => c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"));
         }
     }
 }
