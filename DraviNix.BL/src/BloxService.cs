@@ -546,7 +546,7 @@ namespace DraviNix.BL {
             foreach (var salesTransaction in salesTransactionToSend) {
                 // Transactions in state 6004 are skipped, but the sync point is not moved past
                 // them here.
-                if (salesTransaction.SalesTransactionStateCOID == 6004) continue;
+                if (salesTransaction.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBookingForInvoicing) continue;
 
                 log.Invoke($"Kasverkoop {salesTransaction}");
 

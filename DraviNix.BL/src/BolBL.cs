@@ -170,7 +170,7 @@ namespace DraviNix.BL
                                 deliveryAddress = new CompanyAddress()
                                 {
                                     AddressCompany = shippingAddress,
-                                    AddressTypeCOID = 2203
+                                    AddressTypeCOID = (int)AddressTypes.Delivery
                                 };
 
                                 // This link is set by assigning Company rather than adding to
@@ -190,7 +190,7 @@ namespace DraviNix.BL
                                     deliveryAddress = new CompanyAddress()
                                     {
                                         AddressCompany = shippingAddress,
-                                        AddressTypeCOID = 2203
+                                        AddressTypeCOID = (int)AddressTypes.Delivery
                                     };
 
                                     customer.CompanyAddresses.Add(deliveryAddress);

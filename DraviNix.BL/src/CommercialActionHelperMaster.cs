@@ -25,7 +25,7 @@ namespace DraviNix.BL
             // Both date bounds are inclusive and compared with today's date, so an action is
             // active on its first and last valid day.
             return draviNixMasterContext.CommercialActions.Include("CommercialActionProducts")
-                                                         .Where(ca => ca.CommercialActionStateCOID == 5202 )
+                                                         .Where(ca => ca.CommercialActionStateCOID == (int)CommercialActionStates.Active )
                                                          .Where(ca => ca.ValidFrom <= DateTime.Today && ca.ValidTo >= DateTime.Today )
                                                          .ToList().ToList<ICommercialAction>();
         }

@@ -35,7 +35,7 @@ namespace DraviNix.BL
         {
             CompanyAddress c = new CompanyAddress
             {
-                AddressTypeCOID = 2203
+                AddressTypeCOID = (int)AddressTypes.Delivery
             };
             c.DeleteCOID = (int)DeleteStates.Active;
             return c;

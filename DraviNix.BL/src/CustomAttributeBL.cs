@@ -32,7 +32,7 @@ namespace DraviNix.BL
 				Description = "Nieuw attribuut"
 			};
 			CustomAttribute.DeleteCOID = (int)DeleteStates.Active;
-			CustomAttribute.VariableTypeCOID = 4002;
+			CustomAttribute.VariableTypeCOID = (int)VariableTypes.String;
 			CustomAttribute.CustomAttributeValues = new List<CustomAttributeValue>();
 
             CustomAttribute.AttributeType = AttributeTypes.Normal;

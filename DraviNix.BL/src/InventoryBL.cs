@@ -63,7 +63,7 @@ namespace DraviNix.BL
                 Description = "Nieuw Inventory",
                 DateFrom = DateTime.Today,
                 DateTo = DateTime.Today,
-                InventoryStateCOID = 3301,
+                InventoryStateCOID = (int)InventoryStates.New,
                 InventoryProducts = new List<InventoryProduct>()
             };
             // The warehouse is filled in only when exactly one exists; otherwise it stays 0 and

@@ -89,7 +89,7 @@ namespace DraviNix.BL
                 DateTime = DateTime.Now,
                 Histories = new List<History>(),
                 LanmetoWorkExecutions = new List<LanmetoWorkExecution>(),
-                PriorityCOID = 2302,
+                PriorityCOID = (int)Priorities.Medium,
                 AttachedDocuments = new List<AttachedDocument>()
             };
             SetState(newLanmetoWorkOrder, LanmetoWorkOrderStates.Open);

@@ -131,7 +131,7 @@ namespace DraviNix.BL
                             shippingAddress.SerializeJSONData();
 
                             // Address type 2203 marks the link as a delivery address.
-                            deliveryAddress = new CompanyAddress { AddressCompany = shippingAddress, AddressTypeCOID = 2203 };
+                            deliveryAddress = new CompanyAddress { AddressCompany = shippingAddress, AddressTypeCOID = (int)AddressTypes.Delivery };
                             deliveryAddress.Company = customer;
                         }
                         else
@@ -139,7 +139,7 @@ namespace DraviNix.BL
                             deliveryAddress = customer.CompanyAddresses.FirstOrDefault(x => x.Company.CompanyId == shippingAddress.CompanyId);
                             if (deliveryAddress == null)
                             {
-                                deliveryAddress = new CompanyAddress { AddressCompany = shippingAddress, AddressTypeCOID = 2203 };
+                                deliveryAddress = new CompanyAddress { AddressCompany = shippingAddress, AddressTypeCOID = (int)AddressTypes.Delivery };
                                 customer.CompanyAddresses.Add(deliveryAddress);
                             }
                         }

@@ -110,7 +110,7 @@ namespace DraviNix.BL
         {
             Reception reception = new Reception()
             {
-                ReceptionStateCOID = 3121,
+                ReceptionStateCOID = (int)ReceptionStates.Open,
                 ReceivedDate = DateTime.Today,
             };
 

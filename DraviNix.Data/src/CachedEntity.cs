@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Data.Entity;
 using System.Reflection;
+using DraviNix.GenericData;
 
 namespace DraviNix.Data
 {
@@ -91,7 +92,7 @@ namespace DraviNix.Data
             get
             {
                 var deleteCOIDProperty = typeof(T).GetProperty("DeleteCOID");
-                return Entities.Where(x => (int)deleteCOIDProperty.GetValue(x) == 2001).ToList();
+                return Entities.Where(x => (int)deleteCOIDProperty.GetValue(x) == (int)DeleteStates.Active).ToList();
             }
         }
 

@@ -80,7 +80,7 @@ namespace DraviNix.Data
         {
             get
             {
-                return CommercialActionTypeCOID == 5003;
+                return CommercialActionTypeCOID == (int)CommercialActionTypes.Promotion;
             }
         }
         public bool StopProcessing { get; set; }
@@ -161,7 +161,7 @@ namespace DraviNix.Data
         {
             get
             {
-                return IsManuallyActivated ?? (TriggerModeCOID == 5102);
+                return IsManuallyActivated ?? (TriggerModeCOID == (int)CommercialActionTriggerModes.Automatic);
             }
         }
     }

@@ -87,11 +87,11 @@ namespace DraviNix.Data
 			{
 				switch (this.SalesTransactionStateCOID)
 				{
-                    case 6001: return "Normaal";
-                    case 6002: return "Geparkeerd";
-                    case 6003: return "Deleted";
-                    case 6004: return "Tegenboeking";
-                    case 6005: return "Tegengeboekt";
+                    case (int)SalesTransactionStates.Normal: return "Normaal";
+                    case (int)SalesTransactionStates.Parked: return "Geparkeerd";
+                    case (int)SalesTransactionStates.Deleted: return "Deleted";
+                    case (int)SalesTransactionStates.CounterBookingForInvoicing: return "Tegenboeking";
+                    case (int)SalesTransactionStates.CounterBookedForInvoicing: return "Tegengeboekt";
                     default: return "?";
                 }
 			}

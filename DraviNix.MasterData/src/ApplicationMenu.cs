@@ -37,7 +37,7 @@ namespace DraviNix.MasterData
         public ApplicationMenu(string Header, int Sequence, List<ApplicationMenu> Children): this()
         { 
            Text = Header;
-          ApplicationMenuTypeCOID = 7901;
+          ApplicationMenuTypeCOID = (int)ApplicationMenuTypes.Heading;
            MenuChildren = Children ;
             this.Sequence = Sequence;
         }
@@ -47,7 +47,7 @@ namespace DraviNix.MasterData
         public ApplicationMenu(string FormName, int Sequence): this()
         {
             Text = FormName;
-            ApplicationMenuTypeCOID = 7902;
+            ApplicationMenuTypeCOID = (int)ApplicationMenuTypes.Form;
             this.Sequence = Sequence;
         }
 
@@ -56,7 +56,7 @@ namespace DraviNix.MasterData
         /// </summary>
         public ApplicationMenu(int Sequence) : this()
         {
-            ApplicationMenuTypeCOID = 7903;
+            ApplicationMenuTypeCOID = (int)ApplicationMenuTypes.Separator;
             this.Sequence = Sequence;
         }
 
@@ -65,7 +65,7 @@ namespace DraviNix.MasterData
         /// </summary>
         public ApplicationMenu(ApplicationMenuActions action, int Sequence): this()
         {
-            ApplicationMenuTypeCOID = 7904;
+            ApplicationMenuTypeCOID = (int)ApplicationMenuTypes.Action;
             this.Sequence = Sequence;
             this.Text = action.ToString();
             this.MenuAction = action.ToString();

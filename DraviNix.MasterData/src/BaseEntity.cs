@@ -24,7 +24,7 @@ namespace DraviNix.MasterData
         /// True when DeleteCOID=2002
         /// </summary>
         [NotMapped]
-        public bool IsDeleted { get => DeleteCOID==(int)DeleteStates.Deleted; set => DeleteCOID = value == true ? 2002 : 2001; }
+        public bool IsDeleted { get => DeleteCOID==(int)DeleteStates.Deleted; set => DeleteCOID = value == true ? (int)DeleteStates.Deleted : (int)DeleteStates.Active; }
 
         public string JSONData
         {

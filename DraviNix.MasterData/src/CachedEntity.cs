@@ -74,7 +74,7 @@ namespace DraviNix.MasterData
                 var deleteCOIDProperty = typeof(T).GetProperty("DeleteCOID");
                 // Keeps rows whose DeleteCOID is 2001, the value BaseEntity uses for not deleted;
                 // T must have an int DeleteCOID property.
-                return Entities.Where(x => (int)deleteCOIDProperty.GetValue(x) == 2001).ToList<T>();
+                return Entities.Where(x => (int)deleteCOIDProperty.GetValue(x) == (int)DeleteStates.Active).ToList<T>();
             }
         }
 

@@ -33,7 +33,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// Type code 5003 marks a promotion.
         /// </summary>
-        public bool IsPromotion { get => CommercialActionTypeCOID == 5003; }
+        public bool IsPromotion { get => CommercialActionTypeCOID == (int)CommercialActionTypes.Promotion; }
         public bool StopProcessing { get; set; }
         public int Priority { get; set; }
         public decimal? DiscountRate1 { get; set; }
@@ -87,7 +87,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// Get whether this Commercial Action could be activated , depending on ManuallyActivated and TriggerMode
         /// </summary>
-        public bool IsEnabled { get => IsManuallyActivated ?? (this.TriggerModeCOID == 5102); }
+        public bool IsEnabled { get => IsManuallyActivated ?? (this.TriggerModeCOID == (int)CommercialActionTriggerModes.Automatic); }
     }
 
 }

@@ -315,12 +315,12 @@ namespace DraviNix.MasterData
         {
             if (_salesTransactionsOpenForLoyaltyCard == null)
             {
-                var lastCollectSt = SalesTransactions.Where(x => (Int32)x.LoyaltyCardState == 3803);
+                var lastCollectSt = SalesTransactions.Where(x => x.LoyaltyCardState == LoyaltyCardStates.Collector);
                 // With no matching transaction the cut-off stays at default(DateTime). Every
                 // transaction then passes the date filter, and the initial loyalty totals below
                 // are added.
                 this.lastCollectDateTime = lastCollectSt.Count() == 0 ? default(DateTime) : lastCollectSt.Max(x => x.TransactionDateTime);
-                _salesTransactionsOpenForLoyaltyCard = SalesTransactions.Where(x => x.TransactionDateTime > lastCollectDateTime && x.LoyaltyCardStateCOID == 3801).ToList();
+                _salesTransactionsOpenForLoyaltyCard = SalesTransactions.Where(x => x.TransactionDateTime > lastCollectDateTime && x.LoyaltyCardStateCOID == (int)LoyaltyCardStates.Open).ToList();
 
                 this._totalAmountOpenForLoyaltyCard = 0;
                 // The amount is the sum of LineTotalNetNet over every detail line of every open

@@ -252,13 +252,13 @@ namespace DraviNix.MasterData
             ProductStocks = new List<ProductStock>();
             ProductRelateds = new List<ProductRelated>();
 
-            LabelTypeCOID = 6333;
+            LabelTypeCOID = (int)LabelTypes.RayonLabel;
             DeleteCOID = (int)DeleteStates.Active;
-            ProductStateCOID = 2011;
-            BomTypeForPurchaseCOID = 2109;
-            BomTypeForSalesCOID = 2109;
-            SalesStateCOID = 3001;
-            UnitCOID = 7001;
+            ProductStateCOID = (int)ProductStates.Active;
+            BomTypeForPurchaseCOID = (int)BomTypes.NA;
+            BomTypeForSalesCOID = (int)BomTypes.NA;
+            SalesStateCOID = (int)SalesStates.AllowSales;
+            UnitCOID = (int)Units.Piece;
         }
 
         [NotMapped]
@@ -340,7 +340,7 @@ namespace DraviNix.MasterData
             // Packagings are tried in PriorityForWeightAndVolume order. A packaging with zero
             // quantity qualifies only when its type is 6345. The filter picks the first packaging
             // that has a weight, or a volume.
-            return ProductPackagings?.OrderBy(x => x.PriorityForWeightAndVolume).FirstOrDefault(x => ((x.DeleteCOID == (int)DeleteStates.Active) && (x.Quantity > 0 || x.PackagingTypeCOID == 6345) && filter(x)));
+            return ProductPackagings?.OrderBy(x => x.PriorityForWeightAndVolume).FirstOrDefault(x => ((x.DeleteCOID == (int)DeleteStates.Active) && (x.Quantity > 0 || x.PackagingTypeCOID == (int)PackagingTypes.Unit) && filter(x)));
         }
 
         public decimal Weight
@@ -365,21 +365,21 @@ namespace DraviNix.MasterData
             {
                 // Dimensions come only from the first packaging of type 6345. Without one, each
                 // dimension is 0.
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Height ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)PackagingTypes.Unit)?.Height ?? 0;
             }
         }
         public decimal Depth
         {
             get
             {
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Depth ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)PackagingTypes.Unit)?.Depth ?? 0;
             }
         }
         public decimal Width
         {
             get
             {
-                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == 6345)?.Width ?? 0;
+                return ProductPackagings?.FirstOrDefault(pp => pp.DeleteCOID == (int)DeleteStates.Active && pp.PackagingTypeCOID == (int)PackagingTypes.Unit)?.Width ?? 0;
             }
         }
 
@@ -387,40 +387,40 @@ namespace DraviNix.MasterData
         /// Year0 and YearMin1 compare calendar years against the current clock. Sales are the stock
         /// history rows of transaction type 3080 or 3077.
         /// </summary>
-        public decimal SalesQuantityYear0 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime.Year == DateTime.Now.Year)).Sum(psh => psh.Quantity))); } }
-        public decimal SalesQuantityYearMin1 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime.Year == DateTime.Now.Year - 1)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYear0 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime.Year == DateTime.Now.Year)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYearMin1 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime.Year == DateTime.Now.Year - 1)).Sum(psh => psh.Quantity))); } }
         /// <summary>
         /// The quarter is (month-1)/3, so January–March map to 0. These quarter sums are not
         /// limited to any year; they add up every year in ProductStockHistories.
         /// </summary>
-        public decimal SalesQuantityYearQ1 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && ((psh.DateTime.Month - 1) / 3 == 0)).Sum(psh => psh.Quantity))); } }
-        public decimal SalesQuantityYearQ2 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && ((psh.DateTime.Month - 1) / 3 == 1)).Sum(psh => psh.Quantity))); } }
-        public decimal SalesQuantityYearQ3 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && ((psh.DateTime.Month - 1) / 3 == 2)).Sum(psh => psh.Quantity))); } }
-        public decimal SalesQuantityYearQ4 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && ((psh.DateTime.Month - 1) / 3 == 3)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYearQ1 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && ((psh.DateTime.Month - 1) / 3 == 0)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYearQ2 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && ((psh.DateTime.Month - 1) / 3 == 1)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYearQ3 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && ((psh.DateTime.Month - 1) / 3 == 2)).Sum(psh => psh.Quantity))); } }
+        public decimal SalesQuantityYearQ4 { get { return ((ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && ((psh.DateTime.Month - 1) / 3 == 3)).Sum(psh => psh.Quantity))); } }
 
         /// <summary>
         /// Counts from the first day of the current week, as GenericData.Week.StartOfWeek gives it,
         /// with no upper bound.
         /// </summary>
-        public decimal SalesQuantityWeek0 { get { var startOfCurrentWeek = GenericData.Week.StartOfWeek(DateTime.Today); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime >= startOfCurrentWeek)).Sum(psh => psh.Quantity); } }
+        public decimal SalesQuantityWeek0 { get { var startOfCurrentWeek = GenericData.Week.StartOfWeek(DateTime.Today); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime >= startOfCurrentWeek)).Sum(psh => psh.Quantity); } }
         /// <summary>
         /// The window ends one second before the next week starts, so a row stamped in that last
         /// second is left out.
         /// </summary>
-        public decimal SalesQuantityWeekMin1 { get { var startOfPreviousWeek = GenericData.Week.StartOfWeek(DateTime.Today.AddDays(-7)); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime >= startOfPreviousWeek) && (psh.DateTime < startOfPreviousWeek.AddDays(7).AddSeconds(-1))).Sum(psh => psh.Quantity); } }
+        public decimal SalesQuantityWeekMin1 { get { var startOfPreviousWeek = GenericData.Week.StartOfWeek(DateTime.Today.AddDays(-7)); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime >= startOfPreviousWeek) && (psh.DateTime < startOfPreviousWeek.AddDays(7).AddSeconds(-1))).Sum(psh => psh.Quantity); } }
 
-        public decimal SalesQuantityMonth0 { get { var firstDayOfCurrentMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime >= firstDayOfCurrentMonth)).Sum(psh => psh.Quantity); } }
+        public decimal SalesQuantityMonth0 { get { var firstDayOfCurrentMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime >= firstDayOfCurrentMonth)).Sum(psh => psh.Quantity); } }
         /// <summary>
         /// The window runs from the first of last month up to, but not including, the first of this
         /// month.
         /// </summary>
-        public decimal SalesQuantityMonthMin1 { get { var firstDayOfCurrentMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime >= firstDayOfCurrentMonth.AddMonths(-1)) && (psh.DateTime < firstDayOfCurrentMonth)).Sum(psh => psh.Quantity); } }
+        public decimal SalesQuantityMonthMin1 { get { var firstDayOfCurrentMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1); return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime >= firstDayOfCurrentMonth.AddMonths(-1)) && (psh.DateTime < firstDayOfCurrentMonth)).Sum(psh => psh.Quantity); } }
 
         /// <summary>
         /// Depends on the static ReferencePeriodeInDays, which must be set before use; at 0 only
         /// today's rows count.
         /// </summary>
-        public decimal SalesQuantityReferencePeriod { get { return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == 3080 || psh.StockTransactionTypeCOID == 3077) && (psh.DateTime >= DateTime.Today.AddDays(-ReferencePeriodeInDays))).Sum(psh => psh.Quantity); } }
+        public decimal SalesQuantityReferencePeriod { get { return ProductStockHistories.Where(psh => (psh.StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale || psh.StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder) && (psh.DateTime >= DateTime.Today.AddDays(-ReferencePeriodeInDays))).Sum(psh => psh.Quantity); } }
 
         public int? CostTypeId { get; set; }
 
@@ -590,7 +590,7 @@ namespace DraviNix.MasterData
             {
                 // Measure and Color are the code suffixes of the first attribute of type 3702 and
                 // of type 3703.
-                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3702) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
+                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == (int)AttributeTypes.Measure) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
             }
         }
 
@@ -598,7 +598,7 @@ namespace DraviNix.MasterData
         {
             get
             {
-                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == 3703) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
+                return ProductAttributes.FirstOrDefault(pa => ((pa.CustomAttribute.AttributeTypeCOID == (int)AttributeTypes.Color) && (pa.DeleteCOID == (int)DeleteStates.Active)))?.CustomAttributeValue?.ProductCodeSuffixActual;
             }
         }
 
@@ -643,7 +643,7 @@ namespace DraviNix.MasterData
                 {
                     // For variable type 4004, the description is taken from the
                     // CustomAttributeValue cache. Otherwise the free-text value is returned.
-                    if (pa.CustomAttribute.VariableTypeCOID == 4004)
+                    if (pa.CustomAttribute.VariableTypeCOID == (int)VariableTypes.Lookup)
                         return CustomAttributeValue.Cached.Entities.FirstOrDefault(x => x.CustomAttributeValueId == pa.CustomAttributeValueId)?.Description;
                     return pa?.CustomAttributeValue2;
                 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {
@@ -78,11 +79,11 @@ namespace DraviNix.MasterData
                 // last.
                 switch (PackagingTypeCOID)
                 {
-                    case 6345:
+                    case (int)PackagingTypes.Unit:
                         return 1;
-                    case 6344:
+                    case (int)PackagingTypes.InnerCarton:
                         return 2;
-                    case 6343:
+                    case (int)PackagingTypes.OuterCarton:
                         return 3;
                     default:
                         return 9;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
+using DraviNix.GenericData;
 
 namespace DraviNix.MasterData
 {
@@ -45,25 +46,25 @@ namespace DraviNix.MasterData
         /// Each of these properties returns null unless the type matches, so sums over them skip
         /// other rows.
         /// </summary>
-        public decimal? QuantityPurchased => StockTransactionTypeCOID == 3071 ? Quantity : (decimal?)null;
+        public decimal? QuantityPurchased => StockTransactionTypeCOID == (int)StockTransactionTypes.PurchaseOrder ? Quantity : (decimal?)null;
 
-        public decimal? QuantityReceived => StockTransactionTypeCOID == 3072 ? Quantity : (decimal?)null;
+        public decimal? QuantityReceived => StockTransactionTypeCOID == (int)StockTransactionTypes.Reception ? Quantity : (decimal?)null;
 
         /// <summary>
         /// Type 3080 counts as both sold and sent.
         /// </summary>
-        public decimal? QuantitySold => StockTransactionTypeCOID == 3077 || StockTransactionTypeCOID == 3080 ? Quantity : (decimal?)null;
+        public decimal? QuantitySold => StockTransactionTypeCOID == (int)StockTransactionTypes.SalesOrder || StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale ? Quantity : (decimal?)null;
 
-        public decimal? QuantityMisc => StockTransactionTypeCOID == 3073 || StockTransactionTypeCOID == 3074 ? Quantity : (decimal?)null;
+        public decimal? QuantityMisc => StockTransactionTypeCOID == (int)StockTransactionTypes.MiscStockIn || StockTransactionTypeCOID == (int)StockTransactionTypes.MiscStockOut ? Quantity : (decimal?)null;
 
         /// <summary>
         /// The same positive Quantity is returned negated for type 3076.
         /// </summary>
-        public decimal? QuantityTransferred => StockTransactionTypeCOID == 3075 ? Quantity : StockTransactionTypeCOID == 3076 ? -Quantity : (decimal?)null;
+        public decimal? QuantityTransferred => StockTransactionTypeCOID == (int)StockTransactionTypes.TransferIn ? Quantity : StockTransactionTypeCOID == (int)StockTransactionTypes.TransferOut ? -Quantity : (decimal?)null;
 
-        public decimal? QuantityOnDeliveryNote => StockTransactionTypeCOID == 3079 ? Quantity : (decimal?)null;
+        public decimal? QuantityOnDeliveryNote => StockTransactionTypeCOID == (int)StockTransactionTypes.PutOnDeliveryNote ? Quantity : (decimal?)null;
 
-        public decimal? QuantitySent => StockTransactionTypeCOID == 3078 || StockTransactionTypeCOID == 3080 ? Quantity : (decimal?)null;
+        public decimal? QuantitySent => StockTransactionTypeCOID == (int)StockTransactionTypes.Delivery || StockTransactionTypeCOID == (int)StockTransactionTypes.PosSale ? Quantity : (decimal?)null;
 
         /// <summary>
         /// The first non-null link wins, in this order; it returns 0 when no document is linked.
@@ -73,7 +74,7 @@ namespace DraviNix.MasterData
         /// <summary>
         /// A misc stock type with no misc stock document is treated as an inventory correction.
         /// </summary>
-        public bool IsInventoryCorrection => MiscStockId == null && (StockTransactionTypeCOID == 3073 || StockTransactionTypeCOID == 3074);
+        public bool IsInventoryCorrection => MiscStockId == null && (StockTransactionTypeCOID == (int)StockTransactionTypes.MiscStockIn || StockTransactionTypeCOID == (int)StockTransactionTypes.MiscStockOut);
 
         /// <summary>
         /// Delta van de fysieke voorraad met aantal t.o.v. het productstockhistory totaal (Quantity staat altijd positief, dus + en - moeten op basis van het transactietype bepaald worden) 

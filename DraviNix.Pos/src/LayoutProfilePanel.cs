@@ -87,43 +87,43 @@ namespace DraviNix.Pos
                 // Sources other than those listed add nothing to the panel.
                 switch (containerButton.LayoutProfileContainerButtonSource)
                 {
-                    case 201: // Singleproduct
+                    case (int)LayoutProfileContainerButtonSources.SingleButton:
                         this.AddSingleButton(functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 205: // Brand
+                    case (int)LayoutProfileContainerButtonSources.ProductBrand:
                         // EntityID must hold an integer id for the brand, category, family and
                         // department sources.
                         var brandId = Convert.ToInt32(containerButton.EntityID);
                         // Only products with SalesStateCOID 3001 and DeleteCOID 2001 get a button;
                         // every range source uses the same filter.
-                        var brandVisibleProducts = this.LocalContext.Products.Where(i => i.BrandId == brandId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
+                        var brandVisibleProducts = this.LocalContext.Products.Where(i => i.BrandId == brandId && i.SalesStateCOID == (int)SalesStates.AllowSales && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(brandVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 202: // Category
+                    case (int)LayoutProfileContainerButtonSources.ProductCategory:
                         var productCategoryId = Convert.ToInt32(containerButton.EntityID);
-                        var categoryVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategoryId == productCategoryId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
+                        var categoryVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategoryId == productCategoryId && i.SalesStateCOID == (int)SalesStates.AllowSales && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(categoryVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 203: // Family
+                    case (int)LayoutProfileContainerButtonSources.ProductFamily:
                         var productFamilyId = Convert.ToInt32(containerButton.EntityID);
-                        var familyVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamilyId == productFamilyId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
+                        var familyVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamilyId == productFamilyId && i.SalesStateCOID == (int)SalesStates.AllowSales && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(familyVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 204: // Department
+                    case (int)LayoutProfileContainerButtonSources.ProductDepartment:
                         var productDepartmentId = Convert.ToInt32(containerButton.EntityID);
-                        var departmentVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamily.ProductDepartmentId == productDepartmentId && i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
+                        var departmentVisibleProducts = this.LocalContext.Products.Where(i => i.ProductCategory.ProductFamily.ProductDepartmentId == productDepartmentId && i.SalesStateCOID == (int)SalesStates.AllowSales && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(departmentVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 209: // Allproducts
-                        var allVisibleProducts = this.LocalContext.Products.Where(i => i.SalesStateCOID == 3001 && i.DeleteCOID == (int)DeleteStates.Active).ToList();
+                    case (int)LayoutProfileContainerButtonSources.AllItems:
+                        var allVisibleProducts = this.LocalContext.Products.Where(i => i.SalesStateCOID == (int)SalesStates.AllowSales && i.DeleteCOID == (int)DeleteStates.Active).ToList();
 
                         this.AddItemRangeToPanel(allVisibleProducts, functionPanel, containerButton, MostLeftButtonXPosition);
                         break;
-                    case 206: // ScaleButton
+                    case (int)LayoutProfileContainerButtonSources.ScaleDisplay:
                         functionPanel.AddScaleDisplay(X: containerButton.XPosition - MostLeftButtonXPosition, Y: containerButton.YPosition, HorizontalScale: containerButton.HorizontalScale, VerticalScale: containerButton.VerticalScale, BackColor: containerButton.BackColor);
                         break;
                 }
@@ -250,7 +250,7 @@ namespace DraviNix.Pos
 
             switch (containerButton.ImageSource)
             {
-                case 8002: // Database
+                case (int)ImageSources.ButtonDefinition: // Database
                     // ImageUri holds either a picture id or, when it is not a non-zero number, a
                     // picture Description.
                     int pictureId = 0;
@@ -276,9 +276,9 @@ namespace DraviNix.Pos
 
                     break;
                 // Source 8001 sets no image.
-                case 8001: // Execution assembly
+                case (int)ImageSources.FromItem: // Execution assembly
                     break;
-                case 8003: // File
+                case (int)ImageSources.FromUri: // File
                     try
                     {
                         // A missing or unreadable file leaves the button without an image.

@@ -143,7 +143,7 @@ namespace DraviNix.Pos
       {
         // Only the in-memory row's state is changed here, without a reload. ResetCurrentItem makes
         // the grid show the new status.
-        currentSalesTransaction.SalesTransactionStateCOID = 6003;
+        currentSalesTransaction.SalesTransactionStateCOID = (int)SalesTransactionStates.Deleted;
         bindingSource1.ResetCurrentItem();
       }
     }
