@@ -214,12 +214,7 @@ namespace DraviNix.BL
                         // x.Name == "a" on a property marked [JsonProperty("display_name")] gives
                         // ["display_name", "=", "a"]. If the left side is not a member, the field
                         // name stays null.
-                        var attr = (BinaryExpression.Left as MemberExpression).Member.DeclaringType
-                            .GetProperty((BinaryExpression.Left as MemberExpression).Member.Name).GetCustomAttribute(typeof(JsonPropertyAttribute));
-                        if(attr == null)
-                            fieldName = (BinaryExpression.Left as MemberExpression).Member.Name;
-                        else
-                            fieldName = ((JsonPropertyAttribute)attr).PropertyName;
+                        fieldName = GetFieldName(BinaryExpression.Left as MemberExpression);
                     }
 
                     // Operators outside these six, such as OrElse, throw NotSupportedException.

@@ -137,11 +137,10 @@ namespace DraviNix.BL.Electronic_payment
                 // fails and lands in the catch.
                 cachedResponseSerializer = new XmlSerializer(typeof(CardServiceResponse), xmlRootAttribute);
             }
-            XmlSerializer xmlSerializer = cachedResponseSerializer;
             
             try
             {
-                var response = (CardServiceResponse)xmlSerializer.Deserialize(new StringReader(e.MessageString.Substring(4)));
+                var response = (CardServiceResponse)cachedResponseSerializer.Deserialize(new StringReader(e.MessageString.Substring(4)));
                 // Only these two results change state; any other OverallResult is ignored and the
                 // state stays Processing.
                 switch (response.OverallResult)
