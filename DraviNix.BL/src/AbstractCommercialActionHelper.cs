@@ -149,9 +149,8 @@ namespace DraviNix.BL
                             }
                             break;
                         case CommercialActionTypes.GlobalDiscountAmount:
-                            // A null DiscountAmount1 makes the whole difference null, so the price
-                            // becomes 0 rather than staying unchanged.
-                            commercialActionPrice.Price = ((commercialActionPrice.Price ?? originalPrice) - commercialAction.DiscountAmount1) ?? 0;
+                            // A missing DiscountAmount1 leaves the price unchanged.
+                            commercialActionPrice.Price = (commercialActionPrice.Price ?? originalPrice) - (commercialAction.DiscountAmount1 ?? 0);
                             break;
                         case CommercialActionTypes.VolumeDiscountAmount:
                             if (commercialAction.Qty2 != null && (Quantity ?? 0) >= commercialAction.Qty2)

@@ -56,5 +56,33 @@ namespace DraviNix.BL.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnAmountActionWithoutItsAmountKeepsThePrice()
+        {
+            // No product filter: the action applies to any product, stored or not.
+            var product = new Product { ProductId = 99004, Price = 10m };
+            using (var context = new DraviNixContext())
+            {
+                TillFixture.AddCodes(context, CommercialActionStates.Active, CommercialActionTypes.GlobalDiscountAmount, CommercialActionTriggerModes.Automatic);
+                context.CommercialActions.Add(new CommercialAction
+                {
+                    CommercialActionId = 99004, Description = "Korting zonder bedrag", ValidFrom = DateTime.Today.AddDays(-1), ValidTo = DateTime.Today,
+                    CommercialActionStateCOID = (int)CommercialActionStates.Active, CommercialActionTypeCOID = (int)CommercialActionTypes.GlobalDiscountAmount,
+                    TriggerModeCOID = (int)CommercialActionTriggerModes.Automatic,
+                    CommercialActionProducts = new List<CommercialActionProduct>(), DeleteCOID = 2001
+                });
+                context.SaveChanges();
+                try
+                {
+                    Assert.Equal(10m, new CommercialActionHelperLocal(context).GetActionPrice(product, null, null, AbstractCommercialActionHelper.PriceExOrIncVat.IncVat).Price);
+                }
+                finally
+                {
+                    context.CommercialActions.Remove(context.CommercialActions.Find(99004));
+                    context.SaveChanges();
+                }
+            }
+        }
     }
 }
