@@ -296,11 +296,12 @@ namespace DraviNix.Data
         /// </summary>
         static public int GetNextNumber(DraviNixContext context, string Group, string Reference = null, int StartingValue = 1)
         {
-            // The row is added to the context but not saved. A second call for the same new pair
-            // before saving searches the database, finds no row and adds a duplicate, which the
-            // unique index rejects when the context is saved. Two contexts reading the same row
-            // can also return the same number.
+            // The database is checked first, then the Local cache, so a counter added but not yet
+            // saved in this context is reused rather than added twice. Two contexts reading the
+            // same row can still return the same number.
             var nn = context.NextNumbers.FirstOrDefault(x => x.Group == Group && x.Reference == Reference);
+            if (nn == null)
+                nn = context.NextNumbers.Local.FirstOrDefault(x => x.Group == Group && x.Reference == Reference);
             if (nn == null)
             {
                 nn = new NextNumber() { Group = Group, Reference = Reference, Value = StartingValue };

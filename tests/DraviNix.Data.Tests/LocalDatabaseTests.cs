@@ -247,6 +247,8 @@ namespace DraviNix.Data.Tests
                 context.SaveChanges();
                 Assert.Equal(2, NextNumber.GetNextNumber(context, "SalesTicketNumber"));
                 Assert.Equal(100, NextNumber.GetNextNumber(context, "Proforma", "Pos 1", 100));
+                // The counter just added and not yet saved counts on.
+                Assert.Equal(101, NextNumber.GetNextNumber(context, "Proforma", "Pos 1", 100));
                 context.SaveChanges();
             }
             using (var context = new DraviNixContext())
