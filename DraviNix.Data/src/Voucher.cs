@@ -39,18 +39,17 @@ namespace DraviNix.Data
         public byte[] RowVersion { get; set; }
 
         /// <summary>
-        /// Retourneert int, format xxx -xxxx -xxx(midden gemod 97)
+        /// Retourneert long, format xxx -xxxx -xxx(midden gemod 97)
         /// </summary>
-        public int VoucherNumber
+        public long VoucherNumber
         {
             get 
             {
                 // PosVoucherId is used when set, otherwise VoucherId. For example, PosId 12 and
                 // PosVoucherId 345 give 1200345, and 1200345 % 97 = 67.
-                int temp = PosId * 100000 + (PosVoucherId ?? VoucherId); //kan offline op kassa gemaakt worden of online in backoffice
-                int middle = temp % 97;
-                // Two check digits are appended: 120034567 formats as 012-0034-567. The int
-                // arithmetic wraps once temp exceeds 21474836, that is from PosId 215 up.
+                long temp = PosId * 100000L + (PosVoucherId ?? VoucherId); //kan offline op kassa gemaakt worden of online in backoffice
+                long middle = temp % 97;
+                // Two check digits are appended: 120034567 formats as 012-0034-567.
                 return temp * 100 + middle;
             }
         }

@@ -57,14 +57,14 @@ namespace DraviNix.MasterData
         /// The number PosId * 100000 + PosVoucherId is followed by
         /// 2 check-digits: that number modulo 97.
         /// </summary>
-        public int VoucherNumber
+        public long VoucherNumber
         {
             // Example: Posid 3 and PosVoucherId 42 give 300042. 300042 mod 97 is 21, so the number
             // is 30004221.
             get
             {
-                int nrToTest = (this.Posid * 100000 + this.PosVoucherId);
-                int mod = nrToTest % 97;
+                long nrToTest = (this.Posid * 100000L + this.PosVoucherId);
+                long mod = nrToTest % 97;
                 return (nrToTest * 100 + mod);
             }
         }

@@ -111,6 +111,8 @@ namespace DraviNix.Data.Tests
             var voucher = new Voucher { PosId = 12, VoucherId = 999, PosVoucherId = 345 };
             Assert.Equal(120034567, voucher.VoucherNumber);
             Assert.Equal("012-0034-567", voucher.VoucherNumberFormatted);
+            // Till 250: 25000012 mod 97 is 8.
+            Assert.Equal("250-0001-208", new Voucher { PosId = 250, VoucherId = 12 }.VoucherNumberFormatted);
         }
     }
 }
