@@ -142,6 +142,7 @@ namespace DraviNix.Sync
                             foreach (MasterData.ProductStock stock in product.ProductStocks.ToList())
                             {
                                 MasterData.Pos pos = context.Pos.FirstOrDefault(x => x.ShopId == stock.WarehouseId);
+                                if (pos == null) continue; // a warehouse without a pos has no stock in v6
                                 int v6WarehouseId = Convert.ToInt32(pos.PosGuid.ToString().Substring(25));
                                 V6Stock v6StockForWarehouse = productV6Stock.FirstOrDefault(x => x.V6WarehouseId == v6WarehouseId);
                                 decimal v6Quantity = v6StockForWarehouse != null ? v6StockForWarehouse.QuantityStock < 0 ? 0 : v6StockForWarehouse.QuantityStock : 0;

@@ -32,7 +32,15 @@ namespace DraviNix.Sync.Tests
             Pictures = Path.Combine(Till.Folder, "pics");
             try
             {
-                BackOffice.Of(Till);
+                var backOffice = BackOffice.Of(Till);
+                // A depot with stock and no till: the stock get passes it over.
+                using (var master = new DraviNixMasterContext())
+                {
+                    var depot = BL.WarehouseBL.New();
+                    (depot.Name, depot.WarehouseCode, depot.CountryId, depot.LanguageId) = ("Depot", "DEPOT", backOffice.CountryId, backOffice.LanguageId);
+                    master.ProductStocks.Add(new ProductStock { ProductId = backOffice.CakeId, Warehouse = depot, MiscInQuantity = 5m, DeleteCOID = 2001 });
+                    master.SaveChanges();
+                }
                 Directory.CreateDirectory(Pictures);
                 using (var picture = new Bitmap(2, 2)) picture.Save(Path.Combine(Pictures, "brood.png"), ImageFormat.Png);
                 LegacySync.CreateDatabase(Legacy);
