@@ -607,7 +607,8 @@ namespace DraviNix.BL {
                 var workOrderId = (int)responseData.id;
 
                 foreach (var salesTransactionDetail in salesTransaction.SalesTransactionDetails) {
-                    if (!salesTransactionDetail.ProductId.HasValue) continue;
+                    // Products never synced from Blox, such as the work order article itself, carry no Blox article.
+                    if (!salesTransactionDetail.ProductId.HasValue || (int?)salesTransactionDetail.Product.JSONDataAsDynamic.BloxArticleId == null) continue;
 
                     var workOrderArticle = new WorkOrderArticle();
                     workOrderArticle.WorkOrderId = workOrderId;

@@ -45,12 +45,11 @@ namespace DraviNix.BL.Blox.Models
         public int SubLevelCount { get { return this.getSubLevelCount(this); } }
         private int getSubLevelCount(Product p, int count = 0)
         {
-            // Needs Parent loaded whenever ParentId is set; otherwise the recursion hits a null
-            // Parent and throws.
+            // The chain is followed as far as Parent is loaded.
             if (p.ParentId.HasValue)
             {
                 count = count + 1;
-                count = getSubLevelCount(p.Parent, count);
+                if (p.Parent != null) count = getSubLevelCount(p.Parent, count);
             }
 
             return count;
