@@ -148,13 +148,17 @@ namespace DraviNix.BL.Electronic_payment
                     // Matched as the exact string "Success"; a different spelling from the terminal
                     // falls through with no state change.
                     case "Success":
+                        AmountPayed = decimal.Parse(response.Tender.TotalAmount.Text, CultureInfo.InvariantCulture);
                         TerminalState = TerminalStates.Succes;
                         ReportProgress(Progresses.RequestSent, "Payment succesfull");
+                        OnSucces();
                         break;
 
                     case "Aborted":
+                        AmountPayed = 0;
                         TerminalState = TerminalStates.Aborted;
                         ReportProgress(Progresses.RequestSent, "Payment aborted");
+                        OnAborted();
                         break;
                 }
             }
@@ -227,7 +231,7 @@ namespace DraviNix.BL.Electronic_payment
         #endregion
     
         /// <summary>
-        /// Only the root attributes are mapped; child elements in the response are ignored.
+        /// Only the root attributes and the Tender, which holds the amount paid, are mapped.
         /// </summary>
         public class CardServiceResponse
         {
@@ -235,6 +239,7 @@ namespace DraviNix.BL.Electronic_payment
             [XmlAttribute] public int RequestID { get; set; }
             [XmlAttribute] public string RequestType { get; set; }
             [XmlAttribute] public string OverallResult { get; set; }
+            [XmlElement(Namespace = "http://www.nrf-arts.org/IXRetail/namespace")] public Ccv.Tender Tender { get; set; }
 
         }
     }
