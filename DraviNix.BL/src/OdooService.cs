@@ -106,10 +106,9 @@ namespace DraviNix.BL
                     if (odooPartnerInvoice.id != odooPartnershipping.id)
                     {
                         externalReference = $"odoo: {odooPartnershipping.id}";
-                        // The existing shipping company is looked up by Email, while a new one
-                        // stores the reference in CompanyIdExternal. These two fields differ, so a
-                        // company created here is not found by this lookup on a later run.
-                        var shippingAddress = masterContext.Companies.FirstOrDefault(x => x.Email == externalReference);
+                        // The shipping company is found by the reference a new one stores in
+                        // CompanyIdExternal.
+                        var shippingAddress = masterContext.Companies.FirstOrDefault(x => x.CompanyIdExternal == externalReference);
                         if (shippingAddress == null)
                         {
                             shippingAddress = CompanyBL.New();
@@ -136,7 +135,7 @@ namespace DraviNix.BL
                         }
                         else
                         {
-                            deliveryAddress = customer.CompanyAddresses.FirstOrDefault(x => x.Company.CompanyId == shippingAddress.CompanyId);
+                            deliveryAddress = customer.CompanyAddresses.FirstOrDefault(x => x.AddressCompanyId == shippingAddress.CompanyId);
                             if (deliveryAddress == null)
                             {
                                 deliveryAddress = new CompanyAddress { AddressCompany = shippingAddress, AddressTypeCOID = (int)AddressTypes.Delivery };
@@ -145,14 +144,13 @@ namespace DraviNix.BL
                         }
                     }
 
-                    // The lookup uses the bare id, but stored references carry an "Odoo: " or
-                    // "Amazon: " prefix.
+                    // Stored references carry an "Odoo: " or "Amazon: " prefix before the id.
                     var customerReference = $"{odooSalesOrder.id}";
                     var newOrder = masterContext.SalesOrders.Include($"{nameof(SalesOrder.SalesOrderDetail)}.{nameof(SalesOrderDetail.Product)}")
                                     .Include($"{nameof(SalesOrder.SalesOrderDetail)}.{nameof(SalesOrderDetail.DeliveryDetails)}.Delivery")
                                     .Include(nameof(SalesOrder.DocumentHistories))
                                     .Include(nameof(SalesOrder.ProductStockHistories))
-                                    .FirstOrDefault(x => x.CustomersReference == customerReference);
+                                    .FirstOrDefault(x => x.CustomersReference == "Odoo: " + customerReference || x.CustomersReference == "Amazon: " + customerReference);
                     // Remote product 1078 marks an Amazon line. Any such line makes the whole
                     // order an Amazon order.
                     const long amazonProductId = 1078;
