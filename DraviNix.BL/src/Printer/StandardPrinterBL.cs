@@ -468,9 +468,9 @@ namespace DraviNix.BL.Printer
                 DrawString(e, 105, string.Format("{0:dd-MM-yyyy HH:mm:ss}", _salesTransaction.TransactionDateTime), lineSpacing, null, StringAlignment.Near, null);
 
                 DrawString(e, 0, "Operator: ", 0, null, StringAlignment.Near, null);
-                // The operator must have a closing user with non-empty name and first name; only
-                // the first letter of each is printed.
-                DrawString(e, 105, string.Format("{0} - {1}{2}", _salesTransaction.ClosingUser.UserId, _salesTransaction.ClosingUser.Name.Substring(0, 1), _salesTransaction.ClosingUser.FirstName.Substring(0, 1)), lineSpacing, null, StringAlignment.Near, null);
+                // Only the first letter of the closing user's name and first name is printed; a
+                // sale without a closing user leaves the operator empty.
+                DrawString(e, 105, _salesTransaction.ClosingUser == null ? "" : string.Format("{0} - {1}{2}", _salesTransaction.ClosingUser.UserId, _salesTransaction.ClosingUser.Name.Substring(0, 1), _salesTransaction.ClosingUser.FirstName.Substring(0, 1)), lineSpacing, null, StringAlignment.Near, null);
 
                 DrawString(e, 0, "Controle gegevens", lineSpacing, null, StringAlignment.Near, null);
                 DrawString(e, 0, "Controle datum", 0, null, StringAlignment.Near, null);
