@@ -2471,12 +2471,13 @@ namespace DraviNix.BL
             //if the line is a Bom parent, delete the corresponding childs as well
             if (detailToDelete.IsBomParent)
             {
-                // only advance the index when no line was removed
+                // only advance the index when no line was removed; in fdm mode a deleted child
+                // stays, marked corrected, and is passed over
                 int i = 0;
                 while (i < SalesTransaction.SalesTransactionDetails.Count)
                 {
                     var std = SalesTransaction.SalesTransactionDetails[i];
-                    if (std.BomIdentifier == detailToDelete.BomIdentifier && std.IsBomChild)
+                    if (std.BomIdentifier == detailToDelete.BomIdentifier && std.IsBomChild && std.IsUpdateAllowed().Item1 == ErrorCodes.Succes)
                         deleteLine(std);
                     else
                         i++;

@@ -106,5 +106,28 @@ namespace DraviNix.BL.Tests
                 Assert.False(till.Sale.TryAddPayment("", backOffice.CashId).HasErrors);
             }
         }
+
+        [Fact]
+        public void DeletingAComposedProductKeepsItsLinesMarkedCorrected()
+        {
+            using (var till = RegisteredTill())
+            {
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode);
+                till.Sale.ProcessEntry(BackOffice.CoffeeCode);
+                // The coffee taken as a part of the bread.
+                var (parent, child) = (till.Sale.SalesTransaction.SalesTransactionDetails[0], till.Sale.SalesTransaction.SalesTransactionDetails[1]);
+                (parent.IsBomParent, parent.BomIdentifier) = (true, Guid.NewGuid());
+                child.BomIdentifier = parent.BomIdentifier;
+
+                var deleting = System.Threading.Tasks.Task.Run(() => till.Sale.TryDeleteLine(0));
+
+                Assert.True(deleting.Wait(TimeSpan.FromSeconds(20)), "the delete does not end");
+                Assert.False(deleting.Result.HasErrors, deleting.Result.Message);
+                var details = till.Sale.SalesTransaction.SalesTransactionDetails;
+                Assert.Equal(new[] { parent, child }, details.Where(d => d.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Corrected));
+                Assert.Equal(2, details.Count(d => d.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Correction));
+                Assert.Equal(0m, till.Sale.SalesTransaction.TotalAmountNet);
+            }
+        }
     }
 }
