@@ -83,6 +83,36 @@ namespace DraviNix.MasterData.Tests
         }
 
         [Fact]
+        public void CodeRowsThatAlreadyExistDoNotStopTheMigrations()
+        {
+            var connectionString = DraviNixMasterContext.ConnectionString;
+            DraviNixMasterContext.ConnectionString = connectionString.Replace("dravinix_masterdata_tests", "dravinix_masterdata_codes");
+            try
+            {
+                var migrator = new System.Data.Entity.Migrations.DbMigrator((System.Data.Entity.Migrations.DbMigrationsConfiguration)Activator.CreateInstance(
+                    typeof(Migrate).Assembly.GetType("DraviNix.MasterData.Migrations.Configuration"), true));
+                var migrations = migrator.GetLocalMigrations().ToList();
+                int first = Math.Min(migrations.FindIndex(m => m.EndsWith("_RoundingModes-1")), migrations.FindIndex(m => m.EndsWith("_20200310-1")));
+                // Seed, which follows every update, reads tables of later migrations; the migrations up to the target stay in.
+                Assert.Throws<System.Data.Entity.Core.EntityCommandExecutionException>(() => migrator.Update(migrations[first - 1]));
+                // The codes these migrations insert are already there, as a back office may hold them.
+                using (var context = new DraviNixMasterContext())
+                {
+                    context.Database.ExecuteSqlCommand("Insert into Codes (CodeId, CoidGroup, Description) values (@p0, 'RoundingModes', 'DoNotRound'), (@p1, 'LoyaltyCardStates', 'NA')",
+                        (int)RoundingModes.DoNotRound, (int)LoyaltyCardStates.NA);
+                }
+
+                Assert.True(Migrate.UpDate(null));
+            }
+            finally
+            {
+                using (var context = new DraviNixMasterContext())
+                    if (context.Database.Exists()) context.Database.Delete();
+                DraviNixMasterContext.ConnectionString = connectionString;
+            }
+        }
+
+        [Fact]
         public void ShopPosCustomerAndProductAreSavedAndReadBackWithPriceAndStockInTheView()
         {
             Assert.True(fixture.FirstUpdate || !fixture.SecondUpdate);

@@ -1,5 +1,6 @@
 using System;
 using DraviNix.GenericData;
+using System.Data.Common;
 using System.Data.Entity.Migrations;
 
 
@@ -10,11 +11,18 @@ namespace DraviNix.Data.Migrations
         public override void Up()
         {
             // The Active code row may already exist, so a failed insert is swallowed and the
-            // migration carries on.
+            // migration carries on. The insert runs at once on its own connection, as Sql() would
+            // only queue it and fail outside this catch.
             try
             {
-                Sql(
-                    $"Insert into Codes (CodeId, CoidGroup, Description) values ({ (int) LoyaltyCardStates.Open}, 'LoyaltyCardStates', '{ LoyaltyCardStates.Open }')");
+                using (DbConnection connection = System.Data.Entity.Database.DefaultConnectionFactory.CreateConnection(DraviNixContext.ConnectionString))
+                {
+                    DbCommand command = connection.CreateCommand();
+                    command.CommandText =
+                    $"Insert into Codes (CodeId, CoidGroup, Description) values ({ (int) LoyaltyCardStates.Open}, 'LoyaltyCardStates', '{ LoyaltyCardStates.Open }')";
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
             }
             catch
             {

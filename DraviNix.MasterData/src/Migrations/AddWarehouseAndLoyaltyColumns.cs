@@ -19,8 +19,15 @@ namespace DraviNix.MasterData.Migrations
             try
             {
                 // The Empty code row has to exist before the foreign key on LoyaltyCardStateCOID
-                // is created, because existing sales get that code as their default.
-                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'LoyaltyCardStates', '{1}')", (Int32)LoyaltyCardStates.NA, LoyaltyCardStates.NA));
+                // is created, because existing sales get that code as their default. It runs at
+                // once, so an existing row fails here, inside this catch.
+                using (DbConnection connection = System.Data.Entity.Database.DefaultConnectionFactory.CreateConnection(DraviNixMasterContext.ConnectionString))
+                {
+                    DbCommand command = connection.CreateCommand();
+                    command.CommandText = string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'LoyaltyCardStates', '{1}')", (Int32)LoyaltyCardStates.NA, LoyaltyCardStates.NA);
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
             }
             catch
             {

@@ -1,6 +1,7 @@
 namespace DraviNix.MasterData.Migrations
 {
     using System;
+    using System.Data.Common;
     using System.Data.Entity.Migrations;
     
     public sealed partial class RoundingModes1 : DbMigration
@@ -9,10 +10,17 @@ namespace DraviNix.MasterData.Migrations
         {
 
             // A failing insert, e.g. when the code row already exists, is swallowed so the
-            // migration still runs.
+            // migration still runs. The insert runs at once on its own connection, as Sql() would
+            // only queue it and fail outside this catch.
             try
             {
-                Sql(string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'RoundingModes', '{1}')", (int)GenericData.RoundingModes.DoNotRound, GenericData.RoundingModes.DoNotRound));
+                using (DbConnection connection = System.Data.Entity.Database.DefaultConnectionFactory.CreateConnection(DraviNixMasterContext.ConnectionString))
+                {
+                    DbCommand command = connection.CreateCommand();
+                    command.CommandText = string.Format("Insert into Codes (CodeId, CoidGroup, Description) values ({0}, 'RoundingModes', '{1}')", (int)GenericData.RoundingModes.DoNotRound, GenericData.RoundingModes.DoNotRound);
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
             }
             catch (Exception)
             {
