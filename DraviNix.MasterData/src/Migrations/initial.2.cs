@@ -35,7 +35,7 @@ namespace DraviNix.MasterData.Migrations
                     })
                 .PrimaryKey(t => t.PriceId);
 
-            AlterStoredProcedure(
+            CreateStoredProcedure(
                 "dbo.Sp_AddNewRetailPrice",
                 p => new
                     {
@@ -73,7 +73,7 @@ namespace DraviNix.MasterData.Migrations
 	WHERE t0.[PriceId] = @PriceId"
             );
             
-            AlterStoredProcedure(
+            CreateStoredProcedure(
                 "dbo.Sp_UpdateRetailPrice",
                 p => new
                     {
@@ -104,7 +104,7 @@ namespace DraviNix.MasterData.Migrations
 	WHERE @@ROWCOUNT > 0 AND t0.[PriceId] = @PriceId"
             );
             
-            AlterStoredProcedure(
+            CreateStoredProcedure(
                 "dbo.Sp_DeleteRetailPrice",
                 p => new
                     {

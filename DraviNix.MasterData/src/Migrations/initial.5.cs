@@ -26,7 +26,7 @@ namespace DraviNix.MasterData.Migrations
                         ClientName = c.String(maxLength: 50),
                         ClientStatus = c.Int(nullable: false),
                         WhenCreated = c.DateTime(nullable: false),
-                        WhoCreated = c.DateTime(),
+                        WhoCreated = c.String(),
                         WhenModified = c.DateTime(nullable: false),
                         WhoModified = c.String(),
                         ls1 = c.Decimal(precision: 18, scale: 2),
