@@ -315,17 +315,21 @@ namespace DraviNix.BL
             }
             result.AdditionalInfo = newOrder;
 
-            // The quote's state changes only when at least one line was copied. The quote is not
-            // saved here. Its change stays pending in masterContext until a later SaveChanges.
+            // The quote's state changes only when at least one line was copied. The quote is
+            // saved in the same SaveChanges as the new order, so a failed save leaves it Open.
             if (newOrder.SalesOrderDetail.Count > 0)
             {
                 Quote.SalesOrderStateCOID = (int)SalesOrderStates.Ordered;
                 ReCalculate(newOrder);
 
-                // The result of Save is ignored, so IsSucces is set even when saving the new order
-                // fails.
-                Save(newOrder, masterContext);
-                result.IsSucces = true;
+                var saveResult = Save(newOrder, masterContext);
+                if (saveResult.HasErrors)
+                {
+                    Quote.SalesOrderStateCOID = (int)SalesOrderStates.Open;
+                    result.Combine(saveResult);
+                }
+                else
+                    result.IsSucces = true;
             }
             else
             {
@@ -465,9 +469,7 @@ namespace DraviNix.BL
             }
 
             SalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.Cancelled;
-            Save(SalesOrder,masterContext);
-            result.IsSucces = true;
-            return result;
+            return Save(SalesOrder,masterContext);
         }
         public virtual void SalesOrderDetailCreated(SalesOrder currentEntity, SalesOrderDetail salesOrderDetail)
         {
@@ -493,9 +495,7 @@ namespace DraviNix.BL
             }
 
             SalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.Open;
-            Save(SalesOrder,masterContext);
-            result.IsSucces = true;
-            return result;
+            return Save(SalesOrder,masterContext);
         }
         /// <summary>
         /// Closing ends a partially delivered order without delivering the rest.
@@ -510,9 +510,7 @@ namespace DraviNix.BL
             }
 
             SalesOrder.SalesOrderStateCOID = (int)SalesOrderStates.Closed;
-            Save(SalesOrder,masterContext);
-            result.IsSucces = true;
-            return result;
+            return Save(SalesOrder,masterContext);
         }
 
         /// <summary>

@@ -185,9 +185,7 @@ namespace DraviNix.BL
             }
 
             Delivery.DeliveryStateCOID = (int)DeliveryStates.ReadyToSend; ;
-            // The result of Save is not passed on; the returned result only holds the state
-            // checks.
-            Save();
+            actionResult.Combine(Save());
             return actionResult;
         }
 
@@ -207,7 +205,7 @@ namespace DraviNix.BL
             Delivery.DeliveryDate = DateTime.Today;
             Delivery.DeliveryStateCOID = (int)DeliveryStates.Sent;
 
-            Save();
+            actionResult.Combine(Save());
 
             return actionResult;
         }
@@ -265,7 +263,7 @@ namespace DraviNix.BL
             }
 
             Delivery.DeliveryStateCOID = (int)DeliveryStates.Cancelled;
-            Save();
+            actionResult.Combine(Save());
             return actionResult;
         }
 
@@ -389,7 +387,7 @@ namespace DraviNix.BL
                 var deliveryCompany = delivery.DeliveryAddress?.AddressCompany ?? delivery.Customer;
                 sb.AppendLine
                 (
-    $"BPACK24h;{delivery.DeliveryNameDisplay};{delivery.DeliveryContactDisplay};{delivery.DeliveryPhoneDisplay};{deliveryCompany.Address};{deliveryCompany.HouseNumber};{deliveryCompany.HouseNumberExtension};{delivery.DeliveryAddres2Display};{delivery.DeliveryZipDisplay};{delivery.DeliveryCityDisplay};{delivery.DeliveryCountryDisplay.CountryCode};{ParameterBL.CompanyName};                   ;                     ;{ParameterBL.CompanyAddress};                    ;                  ;{ParameterBL.CompanyZip};{ParameterBL.CompanyCity};              ;{delivery.TotalWeight};{delivery.DeliveryId};;;;;;;;;;;;;;;;;;;;;;;;;"
+    $"BPACK24h;{delivery.DeliveryNameDisplay};{delivery.DeliveryContactDisplay};{delivery.DeliveryPhoneDisplay};{deliveryCompany.Address};{deliveryCompany.HouseNumber};{deliveryCompany.HouseNumberExtension};{delivery.DeliveryAddres2Display};{delivery.DeliveryZipDisplay};{delivery.DeliveryCityDisplay};{delivery.DeliveryCountryDisplay.CountryCode};{ParameterBL.CompanyName};                   ;                     ;{ParameterBL.CompanyAddress};                    ;                  ;{ParameterBL.CompanyZip};{ParameterBL.CompanyCity};              ;{delivery.TotalWeight};{delivery.DeliveryId};;;;;;;;;;;;;;;;;;;;;;;;;;;;;;;;;;"
                 );
             }
 

@@ -106,6 +106,10 @@ namespace DraviNix.BL.Tests
                 var deliveryBL = new DeliveryBL(master, delivery);
                 Assert.False(deliveryBL.SetReadyToSend().HasErrors);
                 Assert.False(deliveryBL.Send().HasErrors);
+                // The transporter's import file: each line has the header's 56 fields.
+                delivery.Customer.Country = master.Countries.Find(backOffice.CountryId);
+                var export = deliveryBL.GenerateExportForTransport(new System.Collections.Generic.List<Delivery> { delivery }, DeliveryBL.Transporters.BpostInternational).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.All(export, line => Assert.Equal(56, line.Split(';').Length));
                 var pdf = new System.IO.MemoryStream();
                 DeliveryBL.GetReport(delivery).ExportToPdf(pdf);
                 var note = SalesInvoiceTests.PdfText(pdf.ToArray());
@@ -116,6 +120,31 @@ namespace DraviNix.BL.Tests
 
                 // 4 x 2.00 less 10 %, 7.20 with 6 % VAT.
                 Assert.Equal(7.63m, master.CompanyHistories.Single(h => h.Comment.EndsWith("voor levering " + delivery.DeliveryId)).Debit);
+            }
+        }
+
+        [Fact]
+        public void AStepWhoseSaveFailsIsReportedAndTheQuoteStaysOpen()
+        {
+            var salesOrderBL = new SalesOrderBL();
+            using (var master = new DraviNixMasterContext())
+            {
+                var quote = SalesOrderBL.New(SalesOrderTypes.Quote);
+                (quote.CustomerId, quote.WarehouseId, quote.PriceListId, quote.SalesContactId) = (backOffice.CustomerId, backOffice.ShopId, backOffice.PriceListId, backOffice.UserId);
+                quote.SalesOrderDetail.Add(Line(master, backOffice.BreadId, 10, 2.00m, backOffice.VatLowId));
+                Assert.True(salesOrderBL.Save(quote, master).IsSucces);
+
+                // A reference longer than its 50 characters, typed in and not saved.
+                quote.CustomersReference = new string('x', 51);
+                Assert.True(salesOrderBL.Order(quote, master).HasErrors);
+                Assert.Equal(SalesOrderStates.Open, (SalesOrderStates)quote.SalesOrderStateCOID);
+                Assert.True(salesOrderBL.Cancel(quote, master).HasErrors);
+
+                var delivery = DeliveryBL.New(DeliveryTypes.Delivery, DateTime.Today);
+                (delivery.CustomerId, delivery.WarehouseId, delivery.CustomersReference) = (backOffice.CustomerId, backOffice.ShopId, new string('x', 51));
+                var deliveryBL = new DeliveryBL(new DraviNixMasterContext(), delivery);
+                deliveryBL.AddDetail(null, "Grijs brood", null, 1, (int)Units.Piece, (int)SalesDetailTypes.Normal).QuantityDelivered = 1;
+                Assert.True(deliveryBL.SetReadyToSend().HasErrors);
             }
         }
     }
