@@ -67,7 +67,7 @@ namespace DraviNix.Sync
                 }
 
                 //payment options
-                if ((bool)syncSettings.SyncPaymentMethods)
+                if (syncSettings.SyncPaymentMethods != null && (bool)syncSettings.SyncPaymentMethods)
                     GetExternalData(getPaymentQuery(), new processDataFromReader(processPayments), "betalingen");
 
                 #endregion customers/suppliers

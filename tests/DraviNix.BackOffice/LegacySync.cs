@@ -33,17 +33,20 @@ namespace DraviNix.Testing
         /// Runs the sync with every step on (parameter 8004). Getting and sending the sales exclude
         /// each other in Sync(): with send, the till's sales go to the legacy database instead of
         /// its sales coming in, and its open receptions and stock, taken already, stay out.
-        /// Pictures are read from pictureLocation. Returns the lines it logged.
+        /// Pictures are read from pictureLocation; without paymentMethods the settings leave that key
+        /// out. Returns the lines it logged.
         /// </summary>
-        public static List<string> Run(string database, string pictureLocation, bool send = false)
+        public static List<string> Run(string database, string pictureLocation, bool send = false, bool paymentMethods = true)
         {
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Master;
-            ParameterBL.LegacySyncParameters = Newtonsoft.Json.JsonConvert.SerializeObject(new
+            var settings = Newtonsoft.Json.Linq.JObject.FromObject(new
             {
                 ColRoot = 1, WsRoot = 1, PictureLocation = pictureLocation, SyncMasterData = true, SyncShops = true, SyncBrands = true,
                 SyncCustomers = true, SyncSuppliers = true, SyncPaymentMethods = true, SyncProducts = true, SyncProductSuppliers = true,
                 GetSales = !send, SendSales = send, GetReceptions = !send, GetStock = !send
             });
+            if (!paymentMethods) settings.Remove("SyncPaymentMethods");
+            ParameterBL.LegacySyncParameters = settings.ToString();
             ParameterBL.Save();
             // The back office's first user is logged in, as in BackOffice.SetUpMaster.
             using (var context = new MasterData.DraviNixMasterContext())

@@ -207,7 +207,8 @@ namespace DraviNix.Sync.Tests
                 legacy.Database.ExecuteSqlCommand("INSERT INTO TransactionPayments (PayNumber, ColRoot, WsRoot, PayHeader, PayHeaderCol, PayHeaderWs, PayPayment, PayPaymentCol, PayPaymentWs, PayAmount, PayAmountCurr)"
                     + " VALUES (2, 1, 1, 101, 1, 1, 1, 1, 1, 3.2, 3.2)");
             }
-            LegacySync.Run(fixture.Legacy, fixture.Pictures);
+            // Settings without the payment methods' key still get the sales.
+            LegacySync.Run(fixture.Legacy, fixture.Pictures, paymentMethods: false);
             Assert.Equal(before + 1, sales());
             using (var master = new DraviNixMasterContext())
                 Assert.Equal(1, master.SalesTransactions.Count(s => s.SalesTicketNumber == 101));
