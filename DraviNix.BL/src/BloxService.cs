@@ -63,7 +63,7 @@ namespace DraviNix.BL {
 
         public static async System.Threading.Tasks.Task Sync(Action<string> log, bool doProducts = false, bool doCompanies = false, bool doSales = false) {
         // The lock is held for at most one hour so that a crashed run cannot block later syncs for
-        // ever. It is released even when taking it failed.
+        // ever. Only the run that took it releases it.
         var lockResult = ObjectLockBL.PutLock("BloxSync", null, new TimeSpan(1, 0, 0));
             if (lockResult.HasErrors) {
                 log.Invoke(lockResult.Message);
@@ -73,9 +73,9 @@ namespace DraviNix.BL {
                 if (doProducts) await SyncProducts(log);
                 if (doCompanies) await SyncCompanies(log);
                 if (doSales) await SyncSales(log);
-            }
 
-            ObjectLockBL.ReleaseLock("BloxSync", null);
+                ObjectLockBL.ReleaseLock("BloxSync", null);
+            }
         }
 
         /// <summary>
@@ -405,14 +405,14 @@ namespace DraviNix.BL {
                     allBloxCompanies.AddRange(bloxCompanies.Where(x => (x.updateDate ?? DateTime.MinValue) >= lastCompanySync));
 
                     // The paging stops the same way as for products, but by page number with pages
-                    // of 25. A failed request ends the paging and still processes whatever was
-                    // fetched before it.
+                    // of 25. A failed request, as for products, processes nothing and keeps the
+                    // sync point, so the next run fetches the same pages again.
                     if (bloxCompanies.Count == 0 || (bloxCompanies.Last().updateDate ?? DateTime.MinValue) < lastCompanySync) break;
                 } catch (Exception ex) {
                     log.Invoke($"Onverwachte fout bij het ophalen van {companyOrContact}");
                     log.Invoke(ex.Message);
                     if (ex.InnerException != null) log.Invoke(ex.InnerException.Message);
-                    break;
+                    return lastCompanySync;
                 }
             }
 
@@ -628,6 +628,14 @@ namespace DraviNix.BL {
 
                     var resultDetail = await httpClient.SendAsync(detailRequest);
                     var detailResponseBody = await resultDetail.Content.ReadAsStringAsync();
+                    // A rejected line stops the sync before the sync point is saved, as a rejected
+                    // work order does, so the transaction is sent again on the next run.
+                    if (!resultDetail.IsSuccessStatusCode) {
+                        log.Invoke($"Fout bij het versturen van een artikel van de verkoop");
+                        log.Invoke(resultDetail.ReasonPhrase);
+                        log.Invoke(detailResponseBody);
+                        return;
+                    }
                 }
 
                 // The status is set only when both the paid and the not-paid status are

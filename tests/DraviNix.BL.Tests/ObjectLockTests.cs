@@ -34,5 +34,24 @@ namespace DraviNix.BL.Tests
             Assert.False(refused.IsSucces);
             Assert.StartsWith("Gereserveerd door ", refused.ErrorMessages.Single().Item2);
         }
+
+        [Fact]
+        public void ABloxSyncThatFindsTheSyncLockedLeavesTheLockToItsRun()
+        {
+            Assert.True(ObjectLockBL.PutLock("BloxSync", null, TimeSpan.FromMinutes(10)).IsSucces);
+            try
+            {
+                var log = new System.Collections.Generic.List<string>();
+                BloxService.Sync(log.Add).Wait();
+
+                Assert.StartsWith("Gereserveerd door ", log.Single());
+                using (var context = new DraviNixMasterContext())
+                    Assert.True(context.ObjectLocks.Any(l => l.ObjectName == "BloxSync"));
+            }
+            finally
+            {
+                ObjectLockBL.ReleaseLock("BloxSync", null);
+            }
+        }
     }
 }
