@@ -321,7 +321,7 @@ namespace DraviNix.BL
         {
             if (MasterContext == null) MasterContext = new DraviNixMasterContext();
 
-            int lastId = MasterContext.SalesTransactions.Where(x => x.PosGuid == SelectedPosGuid && (x.SalesTransactionStateCOID == (int)SalesTransactionStates.Normal || x.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBookedForInvoicing)).Max(st => st.SalesTransactionId);
+            int? lastId = MasterContext.SalesTransactions.Where(x => x.PosGuid == SelectedPosGuid && (x.SalesTransactionStateCOID == (int)SalesTransactionStates.Normal || x.SalesTransactionStateCOID == (int)SalesTransactionStates.CounterBookedForInvoicing)).Max(st => (int?)st.SalesTransactionId);
 
             return MasterContext.SalesTransactions.Include("SalesTransactionDetails.Product").Include("SalesTransactionDetails.Vat").Include("SalesTransactionDetails.PaymentMethod").Include("Warehouse").FirstOrDefault(st => st.SalesTransactionId == lastId);
         }
@@ -483,6 +483,10 @@ namespace DraviNix.BL
             if (customerId == 0)
             {
                 SelectedCustomer = null;
+                // The customer's loyalty discount goes with the customer.
+                SalesTransaction.LoyaltyCardGlobalDiscountAmount = null;
+                SalesTransaction.LoyaltyCardGlobalDiscountRate = null;
+                ReProcesSalesTransaction(false);
                 result.IsSucces = true;
                 if (SalesTransaction.RefundMode == RefundModes.Debt)
                 {
@@ -1327,12 +1331,19 @@ namespace DraviNix.BL
                 foreach (var item in sourceTable.CateringTableSalesTransactionDetails)
                 {
                     var sourceSTD = new SalesTransactionDetail();
-                    localContext.Entry(item).Reference(d => d.Product).Load();
-                    localContext.Entry(item.Product).Reference(d => d.Vat).Load();
+                    // A payment or comment line has no product.
+                    if (item.ProductId != null)
+                    {
+                        localContext.Entry(item).Reference(d => d.Product).Load();
+                        localContext.Entry(item.Product).Reference(d => d.Vat).Load();
+                    }
                     sourceSTD.CopyFrom(item);
                     sourceSTD.Quantity = -sourceSTD.Quantity;
-                    sourceSTD.VatId = sourceSTD.Product.VatId;
-                    sourceSTD.Vat = sourceSTD.Product.Vat;
+                    if (sourceSTD.Product != null)
+                    {
+                        sourceSTD.VatId = sourceSTD.Product.VatId;
+                        sourceSTD.Vat = sourceSTD.Product.Vat;
+                    }
                     correctionSalesTransaction.SalesTransactionDetails.Add(sourceSTD);
                 }
                 correctionSalesTransaction.SalesTicketNumber = NextNumber.GetNextNumber(localContext, NextNumber.knownKeys.ProFormaTicketNumber);
@@ -1365,8 +1376,11 @@ namespace DraviNix.BL
                 foreach (var item in destinationTable.CateringTableSalesTransactionDetails)
                 {
                     var sourceSTD = new SalesTransactionDetail();
-                    localContext.Entry(item).Reference(d => d.Product).Load();
-                    localContext.Entry(item.Product).Reference(d => d.Vat).Load();
+                    if (item.ProductId != null)
+                    {
+                        localContext.Entry(item).Reference(d => d.Product).Load();
+                        localContext.Entry(item.Product).Reference(d => d.Vat).Load();
+                    }
                     sourceSTD.CopyFrom(item);
                     correctionSalesTransaction.SalesTransactionDetails.Add(sourceSTD);
                 }
@@ -2904,8 +2918,10 @@ namespace DraviNix.BL
         var returnBl = splitted[1];
         returnBl.addPaymentLine(returnBl.SalesTransaction.TotalBalance, cashPaymentMethod, cashPaymentMethod.Description, (int)SalesTransactionDetailStates.Normal);
 
-        salesBl.TryCloseSale(true);
-        returnBl.TryCloseSale(true);
+        // The sale stays as it is when a part can't be closed.
+        result.Combine(salesBl.TryCloseSale(true));
+        if (!result.HasErrors) result.Combine(returnBl.TryCloseSale(true));
+        if (result.HasErrors) return;
 
         result.IsSucces = true;
         this.Initialise();

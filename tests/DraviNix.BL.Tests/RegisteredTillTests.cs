@@ -41,9 +41,9 @@ namespace DraviNix.BL.Tests
             ParameterBL.WorkingEnvironment = WorkingEnvironments.Local;
         }
 
-        private Till RegisteredTill()
+        private Till RegisteredTill(params (int Id, object Value)[] more)
         {
-            var till = new Till((2118, true), (2109, fdmServer.Address), (2110, fdmServer.Port), (2113, "Bakkerij Peeters"), (2115, "BPG0000001"), (2116, "GENT-1"), (2117, "Kassa 1"), (2104, LoginModes.LoginOnce));
+            var till = new Till(new (int, object)[] { (2118, true), (2109, fdmServer.Address), (2110, fdmServer.Port), (2113, "Bakkerij Peeters"), (2115, "BPG0000001"), (2116, "GENT-1"), (2117, "Kassa 1"), (2104, LoginModes.LoginOnce) }.Concat(more).ToArray());
             Assert.False(till.Sale.SaleInitialisationResult.HasErrors, till.Sale.SaleInitialisationResult.Message);
             var login = till.Sale.ProcessEntry(backOffice.Badge);
             Assert.False(login.HasErrors, login.Message);
@@ -127,6 +127,41 @@ namespace DraviNix.BL.Tests
                 Assert.Equal(new[] { parent, child }, details.Where(d => d.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Corrected));
                 Assert.Equal(2, details.Count(d => d.SalesTransactionDetailStateCOID == (int)SalesTransactionDetailStates.Correction));
                 Assert.Equal(0m, till.Sale.SalesTransaction.TotalAmountNet);
+            }
+        }
+
+        [Fact]
+        public void AMixedSaleThatTheModuleDoesNotSignStaysOnTheTill()
+        {
+            // Rate C set to 5.5 %: the bread's 6 % has no letter, so the module refuses its part.
+            using (var till = RegisteredTill((1022, ButtonEntryModes.EntryValueIsQuantity), (2121, 5.5m)))
+            {
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode);
+                // A coffee taken back.
+                Assert.False(till.Sale.TryAddProduct(backOffice.CoffeeId, "-1").HasErrors);
+
+                Assert.True(till.Sale.TryCloseSale().HasErrors);
+                Assert.Equal(2, till.Sale.SalesTransaction.SalesTransactionDetails.Count);
+            }
+        }
+
+        [Fact]
+        public void ATableWithACommentLineMovesToAnotherTable()
+        {
+            using (var till = RegisteredTill((2106, CateringTableModes.Local), (2131, CateringTableTypes.Table)))
+            {
+                Assert.False(till.Sale.TrySelectTable("1").HasErrors);
+                till.Sale.ProcessEntry(BackOffice.CoffeeCode);
+                till.Sale.ProcessEntry("Zonder suiker", SalesActions.AddComment);
+                Assert.False(till.Sale.TryParkTable(true).HasErrors);
+
+                var tables = till.Sale.CateringTables;
+                var moved = till.Sale.TransferCateringTable(tables.Single(t => t.CateringTableNumber == 1), tables.Single(t => t.CateringTableNumber == 2));
+
+                Assert.True(moved.IsSucces, moved.Message);
+                Assert.False(till.Sale.TrySelectTable("2").HasErrors);
+                Assert.Equal(2, till.Sale.SalesTransaction.SalesTransactionDetails.Count);
+                Assert.False(till.Sale.TryAddPayment("", backOffice.CashId).HasErrors);
             }
         }
     }

@@ -81,6 +81,16 @@ namespace DraviNix.BL.Tests
                 Assert.Equal(LoyaltyCardStates.Collector, Last(till).LoyaltyCardState);
             }
             Assert.Contains("Uw voordeel: " + 1m.ToString(ParameterBL.MaskAmount), Tickets.Next(ticketsBefore));
+
+            // The card's advantage goes with the customer taken off the sale.
+            using (var till = new Till((2701, LoyaltyCardTriggerTypes.SalesCountTriggered), (2711, 0), (2702, LoyaltyCardResultTypes.DiscountAmount), (2721, 1)))
+            {
+                Assert.True(till.Sale.TryAssignCustomer(backOffice.CustomerId).IsSucces);
+                Assert.True(till.Sale.TryAssignCustomer(0).IsSucces);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                Assert.False(till.Sale.TryAddPayment("", backOffice.CashId).HasErrors);
+                Assert.Equal((LoyaltyCardStates.Open, 2.95m), (Last(till).LoyaltyCardState, Last(till).TotalAmountNet));
+            }
         }
         [Fact]
         public void ASaleWithACommentBecomesASalesOrderThatTheTillGetsBack()
