@@ -279,6 +279,7 @@ namespace DraviNix.BL
         private string currencyCode = "EUR";
         private byte[] receiveBuffer = new byte[10000];
         private int receiveBufferLength = 0;
+        private string channel0Received = "";
 
         private int requestIDForRunningPayment;
 
@@ -382,8 +383,10 @@ namespace DraviNix.BL
             // The ID is remembered so that a later abort names the same request.
             requestIDForRunningPayment = lastRequestID;
             var message = GetCardServiceRequestMessage("POS", requestIDForRunningPayment, "CardPayment", languageCode, shiftNumber, currencyCode, AmountToPay);
-            sendMessage(message);
+            // The state is set before sending, so a quick answer from the terminal is not
+            // overwritten.
             TaskState = TaskStates.RequestingPayment;
+            sendMessage(message);
             WaitForReactionFromTerminal();
         }
 
@@ -396,8 +399,10 @@ namespace DraviNix.BL
             lastRequestID++;
             requestIDForRunningPayment = lastRequestID;
             var message = GetCardServiceRequestMessage("POS", requestIDForRunningPayment, "TicketReprint", languageCode, shiftNumber);
-            sendMessage(message);
+            // The state is set before sending, so a quick answer from the terminal is not
+            // overwritten.
             TaskState = TaskStates.RequestingPayment;
+            sendMessage(message);
             WaitForReactionFromTerminal();
         }
 
@@ -448,9 +453,9 @@ namespace DraviNix.BL
                     case TaskStates.AbortRequestReceived:
                         System.Threading.Thread.Sleep(waitTimeBeforeDeviceResponse);
                         var message = GetAbortMessage("POS", requestIDForRunningPayment, languageCode, shiftNumber);
+                        TaskState = TaskStates.Aborting;
                         sendMessage(message);
                         Progress("Annulatie verstuurd naar betaalterminal");
-                        TaskState = TaskStates.Aborting;
                         break;
 
                     // The terminal will not go on until the previous ticket is printed. A reprint
@@ -461,9 +466,9 @@ namespace DraviNix.BL
                         lastRequestID++;
                         requestIDForRunningPayment = lastRequestID;
                         var reprintMessage = GetCardServiceRequestMessage("POS", requestIDForRunningPayment, "TicketReprint", languageCode, shiftNumber);
+                        TaskState = TaskStates.RequestingReprint;
                         sendMessage(reprintMessage);
                         Progress("Eerst ticket van vorige betaling afdrukken");
-                        TaskState = TaskStates.RequestingReprint;
                         break;
                 }
             }
@@ -579,7 +584,14 @@ namespace DraviNix.BL
 
         private void SimpleTcpClient_DataReceived(object sender, Message e)
         {
-            this.log("<<<<<<<<<<<<<< Received from channel 0 <<<<<<<<<<<<<<<<<", e.MessageString.Substring(4));
+            // An answer can come in more than one read. The reads are joined until the length in
+            // its first four bytes has arrived, as on channel 1.
+            channel0Received += e.MessageString;
+            if (channel0Received.Length < 4 || channel0Received.Length < 4 + BitConverter.ToInt32(Encoding.GetEncoding(28591).GetBytes(channel0Received).Take(4).Reverse().ToArray(), 0))
+                return;
+            string xml = channel0Received.Substring(4);
+            channel0Received = "";
+            this.log("<<<<<<<<<<<<<< Received from channel 0 <<<<<<<<<<<<<<<<<", xml);
 
             try
             {
@@ -588,7 +600,7 @@ namespace DraviNix.BL
                 xRoot.Namespace = "http://www.nrf-arts.org/IXRetail/namespace";
                 xRoot.IsNullable = true;
                 XmlSerializer serializer = new XmlSerializer(typeof(CardServiceResponse), xRoot);
-                System.IO.StringReader textReader = new System.IO.StringReader(e.MessageString.Substring(4));
+                System.IO.StringReader textReader = new System.IO.StringReader(xml);
                 CardServiceResponse r = (CardServiceResponse)serializer.Deserialize(textReader);
 
                 this.log("Overall result: " + r.OverallResult, r.ToString());
@@ -668,7 +680,11 @@ namespace DraviNix.BL
                     // Each new request on channel 0 clears any partial channel 1 frame, so
                     // leftover bytes from an earlier exchange cannot join the next frame.
                     receiveBufferLength = 0;
+                    return;
                 }
+            // Without a connection no answer can come, so the request ends here.
+            TaskState = TaskStates.DeviceUnavailable;
+            ReportProgress("Terminal niet beschikbaar");
         }
 
         private static string getLengthString(string Message)

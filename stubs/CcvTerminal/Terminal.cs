@@ -31,6 +31,11 @@ namespace CcvTerminal
         /// </summary>
         public TextWriter Log { get; set; } = TextWriter.Null;
 
+        /// <summary>
+        /// Sends each answer on channel 0 in two parts, a moment apart, as a slow network may.
+        /// </summary>
+        public bool AnswersInTwoParts { get; set; }
+
         public Terminal(IPAddress address, int port = 4100)
         {
             listener = new TcpListener(address, port);
@@ -72,7 +77,7 @@ namespace CcvTerminal
                     Log.WriteLine("<< " + request);
                     var response = answer(XElement.Parse(request.Trim()), till);
                     Log.WriteLine(">> " + response);
-                    write(stream, response);
+                    write(stream, response, AnswersInTwoParts);
                 }
             }
         }
@@ -184,11 +189,15 @@ namespace CcvTerminal
             return buffer;
         }
 
-        private static void write(NetworkStream stream, string message)
+        private static void write(NetworkStream stream, string message, bool inTwoParts = false)
         {
             var body = encoding.GetBytes(message);
             var frame = new byte[] { (byte)(body.Length >> 24), (byte)(body.Length >> 16), (byte)(body.Length >> 8), (byte)body.Length }.Concat(body).ToArray();
-            stream.Write(frame, 0, frame.Length);
+            int first = inTwoParts ? frame.Length / 2 : frame.Length;
+            stream.Write(frame, 0, first);
+            if (first == frame.Length) return;
+            Thread.Sleep(200);
+            stream.Write(frame, first, frame.Length - first);
         }
     }
 }

@@ -102,8 +102,12 @@ namespace DraviNix.BL.Tests
                     Assert.Contains("Grijs brood", Tickets.Next(ticketsBefore));
                     Assert.Contains("Bedrag EUR 2.95", Tickets.Next(ticketsBefore));
 
+                    // The answer to the reprint comes in two reads.
+                    terminal.AnswersInTwoParts = true;
                     ticketsBefore = Tickets.Files();
-                    Assert.False(till.Sale.ProcessEntry("", SalesActions.ElectronicPaymentReprintTicket).HasErrors);
+                    var reprint = System.Threading.Tasks.Task.Run(() => till.Sale.ProcessEntry("", SalesActions.ElectronicPaymentReprintTicket));
+                    Assert.True(reprint.Wait(TimeSpan.FromSeconds(20)), "the reprint does not end");
+                    Assert.False(reprint.Result.HasErrors, reprint.Result.Message);
                     Assert.Contains("Bedrag EUR 2.95", Tickets.Next(ticketsBefore));
                 }
                 finally
