@@ -92,8 +92,9 @@ namespace DraviNix.BL
                         var country = masterContext.Countries.FirstOrDefault(x => x.CountryCode == odooCountry.code);
                         customer.Country = country;
                         // Matches the language on the first two letters of the partner's language
-                        // code, compared without case, e.g. "nl_BE" gives "nl".
-                        var language = masterContext.Languages.FirstOrDefault(x => x.LanguageCode.ToLower() == odooPartnerInvoice.lang.Substring(0, 2).ToLower());
+                        // code, compared without case, e.g. "nl_BE" gives "nl". A partner without
+                        // a language gets none.
+                        var language = odooPartnerInvoice.lang == null ? null : masterContext.Languages.FirstOrDefault(x => x.LanguageCode.ToLower() == odooPartnerInvoice.lang.Substring(0, 2).ToLower());
                         customer.Language = language;
                         customer.IsCustomer = true;
                         customer.CompanyIdExternal = externalReference;
@@ -123,7 +124,7 @@ namespace DraviNix.BL
                             var odooCountry = odooCountries.FirstOrDefault(x => x.id == Odoo.Data.Helper.GetId(odooPartnershipping.country_id));
                             var country = masterContext.Countries.FirstOrDefault(x => x.CountryCode == odooCountry.code);
                             shippingAddress.Country = country;
-                            var language = masterContext.Languages.FirstOrDefault(x => x.LanguageCode.ToLower() == odooPartnershipping.lang.Substring(0, 2).ToLower());
+                            var language = odooPartnershipping.lang == null ? null : masterContext.Languages.FirstOrDefault(x => x.LanguageCode.ToLower() == odooPartnershipping.lang.Substring(0, 2).ToLower());
                             shippingAddress.Language = language;
                             shippingAddress.IsCustomer = true;
                             shippingAddress.CompanyIdExternal = externalReference;

@@ -508,7 +508,7 @@ namespace DraviNixFDM
 
 		List<DrawerDetail> drawerDetails;
 
-		List<DrawerDetail> DrawerDetails
+		public List<DrawerDetail> DrawerDetails
 		{
 			get { return drawerDetails; }
 			set { drawerDetails = value; }

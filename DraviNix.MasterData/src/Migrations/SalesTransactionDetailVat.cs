@@ -8,8 +8,7 @@ namespace DraviNix.MasterData.Migrations
     {
         public override void Up()
         {
-            // Existing lines get 0. The key below fails if any line exists and Vats has no row
-            // with id 0.
+            // The column is nullable, so existing lines get null and the key below holds for them.
             AddColumn("dbo.SalesTransactionDetails", "VatId", c => c.Int());
             CreateIndex("dbo.SalesTransactionDetails", "VatId");
             AddForeignKey("dbo.SalesTransactionDetails", "VatId", "dbo.Vats", "VatId");

@@ -59,14 +59,14 @@ namespace DraviNix.MasterData.Migrations
                     @"DECLARE @SyncId int;
 	SET @SyncId = -1;
 
-	INSERT [dbo].[RetailPrice]([ItemTypeId], [ItemId], [LastPrice], [Price], [DiscountPrice], [OfferPrice], [CustomerTypeId], [ValidFrom], [ValidTo], [IsTaxInclusive], [IsDiscountInclusive], [Description], [IsActive], [UpdatedBy], [UpdatedDateTime], [RowVersion], [SyncId])
-	VALUES (@ItemTypeId, @ItemId, @LastPrice, @Price, @DiscountPrice, @OfferPrice, @CustomerTypeId, @ValidFrom, @ValidTo, @IsTaxInclusive, @IsDiscountInclusive, @Description, @IsActive, @UpdatedBy, GETDATE(), @RowVersion, @SyncId);
+	INSERT [dbo].[RetailPrice]([ItemTypeId], [ItemId], [LastPrice], [Price], [DiscountPrice], [OfferPrice], [CustomerTypeId], [ValidFrom], [ValidTo], [IsTaxInclusive], [IsDiscountInclusive], [Description], [IsActive], [UpdatedBy], [UpdatedDateTime], [SyncId])
+	VALUES (@ItemTypeId, @ItemId, @LastPrice, @Price, @DiscountPrice, @OfferPrice, @CustomerTypeId, @ValidFrom, @ValidTo, @IsTaxInclusive, @IsDiscountInclusive, @Description, @IsActive, @UpdatedBy, GETDATE(), @SyncId);
 	
 	DECLARE @PriceId int;
 	SET @PriceId = SCOPE_IDENTITY();
 	
 	UPDATE RetailPrice SET ValidTo = GETDATE()
-	WHERE ItemId = @ItemId AND CustomerTypeId = @CustomerTypeId AND PriceId <> @PriceId;
+	WHERE ItemTypeId = @ItemTypeId AND ItemId = @ItemId AND CustomerTypeId = @CustomerTypeId AND PriceId <> @PriceId AND (ValidTo IS NULL OR ValidTo > GETDATE());
 
 	SELECT t0.[PriceId]
 	FROM [dbo].[RetailPrice] AS t0
