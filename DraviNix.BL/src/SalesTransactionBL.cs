@@ -424,8 +424,8 @@ namespace DraviNix.BL
                 return result;
             }
             
-            var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
-            if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
+            var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
+            if (SelectedSalesTransactionDetail?.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Selecteer eerst een artikel om de omschrijving aan te passen");
                 Log($"Error applying description: {result.Message}", LogDetails.Detailed);
@@ -1827,8 +1827,8 @@ namespace DraviNix.BL
             if (result.HasErrors) return result;
 
 
-            var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
-            if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
+            var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
+            if (SelectedSalesTransactionDetail?.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Quantity","Selecteer eerst een artikel om het aantal aan te passen");
                 Log($"Error applying quantity: {result.Message}", LogDetails.Detailed);
@@ -1912,7 +1912,7 @@ namespace DraviNix.BL
             if (result.HasErrors) return result;
 
             var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
-            if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
+            if (SelectedSalesTransactionDetail?.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("Price","Selecteer eerst een artikel om de prijs van aan te passen");
                 Log($"Error applying price: {result.Message}", LogDetails.Detailed);
@@ -2192,8 +2192,8 @@ namespace DraviNix.BL
             ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.LineDiscountRate, ParameterBL.AllowLineDiscountRate);
             if (result.HasErrors) return result;
 
-            var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
-            if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
+            var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
+            if (SelectedSalesTransactionDetail?.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("LineDiscountRate","Selecteer eerst een artikel om het aantal aan te passen");
                 Log($"Error applying linediscount: {result.Message}", LogDetails.Detailed);
@@ -2260,8 +2260,8 @@ namespace DraviNix.BL
             ActionResult result = isActionAllowed(SalesTransactionProcessStates.Active, true, true, SalesActions.LineDiscountAmount, ParameterBL.AllowLineDiscountAmount);
             if (result.HasErrors) return result;
 
-            var SelectedSalesTransactionDetail = SalesTransaction.SalesTransactionDetails.ToList()[LineNumber ?? SelectedLineNumber];
-            if (SelectedSalesTransactionDetail.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
+            var SelectedSalesTransactionDetail = GetSelectedLine(LineNumber);
+            if (SelectedSalesTransactionDetail?.SalesTransactionDetailType != SalesTransactionDetailTypes.Product)
             {
                 result.SetError("LineDiscountAmount","Selecteer eerst een artikel om de korting op toe te passen");
                 return result;

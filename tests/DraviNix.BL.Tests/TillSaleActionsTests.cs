@@ -61,6 +61,13 @@ namespace DraviNix.BL.Tests
                 till.Sale.ProcessEntry("", SalesActions.Minus);
                 till.Sale.ProcessEntry("", SalesActions.Minus);
                 Assert.True(till.Sale.IsTicketEmpty());
+
+                // The selected last line deleted, no line is selected: a price or plus asks for one.
+                till.Sale.ProcessEntry(BackOffice.CoffeeCode);
+                till.Sale.ProcessEntry(BackOffice.BreadBarcode, true);
+                till.Sale.TryDeleteSelectedLine();
+                Assert.Equal("Selecteer eerst een artikel om de prijs van aan te passen", till.Sale.TryApplyPrice("2").Message);
+                Assert.Equal("Selecteer eerst een artikel om het aantal aan te passen", till.Sale.ProcessEntry("", SalesActions.Plus).Message);
             }
         }
 
